@@ -1,0 +1,943 @@
+#pragma warning disable 1591
+
+namespace elsaRa.Mobile.Core.MobileWorkingService {
+    using System;
+    using System.Web.Services;
+    using System.Web.Services.Protocols;
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public enum ElsaRaWebServiceAvailEnum {
+        
+        /// <remarks/>
+        Available,
+        
+        /// <remarks/>
+        NotAvailable,
+        
+        /// <remarks/>
+        InvalidSession,
+        
+        /// <remarks/>
+        SessionReset,
+        
+        /// <remarks/>
+        AvailableWithMessagesWaiting,
+        
+        /// <remarks/>
+        InsufficientLicenses,
+        
+        /// <remarks/>
+        ErrorOccured,
+    }
+    
+    /// <remarks/>
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public enum TransactionType {
+        
+        /// <remarks/>
+        None,
+        
+        /// <remarks/>
+        AllocateHOPItem,
+        
+        /// <remarks/>
+        AllocateSOPItem,
+        
+        /// <remarks/>
+        AddItem_HOP,
+        
+        /// <remarks/>
+        OffHireItem,
+        
+        /// <remarks/>
+        SetStockLevel,
+        
+        /// <remarks/>
+        PlaceItemIntoService,
+        
+        /// <remarks/>
+        TakeItemOutOfService,
+        
+        /// <remarks/>
+        AllocateWOPAlloc,
+        
+        /// <remarks/>
+        GetContractDetails,
+        
+        /// <remarks/>
+        GetSalesOrderDetails,
+        
+        /// <remarks/>
+        GetWorksOrderDetails,
+        
+        /// <remarks/>
+        GetLicenseDetails,
+        
+        /// <remarks/>
+        GetStockTakeDetails,
+        
+        /// <remarks/>
+        GetDepotDetails,
+        
+        /// <remarks/>
+        GetSystemOptionFlag,
+        
+        /// <remarks/>
+        GetUserOptionFlag,
+        
+        /// <remarks/>
+        GetSystemOptionDetails,
+        
+        /// <remarks/>
+        GetDepotAccessDetails,
+        
+        /// <remarks/>
+        GetUserOptionDetails,
+        
+        /// <remarks/>
+        SearchForContracts,
+        
+        /// <remarks/>
+        SearchForSalesOrders,
+        
+        /// <remarks/>
+        SearchForWorksOrders,
+        
+        /// <remarks/>
+        SearchForStockItems,
+        
+        /// <remarks/>
+        GetStockItemDetails,
+        
+        /// <remarks/>
+        CheckItemAvailability,
+        
+        /// <remarks/>
+        AddItem_SOP,
+        
+        /// <remarks/>
+        AddAlloc_WOP,
+        
+        /// <remarks/>
+        AddItem_WOP,
+        
+        /// <remarks/>
+        GetItemServiceDetails,
+        
+        /// <remarks/>
+        GetItemServiceRecordDetails,
+        
+        /// <remarks/>
+        SearchForStockItemServiceRecords,
+        
+        /// <remarks/>
+        GetProofOfDelivery,
+        
+        /// <remarks/>
+        SetProofOfDelivery,
+        
+        /// <remarks/>
+        PushMessage,
+        
+        /// <remarks/>
+        GetPushMessages,
+        
+        /// <remarks/>
+        GetPushMessageStatus,
+        
+        /// <remarks/>
+        SetPushMessageStatus,
+        
+        /// <remarks/>
+        GetStockItemOrders,
+        
+        /// <remarks/>
+        GetCEOptions,
+        
+        /// <remarks/>
+        CompleteWOP,
+        
+        /// <remarks/>
+        SearchForTestDefs,
+        
+        /// <remarks/>
+        GetTestDef,
+        
+        /// <remarks/>
+        SaveTestResults,
+        
+        /// <remarks/>
+        GetOutstandingTests,
+        
+        /// <remarks/>
+        ChangeContainer,
+        
+        /// <remarks/>
+        GetSyncItems,
+        
+        /// <remarks/>
+        GetFitterBookings,
+        
+        /// <remarks/>
+        GetProductGroups,
+        
+        /// <remarks/>
+        CompleteFitterBookingItem,
+        
+        /// <remarks/>
+        CompleteFitterBookingJob,
+        
+        /// <remarks/>
+        FitterOnSite,
+        
+        /// <remarks/>
+        QuickOffHireCheck,
+        
+        /// <remarks/>
+        QuickOffHireContractSearch,
+        
+        /// <remarks/>
+        GetAnalysisGroups,
+        
+        /// <remarks/>
+        CompleteFitterBookingItemFault,
+        
+        /// <remarks/>
+        SavePODImage,
+        
+        /// <remarks/>
+        SearchForPOD,
+        
+        /// <remarks/>
+        SearchForOffhire,
+        
+        /// <remarks/>
+        CreateMobileAction,
+        
+        /// <remarks/>
+        UpdateMeterReading,
+        
+        /// <remarks/>
+        GetMeterReadingHistory,
+        
+        /// <remarks/>
+        SavePODItem,
+        
+        /// <remarks/>
+        GetTranslations,
+        
+        /// <remarks/>
+        GetAllocationItems,
+        
+        /// <remarks/>
+        CreateMobileActionImage,
+        
+        /// <remarks/>
+        SaveTimesheetEntry,
+        
+        /// <remarks/>
+        GetTimesheetContracts,
+        
+        /// <remarks/>
+        GetProject,
+        
+        /// <remarks/>
+        SearchForProjects,
+        
+        /// <remarks/>
+        GetItemChecks,
+        
+        /// <remarks/>
+        SaveChecklistItem,
+        
+        /// <remarks/>
+        GetTimesheetParms,
+        
+        /// <remarks/>
+        SendEmail,
+        
+        /// <remarks/>
+        GetContractItemGroups,
+        
+        /// <remarks/>
+        GetJourneys,
+        
+        /// <remarks/>
+        CompleteJourneyStep,
+        
+        /// <remarks/>
+        GetOHR,
+        
+        /// <remarks/>
+        GetCostGroup,
+        
+        /// <remarks/>
+        SearchForCostGroups,
+        
+        /// <remarks/>
+        GetPackageGroup,
+        
+        /// <remarks/>
+        BreakPackageGroup,
+        
+        /// <remarks/>
+        RemoveFromPackageGroup,
+        
+        /// <remarks/>
+        AddToPackageGroup,
+        
+        /// <remarks/>
+        QuickOffHirePackageGroupCheck,
+        
+        /// <remarks/>
+        GetBay,
+        
+        /// <remarks/>
+        SetBay,
+        
+        /// <remarks/>
+        SavePackageGroup,
+        
+        /// <remarks/>
+        JourneyStepOnSite,
+        
+        /// <remarks/>
+        CheckOutstandingTests,
+        
+        /// <remarks/>
+        LoadContainerItems,
+        
+        /// <remarks/>
+        AbandonJrnNotes,
+        
+        /// <remarks/>
+        PartiallyCompleteWOP,
+        
+        /// <remarks/>
+        GetAvailableSalesItems,
+        
+        /// <remarks/>
+        ReducePickableQuantity,
+        
+        /// <remarks/>
+        RemoveItemsHOP,
+        
+        /// <remarks/>
+        DoesContainerExist,
+        
+        /// <remarks/>
+        UpdateAllocQuantity_WOP,
+        
+        /// <remarks/>
+        DeleteAlloc_WOP,
+        
+        /// <remarks/>
+        GetStockItemServiceDueDetails,
+        
+        /// <remarks/>
+        RemoveMobilePicker,
+        
+        /// <remarks/>
+        MobileConfirmJrnStep,
+        
+        /// <remarks/>
+        ConfirmJrnStepQtyInTransit,
+        
+        /// <remarks/>
+        ConfirmJrnStepIssueItems,
+        
+        /// <remarks/>
+        ConfirmJrnStepDelCharges,
+        
+        /// <remarks/>
+        ConfirmJrnStepNLTranForDelCharges,
+        
+        /// <remarks/>
+        ConfirmJrnStepCreateRepeatCharges,
+        
+        /// <remarks/>
+        ConfirmJrnStepCreateCostTranForIssItems,
+        
+        /// <remarks/>
+        ConfirmJrnStepCompleteJrnHdr,
+        
+        /// <remarks/>
+        GetRouteDetails,
+        
+        /// <remarks/>
+        DeAllocateItem,
+        
+        /// <remarks/>
+        WriteLocation,
+        
+        /// <remarks/>
+        DownloadLookUps,
+        
+        /// <remarks/>
+        CreateCustomerStock,
+        
+        /// <remarks/>
+        PartialDeliveryAccessoryRemoval,
+        
+        /// <remarks/>
+        SearchForCustomer,
+        
+        /// <remarks/>
+        SearchForDepotTransfer,
+        
+        /// <remarks/>
+        SearchForAllocationDepotTransferByTransNo,
+        
+        /// <remarks/>
+        DownloadDepotTransferSearchResult,
+        
+        /// <remarks/>
+        DownloadDepotTransfers,
+        
+        /// <remarks/>
+        GetItemForDepotTransferAllocation,
+        
+        /// <remarks/>
+        GetItemWithinGroupForDepotTransferAllocation,
+        
+        /// <remarks/>
+        AllocateItemToDepotTransfer,
+        
+        /// <remarks/>
+        CheckStock,
+        
+        /// <remarks/>
+        AddDepotTransferItem,
+        
+        /// <remarks/>
+        SearchForDepotTransferByTransNo,
+        
+        /// <remarks/>
+        DeliverDepotTransferItem,
+        
+        /// <remarks/>
+        AddDefect,
+        
+        /// <remarks/>
+        GetDefects,
+        
+        /// <remarks/>
+        GetDefectEmailAddresses,
+        
+        /// <remarks/>
+        GetWorkshopJobTypes,
+        
+        /// <remarks/>
+        GetStockItemContractDetails,
+        
+        /// <remarks/>
+        ProcessWorkShopJobCompletions,
+        
+        /// <remarks/>
+        SearchForTestCodes,
+        
+        /// <remarks/>
+        UpdateStockTake,
+        
+        /// <remarks/>
+        UpdateLastInspection,
+        
+        /// <remarks/>
+        GetServicePeriodsForStockItem,
+        
+        /// <remarks/>
+        SearchForHumanResources,
+        
+        /// <remarks/>
+        CreateFirstCheckJob,
+        
+        /// <remarks/>
+        XHireItemJourneyCreateStockItem,
+        
+        /// <remarks/>
+        DownLoadSubGroup,
+        
+        /// <remarks/>
+        AutoEmailError,
+        
+        /// <remarks/>
+        CompleteSupplierRecalls,
+        
+        /// <remarks/>
+        GetElsaRaUserOptions,
+        
+        /// <remarks/>
+        GetOperatedPlantJobs,
+        
+        /// <remarks/>
+        CreateUnavailabilityRequest,
+        
+        /// <remarks/>
+        UpdateTimeSheetPeriod,
+        
+        /// <remarks/>
+        AddNewTimeSheetPeriod,
+        
+        /// <remarks/>
+        UpdateOperatedPlantBooking,
+        
+        /// <remarks/>
+        DeleteTimeSheetPeriod,
+        
+        /// <remarks/>
+        GetTestCodes,
+        
+        /// <remarks/>
+        GetMyCalendar,
+        
+        /// <remarks/>
+        GetMyCalendarOffline,
+        
+        /// <remarks/>
+        GetServicesLinkedToTestAndItemNo,
+        
+        /// <remarks/>
+        FetchColourPalette,
+        
+        /// <remarks/>
+        GetAllServiceInformation,
+        
+        /// <remarks/>
+        SaveTestWithService,
+        
+        /// <remarks/>
+        SearchForAvailableItemsWithinSubGroup,
+        
+        /// <remarks/>
+        ReplaceItems,
+        
+        /// <remarks/>
+        GetNextAvailableItemWithinSubGroup,
+        
+        /// <remarks/>
+        UpdatePendingFlagOnOhInfoMobile,
+        
+        /// <remarks/>
+        GetCrossHireEnquiryDetails,
+        
+        /// <remarks/>
+        GetCrossHirePickUpDetails,
+        
+        /// <remarks/>
+        GetCrossHireDropOffDetails,
+        
+        /// <remarks/>
+        PickUpCrossHireItems,
+        
+        /// <remarks/>
+        DownloadCrossHires,
+        
+        /// <remarks/>
+        CreateMobileActionJson,
+        
+        /// <remarks/>
+        OHRSearchForReplacementCandidates,
+        
+        /// <remarks/>
+        DisassembleItem,
+        
+        /// <remarks/>
+        AssembleItem,
+        
+        /// <remarks/>
+        GetComposedItemSubGroups,
+        
+        /// <remarks/>
+        GetComposedItemSubGroupsByGrpCode,
+        
+        /// <remarks/>
+        SearchForStockItemsForWorkshopCreation,
+        
+        /// <remarks/>
+        DownloadStockCompositions,
+        
+        /// <remarks/>
+        SearchForAllStockItemServiceRecords,
+        
+        /// <remarks/>
+        GetListOfComposedItemNumbers,
+        
+        /// <remarks/>
+        CheckStockForTemporaryItemAssembly,
+        
+        /// <remarks/>
+        IssueStock,
+        
+        /// <remarks/>
+        CheckGroupBooking,
+        
+        /// <remarks/>
+        CheckComposedItemTemplateAvailability,
+        
+        /// <remarks/>
+        GetNewItemNumber,
+        
+        /// <remarks/>
+        ComposedItemBulkAvailCheck,
+        
+        /// <remarks/>
+        DropOffCrossHireItems,
+        
+        /// <remarks/>
+        GetSentEmails,
+        
+        /// <remarks/>
+        CompleteSequenceGroup,
+        
+        /// <remarks/>
+        ReturnStock,
+        
+        /// <remarks/>
+        AllocateStock,
+        
+        /// <remarks/>
+        CreateWorkshopJob,
+        
+        /// <remarks/>
+        GetServiceTypes,
+        
+        /// <remarks/>
+        GetAllWorkshopTemplates,
+        
+        /// <remarks/>
+        GetSubGroups,
+        
+        /// <remarks/>
+        DownloadJobManagers,
+        
+        /// <remarks/>
+        EditWorkshopJob,
+        
+        /// <remarks/>
+        GetContractNumber,
+        
+        /// <remarks/>
+        GetDefaultAllocations,
+        
+        /// <remarks/>
+        OHRWhenDelivering,
+        
+        /// <remarks/>
+        UpdateRouteItemStatus,
+        
+        /// <remarks/>
+        GetDamageContracts,
+        
+        /// <remarks/>
+        GetDamageCodes,
+        
+        /// <remarks/>
+        GetAccount,
+        
+        /// <remarks/>
+        InsertDamageAdminRecord,
+        
+        /// <remarks/>
+        SearchForStockItemsForDamageAdmin,
+        
+        /// <remarks/>
+        GetManualTile,
+        
+        /// <remarks/>
+        UpdateManualTileQty,
+        
+        /// <remarks/>
+        DownloadCustomers,
+        
+        /// <remarks/>
+        DownloadDamageCodes,
+        
+        /// <remarks/>
+        GetWorkshopTemplate,
+        
+        /// <remarks/>
+        StockItemSearchForLocations,
+        
+        /// <remarks/>
+        UpdateUniqueStockLocation,
+        
+        /// <remarks/>
+        UpdateNonUniqueStockLocation,
+        
+        /// <remarks/>
+        UpdateNewNonUniqueStockLocation,
+        
+        /// <remarks/>
+        TransferUniqueStockLocation,
+        
+        /// <remarks/>
+        ConfirmItemsOnHire,
+        
+        /// <remarks/>
+        GetOffHireItemsContractsByCustomer,
+        
+        /// <remarks/>
+        ConvertToWorkshopJob,
+        
+        /// <remarks/>
+        BlockHighValueItems,
+        
+        /// <remarks/>
+        HideAllocationItems,
+        
+        /// <remarks/>
+        GetExtendedTestDefs,
+        
+        /// <remarks/>
+        CheckStockWithThisBarcode,
+        
+        /// <remarks/>
+        NFCBarcodeItemSearch,
+        
+        /// <remarks/>
+        UpdateBarcode,
+        
+        /// <remarks/>
+        GetTestTags,
+        
+        /// <remarks/>
+        SaveExtendedTestResult,
+        
+        /// <remarks/>
+        SendExtendedTestResult,
+        
+        /// <remarks/>
+        AutoSaveIncompleteTestResult,
+        
+        /// <remarks/>
+        StartSavingIncompleteTest,
+        
+        /// <remarks/>
+        CheckForIncompleteTest,
+        
+        /// <remarks/>
+        SaveIncompleteTestResult,
+        
+        /// <remarks/>
+        GetIncompleteTestResults,
+        
+        /// <remarks/>
+        ExecuteTestResults,
+        
+        /// <remarks/>
+        RemoveIncompleteTests,
+        
+        /// <remarks/>
+        GetSupplierAndBuyPrice,
+        
+        /// <remarks/>
+        GetJobNoFromRecid,
+        
+        /// <remarks/>
+        GetWOPHistory,
+        
+        /// <remarks/>
+        GetTestHistory,
+        
+        /// <remarks/>
+        GetWOPImages,
+        
+        /// <remarks/>
+        GetContractImages,
+        
+        /// <remarks/>
+        GetTestImages,
+        
+        /// <remarks/>
+        GetChargeCodes,
+        
+        /// <remarks/>
+        ConvertServiceToRepair,
+        
+        /// <remarks/>
+        GetApprovedParts,
+        
+        /// <remarks/>
+        FetchCXAPIInfo,
+        
+        /// <remarks/>
+        CheckPartApproved,
+        
+        /// <remarks/>
+        SaveCollectionNotCounted,
+        
+        /// <remarks/>
+        SaveLinkedURLs,
+        
+        /// <remarks/>
+        RetrieveLinkedURLs,
+        
+        /// <remarks/>
+        GetExtendedTestCodes,
+        
+        /// <remarks/>
+        GetZebraPrinterLocation,
+        
+        /// <remarks/>
+        SaveScanError,
+        
+        /// <remarks/>
+        GetScanErrorContNo,
+        
+        /// <remarks/>
+        GetCompletedChecklists,
+        
+        /// <remarks/>
+        GetItemsDefaultFuelComponents,
+        
+        /// <remarks/>
+        GetAllFuelItems,
+        
+        /// <remarks/>
+        SaveFuelManagementCharges,
+        
+        /// <remarks/>
+        GetAllUnconfirmedFuelItems,
+        
+        /// <remarks/>
+        OffHireOHRItems,
+        
+        /// <remarks/>
+        GetServicesDueInfo,
+        
+        /// <remarks/>
+        CheckStockMobile,
+        
+        /// <remarks/>
+        BookOutOfService,
+        
+        /// <remarks/>
+        GetBinLocations,
+        
+        /// <remarks/>
+        GetAllBinLocations,
+        
+        /// <remarks/>
+        GetBinLocationSearchResults,
+        
+        /// <remarks/>
+        SaveBinLocation,
+        
+        /// <remarks/>
+        GetAllStkDepots,
+        
+        /// <remarks/>
+        SearchForStkDepots,
+        
+        /// <remarks/>
+        ArchiveDocuments,
+        
+        /// <remarks/>
+        SerachForCustomerCollectionAddress,
+
+        /// <remarks/>
+        GetTestResults,
+
+        /// <remarks/>
+        SerachForCustomerAddressLines,
+
+        /// <remarks/>
+        SearchForOurOrdNo,
+
+        /// <remarks/>
+        SearchForExtXh,
+    }
+    
+    /// <remarks/>
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public enum ProductVersionEnum {
+        
+        /// <remarks/>
+        None,
+        
+        /// <remarks/>
+        Corporate,
+        
+        /// <remarks/>
+        Office,
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void AllowLandscapeLoginCompletedEventHandler(object sender, AllowLandscapeLoginCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void DoElsaRaJSONTransactionCompletedEventHandler(object sender, DoElsaRaJSONTransactionCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void DoElsaRaTransactionCompletedEventHandler(object sender, DoElsaRaTransactionCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void DoElsaRaWriteTransactionCompletedEventHandler(object sender, DoElsaRaWriteTransactionCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void GPSLogCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void GetAllDefectsCompletedEventHandler(object sender, GetAllDefectsCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void GetLinkedURLsCompletedEventHandler(object sender, GetLinkedURLsCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void GetServerDateTimeCompletedEventHandler(object sender, GetServerDateTimeCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void IsAvailableCompletedEventHandler(object sender, IsAvailableCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void LogoffCompletedEventHandler(object sender, LogoffCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void LogonCompletedEventHandler(object sender, LogonCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void PingCompletedEventHandler(object sender, PingCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void PushMessageCompletedEventHandler(object sender, PushMessageCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void PushMessageItemsCompletedEventHandler(object sender, PushMessageItemsCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void PushMessageReassignmentCompletedEventHandler(object sender, PushMessageReassignmentCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void RunWebServiceDiagnosticsCompletedEventHandler(object sender, RunWebServiceDiagnosticsCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    public delegate void WSBreakCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,12 @@
+namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
+{
+    /// <summary>
+    /// Display texts for the hire packing screens.
+    /// </summary>
+    public interface GartaFenPackingTextManager
+    {
+        string GetExtraItems();
+        string GetAddItemsQuestion();
+        string GetBreakGroupQuestion();
+    }
+}

@@ -1,0 +1,14 @@
+namespace elsaRa.Mobile.AppBusinessServices.Enums
+{
+    /// <summary>
+    /// Results of saving a location.
+    /// </summary>
+    public static class Locations
+    {
+        public enum SaveResult
+        {
+            Success,
+            InvalidLocation
+        }
+    }
+}

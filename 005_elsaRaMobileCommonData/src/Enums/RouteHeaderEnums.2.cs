@@ -1,0 +1,14 @@
+namespace elsaRa.Mobile.CommonData.Enums
+{
+    public class RouteHeaderEnums
+    {
+        /// <summary>
+        /// Only 0 and 40 are defined; other numbers may still be present in stored data.
+        /// </summary>
+        public enum RouteHeaderStatus
+        {
+            Pending = 0,
+            Complete = 40
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace elsaRa.Mobile.CommonData.Enums
+{
+    public class ServiceDueEnums
+    {
+        /// <summary>
+        /// Implicit numbering from 0; add new screens at the end.
+        /// </summary>
+        public enum ScreenServiceDueFrom
+        {
+            Contract,
+            SalesOrder,
+            DepotTransfer,
+            DepotTransferItemList
+        }
+
+        /// <summary>
+        /// Nothing is 0 and so is the default direction.
+        /// </summary>
+        public enum ServiceDueDepotTransferDirection
+        {
+            Nothing,
+            Outbound,
+            Inbound
+        }
+
+        /// <summary>
+        /// CancelAllocation is 0 and so is the default value, meaning cancel.
+        /// </summary>
+        public enum ServiceDueResult
+        {
+            CancelAllocation,
+            OKAllocation,
+            TakeIntoService
+        }
+    }
+}

@@ -1,0 +1,195 @@
+namespace elsaRa.Mobile.CommonData.Enums
+{
+    public class StockItemEnums
+{
+    /// <summary>
+    /// After the explicit values, members count up: OnHire 1, InRepair 2, InService 3, InQuarantine
+    /// 10, InComposedItem 13, Disassembled 14.
+    /// </summary>
+    public enum CorporateItemStatus // StkItem.Status
+    {
+        Available = 0,
+        OnHire,
+        InRepair,
+        InService,
+        InTransit = 9,
+        InQuarantine,
+        OwnUse = 12,
+        InComposedItem,
+        Disassembled
+    }
+
+    /// <summary>
+    /// Implicit numbering gives InTransfer 4 and InQuarantine 5, unlike CorporateItemStatus, where
+    /// InTransit is 9.
+    /// </summary>
+    public enum CorporateOHStatus // StockLoc.Status
+    {
+        Available = 0,
+        OnHire,
+        InRepair,
+        InService,
+        InTransfer,
+        InQuarantine
+    }
+
+    /// <summary>
+    /// OnHire is 1 implicitly; Inbound 7 and AwaitingOffHire 9 match VirtualStatus.
+    /// </summary>
+    public enum CorporateVStatus // Virtual Status
+    {
+        Available = 0,
+        OnHire,
+        Inbound = 7,
+        AwaitingOffHire = 9
+    }
+
+    public enum GroupAvailability
+    {
+        NotAvailable = 0,
+        Available = 1,
+        NotAvailableCanOverride = 2
+    }
+
+    public enum ItemAvailability
+    {
+        NotAvailable = 0,
+        Available = 1,
+        NotAvailableCanOverride = 2,
+        AlreadyOnContract = 3,
+        AllocatedUniqueItem = 4
+    }
+
+    /// <summary>
+    /// The implicit sequence gives 0 to 16, ending with OnSiteRepair; the explicit 17 for
+    /// InRepairSupplierRecall follows on directly.
+    /// </summary>
+    public enum ItemStatus
+    {
+        NotAvailable = 0, //Use this one only if junk
+        Allocated, // Similar to RESERVED or BOOKED
+        InTransit,
+        OnHire,
+        OHNC,
+        InRepair,
+        InService,
+        Sold,
+        Lost,
+        Scrapped,
+        Returned,
+        Consignment,
+        ElsaRaStatus,
+        InComposedItem,
+        Disassembled,
+        OnSiteService,
+        OnSiteRepair,
+        InRepairSupplierRecall = 17
+    }
+
+    /// <summary>
+    /// ItemType, ItemTypeOffice and MobileItemType give the same name different numbers (Scrapped
+    /// is 7, 6 and 7; CustomerOwned is 9, 9 and 10), so convert between them by name, never by
+    /// casting.
+    /// </summary>
+    public enum ItemType
+    {
+        Hire = 0,
+        Sale = 1,
+        FAROnly = 2,
+        Sold = 3,
+        Lost = 4,
+        Crew = 5,
+        Template = 6,
+        Scrapped = 7,
+        Returned = 8,
+        CustomerOwned = 9,
+        Consumable = 10,
+        Parts = 11
+    }
+
+    public enum ItemTypeOffice
+    {
+        Hire = 0,
+        Sale = 1,
+        FAROnly = 2,
+        Sold = 3,
+        Lost = 4,
+        Crew = 5,
+        Scrapped = 6,
+        Returned = 7,
+        Resource = 8,
+        CustomerOwned = 9
+    }
+
+    /// <summary>
+    /// From Resource on, values are one higher than ItemType, because Resource is placed at 9.
+    /// </summary>
+    public enum MobileItemType
+    {
+        Hire = 0,
+        Sale = 1,
+        FAROnly = 2,
+        Sold = 3,
+        Lost = 4,
+        Crew = 5,
+        Template = 6,
+        Scrapped = 7,
+        Returned = 8,
+        Resource = 9,
+        CustomerOwned = 10,
+        Consumable = 11,
+        Parts = 12
+    }
+
+    public enum OfficeOHStatus
+    {
+        Available = 0,
+        OnHire,
+        InRepair,
+        InService
+    }
+
+    /// <summary>
+    /// Both is 2, meaning no filter on active.
+    /// </summary>
+    public enum SearchActive
+    {
+        InActive = 0,
+        Active = 1,
+        Both = 2
+    }
+
+    /// <summary>
+    /// The members are not in number order; the values are fixed filter codes, and some match
+    /// ItemType numbers, such as Lost 4 and Template 6.
+    /// </summary>
+    public enum SearchType
+    {
+        AllItems = 99,
+        ConsignmentItems = 9,
+        HireFarLostSoldScrapped = 15,
+        HireItems = 0,
+        HireSalePartsCons = 12, // Example case for all the API calls that searched for either Hire, Sales, Parts or Consummable
+        NotFixedAssetLostSoldOrScrapped = 13, // Not Fixed Asset, Lost, Sold, Scrapped
+        SubGroupTemplates = 88,
+        SalesFarLostSoldScrapped = 14,
+        Lost = 4,
+        SaleItems = 1,
+        SaleItemsAndParts = 11,
+        Template = 6
+    }
+
+    public enum SearchUnique
+    {
+        NonUnique = 0,
+        Unique = 1,
+        Both = 2
+    }
+
+    public enum Unique
+    {
+        NonUnique = 0,
+        Unique = 1
+    }
+}
+}

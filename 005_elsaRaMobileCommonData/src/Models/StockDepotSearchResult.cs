@@ -1,0 +1,11 @@
+namespace elsaRa.Mobile.CommonData.Models
+{
+    /// <summary>
+    /// Pairs a depot code with an item number.
+    /// </summary>
+    public class StockDepotSearchResult : ModelBase
+    {
+        public string Code { get; set; }
+        public string ItemNo { get; set; }
+    }
+}

@@ -1,0 +1,125 @@
+using Android.App;
+using Android.Content.PM;
+using Android.Media;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using elsaRa.Mobile.Core;
+using elsaRa.Mobile.UI.Droid.Services;
+using elsaRa.Mobile.UI.Droid.Support;
+using elsaRaMobile;
+using Xamarin.Essentials;
+
+namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
+{
+    /// <summary>
+    /// Base class for elsaRa Activities.
+    /// </summary>
+    [Activity]
+    internal abstract class ActivityBase : Activity, IHasSession
+    {
+        /// <summary>
+        /// Created on the first start that captures location and then reused. OnStop stops it and a
+        /// later OnStart restarts it.
+        /// </summary>
+        private LocationUpdater locationUpdater;
+
+        /// <summary>
+        /// Gets the Session.
+        /// </summary>
+        public Session Session => SessionLocator.GetSession(false);
+
+        /// <summary>
+        /// Location capture will happen if UpdateLocation or user licence CaptureUsersLocation is true.
+        /// </summary>
+        protected bool UpdateLocation { get; set; }
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            // A lost session throws here, before the title reads Session.Online.
+            if (Session == null) throw new SessionLostException();
+
+            // sets the volume of media to be controlled by the buttons on the side of the phone
+            VolumeControlStream = Stream.Music;
+
+            SetTitle(Session.Online);
+        }
+
+        protected override void OnStart()
+        {
+            if (Session == null) throw new SessionLostException();
+
+            base.OnStart();
+
+            // Without the licence flag this returns early, so neither location updates nor the
+            // error indicator are set up.
+            if (Session?.Userlicence?.CaptureUsersLocation != true) return;
+
+            if (UpdateLocation || Session.Userlicence.CaptureUsersLocation)
+            {
+                if (locationUpdater == null)
+                {
+                    locationUpdater = new LocationUpdater();
+                }
+                locationUpdater.StartUpdates(this, Session);
+            }
+
+            this.CreateTransactionErrorIndicator();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // The title is refreshed on every resume because the connection state may have changed
+            // while paused.
+            SetTitle(Session.Online);
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Android.Resource.Id.Home)
+            {
+                // The Up button runs ProcessExit and is consumed here, so the base class does no
+                // navigation.
+                ProcessExit();
+                return true;
+            }
+            else return base.OnOptionsItemSelected(item);
+        }
+
+        public override void OnBackPressed()
+        {
+            // ProcessExit runs before the base back handling closes the activity.
+            ProcessExit();
+            base.OnBackPressed();
+        }
+
+        protected override void OnStop()
+        {
+            base.OnStop();
+
+             if(locationUpdater != null)
+             {
+                locationUpdater.StopUpdates();
+             }
+        }
+
+        /// <summary>
+        /// Override to perform proper cleanup when the app is exited.
+        /// </summary>
+        protected virtual void ProcessExit()
+        {
+            /* no-op */
+        }
+
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+            // Forwarding to Xamarin.Essentials lets its pending permission requests complete.
+            Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+        }
+
+    }
+}

@@ -1,0 +1,12 @@
+using elsaRa.Mobile.AppBusinessServices.CrossHire;
+using elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments;
+
+namespace elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments
+{
+    /// <summary>
+    /// Notes tab for the pick-up screen, typed to its controller.
+    /// </summary>
+    internal class CrossHireMemoCollectionFragment : CrossHireMemoFragmentBase<CrossHirePickUpController>
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+using elsaRa.Mobile.UI.Droid.Support.Dialogs;
+
+using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
+using elsaRa.Mobile.Core.Email;
+using elsaRa.Mobile.Interfaces;
+using elsaRa.Mobile.Web;
+using elsaRa.Mobile.UI.Droid.App.Menu;
+
+namespace elsaRa.Mobile.UI.Droid.Email
+{
+    [Activity(Label = "@string/SendEmail", WindowSoftInputMode = SoftInput.AdjustPan)]
+    class TestCertEmailActivity : SendEmailActivityBase
+    {
+        public const string mobileRecidKey = "mobileRecidKey";
+
+        protected override SendEmailController BuildNewController()
+        {
+            bool hideSystemAddress = Intent.GetBooleanExtra(HideSystemAddress, false);
+            string address1 = Intent.GetStringExtra(Address1Key);
+            string mobileRecId = Intent.GetStringExtra(mobileRecidKey);
+
+            controller = new TestCertController(Session, address1, mobileRecId);
+
+            controller.Initialize();
+            taskFragment.Controller = controller;
+
+            return controller;
+        }
+
+    }
+}
