@@ -39,5 +39,33 @@ namespace elsaRa.Mobile.Common.Constants
         TestDefCustomLink = 27,
         TestDefCustomOverall = 28,
         TestDefCustomLine = 29,
+
+        // Further names the download code uses for the kinds above; each takes the value of the
+        // kind it names, so a record type from the server reads the same under either name.
+        NotSet = Unknown,
+        Contract = HireContract,
+        POD = ProofOfDelivery,
+        Delivery = ProofOfDelivery,
+        Order = SalesOrder,
+        Stock = StockItem,
+        Job = WorksOrder,
+        WorkshopJob = WorksOrder,
+        CostGroups = CostGroup,
+        Timesheet = TSParm,
+        ServiceVisits = ServiceVisit,
+        DownloadLookUp = LookUp,
+        JobCreationDetails = DownloadWorkshopJobCreationDetails,
+        DepotTransferDownload = DepotTransfer,
+        DepotTransferAllocationRequest = DepotTransferCorp,
+        DefectsDownload = Defects,
+        OperatedPlantDownload = OperatedPlant,
+        TestCodesDownload = TestCodes,
+        CrossHire = CrossHires,
+        CrosshireDownload = CrossHires,
+        OperatedPlantMyCalendarDownload = OperatedPlantCalendar,
+        ServiceInfoDownload = ServiceInfo,
+        StockDepotComposition = StockComposition,
+        CorporateCreateWorkshopJob = CorporateCreateWorkshopJobs,
+        CreateWorkshopJob = CorporateCreateWorkshopJobs,
     }
 }

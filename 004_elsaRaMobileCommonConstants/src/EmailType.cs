@@ -25,6 +25,16 @@ namespace elsaRa.Mobile.Common.Constants
         WorkshopDeliveryNote,
         WorkshopCollectionNote,
         ExtendedTestDefinition,
+
+        // Further names the e-mail code uses for the kinds above, with the same values.
+        TestCertificate = TestCert,
+        Travel = TravelDefect,
+        OnSite = OnSiteDefect,
+        WorkshopJobSheetSummaryEmail = WrkJobSheet,
+        SalesOrderDeliveryNote = SODeliveryNote,
+        JMDeliveryNote = JM_HOP_DeliveryNote,
+        JMCollectionNote = JM_CollectionNote,
+        SalesOrderJMDelNote = JM_SOP_DeliveryNote,
     }
 
 }

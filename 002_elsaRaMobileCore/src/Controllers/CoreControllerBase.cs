@@ -1,6 +1,5 @@
 using System;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.AppBusinessServices.EventArgClasses.Navigation;
 using elsaRa.Mobile.Core.Interfaces;
 
 namespace elsaRa.Mobile.Core.Controllers

@@ -6,7 +6,7 @@ using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
 using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;

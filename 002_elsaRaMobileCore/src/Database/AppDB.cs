@@ -13,7 +13,6 @@ using elsaRa.Mobile.Core.ServiceModule;
 using elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire;
 using elsaRa.Mobile.CommonData.Models;
 using NLog;
-using elsaRa.Mobile.Common.Extensions;
 using elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges;
 
 using elsaRa.Mobile.AppBusinessServices.Allocation.Sales;
@@ -38,7 +37,6 @@ using elsaRa.Mobile.AppBusinessServices.Workshop;
 
 using elsaRa.Mobile.Core.Workshop;
 using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
-using elsaRa.Mobile.AppBusinessServices.Email.Common;
 
 using elsaRa.Mobile.Core.QTimesheets;
 

@@ -9,7 +9,7 @@ using elsaRa.Mobile.CommonData;
 using elsaRa.Mobile.CommonData.Interfaces;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.AppBusinessServices;
 using elsaRa.Mobile.AppBusinessServices.Models;

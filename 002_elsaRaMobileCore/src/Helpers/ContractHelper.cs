@@ -12,6 +12,7 @@ using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResult = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResult;
 using elsaRa.Mobile.CommonData.Utilities.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Allocations.AddItem;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;

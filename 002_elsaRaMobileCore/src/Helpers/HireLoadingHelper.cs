@@ -13,7 +13,6 @@ using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Common.Resources;
-using elsaRa.Mobile.Common.Utils;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
 

@@ -10,7 +10,7 @@ using elsaRa.Mobile.Common.Models;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;

@@ -4,6 +4,7 @@ namespace elsaRa.Mobile.Core.MobileWorkingService {
     using System.Diagnostics;
     using System.Web.Services.Protocols;
     using System.Xml.Serialization;
+    using elsaRa.Mobile.CommonData.Models;
     
     
     /// <remarks/>

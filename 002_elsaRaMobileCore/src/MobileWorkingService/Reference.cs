@@ -1,4 +1,6 @@
 namespace elsaRa.Mobile.Core.MobileWorkingService {
+    using elsaRa.Mobile.CommonData.Models;
+    
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -624,6 +626,155 @@ namespace elsaRa.Mobile.Core.MobileWorkingService {
             }
             set {
                 this.data_BinaryField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public class ElsaRaTranResultLinkedURLs : ElsaRaTranResultBase {
+        
+        private LinkedURL[] linkedURLsField;
+        
+        public LinkedURL[] linkedURLs {
+            get {
+                return this.linkedURLsField;
+            }
+            set {
+                this.linkedURLsField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public class LinkedURL {
+        
+        private string nameField;
+        
+        private string uRLField;
+        
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        public string URL {
+            get {
+                return this.uRLField;
+            }
+            set {
+                this.uRLField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public class ElsaRaTranResultDefects : ElsaRaTranResultBase {
+        
+        private Defects[] dataField;
+        
+        public Defects[] Data {
+            get {
+                return this.dataField;
+            }
+            set {
+                this.dataField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public class ElsaRaTranResultWrite : ElsaRaTranResultBase {
+        
+        private int dataValueField;
+        
+        public int DataValue {
+            get {
+                return this.dataValueField;
+            }
+            set {
+                this.dataValueField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    [System.Xml.Serialization.XmlIncludeAttribute(typeof(ElsaRaTranResult))]
+    public class ElsaRaTranResultGetBase : ElsaRaTranResultBase {
+        
+        private string dataStringField;
+        
+        private bool dataFlagField;
+
+        
+        public string DataString {
+            get {
+                return this.dataStringField;
+            }
+            set {
+                this.dataStringField = value;
+            }
+        }
+        
+        public bool DataFlag {
+            get {
+                return this.dataFlagField;
+            }
+            set {
+                this.dataFlagField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://elsara.com/webservices/elsaramobile/")]
+    public class ElsaRaTranResult : ElsaRaTranResultGetBase {
+        
+        private System.Data.DataSet dataField;
+        
+        private int dataValueField;
+        
+        public System.Data.DataSet Data {
+            get {
+                return this.dataField;
+            }
+            set {
+                this.dataField = value;
+            }
+        }
+        
+        public int DataValue {
+            get {
+                return this.dataValueField;
+            }
+            set {
+                this.dataValueField = value;
             }
         }
     }

@@ -1,6 +1,5 @@
 using elsaRa.Mobile.AppBusinessServices.OffHire.Helpers;
 using elsaRa.Mobile.AppBusinessServices.OffHire.TextManagers;
-using elsaRa.Mobile.CommonData.PODDocument;
 using elsaRa.Mobile.Common.Helpers;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.OffHire.TextManagers;

@@ -1,5 +1,4 @@
 using System;
-using elsaRa.Mobile.Core.PDAData;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.Core.DefectCheckList;
 using elsaRa.Mobile.Core.Models;

@@ -1,5 +1,4 @@
 using SQLite;
-using elsaRa.Mobile.Core.PDAData;
 using elsaRa.Mobile.Core.DefectCheckList;
 using elsaRa.Mobile.CommonData.Models;
 using System;

@@ -7,7 +7,6 @@ using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Core.Helpers.JourneyHelpers;
-using elsaRa.Mobile.Core.PDAData;
 using elsaRa.Mobile.Core.POD;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;

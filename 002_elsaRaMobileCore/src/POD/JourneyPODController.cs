@@ -1,10 +1,7 @@
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.ProofOfDelivery;
-using elsaRa.Mobile.AppBusinessServices.Validation;
-using elsaRa.Mobile.AppBusinessServices.Orders;
 using elsaRa.Mobile.Core.POD;
-using elsaRa.Mobile.Core.Validation;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;

@@ -5,13 +5,11 @@ using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.ProofOfDelivery;
 
-using CommonConversions = elsaRa.Mobile.CommonData.Utilities.Conversions;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.AppBusinessServices.Journeys.Helpers;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.AppBusinessServices.PhotoCapture;
-using elsaRa.Mobile.AppBusinessServices.Attachments;
 
 namespace elsaRa.Mobile.Core.POD
 {

@@ -5,7 +5,7 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using SQLite;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.AppBusinessServices.PhotoCapture;
 using elsaRa.Mobile.AppBusinessServices.ProofOfDelivery;
 using elsaRa.Mobile.CommonData.Enums;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
+using static elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
 using elsaRa.Mobile.AppBusinessServices.Project;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.Core.Helpers;
@@ -10,7 +10,6 @@ using elsaRa.Mobile.Core.Models;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
-using elsaRa.Mobile.Core.PDAData;
 
 
 namespace elsaRa.Mobile.Core.Projects

@@ -7,7 +7,6 @@ using Android.App;
 using Android.Util;
 
 using SQLite;
-using elsaRa.Mobile.Core.PDAData;
 using elsaRa.Mobile.AppBusinessServices.Project;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Models;

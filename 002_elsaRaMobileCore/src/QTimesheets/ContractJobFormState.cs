@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using elsaRa.Mobile.CommonData;
-using elsaRa.Mobile.CommonData.Commands;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Repositories;
 using SQLite;
 using elsaRa.Mobile.Common.Resources;
-using elsaRa.Mobile.CommonData.Services;
 
 
 namespace elsaRa.Mobile.Core.QTimesheets

@@ -1,12 +1,9 @@
 using System;
 using System.Web;
 using elsaRa.Mobile.CommonData;
-using elsaRa.Mobile.CommonData.Commands;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Repositories;
 using SQLite;
 using elsaRa.Mobile.Common.Resources;
-using elsaRa.Mobile.CommonData.Services;
 
 
 namespace elsaRa.Mobile.Core.QTimesheets

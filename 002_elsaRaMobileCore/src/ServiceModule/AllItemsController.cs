@@ -1,5 +1,4 @@
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Utilities.Settings;
 using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.MobileWorkingService;

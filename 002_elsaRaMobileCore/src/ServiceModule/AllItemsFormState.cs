@@ -1,5 +1,4 @@
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Core.Constants;
 using System.Collections.Generic;
 using SQLite;
 using Util = elsaRa.Mobile.CommonData.Utilities;

@@ -1,7 +1,5 @@
-using elsaRa.Mobile.Core.Constants;
 using System;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
-using elsaRa.Mobile.Common.Extensions;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Interfaces;
 

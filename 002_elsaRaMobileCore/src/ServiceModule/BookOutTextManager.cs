@@ -1,4 +1,3 @@
-using elsaRa.Mobile.Core.Constants;
 using System;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.Common.Resources;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
-using elsaRa.Mobile.Common.Extensions;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Interfaces;
-using elsaRa.Mobile.Core.Constants;
 
 namespace elsaRa.Mobile.Core.ServiceModule
 {

@@ -1,6 +1,5 @@
 using elsaRa.Mobile.CommonData.Models;
 using SQLite;
-using elsaRa.Mobile.CommonData.DataTransferObjects;
 
 namespace elsaRa.Mobile.Core.Workshop
 {

@@ -2,7 +2,6 @@ using Android.Content;
 using elsaRa.Mobile.AppBusinessServices.Workshop;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Utilities.Constants;
 using elsaRa.Mobile.Core.Interfaces;
 using System;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using Newtonsoft.Json;
 
 namespace elsaRa.Mobile.AppBusinessServices.ContractFilters

@@ -1,6 +1,6 @@
 using System;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.CommonData.Enums.StockItemEnums;
+using static elsaRa.Mobile.CommonData.Enums.StockItemEnums;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.CheckStock;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using JsonConvert = Newtonsoft.Json.JsonConvert;

@@ -1,6 +1,6 @@
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Extensions;
+using static elsaRa.Mobile.CommonData.Extensions;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;

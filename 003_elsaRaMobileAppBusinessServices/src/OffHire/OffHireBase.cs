@@ -1,4 +1,3 @@
-using elsaRa.Mobile.AppBusinessServices.Containers;
 using elsaRa.Mobile.AppBusinessServices.Enums;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
@@ -6,9 +5,7 @@ using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.Common;
-using elsaRa.Mobile.Common.ExtensionMethods;
 using NLog;
-using OffHireHelper = elsaRa.Mobile.AppBusinessServices.Helpers.OffHireHelper;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire
 {

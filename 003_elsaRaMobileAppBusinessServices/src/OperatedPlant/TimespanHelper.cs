@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;

@@ -1,6 +1,6 @@
 namespace elsaRa.Mobile.AppBusinessServices.ProofOfDelivery
 {
-    using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+    using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
     using elsaRa.Mobile.CommonData.Models;
     using SQLite;
 

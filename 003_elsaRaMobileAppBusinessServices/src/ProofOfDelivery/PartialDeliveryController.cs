@@ -7,8 +7,8 @@ namespace elsaRa.Mobile.AppBusinessServices.ProofOfDelivery
     using elsaRa.Mobile.AppBusinessServices.Interfaces;
     using elsaRa.Mobile.AppBusinessServices.Models;
     using elsaRa.Mobile.CommonData.Enums;
-    using elsaRa.Mobile.CommonData.Enums.MobileOptions;
-    using elsaRa.Mobile.CommonData.Enums.StockItemEnums;
+    using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
+    using static elsaRa.Mobile.CommonData.Enums.StockItemEnums;
     using elsaRa.Mobile.CommonData.Models;
     using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using System;
-using elsaRa.Mobile.AppBusinessServices.Enums.OnHire;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire;

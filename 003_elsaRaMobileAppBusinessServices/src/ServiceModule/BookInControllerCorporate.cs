@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.AppBusinessServices.EventArgClasses.BookIn;
 using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.StockItemEnums;
-using elsaRa.Mobile.CommonData.Interfaces.ModuleFunctions;
-using elsaRa.Mobile.CommonData.Interfaces.SettingsCheckerModuleFunctions;
+using static elsaRa.Mobile.CommonData.Enums.StockItemEnums;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Models.Corporate;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs;
 using elsaRa.Mobile.CommonData.Utilities;

@@ -4,7 +4,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
     using System.Collections.Generic;
     using System.Linq;
     using elsaRa.Mobile.AppBusinessServices.Helpers;
-    using elsaRa.Mobile.AppBusinessServices.Helpers.SignatureActionHelper;
+    using static elsaRa.Mobile.AppBusinessServices.Helpers.SignatureActionHelper;
     using elsaRa.Mobile.AppBusinessServices.Interfaces;
     using elsaRa.Mobile.AppBusinessServices.Models;
     using elsaRa.Mobile.CommonData.Enums;

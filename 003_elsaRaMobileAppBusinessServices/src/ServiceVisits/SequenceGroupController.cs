@@ -5,7 +5,7 @@ using elsaRa.Mobile.AppBusinessServices.ErrorManagement;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.PhotoCapture;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models.RouteModels;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;

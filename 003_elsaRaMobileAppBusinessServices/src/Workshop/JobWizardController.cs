@@ -6,7 +6,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
     using elsaRa.Mobile.AppBusinessServices.Models;
     using elsaRa.Mobile.Common.Resources;
     using elsaRa.Mobile.CommonData.Enums;
-    using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+    using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
     using elsaRa.Mobile.CommonData.Models;
     using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
     using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;

@@ -5,7 +5,6 @@ using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
-using elsaRa.Mobile.CommonData.Models.Allocation;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 
 namespace elsaRa.Mobile.Core.Allocation.EventArgClasses

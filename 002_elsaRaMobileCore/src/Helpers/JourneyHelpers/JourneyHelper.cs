@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.AppBusinessServices.Models.Closeables;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Core.Helpers;

@@ -1,7 +1,6 @@
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
-using elsaRa.Mobile.Core.AppBusinessLogic;
 using elsaRa.Mobile.Core.Interfaces;
 using System;
 using System.Collections.Generic;

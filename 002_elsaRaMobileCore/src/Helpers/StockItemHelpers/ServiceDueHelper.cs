@@ -1,7 +1,6 @@
 using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces.HelperInterfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.Common.Constants;
-using elsaRa.Mobile.Common.Exceptions.AppExceptions;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.CommonData.Enums.TransactionEnums;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 

@@ -1,22 +1,18 @@
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.AppBusinessServices.Models.Hire;
 using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Models.Allocations;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
-using elsaRa.Mobile.Core.AppBusinessLogic;
-using elsaRa.Mobile.Core.Helpers.HireHelpers;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
 using elsaRa.Mobile.Core.Models;
 using Newtonsoft.Json;
 using System;
-using elsaRa.Mobile.CommonData.Enums.StockItemEnums;
+using static elsaRa.Mobile.CommonData.Enums.StockItemEnums;
 
 namespace elsaRa.Mobile.Core.Helpers.StockItemHelpers
     {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch.HelperInterfaces;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using elsaRa.Mobile.AppBusinessServices.Managers;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch.HelperInterfaces;
 using elsaRa.Mobile.AppBusinessServices.Search.Workshop;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Common.Extensions;
 using elsaRa.Mobile.Core.Models;
-using elsaRa.Mobile.Core.Constants;
 using SQLite;
 
 namespace elsaRa.Mobile.Core.Stock.MeterReading

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Exceptions;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Interfaces;
 using elsaRa.Mobile.CommonData.Utilities;

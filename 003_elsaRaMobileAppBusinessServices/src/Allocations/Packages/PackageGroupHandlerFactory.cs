@@ -1,7 +1,6 @@
 using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Interfaces;
-using elsaRa.Mobile.CommonHelpers;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
 {

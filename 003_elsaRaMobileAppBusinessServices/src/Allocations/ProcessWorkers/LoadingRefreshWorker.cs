@@ -6,7 +6,7 @@ using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Utilities;
-using elsaRa.Mobile.CommonData.Enums.ContItemEnums;
+using static elsaRa.Mobile.CommonData.Enums.ContItemEnums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities;
 using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;

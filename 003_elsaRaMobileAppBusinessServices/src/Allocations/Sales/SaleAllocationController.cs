@@ -15,7 +15,7 @@ using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
 using elsaRa.Mobile.AppBusinessServices.Search.SearchEventArgs;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;

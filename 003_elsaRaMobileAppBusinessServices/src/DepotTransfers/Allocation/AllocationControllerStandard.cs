@@ -1,7 +1,5 @@
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces.HelperInterfaces;
-using elsaRa.Mobile.AppBusinessServices.Classes;
-using elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation.Search;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;

@@ -1,5 +1,4 @@
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.CommonData.Annotations;
 using elsaRa.Mobile.CommonData.Models;
 using SQLite;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
-using elsaRa.Mobile.AppBusinessServices.Helpers.SignatureActionHelper;
+using static elsaRa.Mobile.AppBusinessServices.Helpers.SignatureActionHelper;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;

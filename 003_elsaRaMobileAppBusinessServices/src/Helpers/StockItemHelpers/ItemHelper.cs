@@ -1,6 +1,6 @@
 using System;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
@@ -8,7 +8,6 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using Newtonsoft.Json;
 using System.Linq.Expressions;
 using System.Collections.Generic;
-using elsaRa.Mobile.AppBusinessServices.Helpers.MobileOptions;
 using elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition;
 
 namespace elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers

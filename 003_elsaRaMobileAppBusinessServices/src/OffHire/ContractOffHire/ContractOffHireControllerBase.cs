@@ -9,7 +9,7 @@ using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.AppBusinessServices.OffHire.ContractSearching;
 using elsaRa.Mobile.AppBusinessServices.OffHire.GroupedNonUnique;
 using elsaRa.Mobile.AppBusinessServices.OffHire.Helpers;
@@ -25,7 +25,7 @@ using elsaRa.Mobile.CommonData.Utilities;
 using OffHireEnums = elsaRa.Mobile.CommonData.Enums.OffHireEnums;
 using ContractSearchResult = elsaRa.Mobile.AppBusinessServices.OffHire.ContractSearching.ContractSearchResultEnum.ContractSearchResult;
 using elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using elsaRa.Mobile.AppBusinessServices.EventArgClasses.OffHire;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.Utilities;
@@ -13,7 +12,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
     using elsaRa.Mobile.AppBusinessServices.OffHire.GroupedNonUnique;
     using elsaRa.Mobile.AppBusinessServices.OffHire.Helpers;
     using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
-    using elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
+    using static elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
     using elsaRa.Mobile.CommonData.Models;
     using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
     using elsaRa.Mobile.CommonData.Utilities;

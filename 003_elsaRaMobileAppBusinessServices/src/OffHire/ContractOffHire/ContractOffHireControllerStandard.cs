@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.AppBusinessServices.Helpers.ExtendedHireHelpers;
 using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;

@@ -1,4 +1,3 @@
-using elsaRa.Mobile.AppBusinessServices.Extensions;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire;
 using elsaRa.Mobile.CommonData.Enums;

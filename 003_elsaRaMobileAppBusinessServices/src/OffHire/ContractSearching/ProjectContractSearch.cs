@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using static elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire.ContractOffHireState;
 
-using elsaRa.Mobile.AppBusinessServices.Extensions;
 using elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OffHire.TextManagers;
-using elsaRa.Mobile.AppBusinessServices.Stock.Modules;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using Newtonsoft.Json;

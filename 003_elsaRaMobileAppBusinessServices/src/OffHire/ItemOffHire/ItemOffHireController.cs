@@ -12,25 +12,15 @@ using elsaRa.Mobile.AppBusinessServices.OffHire.PackageGroups;
 using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
 using elsaRa.Mobile.AppBusinessServices.Utilities;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.Corporate;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Models.Corporate;
-using elsaRa.Mobile.CommonData.Models.Corporate.OffHireDTOs;
 using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall.SupplierRecallDTO;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs.Parameters;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.GetSnoozeStatus.Parameters;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.GetSnoozeStatus.Response;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.GetSupplierRecalls.Parameters;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.GetSupplierRecalls.Results;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.ItemSearch;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.ItemSearch.Result;
-using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.NotificationSnooze.Parameters;
+using static elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs.CreateWorkshopJobParameters;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
@@ -39,7 +29,6 @@ using Environment = System.Environment;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
 {
-    using elsaRa.Mobile.CommonData.Models.Corporate.ContractDTO;
     using static elsaRa.Mobile.CommonData.Models.Corporate.OffHireDTOs.OffHireItemHierarchyDTO;
 
     public class ItemOffHireController : OffHireControllerBase

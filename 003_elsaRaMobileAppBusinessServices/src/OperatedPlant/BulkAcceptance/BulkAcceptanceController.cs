@@ -8,7 +8,6 @@ using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using System.Collections.ObjectModel;
 using elsaRa.Mobile.AppBusinessServices.Enums;
-using elsaRa.Mobile.CommonData.Helpers.ExtensionMethods;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using Newtonsoft.Json;
 

@@ -3,7 +3,7 @@ using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OperatedPlant.TimeActivityControllers;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
+using static elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.CommonData.Utilities.Helpers;
 using Newtonsoft.Json;

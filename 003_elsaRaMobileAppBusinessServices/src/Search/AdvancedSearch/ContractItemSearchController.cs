@@ -4,7 +4,6 @@ using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch.TextManagers;
 using elsaRa.Mobile.CommonData;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.DatabaseWorkers;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities.Helpers;
 

@@ -3,9 +3,8 @@ using System.Linq;
 using System;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
-using elsaRa.Mobile.CommonData.DatabaseWorkers;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch.HelperInterfaces;
 

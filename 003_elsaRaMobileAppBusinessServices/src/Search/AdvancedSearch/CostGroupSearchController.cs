@@ -4,7 +4,6 @@ using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
-using elsaRa.Mobile.CommonData.DatabaseWorkers;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch.HelperInterfaces;
 

@@ -7,7 +7,6 @@ using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Interfaces;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonHelpers;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
 {

@@ -4,7 +4,7 @@ using elsaRa.Mobile.AppBusinessServices.Allocations.AddItem;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces.HelperInterfaces;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
-using elsaRa.Mobile.AppBusinessServices.Helpers.AllocationStockChecker;
+using static elsaRa.Mobile.AppBusinessServices.Helpers.AllocationStockChecker;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Interfaces;

@@ -4,7 +4,7 @@ using elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Searcher;
 using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
-using elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
+using static elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities;
 using System.Collections.Generic;

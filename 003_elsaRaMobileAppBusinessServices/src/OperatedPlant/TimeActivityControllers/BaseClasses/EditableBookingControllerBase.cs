@@ -3,7 +3,7 @@ using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
+using static elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using Newtonsoft.Json;

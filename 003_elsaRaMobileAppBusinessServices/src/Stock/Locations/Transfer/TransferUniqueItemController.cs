@@ -1,5 +1,5 @@
 using System;
-using elsaRa.Mobile.AppBusinessServices.Enums.Locations;
+using static elsaRa.Mobile.AppBusinessServices.Enums.Locations;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;

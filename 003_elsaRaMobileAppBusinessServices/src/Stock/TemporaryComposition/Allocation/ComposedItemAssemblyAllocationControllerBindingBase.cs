@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using elsaRa.Mobile.AppBusinessServices.Classes;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData;
 using Newtonsoft.Json;

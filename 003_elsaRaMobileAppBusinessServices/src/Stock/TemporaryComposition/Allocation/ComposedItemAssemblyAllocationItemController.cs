@@ -1,4 +1,3 @@
-using elsaRa.Mobile.AppBusinessServices.Classes;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;
 
 namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocation

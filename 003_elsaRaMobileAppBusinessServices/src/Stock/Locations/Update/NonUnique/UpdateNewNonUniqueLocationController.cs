@@ -1,4 +1,4 @@
-using elsaRa.Mobile.AppBusinessServices.Enums.Locations;
+using static elsaRa.Mobile.AppBusinessServices.Enums.Locations;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;

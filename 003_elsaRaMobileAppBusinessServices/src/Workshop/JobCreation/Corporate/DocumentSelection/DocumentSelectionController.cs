@@ -5,8 +5,8 @@ using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities;
-using elsaRa.Mobile.CommonData.Enums.AttachedDocumentEnums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.AttachedDocumentEnums;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.DocumentSelection
 {   

@@ -9,17 +9,15 @@ using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobItem;
-using elsaRa.Mobile.CommonData.Corporate.StockItem;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Models.WorksOrderItem_Namespace;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs;
+using static elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs.CreateWorkshopJobParameters;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities;
-using elsaRa.Mobile.Common.Logging;
 
 using Newtonsoft.Json;
 

@@ -3,7 +3,7 @@ using System;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Utilities;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.CustomerStockCreation

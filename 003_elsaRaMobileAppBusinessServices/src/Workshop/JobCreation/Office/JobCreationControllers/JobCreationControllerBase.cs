@@ -5,7 +5,6 @@ using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.JobCreationControllers;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Transaction;
 using elsaRa.Mobile.CommonData.TransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;
@@ -13,14 +12,13 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.CommonData.Utilities.Helpers;
-using elsaRa.Mobile.CommonData.Utilities.Notifications;
 using Newtonsoft.Json;
 using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.JobCreationControllers.CreatedJobWizardController;
-using static elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.JobCreationControllers.ContractSelectionController;
+using static elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.CreatedJobWizardController;
+using static elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.ContractSelectionController;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.JobCreationControllers
 {

@@ -1,5 +1,5 @@
 using System;
-using elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
+using static elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
 using elsaRa.Mobile.Common.Resources;
 
 namespace elsaRa.Mobile.AppBusinessServices.Stock.Locations.Update.NonUnique.NonUniqueSubMenu

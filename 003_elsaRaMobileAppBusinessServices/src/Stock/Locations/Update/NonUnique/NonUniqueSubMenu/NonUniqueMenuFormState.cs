@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
+using static elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
 
 namespace elsaRa.Mobile.AppBusinessServices.Stock.Locations.Update.NonUnique.NonUniqueSubMenu
 {

@@ -1,0 +1,81 @@
+// Stand-in for Android.Content.PM (Mono.Android): the package manager (the app's own package,
+// read from its manifest) and the manifest enums the attributes use.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Android.Content.PM
+{
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2,
+        SingleInstance = 3,
+    }
+
+    public enum ScreenOrientation
+    {
+        Unspecified = -1,
+        Landscape = 0,
+        Portrait = 1,
+        User = 2,
+        Behind = 3,
+        Sensor = 4,
+        Nosensor = 5,
+        Locked = 14,
+    }
+
+    public enum Permission
+    {
+        Denied = -1,
+        Granted = 0,
+    }
+
+    [System.Flags]
+    public enum PackageInfoFlags
+    {
+        Activities = 1,
+        MatchDefaultOnly = 65536,
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public string VersionName { get; set; }
+        public int VersionCode { get; set; }
+        public long LongVersionCode => VersionCode;
+    }
+
+    public class ResolveInfo : Java.Lang.Object
+    {
+    }
+
+    public class NameNotFoundException : Java.Lang.Exception
+    {
+        public NameNotFoundException(string name) : base(name)
+        {
+        }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        public const string FeatureCamera = "android.hardware.camera";
+
+        /// <summary>Only the app's own package is installed; its version comes from its manifest.</summary>
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            var resources = DeviceShell.Device.Resources;
+            if (packageName != resources.PackageName)
+                throw new NameNotFoundException(packageName);
+            return new PackageInfo { PackageName = packageName, VersionName = resources.VersionName, VersionCode = resources.VersionCode };
+        }
+
+        public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
+
+        /// <summary>This desktop device has no camera.</summary>
+        public bool HasSystemFeature(string name) => false;
+
+        /// <summary>Activities of other apps that would handle the intent: there are none on this device.</summary>
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+    }
+}

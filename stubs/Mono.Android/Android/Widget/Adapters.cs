@@ -1,0 +1,509 @@
+// Stand-in for the Android.Widget adapters and adapter views (Mono.Android): BaseAdapter,
+// ArrayAdapter, AdapterView, ListView, Spinner, GridView. An adapter view holds one row view per
+// adapter item (rebuilt when the data set changes) and raises its item events.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Database;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public interface IAdapter : Runtime.IJavaObject
+    {
+        int Count { get; }
+        Java.Lang.Object GetItem(int position);
+        long GetItemId(int position);
+        View GetView(int position, View convertView, ViewGroup parent);
+        void RegisterDataSetObserver(DataSetObserver observer);
+        void UnregisterDataSetObserver(DataSetObserver observer);
+    }
+
+    public interface IListAdapter : IAdapter
+    {
+    }
+
+    public interface ISpinnerAdapter : IAdapter
+    {
+        View GetDropDownView(int position, View convertView, ViewGroup parent);
+    }
+
+    public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
+    {
+        private readonly List<DataSetObserver> observers = new List<DataSetObserver>();
+
+        protected BaseAdapter()
+        {
+        }
+
+        public abstract int Count { get; }
+
+        public abstract Java.Lang.Object GetItem(int position);
+
+        public abstract long GetItemId(int position);
+
+        public abstract View GetView(int position, View convertView, ViewGroup parent);
+
+        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
+
+        public virtual bool HasStableIds => false;
+
+        public virtual bool IsEmpty => Count == 0;
+
+        public virtual bool IsEnabled(int position) => true;
+
+        public void RegisterDataSetObserver(DataSetObserver observer) => observers.Add(observer);
+
+        public void UnregisterDataSetObserver(DataSetObserver observer) => observers.Remove(observer);
+
+        public virtual void NotifyDataSetChanged()
+        {
+            foreach (var observer in observers.ToList())
+                observer.OnChanged();
+        }
+
+        public virtual void NotifyDataSetInvalidated() => NotifyDataSetChanged();
+    }
+
+    public abstract class BaseAdapter<T> : BaseAdapter
+    {
+        public abstract T this[int position] { get; }
+
+        public override Java.Lang.Object GetItem(int position) => Wrap(this[position]);
+
+        internal static Java.Lang.Object Wrap(object value) => value as Java.Lang.Object ?? (value == null ? null : new Java.Lang.Boxed(value));
+    }
+
+    public class ArrayAdapter : BaseAdapter
+    {
+        internal readonly List<object> Items = new List<object>();
+        private readonly Context context;
+        private readonly int resource;
+        private readonly int textViewResourceId;
+        private int dropDownResource;
+
+        public ArrayAdapter(Context context, int resource) : this(context, resource, 0, null)
+        {
+        }
+
+        protected ArrayAdapter(Context context, int resource, int textViewResourceId, System.Collections.IEnumerable items)
+        {
+            this.context = context;
+            this.resource = resource;
+            this.textViewResourceId = textViewResourceId;
+            dropDownResource = resource;
+            if (items != null)
+                Items.AddRange(items.Cast<object>());
+        }
+
+        public Context Context => context;
+
+        public override int Count => Items.Count;
+
+        public override Java.Lang.Object GetItem(int position) => BaseAdapter<object>.Wrap(Items[position]);
+
+        public override long GetItemId(int position) => position;
+
+        public void SetDropDownViewResource(int resource) => dropDownResource = resource;
+
+        public override View GetView(int position, View convertView, ViewGroup parent) => Bind(position, convertView, parent, resource);
+
+        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Bind(position, convertView, parent, dropDownResource);
+
+        private View Bind(int position, View convertView, ViewGroup parent, int layout)
+        {
+            var view = convertView ?? LayoutInflater.From(context).Inflate(layout, parent, false);
+            var text = textViewResourceId == 0 ? view as TextView : view.FindViewById<TextView>(textViewResourceId);
+            if (text == null)
+                throw new InvalidOperationException("ArrayAdapter requires the resource ID to be a TextView");
+            text.Text = Items[position]?.ToString();
+            return view;
+        }
+
+        public void Clear()
+        {
+            Items.Clear();
+            NotifyDataSetChanged();
+        }
+    }
+
+    public class ArrayAdapter<T> : ArrayAdapter
+    {
+        public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId, 0, null)
+        {
+        }
+
+        public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, 0, objects)
+        {
+        }
+
+        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, 0, objects)
+        {
+        }
+
+        public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, textViewResourceId, objects)
+        {
+        }
+
+        public new T GetItem(int position) => (T)Items[position];
+
+        public void Add(T item)
+        {
+            Items.Add(item);
+            NotifyDataSetChanged();
+        }
+
+        public void AddAll(ICollection<T> collection)
+        {
+            Items.AddRange(collection.Cast<object>());
+            NotifyDataSetChanged();
+        }
+
+        public void Insert(T item, int index)
+        {
+            Items.Insert(index, item);
+            NotifyDataSetChanged();
+        }
+
+        public void Remove(T item)
+        {
+            Items.Remove(item);
+            NotifyDataSetChanged();
+        }
+
+        public int GetPosition(T item) => Items.IndexOf(item);
+    }
+
+    public abstract class AdapterView : ViewGroup
+    {
+        public const int InvalidPosition = -1;
+
+        protected AdapterView(Context context) : base(context)
+        {
+        }
+
+        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public event EventHandler<ItemClickEventArgs> ItemClick;
+        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
+        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
+
+        internal abstract IAdapter RawAdapter { get; }
+
+        public int Count => RawAdapter?.Count ?? 0;
+
+        public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
+
+        public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 && SelectedItemPosition < Count ? RawAdapter.GetItem(SelectedItemPosition) : null;
+
+        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
+
+        public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? InvalidPosition;
+
+        public virtual void SetSelection(int position) => SelectedItemPosition = position;
+
+        /// <summary>The row views, one per adapter item, for the shell to show and act on.</summary>
+        public virtual IList<View> Rows
+        {
+            get
+            {
+                var rows = new List<View>();
+                for (var i = 0; i < ChildCount; i++)
+                    rows.Add(GetChildAt(i));
+                return rows;
+            }
+        }
+
+        public bool PerformItemClick(View view, int position, long id)
+        {
+            if (ItemClick == null)
+                return false;
+            ItemClick(this, new ItemClickEventArgs(this, view, position, id));
+            return true;
+        }
+
+        public bool PerformItemLongClick(View view, int position, long id)
+        {
+            if (ItemLongClick != null)
+            {
+                var args = new ItemLongClickEventArgs(true, this, view, position, id);
+                ItemLongClick(this, args);
+                if (args.Handled)
+                    return true;
+            }
+
+            if (ContextMenuActivity != null)
+            {
+                DeviceShell.Device.OpenContextMenu(ContextMenuActivity, this, new AdapterContextMenuInfo(view, position, id));
+                return true;
+            }
+
+            return false;
+        }
+
+        internal void RaiseItemSelected(int position)
+        {
+            if (position >= 0 && position < Count)
+                ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, GetItemIdAtPosition(position)));
+            else
+                NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
+        }
+
+        /// <summary>Rebuilds the row views from the adapter, handing back the old row at each position for reuse.</summary>
+        internal void RebuildRows()
+        {
+            var adapter = RawAdapter;
+            var old = Enumerable.Range(0, ChildCount).Select(GetChildAt).ToList();
+            RemoveAllViews();
+            if (adapter == null)
+                return;
+            for (var i = 0; i < adapter.Count; i++)
+                AddView(GetRowView(adapter, i, i < old.Count ? old[i] : null));
+        }
+
+        internal virtual View GetRowView(IAdapter adapter, int position, View convertView) => adapter.GetView(position, convertView, this);
+
+        public class ItemClickEventArgs : EventArgs
+        {
+            public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+            {
+                Parent = parent;
+                View = view;
+                Position = position;
+                Id = id;
+            }
+
+            public AdapterView Parent { get; }
+
+            public View View { get; }
+
+            public int Position { get; }
+
+            public long Id { get; }
+        }
+
+        public class ItemLongClickEventArgs : ItemClickEventArgs
+        {
+            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            {
+                Handled = handled;
+            }
+
+            public bool Handled { get; set; }
+        }
+
+        public class ItemSelectedEventArgs : ItemClickEventArgs
+        {
+            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            {
+            }
+        }
+
+        public class NothingSelectedEventArgs : EventArgs
+        {
+            public NothingSelectedEventArgs(AdapterView parent)
+            {
+                Parent = parent;
+            }
+
+            public AdapterView Parent { get; }
+        }
+
+        public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
+        {
+            public AdapterContextMenuInfo(View targetView, int position, long id)
+            {
+                TargetView = targetView;
+                Position = position;
+                Id = id;
+            }
+
+            public View TargetView { get; }
+
+            public int Position { get; }
+
+            public long Id { get; }
+        }
+    }
+
+    public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
+    {
+        private T adapter;
+        private readonly Observer observer;
+
+        protected AdapterView(Context context) : base(context)
+        {
+            observer = new Observer(this);
+        }
+
+        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            observer = new Observer(this);
+        }
+
+        public virtual T Adapter
+        {
+            get => adapter;
+            set
+            {
+                adapter?.UnregisterDataSetObserver(observer);
+                adapter = value;
+                adapter?.RegisterDataSetObserver(observer);
+                OnAdapterChanged();
+            }
+        }
+
+        internal override IAdapter RawAdapter => adapter;
+
+        internal virtual void OnAdapterChanged() => RebuildRows();
+
+        internal virtual void OnDataSetChanged() => RebuildRows();
+
+        private class Observer : DataSetObserver
+        {
+            private readonly AdapterView<T> view;
+
+            public Observer(AdapterView<T> view)
+            {
+                this.view = view;
+            }
+
+            public override void OnChanged() => view.OnDataSetChanged();
+        }
+    }
+
+    public abstract class AbsListView : AdapterView<IListAdapter>
+    {
+        protected AbsListView(Context context) : base(context)
+        {
+        }
+
+        protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public ChoiceMode ChoiceMode { get; set; }
+
+        public int CheckedItemPosition { get; private set; } = InvalidPosition;
+
+        public void SetItemChecked(int position, bool value) => CheckedItemPosition = value ? position : (CheckedItemPosition == position ? InvalidPosition : CheckedItemPosition);
+
+        public void SmoothScrollToPosition(int position)
+        {
+        }
+    }
+
+    public enum ChoiceMode
+    {
+        None = 0,
+        Single = 1,
+        Multiple = 2,
+    }
+
+    public class ListView : AbsListView
+    {
+        public ListView(Context context) : base(context)
+        {
+        }
+
+        public ListView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs)
+        {
+        }
+
+        public Graphics.Drawables.Drawable Divider { get; set; }
+
+        public int DividerHeight { get; set; }
+
+        public void AddHeaderView(View view)
+        {
+        }
+    }
+
+    public class GridView : AbsListView
+    {
+        public GridView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public int NumColumns { get; set; }
+    }
+
+    public class ExpandableListView : ListView
+    {
+        public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
+    {
+        protected AbsSpinner(Context context) : base(context)
+        {
+        }
+
+        protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    /// <summary>Shows its selected item; choosing another (SetSelection or the shell's select) raises ItemSelected on the UI loop.</summary>
+    public class Spinner : AbsSpinner
+    {
+        public Spinner(Context context) : base(context)
+        {
+        }
+
+        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public string Prompt { get; set; }
+
+        public override void SetSelection(int position)
+        {
+            if (position == SelectedItemPosition)
+                return;
+            SelectedItemPosition = position;
+            DeviceShell.Device.Post(() => RaiseItemSelected(SelectedItemPosition));
+        }
+
+        public void SetSelection(int position, bool animate) => SetSelection(position);
+
+        internal override View GetRowView(IAdapter adapter, int position, View convertView) => ((ISpinnerAdapter)adapter).GetDropDownView(position, convertView, this);
+
+        internal override void OnAdapterChanged()
+        {
+            base.OnAdapterChanged();
+            SelectedItemPosition = InvalidPosition;
+            SetSelection(Count > 0 ? 0 : InvalidPosition);
+        }
+
+        internal override void OnDataSetChanged()
+        {
+            base.OnDataSetChanged();
+            if (SelectedItemPosition >= Count)
+                SetSelection(Count > 0 ? 0 : InvalidPosition);
+            else if (SelectedItemPosition == InvalidPosition && Count > 0)
+                SetSelection(0);
+        }
+    }
+}
+
+namespace Android.Database
+{
+    public abstract class DataSetObserver : Java.Lang.Object
+    {
+        public virtual void OnChanged()
+        {
+        }
+    }
+}
