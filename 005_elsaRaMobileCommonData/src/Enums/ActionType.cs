@@ -30,6 +30,9 @@ namespace elsaRa.Mobile.CommonData.Enums
         DeliveryDefectSignature = 22,
         SiteVisit = 23,
         DepotTransfer = 24,
-        CollectCrossHire = 25
+        CollectCrossHire = 25,
+        SequenceGroupCollectDelivery,
+        Note,
+        Status
     }
 }

@@ -34,7 +34,16 @@ namespace elsaRa.Mobile.CommonData.Enums
             /// </summary>
             UnknownResult = 20,
             NonUniqueAndQtyIsZero = 21,
-            InsufficientStock = 22
+            InsufficientStock = 22,
+            InsufficientStockNoSubstituteItemsAvailable,
+            InsufficientStockQtyAvailableAndQtyNeeded,
+            ItemNotFoundInCorrectLocation,
+            ItemNotFound,
+            OKWithMessageUniqueItemMustBeInUsersDepot,
+            ItemAlreadyInServiceOrRepair,
+            OKWithMessageQuantityLessThanMinQty,
+            OKWithMessageQuantityNotAvailable,
+            OKWithMessageQuantityNotAvailableButCanOrder
         }
     }
 }

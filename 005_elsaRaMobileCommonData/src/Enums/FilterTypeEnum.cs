@@ -9,7 +9,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         {
             AnalysisGroup,
             ItemGroup,
-            ItemGroupName
+            ItemGroupName,
+            Groups
         }
     }
 }

@@ -8,7 +8,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         public enum ScreenFuelFrom
         {
             OffHireScreens,
-            StockFuelScreen
+            StockFuelScreen,
+            AddFuelCharge
         }
     }
 }

@@ -5,7 +5,9 @@ namespace elsaRa.Mobile.CommonData.Enums {
         /// </summary>
         public enum Type {
             Unavailable = 0,
-            OperatedPlantJob = 1
+            OperatedPlantJob = 1,
+            Absence,
+            IndividualPlant
         }
     }
 }

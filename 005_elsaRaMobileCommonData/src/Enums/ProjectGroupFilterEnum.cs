@@ -10,6 +10,7 @@ namespace elsaRa.Mobile.CommonData.Enums
 
         Contracts,
 
-        Orders
+        Orders,
+        PickupForShelfA
     }
 }

@@ -9,6 +9,14 @@ namespace elsaRa.Mobile.CommonData.Enums
         PassGreen,
         FailRed,
         SkipAmber,
-        PassWithAdvisory
+        PassWithAdvisory,
+        NoValue,
+        NA,
+        Pass,
+        AttentionRequired,
+        Fail,
+        Repaired,
+        NotTested,
+        Defect
     }
 }

@@ -1,6 +1,6 @@
 namespace elsaRa.Mobile.CommonData.Enums
 {
-    public class RouteHeaderEnums
+    public partial class RouteHeaderEnums
     {
         /// <summary>
         /// Only 0 and 40 are defined; other numbers may still be present in stored data.

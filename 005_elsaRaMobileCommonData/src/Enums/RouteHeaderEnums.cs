@@ -1,15 +1,11 @@
 namespace elsaRa.Mobile.CommonData.Enums
 {
-    public class RouteHeaderEnums
+    /// <summary>
+    /// RouteHeaderStatus is declared in RouteHeaderEnums.2.cs (Pending 0, Complete 40), the values
+    /// the code reads.
+    /// </summary>
+    public partial class RouteHeaderEnums
     {
-        /// <summary>
-        /// Values are stored explicitly as 0 and 1.
-        /// </summary>
-        public enum RouteHeaderStatus
-        {
-            Saved = 0,
-            Despatched = 1
-        }
 
     }
 

@@ -8,6 +8,9 @@ namespace elsaRa.Mobile.CommonData.Enums
         NoFilter = 0,
         ActiveFilter = 1,
         GroupFilter = 2,
-        PackingFilter = 4
+        PackingFilter = 4,
+        ExcludeCompletedOrders,
+        ManagedOnly,
+        NonFullyPackedOnly
     }
 }

@@ -7,6 +7,8 @@ namespace elsaRa.Mobile.CommonData.Enums
     {
         None = 0,
         ItemNo = 1,
-        Barcode = 2
+        Barcode = 2,
+        StockNo,
+        ContractNumber
     }
 }

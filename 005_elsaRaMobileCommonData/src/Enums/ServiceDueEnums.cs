@@ -10,7 +10,14 @@ namespace elsaRa.Mobile.CommonData.Enums
             Contract,
             SalesOrder,
             DepotTransfer,
-            DepotTransferItemList
+            DepotTransferItemList,
+            AllocateItemToGroup,
+            SALEALLOCATION,
+            HIREALLOCATION,
+            Allocations,
+            SalesAllocation,
+            RentedHereAddedByBarcode,
+            BookOut
         }
 
         /// <summary>
@@ -20,7 +27,9 @@ namespace elsaRa.Mobile.CommonData.Enums
         {
             Nothing,
             Outbound,
-            Inbound
+            Inbound,
+            ToDepot,
+            NONE
         }
 
         /// <summary>
@@ -30,7 +39,17 @@ namespace elsaRa.Mobile.CommonData.Enums
         {
             CancelAllocation,
             OKAllocation,
-            TakeIntoService
+            TakeIntoService,
+            CheckedOutWithWarehouse,
+            CancelCheckout,
+            SERVICENEEDED,
+            OVERRIDDENANYWAY,
+            CreateWsJob,
+            OverrideRequired,
+            ContinueBookInService,
+            ContinueAllocate,
+            Cancel,
+            Ok
         }
     }
 }

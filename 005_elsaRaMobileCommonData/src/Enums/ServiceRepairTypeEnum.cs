@@ -9,6 +9,9 @@ namespace elsaRa.Mobile.CommonData.Enums
         Service = 3,
         SupplierRecall = 8,
         OnSiteRepair = 12,
-        OnSiteService = 13
+        OnSiteService = 13,
+        InHouseService,
+        InHouseRepair,
+        WarrantyReturn
     }
 }

@@ -30,7 +30,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         InRepair,
         InService,
         InTransfer,
-        InQuarantine
+        InQuarantine,
+        SwapTo
     }
 
     /// <summary>
@@ -57,7 +58,39 @@ namespace elsaRa.Mobile.CommonData.Enums
         Available = 1,
         NotAvailableCanOverride = 2,
         AlreadyOnContract = 3,
-        AllocatedUniqueItem = 4
+        AllocatedUniqueItem = 4,
+        NonStockNotInRange,
+        DuplicateUnique,
+        Unknown,
+        DoOverBooked,
+        OKToOverride,
+        Nothing,
+        LinkedItem,
+        WithinLimit,
+        NoStock,
+        ShortageOverridable,
+        AlreadyUsed,
+        AvailabilityCheckNotCompleted,
+        None,
+        AdHocShortage,
+        AlreadyAdded,
+        Shortage,
+        Reserved,
+        OverBookedWithinPeriod,
+        NotEnoughItem,
+        AlreadyThere,
+        ContextDependent,
+        StockUnavailable,
+        ItemAlreadyOnContract,
+        ServiceMessageApplies,
+        UNAVAILABLEQTY,
+        ALREADYADDED,
+        UNAVAILABLE,
+        NotLinked,
+        Insufficient,
+        NoneAvailable,
+        Unavailable,
+        OverrideRequired
     }
 
     /// <summary>
@@ -104,7 +137,23 @@ namespace elsaRa.Mobile.CommonData.Enums
         Returned = 8,
         CustomerOwned = 9,
         Consumable = 10,
-        Parts = 11
+        Parts = 11,
+        Asset,
+        NewOfficeStock,
+        Vehicle,
+        Restricted3,
+        Restricted5,
+        Restricted2,
+        Composed,
+        Restricted7,
+        NonUnique,
+        Unique,
+        LowCostUnique,
+        Composite,
+        Accessory,
+        CU,
+        Combination,
+        Goods
     }
 
     public enum ItemTypeOffice
@@ -138,7 +187,19 @@ namespace elsaRa.Mobile.CommonData.Enums
         Resource = 9,
         CustomerOwned = 10,
         Consumable = 11,
-        Parts = 12
+        Parts = 12,
+        HireStockItem,
+        SaleStockItem
+    }
+
+    /// <summary>
+    /// Type of an office contract item, as Support.ConvertOfficeContItemTypeToStockType reads it.
+    /// </summary>
+    public enum OfficeItemTypestatus
+    {
+        Unknown = 0,
+        Known = 1,
+        TestEquip = 2
     }
 
     public enum OfficeOHStatus
@@ -156,7 +217,19 @@ namespace elsaRa.Mobile.CommonData.Enums
     {
         InActive = 0,
         Active = 1,
-        Both = 2
+        Both = 2,
+        DontMind,
+        ActiveExactOnly,
+        Ignore,
+        OnlyActive,
+        ActiveOnly,
+        Yes,
+        No,
+        NoSearch,
+        AllItems,
+        UseConfigurationSetting,
+        ACTIVE,
+        DateAndStatusActive
     }
 
     /// <summary>
@@ -176,14 +249,63 @@ namespace elsaRa.Mobile.CommonData.Enums
         Lost = 4,
         SaleItems = 1,
         SaleItemsAndParts = 11,
-        Template = 6
+        Template = 6,
+        DontMind = 100,
+        SalesAllocation,
+        RentalAllocation,
+        CollectionAllocation,
+        RouteRentalAllocation,
+        RouteSalesAllocation,
+        RouteCollectionAllocation,
+        Basic,
+        POD,
+        AnyIncludingHire,
+        HireSaleDamageSalesCharges,
+        Purchase,
+        Spares,
+        Sale,
+        CategoryUoM,
+        ActiveFit,
+        Gprs,
+        Vehicle,
+        NotValidated,
+        NotOnHire,
+        None,
+        NotServiceOrRepair,
+        AdditionalChargesControllerRequest,
+        DependOnMainSearchType,
+        AdditionalCharges,
+        Container,
+        TransferOut,
+        COLLECTED,
+        IDNETIFIERONLY,
+        ACCESSORY,
+        StockCollected,
+        ParentItem,
+        All,
+        X,
+        AvailableToHire
     }
 
     public enum SearchUnique
     {
         NonUnique = 0,
         Unique = 1,
-        Both = 2
+        Both = 2,
+        DontMind,
+        UniqueOnly,
+        Ignore,
+        IncludeRecurring,
+        ItemUnique,
+        Yes,
+        No,
+        NotValidated,
+        NoSearch,
+        Any,
+        AllItems,
+        UseConfigurationSetting,
+        UNIQUE,
+        UniqueFirst
     }
 
     public enum Unique

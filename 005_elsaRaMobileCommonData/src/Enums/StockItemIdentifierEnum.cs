@@ -7,6 +7,18 @@ namespace elsaRa.Mobile.CommonData.Enums
     {
         UseItemNumber = 0,
         UseBarcode = 1,
-        UseBoth = 2
+        UseBoth = 2,
+        DontMind,
+        ItemNo,
+        Barcode,
+        SerialNo,
+        ItemNoAndSerial,
+        ItemNumber,
+        None,
+        ItemNoWithAlias,
+        InspectionBarcode,
+        ItemNoOrIdentifier,
+        Both,
+        itemnumber
     }
 }

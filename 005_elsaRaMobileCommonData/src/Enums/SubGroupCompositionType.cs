@@ -6,6 +6,7 @@ namespace elsaRa.Mobile.CommonData.Enums
     public enum SubGroupCompositionType
     {
         Item = 0,
-        Group = 1
+        Group = 1,
+        SubGroup
     }
 }

@@ -28,7 +28,26 @@ namespace elsaRa.Mobile.CommonData.Enums
         {
             WarningOnly = 0,
             WarningWithYesNoOptions = 1,
-            UrgentWarning = 2
+            UrgentWarning = 2,
+            UniqueItem,
+            BulkItem,
+            Asset,
+            Stock,
+            itemReturned,
+            bulkItemsReturned,
+            Unique,
+            NonUnique,
+            HasRecalls,
+            IsBatch,
+            Nonunique,
+            Warning,
+            ConfirmationOnlyAddToTransit,
+            Confirmation,
+            Simple,
+            HardStop,
+            Dataplate,
+            Uniqueness,
+            Info
         }
     }
 }

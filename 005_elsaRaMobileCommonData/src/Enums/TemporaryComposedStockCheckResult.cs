@@ -12,7 +12,17 @@ namespace elsaRa.Mobile.CommonData.Enums
         StockUnavailableCanOverride = 2,
         StockOnHire = 3,
         UniqueItemAlreadyAllocated = 4,
-        StockNotFound = 5
+        StockNotFound = 5,
+        Available,
+        AvailableOverride,
+        NoStockAvailable,
+        RoundingError,
+        ConnectivityError,
+        DatabaseConnnectionError,
+        Override,
+        NotSerializedTemporaryComposedOrAllocated,
+        Failed,
+        Success
     }
 }
 }

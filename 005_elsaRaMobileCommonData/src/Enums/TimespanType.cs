@@ -7,6 +7,13 @@ namespace elsaRa.Mobile.CommonData.Enums
     {
         Working,
         Break,
-        Travel
+        Travel,
+        Work,
+        EndHours,
+        StartHours,
+        BreakHours,
+        Operating,
+        Standby,
+        Breakdown
     }
 }

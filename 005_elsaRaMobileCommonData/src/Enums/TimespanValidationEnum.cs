@@ -10,7 +10,14 @@ namespace elsaRa.Mobile.CommonData.Enums
         Valid = 0,
         InvalidStartDate = 1,
         InvalidEndDate = 2,
-        EndDateBeforeStardDate = 3
+        EndDateBeforeStardDate = 3,
+        ExceededMinimumValue,
+        ExceededMaximumValue,
+        EndTimeNotValid,
+        NoError,
+        StartAndEndTimesIdentical,
+        EndDateTimeAfterAllowed,
+        StartDateBeforeAllowed
     }
 }
 }

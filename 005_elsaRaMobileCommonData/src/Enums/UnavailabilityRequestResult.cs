@@ -12,6 +12,12 @@ namespace elsaRa.Mobile.CommonData.Enums
         InvalidEndTime,
         EndDateIsBeforeStartDate,
         EndTimeIsBeforeStartTime,
-        Success
+        Success,
+        NewDateError,
+        TimeError,
+        Ok,
+        RequestEndTimeLaterThanStart,
+        RequestDatesClash,
+        ValidRequest
     }
 }

@@ -36,6 +36,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         UnableToCreateMobileActionImage,
         TestAlreadyExists,
         UnableToCreateTestResMobileAction,
-        UnableToCreateTestResMobileActionImage
+        UnableToCreateTestResMobileActionImage,
+        Unknown,
+        Error
     }
 }

@@ -1,6 +1,6 @@
 namespace elsaRa.Mobile.CommonData.Enums
 {
-    public class WorkshopJobEnums
+    public partial class WorkshopJobEnums
     {
         /// <summary>
         /// Matches the document type number 9 used for workshop jobs in DocumentEnums.
@@ -60,7 +60,17 @@ namespace elsaRa.Mobile.CommonData.Enums
             WaitingPricing = 6,
             WaitingInvoice = 7,
             Complete = 8,
-            Abandoned = 9
+            Abandoned = 9,
+            ESTIMATING,
+            ENTERED,
+            AUTHORISED,
+            WAITINGPARTS,
+            INPROGRESS,
+            WAITINGRETURN,
+            WAITINGPRICING,
+            WAITINGINVOICE,
+            COMPLETE,
+            ABANDONED
         }
 
         public enum CorporateJobItemIssueStatus

@@ -1,50 +1,11 @@
 namespace elsaRa.Mobile.CommonData.Enums
 {
-    public class WorkshopJobEnums
+    /// <summary>
+    /// CorporateJobHdrStatus and CorporateJobItemType are declared in WorkshopJobEnums.2.cs, with
+    /// explicit values (CorporateJobItemType runs 1 to 17 and DirectAllocations is 99).
+    /// </summary>
+    public partial class WorkshopJobEnums
     {
-        /// <summary>
-        /// Integers 0 to 9, kept in step with the job header status enum.
-        /// </summary>
-        public enum CorporateJobHdrStatus
-        {
-            Estimate,
-            Entered,
-            Authorised,
-            WaitingParts,
-            WorkInProgress,
-            WaitingReturn,
-            WaitingPricing,
-            WaitingInvoice,
-            Complete,
-            Abandoned = 9
-        }
-
-        /// <summary>
-        /// Implicit values run 0 to 18, so inserting a member in the middle changes every later
-        /// stored value.
-        /// </summary>
-        public enum CorporateJobItemType
-        {
-            NotSet = 0,
-            Repair,
-            Service,
-            OffHireRepair,
-            OffHireService,
-            Warranty,
-            BOM,
-            SuperSessions,
-            CutDown,
-            Other,
-            Breakdown,
-            OnHireRepair,
-            OnHireService,
-            PrepareForHire,
-            PrepareForSale,
-            AdditionalWork,
-            StoresIssue,
-            SupplierRecall,
-            DirectAllocations
-        }
 
     }
 }

@@ -8,6 +8,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         NoFilter = 0,
         ActiveFilter = 1,
         WIPFilter = 2,
-        GroupAllocationsFilter = 4
+        GroupAllocationsFilter = 4,
+        NotComplete,
+        Tuned
     }
 }

@@ -221,7 +221,8 @@ namespace elsaRa.Mobile.CommonData.Models
             Quote,
             Pending,
             Gain,
-            Lost
+            Lost,
+            OpenQuote
         }
 
         /// <summary>
@@ -231,7 +232,8 @@ namespace elsaRa.Mobile.CommonData.Models
         public enum SourceEnum
         {
             HireContract,
-            SalesOrder = 2
+            SalesOrder = 2,
+            Inspire
         }
 
         /// <summary>
@@ -245,7 +247,15 @@ namespace elsaRa.Mobile.CommonData.Models
             OnHire,
             OffHired,
             Complete,
-            Abandoned = 9
+            Abandoned = 9,
+            Invoiced,
+            Live,
+            ContractAbort,
+            Completed,
+            Cancelled,
+            HireContract,
+            SaleOrder,
+            Returned
         }
     }
 }

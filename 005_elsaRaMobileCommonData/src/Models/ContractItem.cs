@@ -1,6 +1,7 @@
 using elsaRa.Mobile.Common;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Interfaces;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -191,13 +192,53 @@ namespace elsaRa.Mobile.CommonData.Models
             Text = 5,
             Crew = 6,
             SaleSubGrp = 8,
-            Stage = 20
+            Stage = 20,
+            Item = 21,
+            Subgroup,
+            SaleSubgroup,
+            Extra,
+            SubGroup,
+            Plant,
+            Haulage,
+            Equipment,
+            Transferred,
+            SaleItem,
+            Service,
+            Equip,
+            SellItem,
+            XHireItem,
+            StandardRentalItem,
+            Sales,
+            Main,
+            Sub,
+            Sold,
+            Hired,
+            XhsaleGroup,
+            ElsaRaSaleGroup,
+            ConsumableGroup,
+            Consumable,
+            INSTALLEDITEM,
+            STOCKITEM,
+            H,
+            F,
+            Hloss,
+            SAL,
+            Parent,
+            ParentAsAccessory
         }
 
         /// <summary>
         /// Allocated to OffHired are 0 to 2, then 5 to 9 follow on from Exchanged, QuoteOffice is
         /// 20 and Quote is 99. The stored rows depend on these numbers.
         /// </summary>
+        /// <summary>
+        /// Value of OHStatus for a line that came back undamaged; any higher value needs work.
+        /// </summary>
+        public enum OHStatusEnum
+        {
+            OK = 0
+        }
+
         public enum StatusEnum
         {
             Allocated,
@@ -209,7 +250,34 @@ namespace elsaRa.Mobile.CommonData.Models
             GoodsIn,
             Abandoned,
             QuoteOffice = 20,
-            Quote = 99
+            Quote = 99,
+            NotOnOrder,
+            OrderAllReceived,
+            AllOutOnContract,
+            Unallocated,
+            OnHireNotConfirmed,
+            TemporarilyOffSite,
+            Active,
+            QuoteCancelled,
+            On,
+            OffNotChecked,
+            OffHiredNotInspected,
+            Courier,
+            ReturnedCompleted,
+            Booked,
+            Despatched,
+            InworksWay,
+            Removed,
+            PendingReturn,
+            OffhireNotComplete,
+            Open,
+            RESERVED,
+            NOTAPPLICABLE,
+            OUTONHIRE,
+            On_Hire,
+            Awaiting_Despatch,
+            NotAvailable,
+            PendingPick
         }
     }
 }

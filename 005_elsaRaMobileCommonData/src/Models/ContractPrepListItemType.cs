@@ -8,6 +8,18 @@ namespace elsaRa.Mobile.CommonData.Models
         NotShown = 0,
         SubGroup = 1,
         ItemToPick = 2,
-        Text = 3
+        Text = 3,
+        Item = 4,
+        Stock,
+        ItemGroup,
+        Pickable,
+        Composed,
+        Allocation,
+        GroupItem,
+        PickableItem,
+        Header,
+        Collection,
+        AdHocCharge,
+        Hire
     }
 }

@@ -92,6 +92,11 @@ namespace elsaRa.Mobile.CommonData.Models
     /// </summary>
     public class CrossHireSearchResult : ModelBase, Interfaces.ISearchResult
     {
+        public enum ResultType
+        {
+            Issue
+        }
+
         /// <summary>
         /// The order number we have generated for this item
         /// </summary>

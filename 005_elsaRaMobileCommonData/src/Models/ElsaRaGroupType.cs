@@ -8,5 +8,13 @@ namespace elsaRa.Mobile.CommonData.Models
         Item,
         SalesItemSubGroup,
         HireItemSubGroup,
+        NotAGroup,
+        ProdGrpHire,
+        General,
+        Hire,
+        IsAElsaRaGroup,
+        Sales,
+        Combined,
+        ProdGrpSale
     }
 }

@@ -10,6 +10,14 @@ namespace elsaRa.Mobile.CommonData.Models
     /// </summary>
     public class JourneyItem : ModelBase
     {
+        /// <summary>
+        /// Values of ItemStatus; an unset status (0 or null) is not scanned.
+        /// </summary>
+        public enum ItemStatusEnum
+        {
+            Scanned = 1
+        }
+
         public JourneyItem()
         {
 

@@ -55,7 +55,8 @@ namespace elsaRa.Mobile.CommonData.Models
             DepotTransfer,
             JourneyMaintenance,
             OffHireRequest,
-            DeliveryAddress
+            DeliveryAddress,
+            Order
         }
     }
 }

@@ -30,6 +30,29 @@ namespace elsaRa.Mobile.CommonData.Models
             Agreed = 32, // 32
             Authorised = 64, // 64
             ActiveBooking = 128, // 128
+            CheckedForAgreement,
+            CustomerAccepted,
+            Unchecked,
+            PROPOSED,
+            ACCEPTED_DRIVER,
+            ACCEPTED_COORDINATOR,
+            COMPLETED,
+            TIME_CAPTURED,
+            ACTIVE,
+            Completed,
+            NONE,
+            ShowDefectsNotShown,
+            TimeCaptured,
+            RequiresReturnTravelChecked,
+            TravelQuestionAsked,
+            BookingAgreed,
+            Void,
+            Dispatched,
+            Posted,
+            Reposted,
+            Pending,
+            Rework,
+            Sidelined
         }
         public Status BookingStatus { get; set; }
 

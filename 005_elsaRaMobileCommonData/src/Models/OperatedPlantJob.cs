@@ -109,7 +109,9 @@ namespace elsaRa.Mobile.CommonData.Models
         {
             NotStarted = 0,
             WIP = 1,
-            Complete = 2
+            Complete = 2,
+            Completed,
+            InProgress
         }
 
         #endregion

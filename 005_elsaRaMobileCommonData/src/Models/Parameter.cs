@@ -1,5 +1,4 @@
 using System;
-using elsaRa.Mobile.CommonData.DevolvedData;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Interfaces;
 using SQLite;

@@ -31,7 +31,13 @@ namespace elsaRa.Mobile.CommonData.Models
             HireEstimate = 0,
             HireContract = 1,
             SalesEstimate = 2,
-            SalesOrder = 3
+            SalesOrder = 3,
+            QO,
+            OnHire,
+            QOOrder,
+            OnHireOrder,
+            Estimate,
+            Contract
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.AppBusinessServices.Models;
 
 namespace elsaRa.Mobile.CommonData.Models
 {

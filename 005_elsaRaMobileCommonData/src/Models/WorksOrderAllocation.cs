@@ -20,7 +20,12 @@ namespace elsaRa.Mobile.CommonData.Models
             Received,
             WIP,
             Delivered,
-            Completed = 10
+            Completed = 10,
+            Closed,
+            Issue,
+            pending,
+            Outstanding,
+            OnJobSheet
         }
 
         /// <summary>
@@ -32,7 +37,17 @@ namespace elsaRa.Mobile.CommonData.Models
             Labour = 2,
             Text = 3,
             Group = 4,
-            PartRequest = 5
+            PartRequest = 5,
+            Request,
+            Part,
+            Line,
+            PartsRequest,
+            ItemNo,
+            Lease,
+            Sale,
+            Stock,
+            Item,
+            ManualCharge
         }
 
         [Collation("nocase")]

@@ -1,4 +1,5 @@
 using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -28,7 +29,21 @@ namespace elsaRa.Mobile.CommonData.Models
             Complete,
             TransferToSubContractorDepot = 10,
             OnDepotTransfer = 11,
-            Subcontractor = 12
+            Subcontractor = 12,
+            None,
+            Provisional,
+            Locked,
+            AwaitingAction,
+            Manual,
+            PartReturned,
+            ControlledDispose,
+            AmendCustomer,
+            RepairLater,
+            NotRepaired,
+            Repaired,
+            Restocked,
+            ReturnPlanned,
+            AwaitingQualityControl
         }
 
         /// <summary>
@@ -43,7 +58,21 @@ namespace elsaRa.Mobile.CommonData.Models
             BOM_ComponentsAdded = 10,
             BOM_ComponentsAllocated = 20,
             BOM_ComponentsIssued = 30,
-            BOM_FinishedItemBuilt = 40
+            BOM_FinishedItemBuilt = 40,
+            BOMAdded,
+            BOMAllocated,
+            BOMIssued,
+            StockItemNoPhotosSent,
+            NotRepaired,
+            Repaired,
+            Restocked,
+            ReturnPlanned,
+            AwaitingQualityControl,
+            PartReturned,
+            ControlledDispose,
+            AmendCustomer,
+            RepairLater,
+            Complete
         }
 
         /// <summary>
@@ -71,7 +100,41 @@ namespace elsaRa.Mobile.CommonData.Models
             AdditionalWork,
             StoresIssue,
             SupplierRecall,
-            DirectAllocation = 99
+            DirectAllocation = 99,
+            Repair,
+            Service,
+            Warranty,
+            OHRepair,
+            OHService,
+            Unknown,
+            InspectionOnSite,
+            ServiceOnSite,
+            CustomerSupplied,
+            Refund,
+            ItemDamaged,
+            ItemMissing,
+            CleanClean,
+            RepairNA,
+            BER,
+            PAT,
+            ItemReplacement,
+            Calibration,
+            Firmware,
+            Certification,
+            NoJobRequired,
+            LiabilityWaiver,
+            BookingOutRepairs,
+            Hire,
+            Expendable,
+            I,
+            Normal,
+            CreatedTestAndTags,
+            Fleet,
+            FleetExternalAssetAllocation,
+            ExternalFleet,
+            ExternalFleetExternalAssetAllocation,
+            FleetInbound,
+            ExternalFleetInbound
         }
 
         [Collation("nocase")]

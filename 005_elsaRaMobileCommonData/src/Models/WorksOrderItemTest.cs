@@ -14,7 +14,10 @@ namespace elsaRa.Mobile.CommonData.Models
         {
             WaitingTest,
             Passed,
-            Failed
+            Failed,
+            pending,
+            Outstanding,
+            Yet_Test
         }
 
         [Collation("nocase")]

@@ -1,6 +1,6 @@
 using System;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 
 namespace elsaRa.Mobile.CommonData.Utilities
 {
@@ -9,6 +9,17 @@ namespace elsaRa.Mobile.CommonData.Utilities
     /// </summary>
     public static class Support
     {
+        /// <summary>
+        /// Search filter bits, combined with | into one number.
+        /// </summary>
+        [Flags]
+        public enum SearchTypeDefs
+        {
+            Description = 1,
+            Delivery = 2,
+            Collection = 4
+        }
+
         /// <summary>
         /// Builds a local record id for use before the server assigns a real one.
         /// </summary>
@@ -20,7 +31,7 @@ namespace elsaRa.Mobile.CommonData.Utilities
 
             var demoRecId = string.Empty;
 
-            if (product == ElsaRaProductVersionEnum.CorporateElsaRa)
+            if (product == ElsaRaProductVersionEnum.Corporate)
             {
                 // The corporate id is the GUID's 32 hex digits with hyphens removed, then
                 // uppercased.

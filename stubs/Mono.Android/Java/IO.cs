@@ -15,6 +15,13 @@ namespace Java.IO
         }
     }
 
+    public class FileNotFoundException : IOException
+    {
+        public FileNotFoundException(string message) : base(message)
+        {
+        }
+    }
+
     public class File : Java.Lang.Object
     {
         public File(string path)
@@ -41,14 +48,6 @@ namespace Java.IO
 
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath);
 
-        public File ParentFile => Parent == null ? null : new File(Parent);
-
-        public bool IsDirectory => Directory.Exists(Path);
-
-        public bool IsFile => System.IO.File.Exists(Path);
-
-        public long Length() => IsFile ? new FileInfo(Path).Length : 0;
-
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
 
         public bool Mkdirs()
@@ -58,8 +57,6 @@ namespace Java.IO
             Directory.CreateDirectory(Path);
             return true;
         }
-
-        public bool Mkdir() => Mkdirs();
 
         public bool Delete()
         {
@@ -76,17 +73,6 @@ namespace Java.IO
             }
 
             return false;
-        }
-
-        public File[] ListFiles()
-        {
-            if (!Directory.Exists(Path))
-                return null;
-            var entries = Directory.GetFileSystemEntries(Path);
-            var files = new File[entries.Length];
-            for (var i = 0; i < entries.Length; i++)
-                files[i] = new File(entries[i]);
-            return files;
         }
 
         public override string ToString() => Path;

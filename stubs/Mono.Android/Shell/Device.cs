@@ -25,6 +25,7 @@ namespace DeviceShell
         private static Resources resources;
         private static View focused;
         private static TaskCompletionSource<string> pendingScan;
+        private static TaskCompletionSource<string> pendingPick;
 
         public static Application Application { get; private set; }
 
@@ -50,6 +51,8 @@ namespace DeviceShell
         public static IReadOnlyList<string> OutsideIntents => outsideIntents;
 
         public static bool ScanPending => pendingScan != null;
+
+        public static bool PickPending => pendingPick != null;
 
         /// <summary>Makes this thread the UI thread, loads the app's resources, creates its Application and starts its launcher activity.</summary>
         public static void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -80,6 +83,7 @@ namespace DeviceShell
             outsideIntents.Clear();
             focused = null;
             pendingScan = null;
+            pendingPick = null;
             ContextMenu = null;
         }
 
@@ -107,10 +111,14 @@ namespace DeviceShell
         {
             switch (name)
             {
+                case Context.LayoutInflaterService:
+                    return new LayoutInflater(context);
                 case Context.InputMethodService:
                     return new Android.Views.InputMethods.InputMethodManager();
                 case Context.VibratorService:
                     return new Vibrator();
+                case Context.NotificationService:
+                    return new NotificationManager();
                 default:
                     return null;
             }
@@ -133,8 +141,6 @@ namespace DeviceShell
         }
 
         internal static void CloseDialog(Dialog dialog) => dialogs.Remove(dialog);
-
-        internal static View FocusedView(Activity activity) => focused;
 
         internal static void MoveFocus(View view)
         {
@@ -204,6 +210,12 @@ namespace DeviceShell
                 return;
             }
 
+            if (pendingPick != null)
+            {
+                CompletePick(null);
+                return;
+            }
+
             var dialog = CurrentDialog;
             if (dialog != null)
             {
@@ -227,6 +239,20 @@ namespace DeviceShell
             var scan = pendingScan;
             pendingScan = null;
             scan?.SetResult(text);
+        }
+
+        /// <summary>Opens the file picker; the shell's pick command (or back) completes it.</summary>
+        public static Task<string> BeginPick()
+        {
+            pendingPick = new TaskCompletionSource<string>();
+            return pendingPick.Task;
+        }
+
+        public static void CompletePick(string path)
+        {
+            var pick = pendingPick;
+            pendingPick = null;
+            pick?.SetResult(path);
         }
 
         public static void StartActivity(Context from, Fragment fromFragment, Intent intent, int requestCode)

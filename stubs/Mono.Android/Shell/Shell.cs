@@ -23,7 +23,7 @@ namespace DeviceShell
             this.output = output;
         }
 
-        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | scan TEXT | wait [SECONDS] | quit";
+        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | scan TEXT | pick PATH | wait [SECONDS] | quit";
 
         /// <summary>Starts the app (its Application, then its launcher activity) and prints the first screen.</summary>
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -74,6 +74,13 @@ namespace DeviceShell
             catch (Exception e)
             {
                 var inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                // As on a phone, an exception on the UI thread goes to the app's handlers first.
+                if (Android.Runtime.AndroidEnvironment.RaiseThrowable(inner))
+                {
+                    output.WriteLine("exception (handled by the app): " + inner.GetType().FullName + ": " + inner.Message);
+                    return;
+                }
+
                 output.WriteLine("CRASH: " + inner.GetType().FullName + ": " + inner.Message);
                 foreach (var frame in (inner.StackTrace ?? string.Empty).Split('\n').Take(6))
                     output.WriteLine("  " + frame.Trim());
@@ -144,10 +151,24 @@ namespace DeviceShell
                 case "back":
                     Device.Back();
                     break;
+                case "refresh":
+                {
+                    var view = Find(rest) as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout ?? throw new ShellException("no pull-to-refresh list '" + rest + "'");
+                    view.PerformRefresh();
+                    break;
+                }
+
                 case "scan":
                     if (!Device.ScanPending)
                         throw new ShellException("no scanner is open");
                     Device.CompleteScan(rest);
+                    break;
+                case "pick":
+                    if (!Device.PickPending)
+                        throw new ShellException("no file picker is open");
+                    if (!File.Exists(rest))
+                        throw new ShellException("no file '" + rest + "'");
+                    Device.CompletePick(Path.GetFullPath(rest));
                     break;
                 case "wait":
                 {
@@ -171,18 +192,23 @@ namespace DeviceShell
 
         private static int Row(AdapterView list, string number)
         {
-            if (!int.TryParse(number, out var position) || position < 0 || position >= list.Count)
-                throw new ShellException("no row '" + number + "' (" + list.Count + " rows)");
+            var rows = list is Spinner ? list.Count : list.ChildCount;
+            if (!int.TryParse(number, out var position) || position < 0 || position >= rows)
+                throw new ShellException("no row '" + number + "' (" + rows + " rows)");
             return position;
         }
 
         private void Tap(string target)
         {
             var view = Find(target) ?? throw new ShellException("no view '" + target + "'");
-            if (view.Parent is AdapterView list && !(list is Spinner))
+            // A tap on a part of a list row that takes no clicks itself goes to the row, as on a phone.
+            var row = view;
+            while (!row.TakesClicks && row.Parent is View parent && !(parent is AdapterView))
+                row = parent;
+            if (!row.TakesClicks && row.Parent is AdapterView list && !(list is Spinner))
             {
-                var position = list.Rows.IndexOf(view);
-                list.PerformItemClick(view, position, list.GetItemIdAtPosition(position));
+                var position = list.Rows.IndexOf(row);
+                list.PerformItemClick(row, position, list.GetItemIdAtPosition(position));
                 return;
             }
 
@@ -327,6 +353,8 @@ namespace DeviceShell
 
             if (Device.ScanPending)
                 text.AppendLine("== scanner open (scan TEXT, or back)");
+            if (Device.PickPending)
+                text.AppendLine("== file picker open (pick PATH, or back)");
             foreach (var toast in Device.TakeToasts())
                 text.AppendLine("toast: " + toast);
             foreach (var intent in Device.OutsideIntents)
@@ -340,8 +368,8 @@ namespace DeviceShell
         {
             if (view.Visibility != ViewStates.Visible)
                 return;
-            var name = Device.Resources.NameOf(view.Id);
             var group = view as ViewGroup;
+            var name = group != null && view.Id == Android.Resource.Id.Content ? null : Device.Resources.NameOf(view.Id);
             var shown = group == null || name != null || view is AdapterView;
             if (shown)
             {
@@ -377,7 +405,7 @@ namespace DeviceShell
                     text.Append(" \"" + (spinner.SelectedItem?.ToString() ?? string.Empty) + "\" of [" + string.Join(" | ", items) + "]");
                     break;
                 case AdapterView list:
-                    text.Append(" (" + list.Count + " rows)");
+                    text.Append(" (" + list.ChildCount + " rows)");
                     break;
                 case TextView textView:
                     var value = textView.Text ?? string.Empty;

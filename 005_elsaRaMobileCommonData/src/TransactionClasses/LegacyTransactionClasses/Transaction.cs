@@ -31,6 +31,14 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses
             Parameters = new Parameters();
         }
 
+        /// <summary>
+        /// Kind of document a transaction sends with ParameterType.DocType.
+        /// </summary>
+        public enum DocumentType
+        {
+            ActionImage
+        }
+
         public enum StatusEnum
         {
             Waiting = 1,
@@ -39,7 +47,16 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses
             Executing = 4,
             Excluded = 5,
             Action = 6,
-            Warning = 7
+            Warning = 7,
+            Failed,
+            Complete,
+            Saved,
+            CompletedOk,
+            NeedsUserInput,
+            NeedsWarningMessage,
+            InProgress,
+            NEW,
+            Processed
         }
 
         public StatusEnum Status { get; set; }

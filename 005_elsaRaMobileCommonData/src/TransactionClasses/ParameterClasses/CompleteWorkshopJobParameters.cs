@@ -1,3 +1,4 @@
+using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using System;
@@ -11,6 +12,10 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses
     /// </summary>
     public class CompleteWorkshopJobParameters
     {
+        /// <summary>
+        /// The whole object travels as one JSON parameter (Parameters.AddJsonParam).
+        /// </summary>
+        public const ParameterType PARAMETER_TYPE = ParameterType.JSONParameter;
 
         public CompleteWorkshopJobParameters(
             StockItemCreation stockItemCreationDetails, 

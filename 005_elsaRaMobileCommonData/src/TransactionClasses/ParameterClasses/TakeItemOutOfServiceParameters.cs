@@ -1,4 +1,5 @@
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using System;
 using System.Collections.Generic;
 

@@ -11,7 +11,8 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos
         public enum Available
         {
             NotAvailable,
-            NotAvailableCanOverride
+            NotAvailableCanOverride,
+            No
         }
 
         /// <summary>

@@ -24,12 +24,9 @@ namespace Android.App
         public string Label { get; set; }
         public string Icon { get; set; }
         public string Theme { get; set; }
-        public string Name { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
-        public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
     }
 
     public class Activity : ContextThemeWrapper
@@ -58,9 +55,10 @@ namespace Android.App
 
         public Application Application => Device.Application;
 
-        public bool IsFinishing { get; internal set; }
+        /// <summary>The activity that started this one for a result, or null.</summary>
+        public ComponentName CallingActivity => Caller == null ? null : new ComponentName(Caller, Caller.GetType());
 
-        public bool IsDestroyed => State == ActivityState.Destroyed;
+        public bool IsFinishing { get; internal set; }
 
         public string Title
         {
@@ -70,7 +68,9 @@ namespace Android.App
 
         public ScreenOrientation RequestedOrientation { get; set; }
 
-        public FragmentManager FragmentManager => fragmentManager ?? (fragmentManager = new FragmentManager(this, null));
+        public Media.Stream VolumeControlStream { get; set; }
+
+        public FragmentManager FragmentManager => fragmentManager ?? (fragmentManager = new FragmentManager(this));
 
         public Window Window => window ?? (window = new Window());
 
@@ -80,19 +80,25 @@ namespace Android.App
 
         public MenuInflater MenuInflater => new MenuInflater(this);
 
-        public View CurrentFocus => Device.FocusedView(this);
-
-        /// <summary>The view set by SetContentView (null before).</summary>
+        /// <summary>The window's decor view, holding the content set by SetContentView (null before).</summary>
         public View ContentView => content;
 
         public void SetTitle(int titleId) => Title = GetString(titleId);
 
         public virtual void SetContentView(int layoutResId) => SetContentView(LayoutInflater.Inflate(layoutResId, null));
 
+        /// <summary>The view goes into the window's content frame (id Android.Resource.Id.Content) under the decor view.</summary>
         public virtual void SetContentView(View view)
         {
-            content = view;
-            view.Id = view.Id == View.NoId ? Android.Resource.Id.Content : view.Id;
+            var decor = new Widget.FrameLayout(this);
+            var frame = new Widget.FrameLayout(this) { Id = Android.Resource.Id.Content };
+            decor.AddView(frame);
+            frame.AddView(view);
+            var shown = content != null && content.IsAttachedToWindow;
+            content?.DispatchAttached(false);
+            content = decor;
+            if (shown)
+                decor.DispatchAttached(true);
         }
 
         public View FindViewById(int id) => content?.FindViewById(id);
@@ -123,29 +129,13 @@ namespace Android.App
 
         public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
 
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            Looper.MainLooper.Enqueue(() => OnRequestPermissionsResult(requestCode, permissions, Array.ConvertAll(permissions, p => Permission.Granted)));
-
         public void RegisterForContextMenu(View view) => view.ContextMenuActivity = this;
-
-        public void UnregisterForContextMenu(View view) => view.ContextMenuActivity = null;
 
         public void OpenContextMenu(View view) => Device.OpenContextMenu(this, view, null);
 
         public void InvalidateOptionsMenu()
         {
         }
-
-        public bool RequestWindowFeature(WindowFeatures featureId) => Window.RequestFeature(featureId);
-
-        public Dialog ShowDialog(int id)
-        {
-            var dialog = OnCreateDialog(id);
-            dialog?.Show();
-            return dialog;
-        }
-
-        protected virtual Dialog OnCreateDialog(int id) => null;
 
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
@@ -221,24 +211,10 @@ namespace Android.App
 
         public virtual bool OnContextItemSelected(IMenuItem item) => false;
 
-        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
-        {
-            if (keyCode == Keycode.Back)
-            {
-                OnBackPressed();
-                return true;
-            }
-
-            return false;
-        }
-
         public virtual void OnAttachedToWindow()
         {
         }
 
-        public virtual void OnUserInteraction()
-        {
-        }
 
         // The device drives the lifecycle through these.
         internal void PerformCreate(Bundle state)
@@ -247,6 +223,7 @@ namespace Android.App
             OnCreate(state);
             if (IsFinishing)
                 return;
+            FragmentManager.ExecutePendingTransactions();
             FragmentManager.MoveTo(FragmentState.ActivityCreated);
         }
 
@@ -267,6 +244,7 @@ namespace Android.App
             State = ActivityState.Resumed;
             FragmentManager.MoveTo(FragmentState.Resumed);
             OnPostResume();
+            content?.DispatchAttached(true);
         }
 
         internal void PerformPause()
@@ -287,6 +265,7 @@ namespace Android.App
         internal void PerformDestroy()
         {
             FragmentManager.MoveTo(FragmentState.None);
+            content?.DispatchAttached(false);
             OnDestroy();
             State = ActivityState.Destroyed;
         }

@@ -20,14 +20,6 @@ namespace Android.App
         public virtual void OnCreate()
         {
         }
-
-        public virtual void OnTerminate()
-        {
-        }
-
-        public virtual void OnLowMemory()
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
@@ -37,11 +29,5 @@ namespace Android.App
         public string Icon { get; set; }
         public string Logo { get; set; }
         public string Theme { get; set; }
-        public string Name { get; set; }
-        public bool Debuggable { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool LargeHeap { get; set; }
-        public bool UsesCleartextTraffic { get; set; }
-        public bool HardwareAccelerated { get; set; }
     }
 }

@@ -30,8 +30,6 @@ namespace Android.App
         }
 
         public event EventHandler CancelEvent;
-        public event EventHandler DismissEvent;
-        public event EventHandler ShowEvent;
 
         public Context Context { get; }
 
@@ -64,6 +62,7 @@ namespace Android.App
 
         public void SetCancelable(bool flag) => Cancelable = flag;
 
+        /// <summary>There is no touch outside a dialog in the shell, so this changes nothing it shows.</summary>
         public void SetCanceledOnTouchOutside(bool cancel)
         {
         }
@@ -74,7 +73,6 @@ namespace Android.App
                 return;
             IsShowing = true;
             DeviceShell.Device.ShowDialog(this);
-            ShowEvent?.Invoke(this, EventArgs.Empty);
         }
 
         public virtual void Dismiss()
@@ -83,7 +81,6 @@ namespace Android.App
                 return;
             IsShowing = false;
             DeviceShell.Device.CloseDialog(this);
-            DismissEvent?.Invoke(this, EventArgs.Empty);
             OwnerFragment?.OnDismiss(this);
             if (OwnerFragment?.FragmentManager != null)
                 OwnerFragment.Dismiss();

@@ -60,15 +60,9 @@ namespace Android.App
 
         public bool IsVisible => IsAdded && !Hidden && View != null;
 
-        public bool IsDetached => DetachedState;
-
         public bool IsResumed => State == FragmentState.Resumed;
 
         public FragmentManager FragmentManager => Manager;
-
-        public FragmentManager ChildFragmentManager => childManager ?? (childManager = new FragmentManager(Activity, this));
-
-        private FragmentManager childManager;
 
         public string GetString(int resId) => DeviceShell.Device.Resources.GetString(resId);
 
@@ -164,10 +158,6 @@ namespace Android.App
 
         public virtual bool OnContextItemSelected(IMenuItem item) => false;
 
-        public virtual void OnHiddenChanged(bool hidden)
-        {
-        }
-
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Content.PM.Permission[] grantResults)
         {
         }
@@ -200,17 +190,14 @@ namespace Android.App
 
                         OnActivityCreated(null);
                         State = FragmentState.ActivityCreated;
-                        childManager?.MoveTo(FragmentState.ActivityCreated);
                         break;
                     case FragmentState.ActivityCreated:
                         OnStart();
                         State = FragmentState.Started;
-                        childManager?.MoveTo(FragmentState.Started);
                         break;
                     case FragmentState.Started:
                         OnResume();
                         State = FragmentState.Resumed;
-                        childManager?.MoveTo(FragmentState.Resumed);
                         break;
                 }
             }
@@ -220,17 +207,14 @@ namespace Android.App
                 switch (State)
                 {
                     case FragmentState.Resumed:
-                        childManager?.MoveTo(FragmentState.Started);
                         OnPause();
                         State = FragmentState.Started;
                         break;
                     case FragmentState.Started:
-                        childManager?.MoveTo(FragmentState.ActivityCreated);
                         OnStop();
                         State = FragmentState.ActivityCreated;
                         break;
                     case FragmentState.ActivityCreated:
-                        childManager?.MoveTo(FragmentState.Created);
                         OnDestroyView();
                         if (View?.Parent is ViewGroup parent)
                             parent.RemoveView(View);
@@ -238,7 +222,6 @@ namespace Android.App
                         State = FragmentState.Created;
                         break;
                     case FragmentState.Created:
-                        childManager?.MoveTo(FragmentState.None);
                         OnDestroy();
                         OnDetach();
                         State = FragmentState.None;
@@ -282,10 +265,6 @@ namespace Android.App
             return view;
         }
 
-        public void SetListShown(bool shown)
-        {
-        }
-
         public virtual void OnListItemClick(ListView l, View v, int position, long id)
         {
         }
@@ -296,8 +275,6 @@ namespace Android.App
         public Dialog Dialog { get; private set; }
 
         public bool Cancelable { get; set; } = true;
-
-        public bool ShowsDialog { get; set; } = true;
 
         public void Show(FragmentManager manager, string tag)
         {
@@ -312,15 +289,9 @@ namespace Android.App
             return transaction.Commit();
         }
 
-        public void SetStyle(int style, int theme)
-        {
-        }
-
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
 
         public virtual void Dismiss() => Manager?.BeginTransaction().Remove(this).Commit();
-
-        public void DismissAllowingStateLoss() => Dismiss();
 
         public virtual void OnCancel(IDialogInterface dialog)
         {
@@ -332,9 +303,6 @@ namespace Android.App
 
         internal override View CreateView(LayoutInflater inflater, ViewGroup container)
         {
-            if (!ShowsDialog)
-                return base.CreateView(inflater, container);
-
             Dialog = OnCreateDialog(null);
             var view = OnCreateView(inflater, null, null);
             if (view != null)
@@ -357,19 +325,15 @@ namespace Android.App
     {
         internal readonly List<Fragment> Added = new List<Fragment>();
         private readonly Activity host;
-        private readonly Fragment parent;
         private readonly Stack<FragmentTransaction> backStack = new Stack<FragmentTransaction>();
         private readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
 
-        internal FragmentManager(Activity host, Fragment parent)
+        internal FragmentManager(Activity host)
         {
             this.host = host;
-            this.parent = parent;
         }
 
-        internal FragmentState HostState => parent?.State ?? HostStateOf(host);
-
-        public int BackStackEntryCount => backStack.Count;
+        internal FragmentState HostState => HostStateOf(host);
 
         public IList<Fragment> Fragments => Added.ToList();
 
@@ -379,12 +343,6 @@ namespace Android.App
         {
             ExecutePendingTransactions();
             return Added.LastOrDefault(f => f.Tag == tag);
-        }
-
-        public Fragment FindFragmentById(int id)
-        {
-            ExecutePendingTransactions();
-            return Added.LastOrDefault(f => f.ContainerId == id);
         }
 
         public bool ExecutePendingTransactions()
@@ -399,8 +357,6 @@ namespace Android.App
 
             return any;
         }
-
-        public void PopBackStack() => DeviceShell.Device.Post(() => PopBackStackImmediate());
 
         public bool PopBackStackImmediate()
         {
@@ -419,7 +375,7 @@ namespace Android.App
 
         internal void PushBackStack(FragmentTransaction transaction) => backStack.Push(transaction);
 
-        internal ViewGroup FindContainer(int id) => (parent != null ? parent.View : host.ContentView)?.FindViewById(id) as ViewGroup;
+        internal ViewGroup FindContainer(int id) => host.ContentView?.FindViewById(id) as ViewGroup;
 
         internal void Attach(Fragment fragment)
         {
@@ -510,8 +466,6 @@ namespace Android.App
             addToBackStack = true;
             return this;
         }
-
-        public FragmentTransaction SetTransition(FragmentTransit transit) => this;
 
         public int Commit()
         {
@@ -611,15 +565,6 @@ namespace Android.App
             fragment.Hidden = hidden;
             if (fragment.View != null)
                 fragment.View.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
-            fragment.OnHiddenChanged(hidden);
         }
-    }
-
-    public enum FragmentTransit
-    {
-        None = 0,
-        FragmentOpen = 4097,
-        FragmentClose = 8194,
-        FragmentFade = 4099,
     }
 }

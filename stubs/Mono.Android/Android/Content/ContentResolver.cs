@@ -1,11 +1,34 @@
-// Stand-in for Android.Content.ContentResolver (Mono.Android): opens file: URIs.
+// Stand-in for Android.Content.ContentResolver and ContentValues (Mono.Android): opens file: URIs;
+// the media store keeps inserted images as files in the device's shared storage.
+using System.Collections.Generic;
 using System.IO;
 
 namespace Android.Content
 {
+    public class ContentValues : Java.Lang.Object
+    {
+        private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+        public void Put(string key, string value) => values[key] = value;
+
+        public string GetAsString(string key) => values.TryGetValue(key, out var value) ? value : null;
+    }
+
     public class ContentResolver : Java.Lang.Object
     {
         public Stream OpenInputStream(Net.Uri uri) => File.OpenRead(uri.Path);
+
+        public Stream OpenOutputStream(Net.Uri uri) => File.Create(uri.Path);
+
+        /// <summary>A new media item: a file named by its display name under its relative path (default Pictures/) in shared storage.</summary>
+        public Net.Uri Insert(Net.Uri url, ContentValues values)
+        {
+            var folder = values.GetAsString(Provider.MediaStore.Images.Media.InterfaceConsts.RelativePath) ?? OS.Environment.DirectoryPictures;
+            var dir = new Java.IO.File(OS.Environment.ExternalStorageDirectory, folder);
+            dir.Mkdirs();
+            var name = values.GetAsString(Provider.MediaStore.Images.Media.InterfaceConsts.DisplayName) ?? System.Guid.NewGuid().ToString("N");
+            return Net.Uri.FromFile(new Java.IO.File(dir, name));
+        }
 
         /// <summary>No content provider is installed on this device, so a query finds nothing.</summary>
         public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;

@@ -10,6 +10,7 @@ namespace Android.Content
     public abstract class Context : Java.Lang.Object
     {
         public const string InputMethodService = "input_method";
+        public const string LayoutInflaterService = "layout_inflater";
         public const string VibratorService = "vibrator";
         public const string NotificationService = "notification";
         public const string ConnectivityService = "connectivity";
@@ -54,21 +55,13 @@ namespace Android.Content
 
     public class ContextWrapper : Context
     {
-        private readonly Context baseContext;
-
         public ContextWrapper()
         {
-        }
-
-        public ContextWrapper(Context baseContext)
-        {
-            this.baseContext = baseContext;
         }
 
         protected ContextWrapper(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 
-        public Context BaseContext => baseContext ?? this;
     }
 }

@@ -81,6 +81,7 @@ namespace Android.Content
             Action = other.Action;
             Data = other.Data;
             Type = other.Type;
+            Package = other.Package;
             Component = other.Component;
             Flags = other.Flags;
             categories.AddRange(other.categories);
@@ -94,11 +95,17 @@ namespace Android.Content
 
         public string Type { get; set; }
 
+        public string Package { get; set; }
+
+        public Intent SetPackage(string packageName)
+        {
+            Package = packageName;
+            return this;
+        }
+
         public ComponentName Component { get; set; }
 
         public ActivityFlags Flags { get; set; }
-
-        public ICollection<string> Categories => categories;
 
         /// <summary>A copy of the extras, or null when there are none.</summary>
         public Bundle Extras => extras == null ? null : new Bundle(extras);
@@ -148,12 +155,6 @@ namespace Android.Content
             return this;
         }
 
-        public Intent SetClass(Context packageContext, Type type)
-        {
-            Component = new ComponentName(packageContext, type);
-            return this;
-        }
-
         public Intent PutExtras(Bundle bundle)
         {
             Store.PutAll(bundle);
@@ -178,7 +179,6 @@ namespace Android.Content
         public Intent PutExtra(string name, int value) => Put(name, value);
         public Intent PutExtra(string name, long value) => Put(name, value);
         public Intent PutExtra(string name, double value) => Put(name, value);
-        public Intent PutExtra(string name, float value) => Put(name, value);
         public Intent PutExtra(string name, byte[] value) => Put(name, value);
         public Intent PutExtra(string name, string[] value) => Put(name, value);
         public Intent PutExtra(string name, int[] value) => Put(name, value);
@@ -188,8 +188,6 @@ namespace Android.Content
 
         public void RemoveExtra(string name) => extras?.Remove(name);
 
-        public bool HasExtra(string name) => extras != null && extras.ContainsKey(name);
-
         public string GetStringExtra(string name) => extras?.GetString(name);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean(name, defaultValue);
         public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt(name, defaultValue);
@@ -198,7 +196,6 @@ namespace Android.Content
         public byte[] GetByteArrayExtra(string name) => extras?.GetByteArray(name);
         public string[] GetStringArrayExtra(string name) => extras?.GetStringArray(name);
         public double[] GetDoubleArrayExtra(string name) => extras?.GetDoubleArray(name);
-        public Bundle GetBundleExtra(string name) => extras?.GetBundle(name);
 
         public override string ToString() => Component != null ? Component.ToString() : (Action + (Data != null ? " " + Data : string.Empty));
     }

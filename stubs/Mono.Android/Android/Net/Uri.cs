@@ -1,8 +1,12 @@
 // Stand-in for Android.Net.Uri (Mono.Android): a parsed URI string.
 namespace Android.Net
 {
-    public class Uri : Java.Lang.Object
+    public class Uri : Java.Lang.Object, OS.IParcelable
     {
+        public int DescribeContents() => 0;
+
+        public void WriteToParcel(OS.Parcel dest, OS.ParcelableWriteFlags flags) => dest.WriteString(text);
+
         private readonly string text;
 
         private Uri(string text)

@@ -12,23 +12,19 @@ namespace Android.OS
         {
         }
 
+        public Bundle(int capacity)
+        {
+        }
+
         public Bundle(Bundle other)
         {
             if (other != null)
                 PutAll(other);
         }
 
-        public bool IsEmpty => Values.Count == 0;
-
-        public int Size() => Values.Count;
-
-        public ICollection<string> KeySet() => Values.Keys.ToList();
-
         public bool ContainsKey(string key) => key != null && Values.ContainsKey(key);
 
         public void Remove(string key) => Values.Remove(key);
-
-        public void Clear() => Values.Clear();
 
         public void PutAll(Bundle other)
         {
@@ -44,18 +40,10 @@ namespace Android.OS
 
         public void PutString(string key, string value) => Put(key, value);
         public void PutInt(string key, int value) => Put(key, value);
-        public void PutLong(string key, long value) => Put(key, value);
         public void PutBoolean(string key, bool value) => Put(key, value);
         public void PutDouble(string key, double value) => Put(key, value);
-        public void PutFloat(string key, float value) => Put(key, value);
-        public void PutByteArray(string key, byte[] value) => Put(key, value);
         public void PutStringArray(string key, string[] value) => Put(key, value);
         public void PutIntArray(string key, int[] value) => Put(key, value);
-        public void PutDoubleArray(string key, double[] value) => Put(key, value);
-        public void PutStringArrayList(string key, IList<string> value) => Put(key, value);
-        public void PutBundle(string key, Bundle value) => Put(key, value);
-        public void PutParcelable(string key, IParcelable value) => Put(key, value);
-        public void PutSerializable(string key, object value) => Put(key, value);
 
         public string GetString(string key) => GetValue<string>(key, null);
         public string GetString(string key, string defaultValue) => GetValue(key, defaultValue);
@@ -63,15 +51,10 @@ namespace Android.OS
         public long GetLong(string key, long defaultValue = 0) => GetValue(key, defaultValue);
         public bool GetBoolean(string key, bool defaultValue = false) => GetValue(key, defaultValue);
         public double GetDouble(string key, double defaultValue = 0) => GetValue(key, defaultValue);
-        public float GetFloat(string key, float defaultValue = 0) => GetValue(key, defaultValue);
         public byte[] GetByteArray(string key) => GetValue<byte[]>(key, null);
         public string[] GetStringArray(string key) => GetValue<string[]>(key, null);
         public int[] GetIntArray(string key) => GetValue<int[]>(key, null);
         public double[] GetDoubleArray(string key) => GetValue<double[]>(key, null);
-        public IList<string> GetStringArrayList(string key) => GetValue<IList<string>>(key, null);
-        public Bundle GetBundle(string key) => GetValue<Bundle>(key, null);
-        public Java.Lang.Object GetParcelable(string key) => Get(key) as Java.Lang.Object;
-        public object GetSerializable(string key) => Get(key);
     }
 
     public interface IParcelable : Runtime.IJavaObject
@@ -100,23 +83,15 @@ namespace Android.OS
 
         public static Parcel Obtain() => new Parcel();
 
-        public void WriteString(string value) => values.Add(value);
-        public void WriteInt(int value) => values.Add(value);
-        public void WriteLong(long value) => values.Add(value);
-        public void WriteDouble(double value) => values.Add(value);
         public void WriteByte(sbyte value) => values.Add(value);
-        public void WriteBundle(Bundle value) => values.Add(value);
-        public void WriteParcelable(IParcelable value, ParcelableWriteFlags flags) => values.Add(value);
+
+        public void WriteString(string value) => values.Add(value);
 
         private T Next<T>() => position < values.Count && values[position++] is T value ? value : default(T);
 
-        public string ReadString() => Next<string>();
-        public int ReadInt() => Next<int>();
-        public long ReadLong() => Next<long>();
-        public double ReadDouble() => Next<double>();
         public sbyte ReadByte() => Next<sbyte>();
-        public Bundle ReadBundle() => Next<Bundle>();
-        public Java.Lang.Object ReadParcelable(Java.Lang.ClassLoader loader) => Next<Java.Lang.Object>();
+
+        public string ReadString() => Next<string>();
 
         public void Recycle()
         {

@@ -41,15 +41,7 @@ namespace Android.OS
             while (queue.TryTake(out var action, quietMilliseconds))
             {
                 ran = true;
-                try
-                {
-                    action();
-                }
-                catch (Exception exception)
-                {
-                    if (!Runtime.AndroidEnvironment.RaiseThrowable(exception))
-                        throw;
-                }
+                action();
             }
 
             return ran;
@@ -111,17 +103,6 @@ namespace Android.OS
         public bool Post(Action action)
         {
             looper.Enqueue(action);
-            return true;
-        }
-
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            var timer = default(Timer);
-            timer = new Timer(_ =>
-            {
-                looper.Enqueue(action);
-                timer.Dispose();
-            }, null, delayMillis, Timeout.Infinite);
             return true;
         }
     }

@@ -38,18 +38,11 @@ namespace Android.Util
 
     public class DisplayMetrics : Java.Lang.Object
     {
-        public int WidthPixels { get; set; } = 720;
-        public int HeightPixels { get; set; } = 1280;
         public float Density { get; set; } = 2f;
-        public float ScaledDensity { get; set; } = 2f;
-        public int DensityDpi { get; set; } = 320;
     }
 
     public static class Log
     {
-        public static int Debug(string tag, string msg) => Write("D", tag, msg);
-        public static int Info(string tag, string msg) => Write("I", tag, msg);
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
         public static int Error(string tag, string msg) => Write("E", tag, msg);
 
         private static int Write(string level, string tag, string msg)

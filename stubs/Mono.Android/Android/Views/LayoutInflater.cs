@@ -22,6 +22,8 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
+        public static LayoutInflater FromContext(Context context) => From(context);
+
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
@@ -95,7 +97,7 @@ namespace Android.Views
             var name = element.Name == "view" ? element.GetAttribute("class") : element.Name;
             var type = FindType(name);
             var attrs = new AttributeSet(element);
-            var ctor = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
+            var ctor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(Context), typeof(IAttributeSet) }, null);
             if (ctor == null)
                 throw new InflateException("Binary XML file: Error inflating class " + name);
             try

@@ -16,6 +16,7 @@ namespace Android.Views
 
     public interface IViewParent : Runtime.IJavaObject
     {
+        IViewParent Parent { get; }
     }
 
     public partial class View : Java.Lang.Object
@@ -112,19 +113,22 @@ namespace Android.Views
 
         public void SetOnLongClickListener(IOnLongClickListener listener) => longClickListener = listener;
 
-        public void SetPadding(int left, int top, int right, int bottom)
-        {
-        }
-
-        public void SetMinimumHeight(int minHeight)
-        {
-        }
-
         public void Invalidate()
         {
         }
 
-        public void RequestLayout()
+        public void PostInvalidate()
+        {
+        }
+
+        private static int nextGeneratedId = 1;
+
+        /// <summary>A fresh id for a view made in code (never one of aapt's 0x7f... ids).</summary>
+        public static int GenerateViewId() => System.Threading.Interlocked.Increment(ref nextGeneratedId);
+
+        protected virtual OS.IParcelable OnSaveInstanceState() => new BaseSavedState((OS.IParcelable)null);
+
+        protected virtual void OnRestoreInstanceState(OS.IParcelable state)
         {
         }
 
@@ -155,6 +159,9 @@ namespace Android.Views
             IsFocused = focused;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(focused));
         }
+
+        /// <summary>True when a tap on the view is its own (a button, or click handlers are set).</summary>
+        internal bool TakesClicks => Click != null || clickListener != null || Clickable || this is Widget.Button || this is Widget.ImageButton;
 
         /// <summary>Acts as a tap: raises Click (or the click listener) when the view is enabled.</summary>
         public virtual bool PerformClick()
@@ -223,10 +230,6 @@ namespace Android.Views
 
         internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-        public View FindViewWithTag(Java.Lang.Object tag) => FindViewWithTagTraversal(tag);
-
-        internal virtual View FindViewWithTagTraversal(Java.Lang.Object tag) => Equals(Tag, tag) ? this : null;
-
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
             SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
@@ -238,12 +241,32 @@ namespace Android.Views
             MeasuredHeight = measuredHeight;
         }
 
+        public bool IsAttachedToWindow { get; private set; }
+
         protected virtual void OnAttachedToWindow()
         {
         }
 
         protected virtual void OnDetachedFromWindow()
         {
+        }
+
+        /// <summary>Tells the view and its children that they are now in (or out of) a shown window.</summary>
+        internal void DispatchAttached(bool attached)
+        {
+            if (IsAttachedToWindow == attached)
+                return;
+            IsAttachedToWindow = attached;
+            if (attached)
+                OnAttachedToWindow();
+            if (this is ViewGroup group)
+            {
+                for (var i = 0; i < group.ChildCount; i++)
+                    group.GetChildAt(i).DispatchAttached(attached);
+            }
+
+            if (!attached)
+                OnDetachedFromWindow();
         }
 
         protected virtual void ApplyAttributes(IAttributeSet attrs)
@@ -379,13 +402,15 @@ namespace Android.Views
 
         public virtual void AddView(View child, int index)
         {
-            if (child.Parent is ViewGroup old)
-                old.RemoveView(child);
+            if (child.Parent != null)
+                throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             child.Parent = this;
             if (index < 0 || index > children.Count)
                 children.Add(child);
             else
                 children.Insert(index, child);
+            if (IsAttachedToWindow)
+                child.DispatchAttached(true);
         }
 
         public void AddView(View child, LayoutParams layoutParams)
@@ -397,7 +422,10 @@ namespace Android.Views
         public virtual void RemoveView(View child)
         {
             if (children.Remove(child))
+            {
                 child.Parent = null;
+                child.DispatchAttached(false);
+            }
         }
 
         public void RemoveViewAt(int index) => RemoveView(children[index]);
@@ -405,7 +433,11 @@ namespace Android.Views
         public virtual void RemoveAllViews()
         {
             foreach (var child in children)
+            {
                 child.Parent = null;
+                child.DispatchAttached(false);
+            }
+
             children.Clear();
         }
 
@@ -416,20 +448,6 @@ namespace Android.Views
             foreach (var child in children.ToArray())
             {
                 var found = child.FindViewTraversal(id);
-                if (found != null)
-                    return found;
-            }
-
-            return null;
-        }
-
-        internal override View FindViewWithTagTraversal(Java.Lang.Object tag)
-        {
-            if (Equals(Tag, tag))
-                return this;
-            foreach (var child in children.ToArray())
-            {
-                var found = child.FindViewWithTagTraversal(tag);
                 if (found != null)
                     return found;
             }

@@ -27,13 +27,6 @@ namespace Android.Views
         ActionBar = 8,
     }
 
-    [Flags]
-    public enum WindowManagerFlags
-    {
-        KeepScreenOn = 128,
-        Fullscreen = 1024,
-    }
-
     public class Window : Java.Lang.Object
     {
         public SoftInput SoftInputMode { get; private set; }
@@ -41,14 +34,6 @@ namespace Android.Views
         public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
 
         public bool RequestFeature(WindowFeatures featureId) => true;
-
-        public void AddFlags(WindowManagerFlags flags)
-        {
-        }
-
-        public void ClearFlags(WindowManagerFlags flags)
-        {
-        }
     }
 
     public class ContextThemeWrapper : ContextWrapper
@@ -58,10 +43,6 @@ namespace Android.Views
         }
 
         protected ContextThemeWrapper(IntPtr javaReference, Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
-        public void SetTheme(int resid)
         {
         }
     }

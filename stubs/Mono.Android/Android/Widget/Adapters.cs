@@ -191,7 +191,6 @@ namespace Android.Widget
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
         internal abstract IAdapter RawAdapter { get; }
 
@@ -219,7 +218,7 @@ namespace Android.Widget
             }
         }
 
-        public bool PerformItemClick(View view, int position, long id)
+        public virtual bool PerformItemClick(View view, int position, long id)
         {
             if (ItemClick == null)
                 return false;
@@ -250,12 +249,10 @@ namespace Android.Widget
         {
             if (position >= 0 && position < Count)
                 ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, GetItemIdAtPosition(position)));
-            else
-                NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
         }
 
         /// <summary>Rebuilds the row views from the adapter, handing back the old row at each position for reuse.</summary>
-        internal void RebuildRows()
+        internal virtual void RebuildRows()
         {
             var adapter = RawAdapter;
             var old = Enumerable.Range(0, ChildCount).Select(GetChildAt).ToList();
@@ -302,16 +299,6 @@ namespace Android.Widget
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
             {
             }
-        }
-
-        public class NothingSelectedEventArgs : EventArgs
-        {
-            public NothingSelectedEventArgs(AdapterView parent)
-            {
-                Parent = parent;
-            }
-
-            public AdapterView Parent { get; }
         }
 
         public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
@@ -387,22 +374,9 @@ namespace Android.Widget
         {
         }
 
-        public ChoiceMode ChoiceMode { get; set; }
-
-        public int CheckedItemPosition { get; private set; } = InvalidPosition;
-
-        public void SetItemChecked(int position, bool value) => CheckedItemPosition = value ? position : (CheckedItemPosition == position ? InvalidPosition : CheckedItemPosition);
-
         public void SmoothScrollToPosition(int position)
         {
         }
-    }
-
-    public enum ChoiceMode
-    {
-        None = 0,
-        Single = 1,
-        Multiple = 2,
     }
 
     public class ListView : AbsListView
@@ -419,12 +393,30 @@ namespace Android.Widget
         {
         }
 
+        private readonly List<View> headers = new List<View>();
+
         public Graphics.Drawables.Drawable Divider { get; set; }
 
-        public int DividerHeight { get; set; }
+        public int HeaderViewsCount => headers.Count;
 
+        /// <summary>A header is the list's first row; item positions count the headers before the adapter's rows.</summary>
         public void AddHeaderView(View view)
         {
+            headers.Add(view);
+            RebuildRows();
+        }
+
+        internal override void RebuildRows()
+        {
+            foreach (var header in headers)
+            {
+                if (header.Parent == this)
+                    RemoveView(header);
+            }
+
+            base.RebuildRows();
+            for (var i = 0; i < headers.Count; i++)
+                AddView(headers[i], i);
         }
     }
 
@@ -435,12 +427,127 @@ namespace Android.Widget
         }
 
         public int NumColumns { get; set; }
+
+        public void SetNumColumns(int numColumns) => NumColumns = numColumns;
     }
 
+    public interface IExpandableListAdapter : Runtime.IJavaObject
+    {
+        int GroupCount { get; }
+        int GetChildrenCount(int groupPosition);
+        View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
+        View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
+        void RegisterDataSetObserver(DataSetObserver observer);
+    }
+
+    public abstract class BaseExpandableListAdapter : Java.Lang.Object, IExpandableListAdapter
+    {
+        private readonly List<DataSetObserver> observers = new List<DataSetObserver>();
+
+        public abstract int GroupCount { get; }
+        public abstract bool HasStableIds { get; }
+        public abstract Java.Lang.Object GetGroup(int groupPosition);
+        public abstract long GetGroupId(int groupPosition);
+        public abstract int GetChildrenCount(int groupPosition);
+        public abstract Java.Lang.Object GetChild(int groupPosition, int childPosition);
+        public abstract long GetChildId(int groupPosition, int childPosition);
+        public abstract View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
+        public abstract View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
+        public abstract bool IsChildSelectable(int groupPosition, int childPosition);
+
+        public void RegisterDataSetObserver(DataSetObserver observer) => observers.Add(observer);
+
+        public virtual void NotifyDataSetChanged()
+        {
+            foreach (var observer in observers.ToList())
+                observer.OnChanged();
+        }
+    }
+
+    /// <summary>Group rows, each followed by its child rows while expanded; tapping a group row expands or collapses it.</summary>
     public class ExpandableListView : ListView
     {
+        private readonly HashSet<int> expanded = new HashSet<int>();
+        private readonly List<(int group, int child)> rowPositions = new List<(int, int)>();
+        private IExpandableListAdapter expandableAdapter;
+
         public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+        }
+
+        public void SetAdapter(IExpandableListAdapter adapter)
+        {
+            expandableAdapter = adapter;
+            adapter.RegisterDataSetObserver(new Observer(this));
+            RebuildRows();
+        }
+
+        public bool ExpandGroup(int groupPosition)
+        {
+            var added = expanded.Add(groupPosition);
+            RebuildRows();
+            return added;
+        }
+
+        public bool CollapseGroup(int groupPosition)
+        {
+            var removed = expanded.Remove(groupPosition);
+            RebuildRows();
+            return removed;
+        }
+
+        public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
+
+        internal override void RebuildRows()
+        {
+            if (expandableAdapter == null)
+            {
+                base.RebuildRows();
+                return;
+            }
+
+            RemoveAllViews();
+            rowPositions.Clear();
+            for (var group = 0; group < expandableAdapter.GroupCount; group++)
+            {
+                var isExpanded = expanded.Contains(group);
+                AddView(expandableAdapter.GetGroupView(group, isExpanded, null, this));
+                rowPositions.Add((group, -1));
+                if (!isExpanded)
+                    continue;
+                var count = expandableAdapter.GetChildrenCount(group);
+                for (var child = 0; child < count; child++)
+                {
+                    AddView(expandableAdapter.GetChildView(group, child, child == count - 1, null, this));
+                    rowPositions.Add((group, child));
+                }
+            }
+        }
+
+        public override bool PerformItemClick(View view, int position, long id)
+        {
+            if (expandableAdapter == null || position < 0 || position >= rowPositions.Count)
+                return base.PerformItemClick(view, position, id);
+            var (group, child) = rowPositions[position];
+            if (child >= 0)
+                return base.PerformItemClick(view, position, id);
+            if (expanded.Contains(group))
+                CollapseGroup(group);
+            else
+                ExpandGroup(group);
+            return true;
+        }
+
+        private class Observer : DataSetObserver
+        {
+            private readonly ExpandableListView view;
+
+            public Observer(ExpandableListView view)
+            {
+                this.view = view;
+            }
+
+            public override void OnChanged() => view.RebuildRows();
         }
     }
 

@@ -76,25 +76,6 @@ namespace Android.Widget
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
-
-        public void ScrollTo(int x, int y)
-        {
-        }
-
-        public bool FullScroll(FocusSearchDirection direction) => true;
-    }
-
-    public enum FocusSearchDirection
-    {
-        Up = 33,
-        Down = 130,
-    }
-
-    public class HorizontalScrollView : FrameLayout
-    {
-        public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
     }
 
     public class TableLayout : LinearLayout
@@ -115,13 +96,6 @@ namespace Android.Widget
         }
 
         public TableRow(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
-    public class Space : View
-    {
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
     }

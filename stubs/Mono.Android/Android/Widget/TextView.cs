@@ -57,17 +57,11 @@ namespace Android.Widget
 
         public InputTypes InputType { get; set; }
 
-        public ImeAction ImeOptions { get; set; }
-
         public Typeface Typeface { get; set; }
-
-        public float TextSize { get; set; }
 
         public Color CurrentTextColor { get; private set; }
 
         public Text.Method.IMovementMethod MovementMethod { get; set; }
-
-        public GravityFlags Gravity { get; set; }
 
         internal IInputFilter[] Filters { get; private set; } = new IInputFilter[0];
 
@@ -79,9 +73,17 @@ namespace Android.Widget
 
         public void SetTextColor(Color color) => CurrentTextColor = color;
 
-        public void SetTypeface(Typeface typeface, TypefaceStyle style) => Typeface = typeface;
+        public int Length() => Text.Length;
 
-        public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
+        public void SetSingleLine(bool singleLine)
+        {
+        }
+
+        public void SetTextAppearance(Context context, int resId)
+        {
+        }
+
+        public void SetTypeface(Typeface typeface, TypefaceStyle style) => Typeface = typeface;
 
         public void SetFilters(IInputFilter[] filters) => Filters = filters ?? new IInputFilter[0];
 
@@ -162,22 +164,6 @@ namespace Android.Widget
         }
     }
 
-    [Flags]
-    public enum GravityFlags
-    {
-        NoGravity = 0,
-        Center = 17,
-        Left = 3,
-        Right = 5,
-    }
-
-    public enum ComplexUnitType
-    {
-        Px = 0,
-        Dip = 1,
-        Sp = 2,
-    }
-
     public class EditText : TextView
     {
         public EditText(Context context) : base(context)
@@ -207,14 +193,6 @@ namespace Android.Widget
             SelectionEnd = stop;
         }
 
-        public void SelectAll() => SetSelection(0, Text.Length);
-    }
-
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
     }
 
     public class Button : TextView
@@ -310,13 +288,6 @@ namespace Android.Widget
         }
     }
 
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
     public class RadioButton : CompoundButton
     {
         public RadioButton(Context context) : base(context)
@@ -366,16 +337,6 @@ namespace Android.Widget
         public void SetImageDrawable(Graphics.Drawables.Drawable drawable) => ImageName = drawable?.ToString();
 
         public void SetImageURI(Net.Uri uri) => ImageName = uri?.ToString();
-
-        public void SetScaleType(ScaleType scaleType)
-        {
-        }
-
-        public enum ScaleType
-        {
-            FitCenter = 3,
-            CenterCrop = 6,
-        }
     }
 
     public class ImageButton : ImageView

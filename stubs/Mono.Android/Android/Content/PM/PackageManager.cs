@@ -48,6 +48,14 @@ namespace Android.Content.PM
 
     public class ResolveInfo : Java.Lang.Object
     {
+        public ActivityInfo ActivityInfo { get; set; }
+    }
+
+    public class ActivityInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+
+        public string Name { get; set; }
     }
 
     public class NameNotFoundException : Java.Lang.Exception

@@ -200,6 +200,22 @@ namespace Android.Content.Res
             return Load(open);
         }
 
+        /// <summary>The file of a drawable or raw resource.</summary>
+        public Stream OpenRawResource(int id)
+        {
+            if (names.TryGetValue(id, out var entry))
+            {
+                var prefix = (entry.platform ? "android:" : string.Empty) + "res/" + entry.kind + "/" + entry.name + ".";
+                foreach (var file in files)
+                {
+                    if (file.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                        return file.Value();
+                }
+            }
+
+            throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+        }
+
         /// <summary>Resolves "@string/x" (and plain text) as a layout attribute gives it.</summary>
         public string ResolveText(string value)
         {

@@ -8,6 +8,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Enums
     {
         Undefined,
         MandatoryInspection,
-        OperatedPlant
+        OperatedPlant,
+        OperatedPlantInspection
     }
 }
