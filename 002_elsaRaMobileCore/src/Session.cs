@@ -15,13 +15,11 @@ using elsaRa.Mobile.CommonData.Enums;
 using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.Core.Models;
 using elsaRa.Mobile.AppBusinessServices;
-using elsaRa.Mobile.AppBusinessServices.DataAccess;
 using elsaRa.Mobile.AppBusinessServices.Enums;
 using elsaRa.Mobile.AppBusinessServices.ErrorManagement;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.AppBusinessServices.Utility;
 using elsaRa.Mobile.CommonData.Interfaces;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
@@ -398,7 +396,7 @@ namespace elsaRa.Mobile.Core
             {
                 ID = Guid.NewGuid().ToString(),
                 Data = transaction.Parameters.GetXML(),
-                Type = transaction.Type,
+                Type = (MobileWorkingService.TransactionType)transaction.Type,
                 Data_Binary = transaction.Binary,
             };
 

@@ -9,6 +9,7 @@ using elsaRa.Mobile.Core.Database;
 using elsaRa.Mobile.Core.FormState;
 using elsaRa.Mobile.Core.Models;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using Newtonsoft.Json;
 using LinkedURL = elsaRa.Mobile.CommonData.Models.LinkedURL;
 using Resources=elsaRa.Mobile.Common.Resources.Strings;

@@ -7,6 +7,7 @@ using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 
 namespace elsaRa.Mobile.Core.Controllers

@@ -1,5 +1,6 @@
 using elsaRa.Mobile.AppBusinessServices;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.Database;
 using elsaRa.Mobile.Core.Models;

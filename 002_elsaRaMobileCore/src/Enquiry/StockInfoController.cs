@@ -22,6 +22,7 @@ using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Helpers;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using Newtonsoft.Json;
 using Environment = Android.OS.Environment;
 

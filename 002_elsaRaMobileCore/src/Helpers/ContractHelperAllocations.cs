@@ -11,7 +11,6 @@ using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
-using elsaRa.Mobile.CommonData.DBClasses.Extensions;
 
 namespace elsaRa.Mobile.Core.Helpers
 {

@@ -10,7 +10,6 @@ using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.ProofOfDelivery;
 using elsaRa.Mobile.Common.Constants;
-using elsaRa.Mobile.CommonData.DBClasses.Extensions;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
@@ -18,6 +17,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 
 namespace elsaRa.Mobile.Core.Helpers

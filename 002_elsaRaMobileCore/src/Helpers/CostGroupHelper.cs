@@ -5,7 +5,6 @@ namespace elsaRa.Mobile.Core.Helpers
     using System.Linq;
     using AppBusinessServices.Interfaces;
     using SQLite;
-    using CommonData.Core;
     using CommonData.Enums;
     using CommonData.Models;
     using CommonData.TransactionClasses.LegacyTransactionClasses;

@@ -1,10 +1,11 @@
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.CommonData.DBClasses.Extensions;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
+using Defects = elsaRa.Mobile.Core.MobileWorkingService.Defects;
 using System.Linq;
 
 namespace elsaRa.Mobile.Core.Helpers

@@ -6,7 +6,6 @@ using elsaRa.Mobile.AppBusinessServices.ContractFilters;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.CommonData.DBClasses.Extensions;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;

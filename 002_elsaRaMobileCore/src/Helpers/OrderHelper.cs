@@ -6,7 +6,6 @@ namespace elsaRa.Mobile.Core.Helpers
     using AppBusinessServices.Helpers;
     using AppBusinessServices.Interfaces;
     using AppBusinessServices.Models;
-    using CommonData.Core;
     using CommonData.Enums;
     using CommonData.Models;
     using CommonData.TransactionClasses.LegacyTransactionClasses;

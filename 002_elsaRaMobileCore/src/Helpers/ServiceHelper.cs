@@ -6,8 +6,8 @@ using Android.Content;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.Common.Helpers;
-using elsaRa.Mobile.Common.Models;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.CommonData.Enums;
 using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
@@ -17,6 +17,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using Newtonsoft.Json;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 
 namespace elsaRa.Mobile.Core.Helpers
 {

@@ -7,6 +7,7 @@ using elsaRa.Mobile.AppBusinessServices.Search.Workshop;
 using elsaRa.Mobile.CommonData.Enums;
 using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Core.Interfaces;

@@ -25,6 +25,7 @@ using elsaRa.Mobile.Core.Helpers;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.Models;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using elsaRa.Mobile.Core.Options.MobileSystemOptions;
 using elsaRa.Mobile.Common.Resources;
 using Newtonsoft.Json;

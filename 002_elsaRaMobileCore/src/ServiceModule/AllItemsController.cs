@@ -2,6 +2,7 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -10,23 +10,23 @@ namespace elsaRa.Mobile.AppBusinessServices.Interfaces;
 public interface IItemHelper
 {
     /// <summary>
-    /// Thirteen parameters, the last four optional bools defaulting to false; named arguments keep
-    /// those flags from being swapped.
+    /// Thirteen parameters; all after the depot are optional, the filters open (DontMind) and the
+    /// four bools false; named arguments keep those flags from being swapped.
     /// </summary>
     StockItem GetItem(
         string itemNo,
         string depot,
-        StockItemEnums.SearchActive active,
-        StockItemEnums.SearchUnique unique,
-        string customer,
-        StockItemEnums.SearchType type,
-        string grpCode,
-        StockItemIdentifierEnum identifier,
-        string prodGrp,
+        StockItemEnums.SearchActive active = StockItemEnums.SearchActive.DontMind,
+        StockItemEnums.SearchUnique unique = StockItemEnums.SearchUnique.DontMind,
+        string customer = "",
+        StockItemEnums.SearchType type = StockItemEnums.SearchType.DontMind,
+        string grpCode = "",
+        StockItemIdentifierEnum identifier = StockItemIdentifierEnum.DontMind,
+        string prodGrp = "",
         bool mandatoryTestInspection = false,
         bool overrideConfiguredSearch = false,
         bool overrideComposedItemCheck = false,
         bool filterByDepot = false);
 
-    StockItem GetItem(string itemNo, StockItemIdentifierEnum identifier, bool overrideConfiguredSearch = false);
+    StockItem GetItem(string itemNo, StockItemIdentifierEnum identifier = StockItemIdentifierEnum.DontMind, bool overrideConfiguredSearch = false);
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using elsaRa.Mobile.AppBusinessServices.OffHire;
 using elsaRa.Mobile.CommonData.Models;
 using SQLite;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Models
 {

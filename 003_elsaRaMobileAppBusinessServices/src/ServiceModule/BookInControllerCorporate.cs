@@ -11,6 +11,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.CreateWorkshopJobs;
 using elsaRa.Mobile.CommonData.Utilities;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
 {

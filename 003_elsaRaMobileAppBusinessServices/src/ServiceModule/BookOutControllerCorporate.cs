@@ -1,3 +1,4 @@
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
 {
     using System;

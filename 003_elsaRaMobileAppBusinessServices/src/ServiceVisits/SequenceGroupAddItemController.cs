@@ -223,11 +223,8 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
                 string.Empty,
                 searchType,
                 string.Empty,
-                searchBy: StockItemIdentifierEnum.ItemNo,
-                overrideSearchConfig: overrideSearchConfig,
-                productDefaults: false,
-                serialMultiple: false,
-				showLoadingIndicator: false);
+                identifier: StockItemIdentifierEnum.ItemNo,
+                overrideConfiguredSearch: overrideSearchConfig);
         }
 
         protected void RaiseShowAdvancedSearch(string searchText, bool parentItem)

@@ -5,6 +5,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.SupplierRecalls
 {

@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop
 {

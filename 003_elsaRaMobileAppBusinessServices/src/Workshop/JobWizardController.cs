@@ -21,6 +21,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
     using NLog;
 
     using Xamarin.Essentials;
+    using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
     /// <summary>
     /// Stores the form state

@@ -1778,7 +1778,8 @@ namespace elsaRa.Mobile.CommonData.Enums
             TestWorkshop,
             Workshop,
             Test,
-            WOP
+            WOP,
+            SignatureImage
         }
     }
     /// <summary>

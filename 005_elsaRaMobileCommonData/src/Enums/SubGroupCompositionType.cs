@@ -7,6 +7,7 @@ namespace elsaRa.Mobile.CommonData.Enums
     {
         Item = 0,
         Group = 1,
-        SubGroup
+        SubGroup,
+        Choice
     }
 }

@@ -9,7 +9,10 @@ namespace elsaRa.Mobile.CommonData.Enums
         {
             Low = 1,
             Normal,
-            Urgent
+            Urgent,
+            INFORMATION,
+            URGENT,
+            WARNING
         }
 
         /// <summary>
@@ -47,7 +50,9 @@ namespace elsaRa.Mobile.CommonData.Enums
             HardStop,
             Dataplate,
             Uniqueness,
-            Info
+            Info,
+            DialogWarningWithYesNoOptions,
+            UrgentDialog
         }
     }
 }

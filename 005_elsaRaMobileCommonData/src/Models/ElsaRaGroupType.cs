@@ -15,6 +15,7 @@ namespace elsaRa.Mobile.CommonData.Models
         IsAElsaRaGroup,
         Sales,
         Combined,
-        ProdGrpSale
+        ProdGrpSale,
+        subGroup
     }
 }

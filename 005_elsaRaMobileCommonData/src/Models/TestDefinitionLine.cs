@@ -65,7 +65,11 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             NoResults,
             PassFail,
             Text,
-            NumericAndText
+            NumericAndText,
+            Number,
+            Date,
+            Range,
+            Multiple
         }
     }
 }

@@ -134,7 +134,21 @@ namespace elsaRa.Mobile.CommonData.Models
             ExternalFleet,
             ExternalFleetExternalAssetAllocation,
             FleetInbound,
-            ExternalFleetInbound
+            ExternalFleetInbound,
+            OnRepair,
+            AlreadyOnSiteRepair,
+            ZeroPriceJobItem,
+            OnHire,
+            OnHireNoCost,
+            SupplierRecallNoCost,
+            NonHireableAssets,
+            InternalMaintenance,
+            OnMaintenance,
+            StoreDecomission,
+            WarrantyClaim,
+            Clean,
+            ColdRepair,
+            Blank
         }
 
         [Collation("nocase")]

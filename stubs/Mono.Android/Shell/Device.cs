@@ -21,6 +21,7 @@ namespace DeviceShell
         private static readonly List<Activity> activities = new List<Activity>();
         private static readonly List<Dialog> dialogs = new List<Dialog>();
         private static readonly List<string> toasts = new List<string>();
+        private static readonly List<string> notifications = new List<string>();
         private static readonly List<string> outsideIntents = new List<string>();
         private static Resources resources;
         private static View focused;
@@ -47,8 +48,13 @@ namespace DeviceShell
         /// <summary>The context menu open on the current activity, or null.</summary>
         public static Android.Views.Menu ContextMenu { get; private set; }
 
-        /// <summary>Intents that no activity of the app handles (another app would on a phone).</summary>
-        public static IReadOnlyList<string> OutsideIntents => outsideIntents;
+        /// <summary>The intents since the last call that no activity of the app handles (another app would on a phone).</summary>
+        public static List<string> TakeOutsideIntents()
+        {
+            var started = outsideIntents.ToList();
+            outsideIntents.Clear();
+            return started;
+        }
 
         public static bool ScanPending => pendingScan != null;
 
@@ -80,6 +86,7 @@ namespace DeviceShell
             activities.Clear();
             dialogs.Clear();
             toasts.Clear();
+            notifications.Clear();
             outsideIntents.Clear();
             focused = null;
             pendingScan = null;
@@ -125,6 +132,16 @@ namespace DeviceShell
         }
 
         public static void ShowToast(string text) => toasts.Add(text);
+
+        public static void ShowNotification(string text) => notifications.Add(text);
+
+        /// <summary>The notifications posted since the last call.</summary>
+        public static List<string> TakeNotifications()
+        {
+            var posted = notifications.ToList();
+            notifications.Clear();
+            return posted;
+        }
 
         /// <summary>The toasts shown since the last call.</summary>
         public static List<string> TakeToasts()

@@ -29,7 +29,7 @@ namespace DeviceShell
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
         {
             Guard(() => Device.Start(app, resourceClass, launcher, resourceDirectory));
-            output.Write(Screen());
+            Guard(() => output.Write(Screen()));
         }
 
         /// <summary>Reads commands until quit or the end of input.</summary>
@@ -57,7 +57,7 @@ namespace DeviceShell
                 return false;
             Guard(() => Do(command, rest));
             Guard(() => Device.RunPending(100));
-            output.Write(Screen());
+            Guard(() => output.Write(Screen()));
             return true;
         }
 
@@ -214,7 +214,9 @@ namespace DeviceShell
 
             if (!view.Enabled)
                 throw new ShellException("'" + target + "' is disabled");
-            view.RequestFocus();
+            // In touch mode only text fields take the focus.
+            if (view is EditText)
+                view.RequestFocus();
             view.PerformClick();
         }
 
@@ -357,7 +359,9 @@ namespace DeviceShell
                 text.AppendLine("== file picker open (pick PATH, or back)");
             foreach (var toast in Device.TakeToasts())
                 text.AppendLine("toast: " + toast);
-            foreach (var intent in Device.OutsideIntents)
+            foreach (var notification in Device.TakeNotifications())
+                text.AppendLine("notification: " + notification);
+            foreach (var intent in Device.TakeOutsideIntents())
                 text.AppendLine("outside the app: " + intent);
             return text.ToString();
         }

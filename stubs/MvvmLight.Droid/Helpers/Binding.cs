@@ -94,7 +94,7 @@ namespace GalaSoft.MvvmLight.Helpers
             try
             {
                 var value = Value;
-                target.SetValue(sourceToTarget != null ? sourceToTarget(value) : ChangeType<TTarget>(value));
+                target.SetValue(sourceToTarget != null ? sourceToTarget(value) : ConvertOrDefault(value));
             }
             finally
             {
@@ -112,7 +112,7 @@ namespace GalaSoft.MvvmLight.Helpers
                 var converted = targetToSource != null ? targetToSource((TTarget)value) : ChangeType<TSource>(value);
                 source.SetValue(converted);
             }
-            catch (FormatException)
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException)
             {
             }
             finally
@@ -136,6 +136,19 @@ namespace GalaSoft.MvvmLight.Helpers
         }
 
         private void OnTargetChanged() => ForceUpdateValueFromTargetToSource();
+
+        /// <summary>The source value as the target's type, or the type's default when it does not convert (a converter set later replaces it).</summary>
+        private static TTarget ConvertOrDefault(object value)
+        {
+            try
+            {
+                return ChangeType<TTarget>(value);
+            }
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException)
+            {
+                return default(TTarget);
+            }
+        }
 
         private static T ChangeType<T>(object value)
         {

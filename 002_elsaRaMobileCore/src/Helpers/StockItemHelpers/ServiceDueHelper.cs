@@ -7,6 +7,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

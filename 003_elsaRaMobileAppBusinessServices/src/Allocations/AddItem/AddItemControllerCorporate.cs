@@ -12,6 +12,7 @@ using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using Newtonsoft.Json;
 using StockItem = elsaRa.Mobile.CommonData.Models.StockItem;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.AddItem
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Models.RouteModels;
 using SQLite;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.AddItem
 {

@@ -24,6 +24,7 @@ using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using System;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Constants;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.Sales
 {

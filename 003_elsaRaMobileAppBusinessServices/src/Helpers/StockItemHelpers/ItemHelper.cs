@@ -52,7 +52,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers
         /// </summary>
         public StockItem GetItem(
             string itemNo,
-            StockItemIdentifierEnum identifier,
+            StockItemIdentifierEnum identifier = StockItemIdentifierEnum.DontMind,
             bool overrideConfiguredSearch = false)
         {
             return GetItem(
@@ -74,13 +74,13 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers
         public StockItem GetItem(
             string itemNo,
             string depot,
-            StockItemEnums.SearchActive active,
-            StockItemEnums.SearchUnique unique,
-            string customer,
-            StockItemEnums.SearchType type,
-            string grpCode,
-            StockItemIdentifierEnum identifier,
-            string prodGrp,
+            StockItemEnums.SearchActive active = StockItemEnums.SearchActive.DontMind,
+            StockItemEnums.SearchUnique unique = StockItemEnums.SearchUnique.DontMind,
+            string customer = "",
+            StockItemEnums.SearchType type = StockItemEnums.SearchType.DontMind,
+            string grpCode = "",
+            StockItemIdentifierEnum identifier = StockItemIdentifierEnum.DontMind,
+            string prodGrp = "",
             bool mandatoryTestInspection = false,
             bool overrideConfiguredSearch = false,
             bool overrideComposedItemCheck = false,

@@ -4,6 +4,7 @@ using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.Utilities;
 using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 {

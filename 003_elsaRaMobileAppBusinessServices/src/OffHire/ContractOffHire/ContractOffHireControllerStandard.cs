@@ -17,6 +17,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate.Cre
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities;
 using Newtonsoft.Json;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 {

@@ -15,7 +15,7 @@ using elsaRa.Mobile.CommonData.Enums;
 using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
-using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall.SupplierRecallDTO;
+using static elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall.SupplierRecallDTO;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses.Corporate;
@@ -29,8 +29,6 @@ using Environment = System.Environment;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
 {
-    using static elsaRa.Mobile.CommonData.Models.Corporate.OffHireDTOs.OffHireItemHierarchyDTO;
-
     public class ItemOffHireController : OffHireControllerBase
     {
         private const int ThreadSleep = 250;

@@ -6,6 +6,7 @@ using elsaRa.Mobile.CommonData.Models;
 using SQLite;
 using System.Collections.Generic;
 using ContractItem = elsaRa.Mobile.CommonData.Models.ContractItem;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.OHR
 {

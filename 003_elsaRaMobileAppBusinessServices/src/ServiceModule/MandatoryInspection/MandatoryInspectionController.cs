@@ -46,7 +46,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.MandatoryInspection
 
             var item = itemHelper.GetItem(itemNo, Session.Depot, StockItemEnums.SearchActive.OnlyActive,
                 StockItemEnums.SearchUnique.IncludeRecurring, string.Empty, StockItemEnums.SearchType.AnyIncludingHire,
-                string.Empty, StockItemIdentifierEnum.ItemNoAndSerial, string.Empty, dontOutputToLog: FromLogin);
+                string.Empty, StockItemIdentifierEnum.ItemNoAndSerial, string.Empty);
 
             if (item != null)
             {

@@ -62,7 +62,7 @@ namespace Android.App
         {
         }
 
-        public void StartForeground(int id, Notification notification) => NotificationManager.Shown[id] = notification;
+        public void StartForeground(int id, Notification notification) => new NotificationManager().Notify(id, notification);
     }
 
     [Flags]
@@ -151,7 +151,11 @@ namespace Android.App
 
         public static IEnumerable<Notification> Notifications => Shown.Values;
 
-        public void Notify(int id, Notification notification) => Shown[id] = notification;
+        public void Notify(int id, Notification notification)
+        {
+            Shown[id] = notification;
+            DeviceShell.Device.ShowNotification(notification.ToString());
+        }
 
         public void Cancel(int id) => Shown.Remove(id);
 

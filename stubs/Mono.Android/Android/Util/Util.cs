@@ -38,6 +38,7 @@ namespace Android.Util
 
     public class DisplayMetrics : Java.Lang.Object
     {
+        public int HeightPixels { get; set; } = 1280;
         public float Density { get; set; } = 2f;
     }
 

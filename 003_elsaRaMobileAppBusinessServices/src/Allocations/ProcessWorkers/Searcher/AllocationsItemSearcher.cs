@@ -12,6 +12,7 @@ using System.Linq;
 using StockItemEnums = elsaRa.Mobile.CommonData.Enums.StockItemEnums;
 using StockItemTypes = elsaRa.Mobile.CommonData.Enums.StockItemEnums.ItemType;
 using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Searcher
 {

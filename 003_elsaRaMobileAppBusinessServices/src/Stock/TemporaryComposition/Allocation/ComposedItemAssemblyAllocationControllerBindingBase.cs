@@ -141,7 +141,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocatio
             public decimal Quantity { get; set; }
             public AllocationItem ActiveItem { get; set; }
             public List<AllocationItem> AllocationItems { get; set; }
-            public Enums.SubGroupCompositionType Type { get; set; }
+            public CommonData.Enums.SubGroupCompositionType Type { get; set; }
         }
 
         public class AllocationItem

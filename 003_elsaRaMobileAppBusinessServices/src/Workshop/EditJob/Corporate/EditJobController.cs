@@ -22,14 +22,14 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.EditJob.Corporate
         protected readonly IWorkshopHelper workshopHelper;
 
         public EditJobController(IAppServices session, ISpinnerItemsFactory<WorksOrderItem.TypeEnum> typeListFactory,
-                                 ISpinnerItemsFactory<WorksOrder.StatusEnum> statusListFactory, Action<string> accountSearchTrigger,
+                                 ISpinnerItemsFactory statusListFactory, Action<string> accountSearchTrigger,
                                  Action<string> jobManagerSearchTrigger, Action<string> contractNumberSearchTrigger, IWorkshopHelper workshopHelper) :
             base(session, typeListFactory, statusListFactory, accountSearchTrigger, jobManagerSearchTrigger, contractNumberSearchTrigger)
         {
             this.workshopHelper = workshopHelper ?? throw new ArgumentNullException(nameof(workshopHelper));
         }
 
-        protected override void GetSpinnerItems(ISpinnerItemsFactory<WorksOrder.StatusEnum> statusListFactory)
+        protected override void GetSpinnerItems(ISpinnerItemsFactory statusListFactory)
         {
             Statuses = statusListFactory.GetSpinnerItems();
         }

@@ -11,6 +11,6 @@ namespace elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall
         public string Description { get; set; }
         public string HyperLink { get; set; }
         public decimal Level { get; set; }
-        public decimal Status { get; set; }
+        public decimal? Status { get; set; }
     }
 }

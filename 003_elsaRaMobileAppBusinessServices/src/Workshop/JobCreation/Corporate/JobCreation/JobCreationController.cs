@@ -25,6 +25,7 @@ using static elsaRa.Mobile.CommonData.Enums.JobItemTestsEnum;
 using static elsaRa.Mobile.CommonData.Models.WorksOrder;
 
 using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCreation
 {
