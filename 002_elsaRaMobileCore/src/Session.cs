@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using System.Web.Services.Protocols;
 using elsaRa.Mobile.Common;
-using elsaRa.Mobile.Common.Logging;
 using elsaRa.Mobile.Common.Support;
 using elsaRa.Mobile.CommonData.Enums;
 using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
@@ -422,7 +421,7 @@ namespace elsaRa.Mobile.Core
                     {
                         Online = false;
                         ErrorDatabaseWrapper.SaveError(new Exception("Failed to obtain result from the Web Service"),
-                            ErrorSource.Source.SourceWebService, VersionNumber);
+                            ErrorSource.Source.WebError, VersionNumber);
                     }
                     else
                     {
@@ -460,7 +459,7 @@ namespace elsaRa.Mobile.Core
                 // Any other WebException marks the session offline and records the error before a
                 // failed result is built.
                 Online = false;
-                ErrorDatabaseWrapper.SaveError(e, ErrorSource.Source.SourceWebService, VersionNumber);
+                ErrorDatabaseWrapper.SaveError(e, ErrorSource.Source.WebError, VersionNumber);
                 result = CreateFailedTran();
 
                 // Connect failures, timeouts and a downed network are treated as ordinary loss of
@@ -533,7 +532,7 @@ namespace elsaRa.Mobile.Core
                     {
                         Online = false;
                         ErrorDatabaseWrapper.SaveError(new Exception("Failed to obtain result from the Web Service"),
-                            ErrorSource.Source.SourceWebService, VersionNumber);
+                            ErrorSource.Source.WebError, VersionNumber);
                     }
                     else
                     {
@@ -548,7 +547,7 @@ namespace elsaRa.Mobile.Core
             catch (WebException e)
             {
                 Online = false;
-                ErrorDatabaseWrapper.SaveError(e, ErrorSource.Source.SourceWebService, VersionNumber);
+                ErrorDatabaseWrapper.SaveError(e, ErrorSource.Source.WebError, VersionNumber);
 
                 if ((e.Status != WebExceptionStatus.ConnectFailure) && (e.Status != WebExceptionStatus.Timeout) &&
                     (e.Message !=
@@ -732,9 +731,9 @@ namespace elsaRa.Mobile.Core
 
             // Group menu access wins over user menu access, in the same order as the offline
             // login.
-            MenuAccessDetails = DBData.GetTable<MenuAccessDetails>()
+            MenuAccessDetails = DBData.GetTable<MenuAccessDetails>().ToList()
                                     .FirstOrDefault(a => a.MobileUsername.Equals(Userlicence.GroupName, StringComparison.CurrentCultureIgnoreCase))
-                                ?? DBData.GetTable<MenuAccessDetails>()
+                                ?? DBData.GetTable<MenuAccessDetails>().ToList()
                                     .FirstOrDefault(a => a.MobileUsername.Equals(username, StringComparison.CurrentCultureIgnoreCase));
 
             // The Corporate-only downloads come first. They need Userlicence and Depot, both
@@ -880,11 +879,11 @@ namespace elsaRa.Mobile.Core
             // Menu access is looked up first by the licence's group name and then by the user
             // name. A user with neither cannot log in offline.
             var menuAccessDetails =
-                DBData.GetTable<MenuAccessDetails>()
+                DBData.GetTable<MenuAccessDetails>().ToList()
                     .FirstOrDefault(
                         a => a.MobileUsername.Equals(userLicense.GroupName, StringComparison.CurrentCultureIgnoreCase))
                 ??
-                DBData.GetTable<MenuAccessDetails>()
+                DBData.GetTable<MenuAccessDetails>().ToList()
                     .FirstOrDefault(
                         a => a.MobileUsername.Equals(username, StringComparison.CurrentCultureIgnoreCase));
 

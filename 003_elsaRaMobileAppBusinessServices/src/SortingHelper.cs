@@ -10,7 +10,7 @@ public static class SortingHelper
     /// absent are dropped.
     /// </summary>
     public static List<T> SortByProperty<T>(
-    List<T> items,
+    this List<T> items,
     Dictionary<string, Func<T, object>> sortOptions,
     string selectedSort,
     Func<T, string> getParentKey,

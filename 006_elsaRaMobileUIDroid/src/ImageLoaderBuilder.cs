@@ -1,7 +1,6 @@
 using System;
 using Android.Content;
 using UniversalImageLoader.Core;
-using UniversalImageLoader.Cache.Disc.Naming;
 using Android.Graphics;
 using UniversalImageLoader.Core.Assist;
 using Xamarin.Essentials;

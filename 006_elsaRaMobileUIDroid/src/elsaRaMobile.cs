@@ -33,7 +33,7 @@ namespace elsaRa.Mobile.UI.Droid
     void AndroidEnvironment_UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs e)
     {
       //calls to remote service should be wrapped in a try-catch.  If not we will hit this.
-      ErrorDatabaseWrapper.SaveError(e.Exception, ErrorSource.Source.AndroidEnvironment, GetVersionText());
+      ErrorDatabaseWrapper.SaveError(e.Exception, ErrorSource.Source.AndroidUIError, GetVersionText());
       // Leaving it unhandled lets the crash continue after the error has been saved.
       e.Handled = false;
     }
@@ -41,7 +41,7 @@ namespace elsaRa.Mobile.UI.Droid
     void AppDomain_UnhandledExceptionRaiser(object sender, UnhandledExceptionEventArgs e)
     {
       // Assumes the thrown object is a System.Exception; the cast throws otherwise.
-      ErrorDatabaseWrapper.SaveError((System.Exception)e.ExceptionObject, ErrorSource.Source.AppDomain, GetVersionText());
+      ErrorDatabaseWrapper.SaveError((System.Exception)e.ExceptionObject, ErrorSource.Source.AppDomainError, GetVersionText());
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace elsaRa.Mobile.Core.Allocation
 
             // The filter mode decides which code the list is filtered on: the analysis code in
             // FilterByAnalysisItem mode, otherwise the item group code.
-            if (session.MobileSystemOptions.GetFilterByModeAllocation(session) == CommonData.Enums.MobileOptions.FilterByModeAllocationEnum.FilterByAnalysisItem)
+            if (session.MobileSystemOptions.GetFilterByModeAllocation(session) == (int)CommonData.Enums.MobileOptions.FilterByModeAllocationEnum.FilterByAnalysisItem)
             {
                 newGroup.FilterCode = contItem.AnlCode;               
             }

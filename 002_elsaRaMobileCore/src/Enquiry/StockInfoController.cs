@@ -22,6 +22,7 @@ using elsaRa.Mobile.Common.Constants;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Helpers;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResult = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResult;
 using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using Newtonsoft.Json;
 using Environment = Android.OS.Environment;

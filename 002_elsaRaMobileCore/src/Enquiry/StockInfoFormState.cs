@@ -4,7 +4,6 @@ using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.CommonData.Models.Spec;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.Helpers;
 using Newtonsoft.Json;

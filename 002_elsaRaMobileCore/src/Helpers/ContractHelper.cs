@@ -151,9 +151,9 @@ namespace elsaRa.Mobile.Core.Helpers
         }
 
 
-        protected Contract GetContract(string contNo, ContractItemDataFilter filter, long? podDocNo, int? podType,
-            bool useOfflineData, elsaRa.Mobile.CommonData.Enums.SearchForOrderBy searchBy, string groupFilter, string itemNo,
-            bool includeChildContracts, string childContractFilter, bool useparentasfilter = false, string filterSearchText = "",
+        protected Contract GetContract(string contNo, ContractItemDataFilter filter, long? podDocNo = null, int? podType = null,
+            bool useOfflineData = false, elsaRa.Mobile.CommonData.Enums.SearchForOrderBy searchBy = SearchForOrderBy.ContractNumber, string groupFilter = "", string itemNo = "",
+            bool includeChildContracts = false, string childContractFilter = "", bool useparentasfilter = false, string searchText = "",
             bool fromAllocation = false, bool fromItemOffHire = false)
         {
             // A null or empty contract number returns null without touching the server or the
@@ -181,7 +181,7 @@ namespace elsaRa.Mobile.Core.Helpers
                 transaction.Parameters.Add(ParameterType.UseParentAsFilter, useparentasfilter);
                 transaction.Parameters.Add(ParameterType.Language, session.Userlicence.LanguageId);
                 transaction.Parameters.Add(ParameterType.UseMultiLanguageItemDescriptions, session.SystemOptions.UseMultiLanguageItemDescriptions);
-                transaction.Parameters.Add(ParameterType.FilterSearchText, filterSearchText);
+                transaction.Parameters.Add(ParameterType.FilterSearchText, searchText);
                 transaction.Parameters.Add(ParameterType.FromAllocation, fromAllocation);
                 transaction.Parameters.Add(ParameterType.Depot, session.Depot);
 

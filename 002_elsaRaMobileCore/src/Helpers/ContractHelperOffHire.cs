@@ -162,7 +162,7 @@ namespace elsaRa.Mobile.Core.Helpers
 
             var contnos = string.Join(" ", childContracts);
 
-            return GetContract(contNo, ContractItemDataFilter.LoadParentWithChildItems, groupFilter: groupFilter, includeChildContracts: true, childContractFilter: contnos, useparentasfilter: useparentatoffhire, searchText: searchText, useCRCParams: false);
+            return GetContract(contNo, ContractItemDataFilter.LoadParentWithChildItems, groupFilter: groupFilter, includeChildContracts: true, childContractFilter: contnos, useparentasfilter: useparentatoffhire, searchText: searchText);
         }
 
         public Contract GetContractForItemOffhire(string contNo)

@@ -14,6 +14,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResultWrite = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResultWrite;
 
 
 namespace elsaRa.Mobile.Core.Helpers

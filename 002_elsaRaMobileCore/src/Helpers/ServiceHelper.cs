@@ -17,6 +17,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using Newtonsoft.Json;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResult = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResult;
 using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 
 namespace elsaRa.Mobile.Core.Helpers

@@ -246,7 +246,7 @@ namespace elsaRa.Mobile.Core.Helpers
         {
             var contracts = new List<TimesheetContractItem>();
 
-            var contractItems = session.DBData.GetTable<ContractItem>().Where(x => x.Status == 1).Where(x => x.ItemNo == itemNo);
+            var contractItems = session.DBData.GetTable<ContractItem>().Where(x => (int)x.Status == 1).Where(x => x.ItemNo == itemNo);
             foreach (var contractItem in contractItems)
             {
                 // Items whose contract is missing from the local database are skipped silently.

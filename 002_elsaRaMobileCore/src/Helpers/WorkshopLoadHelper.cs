@@ -110,7 +110,7 @@ namespace elsaRa.Mobile.Core.Helpers
 
             // The recent list is updated even when no job is found; a null order passes a null
             // type name.
-            RecentItemHelper.AddWorksOrder(session, offlineorder, offlineorder != null ? offlineorder.TypeName() : null);
+            RecentItemHelper.AddWorksOrder(session, offlineorder, offlineorder != null ? offlineorder.TypeName : null);
 
             return offlineorder;
         }

@@ -11,7 +11,8 @@ namespace elsaRa.Mobile.Core.Models
         public enum BayContractStatusEnum
         {
             Outgoing = 0,
-            Incoming = 1
+            Incoming = 1,
+            Onsite = 2
         }
 
         [Collation("nocase")]

@@ -45,7 +45,7 @@ namespace elsaRa.Mobile.Core.POD
 
 		private void SaveJourneyAction()
 		{
-			var trans = new Transaction((TransactionType)formActionType)
+			var trans = new Transaction(TransactionType.ActionSend)
 			{
 				Binary = State.Signature
 			};

@@ -8,7 +8,6 @@ using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Models;
 using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
-using elsaRa.Mobile.AppBusinessServices.Options;
 using elsaRa.Mobile.AppBusinessServices.PhotoCapture;
 using elsaRa.Mobile.AppBusinessServices.ProofOfDelivery;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch.HelperInterfaces;

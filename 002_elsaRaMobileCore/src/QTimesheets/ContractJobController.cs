@@ -665,7 +665,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
         {
             var ret = new List<AdditionalContractItem>();
 
-            if (State.State == ContractJobFormState.StateEnum.NoContract)
+            if (State.State == ContractJobFormState.StateEnum.Initial)
             {
                 return ret;
             }
@@ -735,7 +735,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
         {
             // Back only resets the form before the journey has really begun. The threshold depends
             // on whether the user drives, and relies on the order of the StateEnum values.
-            if ((State.TravelDriver && State.State <= ContractJobFormState.StateEnum.OnsiteTravelStart)
+            if ((State.TravelDriver && State.State <= ContractJobFormState.StateEnum.StartTravelOnsite)
                 || (!State.TravelDriver && State.State <= ContractJobFormState.StateEnum.TravelChecklist))
             {
                 Reset();

@@ -660,7 +660,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
             var dummyRecId = Support.GetDummyRecId(session.AppSettings.ProductType);
 
             //timesheet transaction
-            var tran = new TranDataStructures.Transaction(TranDataStructures.TransactionType.Vouchers);
+            var tran = new TranDataStructures.Transaction(TransactionType.Vouchers);
             // The timesheet transaction and the signature action share one dummy rec id, so the
             // back office can link the action to its voucher; generate it once and pass it on.
             tran.Parameters.Add(ParameterType.param_DriverNo, string.Empty); //driver no
@@ -789,7 +789,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
                 // A photo whose file cannot be loaded is skipped but still deleted below.
                 if (buffer != null)
                 {
-                    var img = new TranDataStructures.Transaction(TranDataStructures.TransactionType.ActionImage);
+                    var img = new TranDataStructures.Transaction(TransactionType.ActionImage);
                     img.Binary = buffer;
                     img.Parameters.Add(ParameterType.param_ActionImageType, (int)ActionImageTypeEnum.Verify);
                     img.Parameters.Add(ParameterType.param_ContNo, State.ItemNo);

@@ -83,7 +83,7 @@ namespace elsaRa.Mobile.Core.Timesheets
         public bool SearchForItem(string itemNo, bool overrideConfiguredSearch = false)
         {
             var found = false;
-            var item = StockItemHelpers.ItemHelper.GetProductSpecificInstance(session).GetItem(itemNo, StockItemIdentifierEnum.ItemNumber, false);
+            var item = AppBusinessServices.Helpers.StockItemHelpers.ItemHelper.GetProductSpecificInstance(session).GetItem(itemNo, StockItemIdentifierEnum.ItemNumber, false);
 
             if (item != null)
             {

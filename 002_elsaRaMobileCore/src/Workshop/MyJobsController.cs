@@ -219,7 +219,7 @@ namespace elsaRa.Mobile.Core.Workshop
         private DateTime GetSentDate(string jobNo)
         {
             var table = session.DBData.GetTable<Models.PushMessage>()
-                .Where(x => x.Type == (int)TransactionType.ZWORKSHOPJOBREMA && x.Target == jobNo);
+                .Where(x => (int)x.Type == (int)TransactionType.ZWORKSHOPJOBREMA && x.Target == jobNo);
             if (table.Count() > 0)
             {
                 return table.Max(x => x.Sent);

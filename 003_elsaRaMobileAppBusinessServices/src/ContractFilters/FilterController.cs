@@ -152,7 +152,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ContractFilters
         public string ValidateSelection()
         {
 
-            if (Session.AppSettings.ProductType == elsaRaProductVersionEnum.Corporate)
+            if (Session.AppSettings.ProductType == ElsaRaProductVersionEnum.Corporate)
             {
                 if (Items.Count(x => x.Checked) > MaxGroupsCorp)
                 { 

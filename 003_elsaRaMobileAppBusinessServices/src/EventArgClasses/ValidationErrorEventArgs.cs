@@ -31,7 +31,31 @@ namespace elsaRa.Mobile.AppBusinessServices.EventArgClasses
             StockShortage,
             ItemNotInCurrentLoggedInDepot,
             ItemNotOnHireNoOnSite,
-            NonUniqueAndQtyIsZero
+            NonUniqueAndQtyIsZero,
+            // Further messages the screens have texts for.
+            Age,
+            AssetTransferDocumentNumber,
+            ClosedWOperation,
+            Comments,
+            CompletedPickListOperation,
+            HireTypeOrStatus,
+            HourlyCostHasBeenUpdated,
+            InvalidQuantity,
+            InvalidQuantityInteger,
+            JobIsCompleteItemsCannotBeRemoved,
+            JobNoticeEntryAlreadyExists,
+            LessThanMinimumStock,
+            ManageCancelledJobs,
+            MaximumQuantity,
+            PlantSalesMinimumQuantity,
+            QuantityMustBeWithinTolerance,
+            QuantityWholeNumberOnly,
+            RemovalItemsMustBeLessThan,
+            RequireAuthorityCode,
+            SaleItemNotAllowed,
+            SalesTypeOrUnique,
+            TestsNotPassedorAttempted,
+            TimerQuantityMustEqualOne
         }
     }
 }

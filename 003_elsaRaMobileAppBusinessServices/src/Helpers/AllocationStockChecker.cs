@@ -81,7 +81,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
                 return StockItemEnums.ItemAvailability.AlreadyUsed;
             }
 
-            if (order.Status == Order.StatusEnum.Quote && session.SystemOptions.NoQuoteStockCheck)
+            if (order.Status == Order.OrderStatus.Quote && session.SystemOptions.NoQuoteStockCheck)
             {
                 return StockItemEnums.ItemAvailability.Available;
             }

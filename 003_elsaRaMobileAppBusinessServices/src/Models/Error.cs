@@ -32,6 +32,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             Unprocessed = 0,
             Read = 1,
             EmailSent = 2,
+            // The automatic email was tried: Emailed is EmailSent under the name the error wrapper
+            // uses, NotEmailed records a failed attempt.
+            Emailed = EmailSent,
+            NotEmailed = 3,
         }
     }
 }

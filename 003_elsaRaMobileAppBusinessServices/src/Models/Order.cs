@@ -130,6 +130,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             WaitingInvoice = 2,
             Completed = 4,
             Abandoned = 9,
+            // The same statuses under the names the screens use: an estimate is a quote, an
+            // abandoned order a cancelled one.
+            Quote = Estimate,
+            Cancelled = Abandoned,
         }
 
     }

@@ -93,7 +93,11 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             Sale,
             Document,
             Text,
-            Crew
+            Crew,
+            // Names the screens also use: a stock line is the firm's own (hire) stock item, a
+            // subgroup line is Subgrp.
+            Stock = Hire,
+            Subgroup = Subgrp
         }
 
         public enum ItemGroupType

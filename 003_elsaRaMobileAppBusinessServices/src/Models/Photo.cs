@@ -11,6 +11,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
     public class Photo : ModelBase
     {
         /// <summary>
+        /// The job number under which photos taken through a multi-image control are kept, so
+        /// GetPhotos can pick them out from the other photos of the same form.
+        /// </summary>
+        public const string MULTIIMAGECONTROL = "MULTIIMAGECONTROL";
+
+        /// <summary>
         /// ItemKey and Notes start as empty strings rather than null.
         /// </summary>
         public Photo()

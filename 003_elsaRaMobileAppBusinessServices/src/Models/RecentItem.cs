@@ -14,7 +14,15 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
       Delivery,
       Collection,
       Exchange,
-      WorksOrder
+      WorksOrder,
+      // The same kinds under the names the recent items screen and its texts use.
+      Hire = HireContract,
+      Contract = HireContract,
+      Sale = SalesOrder,
+      Stock = StockItem,
+      StockOfHire = StockItem,
+      WorkshopJob = WorksOrder,
+      WorkshopWizard = WorksOrder
     }
 
     public TypeEnum Type { get; set; }

@@ -12,7 +12,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
       Pending,
       AllocationItem,
       SplitItem,
-      ExtraItem
+      ExtraItem,
+      Error
     }
 
     /// <summary>

@@ -215,7 +215,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
             {
                 if (session.IsOffice)
                 {
-                    var availability = availabilityHelper.CheckAvailability(State.ItemNo, State.Quantity.ConvertToDouble(), State.StartDate, State.EndDate, string.Empty, false);
+                    var availability = availabilityHelper.CheckAvailability(State.ItemNo, State.Quantity.ConvertToDouble(), State.StartDate, State.EndDate, string.Empty, false, false);
 
                     if (availability == StockItemEnums.ItemAvailability.NoStock)
                     {

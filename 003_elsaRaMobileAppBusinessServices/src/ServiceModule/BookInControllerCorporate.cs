@@ -184,18 +184,18 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
         {
             SupplierRecallEnums.SupplierRecallMessageType messageType = item.Unique ? SupplierRecallEnums.SupplierRecallMessageType.UniqueItem : SupplierRecallEnums.SupplierRecallMessageType.BulkItem;
 
-            return new SupplierRecallWarningPostBack(onContinue: () =>
+            return new SupplierRecallWarningPostBack(() =>
             {
                 // Re-runs the search with recalls ignored, so the dialog cannot appear again for
                 // the same item.
                 SearchForItem(item.ItemNo, true);
-            }, onCancelAll: () =>
+            }, () =>
             {
                 // Cancelling still queues a BookOut transaction built from the item's book-in
                 // parameters, then clears the form.
                 session.SaveTransaction(TransactionType.BookOut, ItemHelperCorporate.BuildBookinParameters(item.ItemNo, session));
                 Reset();
-            }, messageType: messageType, allSuppliersRecalls: supplierRecalls);
+            }, messageType: messageType, supplierRecalls: supplierRecalls);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
                 JobType = WorksOrder.TypeEnum.InHouseRepair,
                 JobManager = string.Empty,
                 MobileUsername = ((ISettingsManager)this.session).Userlicence.Username,
-                RecId = Support.GetDummyRecId(),
+                RecId = Support.GetDummyRecId(session.AppSettings.ProductType),
                 JobDate = DateTime.Now,
                 EstimatedCompletionDate = DateTime.Now,
                 HeaderStatus = WorksOrder.StatusEnum.Provisional,
@@ -238,7 +238,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
                     JobItemType = jobItemType,
                     Quantity = quantity,
                     UpdateLastService = true,
-                    ItemRecId = Support.GetDummyRecId(),
+                    ItemRecId = Support.GetDummyRecId(session.AppSettings.ProductType),
                     TestCodes = new Dictionary<string, string>(),
                     StCode = string.IsNullOrWhiteSpace(serviceTypeCode) ? null : serviceTypeCode,
                     Memo = State.Details,
@@ -254,7 +254,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
             // check only guards a duplicate.
             if (!string.IsNullOrWhiteSpace(testCode) && !items[0].TestCodes.ContainsKey(testCode))
             {
-                items[0].TestCodes.Add(testCode, Support.GetDummyRecId());
+                items[0].TestCodes.Add(testCode, Support.GetDummyRecId(session.AppSettings.ProductType));
             }
 
             var parameters = new CreateWorkshopJobParameters

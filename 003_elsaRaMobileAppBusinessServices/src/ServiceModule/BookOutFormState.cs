@@ -29,6 +29,9 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
         {
             Search,
             ItemLoaded,
+            // The start of the form, before an item is chosen, under the names the screens use.
+            FormStart = Search,
+            NoSelection = Search,
         }
 
         /// <summary>

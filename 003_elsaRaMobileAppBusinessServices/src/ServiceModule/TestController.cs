@@ -525,7 +525,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
             State.ParentTransactionId = parentTransactionId;
             // Only the first matching service record is used. If there is none, the whole form is
             // reset.
-            var record = serviceHelper.GetItemServiceRecord(itemNo, Session.Depot, historyRecId).FirstOrDefault();
+            var record = serviceHelper.GetItemServiceRecord(itemNo, Session.Depot, historyRecId, false, false).FirstOrDefault();
             if (record != null)
             {
                 SearchForItem(record.ItemNo);

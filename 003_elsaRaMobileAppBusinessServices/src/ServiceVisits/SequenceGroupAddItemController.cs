@@ -361,7 +361,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
                 session.DBData.GetTable<ContractItem>()
                     .Where(x =>
                         x.ContNo == State.ContNo &&
-                         x.InspPARITEM == string.Empty && (x.Type == ContractItem.ItemType.Parent || x.Type == ContractItem.ItemType.ParentAsAccessory) &&
+                         x.InspPARITEM == string.Empty && (x.Type == ContractItem.TypeEnum.Parent || x.Type == ContractItem.TypeEnum.ParentAsAccessory) &&
                          (x.Status == ContractItem.StatusEnum.NotOnOrder ||
                         x.Status == ContractItem.StatusEnum.OrderAllReceived ||
                         x.Status == ContractItem.StatusEnum.AllOutOnContract))

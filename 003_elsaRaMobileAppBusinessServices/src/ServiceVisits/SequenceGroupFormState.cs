@@ -14,6 +14,10 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
 		{
 			Active = 0,
 			Completed,
+			// The same two states under the names the screens use.
+			Unfinished = Active,
+			AddingInformation = Active,
+			Complete = Completed,
 		}
 
 		public StateEnum State { get; set; }

@@ -241,7 +241,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
             {
                 // CreatePORequest follows BackOrder, so a back-ordered item also raises a purchase
                 // request with the looked-up supplier and price.
-                WorksOrderAllocation allocation = new JobWizardFormStateAllocation { RecId = string.Empty, ItemNo = State.ItemNo, ItemDesc = State.ItemDesc, Quantity = State.Quantity.ConvertToDouble(), Recharge = State.Recharge, ReadOnly = false, BackOrder = State.BackOrder, CreatePORequest = State.BackOrder, Supplier = State.Supplier, Price = State.SupplierPrice };
+                JobWizardFormStateAllocation allocation = new JobWizardFormStateAllocation { RecId = string.Empty, ItemNo = State.ItemNo, ItemDesc = State.ItemDesc, Quantity = State.Quantity.ConvertToDouble(), Recharge = State.Recharge, ReadOnly = false, BackOrder = State.BackOrder, CreatePORequest = State.BackOrder, Supplier = State.Supplier, Price = State.SupplierPrice };
 
                 if (State.ItemType == ItemTypeText)
                 {

@@ -7,6 +7,7 @@ using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;
+using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using Newtonsoft.Json;
 using System;
@@ -202,8 +203,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
             // Continuing repeats the search with recalls ignored so the item is selected. Aborting
             // books the item in for workshop instead of adding it.
             return new SupplierRecallWarningPostBack(
-                continueProcess: () => SearchForItem(item.ItemNo, true),
-                abortProcess: () =>
+                () => SearchForItem(item.ItemNo, true),
+                () =>
                 {
                     var bookinParameters = ItemHelperCorporate.BuildBookinParameters(item.ItemNo, session);
                     session.SaveTransaction(elsaRa.Mobile.CommonData.Enums.TransactionType.Save_BookedInItemforWorkshopCorporate, bookinParameters);

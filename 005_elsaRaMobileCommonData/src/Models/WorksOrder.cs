@@ -69,7 +69,8 @@ namespace elsaRa.Mobile.CommonData.Models
             Active,
             Restore,
             Closed,
-            Cancelled
+            Cancelled,
+            Planned
         }
 
         /// <summary>

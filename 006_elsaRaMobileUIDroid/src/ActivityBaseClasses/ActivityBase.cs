@@ -7,7 +7,7 @@ using Android.Views;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.UI.Droid.Services;
 using elsaRa.Mobile.UI.Droid.Support;
-using elsaRaMobile;
+using static elsaRa.Mobile.UI.Droid.elsaRaMobile;
 using Xamarin.Essentials;
 
 namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
@@ -53,11 +53,7 @@ namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
 
             base.OnStart();
 
-            // Without the licence flag this returns early, so neither location updates nor the
-            // error indicator are set up.
-            if (Session?.Userlicence?.CaptureUsersLocation != true) return;
-
-            if (UpdateLocation || Session.Userlicence.CaptureUsersLocation)
+            if (UpdateLocation || Session.Userlicence?.CaptureUsersLocation == true)
             {
                 if (locationUpdater == null)
                 {
@@ -66,6 +62,7 @@ namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
                 locationUpdater.StartUpdates(this, Session);
             }
 
+            // This runs on every start, whether or not location is captured.
             this.CreateTransactionErrorIndicator();
         }
 

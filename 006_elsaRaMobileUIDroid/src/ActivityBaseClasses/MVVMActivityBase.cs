@@ -7,7 +7,7 @@ using GalaSoft.MvvmLight.Views;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.UI.Droid.Services;
 using elsaRa.Mobile.UI.Droid.Support;
-using elsaRaMobile;
+using static elsaRa.Mobile.UI.Droid.elsaRaMobile;
 using Xamarin.Essentials;
 
 namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses

@@ -6,9 +6,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using GalaSoft.MvvmLight.Helpers;
-using Java.Lang.Annotation;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.UI.Droid.Fragments;
 
 namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
 {

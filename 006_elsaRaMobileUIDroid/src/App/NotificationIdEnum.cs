@@ -7,8 +7,6 @@ namespace elsaRa.Mobile.UI.Droid.App
     using Android.Runtime;
     using Android.Views;
     using Android.Widget;
-    using Exceptions;
-    using Common.InjectableServices;
 
     /// <summary>
     /// Fixed ids so a later notification of the same kind replaces the earlier one; keep values

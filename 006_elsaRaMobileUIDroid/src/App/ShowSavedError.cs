@@ -1,7 +1,7 @@
 using Android.OS;
 
 using elsaRa.Mobile.AppBusinessServices.ErrorManagement;
-using elsaRa.Mobile.AppBusinessServices.Models.Error;
+using static elsaRa.Mobile.AppBusinessServices.Models.Error;
 
 
 namespace elsaRa.Mobile.UI.Droid.App
@@ -16,7 +16,7 @@ namespace elsaRa.Mobile.UI.Droid.App
       {
          base.OnCreate(savedInstanceState);
 
-         UpdateErrorStatus(ErrorStatus.LoadedFromDatabase);
+         UpdateErrorStatus(ErrorStatus.Read);
       }
 
       protected override bool SendEmail()
@@ -27,7 +27,7 @@ namespace elsaRa.Mobile.UI.Droid.App
 
          if(sendEmailResult)
          {
-            UpdateErrorStatus(ErrorStatus.SentEmail);
+            UpdateErrorStatus(ErrorStatus.EmailSent);
          }
 
          return sendEmailResult;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Android.Content;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.AppBusinessServices.ServiceModule.BookOutController;
+using static elsaRa.Mobile.AppBusinessServices.ServiceModule.BookOutController;
 using elsaRa.Mobile.Common.Resources;
 
 namespace elsaRa.Mobile.UI.Droid.Helpers

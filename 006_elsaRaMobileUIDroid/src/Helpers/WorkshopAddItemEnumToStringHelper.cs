@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Android.Content;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.AppBusinessServices.OperatedPlant.Workshop;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;

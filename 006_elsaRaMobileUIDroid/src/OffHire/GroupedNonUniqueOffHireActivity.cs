@@ -5,13 +5,8 @@ using Android.Views;
 
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OffHire.OHR;
-using elsaRa.Mobile.AppBusinessServices.Session;
-using elsaRa.Mobile.AppBusinessServices.XHire;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
-using elsaRa.Mobile.UI.Droid.OffHire.OHRImages.Models;
-using elsaRa.Mobile.UI.Droid.ServiceModule.Trailers;
-using elsaRa.Mobile.UI.Droid.OffHireSettings;
 using Android.Content;
 
 namespace elsaRa.Mobile.UI.Droid.OffHire

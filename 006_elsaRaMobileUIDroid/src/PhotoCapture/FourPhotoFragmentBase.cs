@@ -22,7 +22,6 @@ using Android.App;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
 using File = Java.IO.File;
 using Uri = Android.Net.Uri;
-using elsaRa.Mobile.Common.Extensions;
 
 namespace elsaRa.Mobile.UI.Droid.PhotoCapture
 {

@@ -22,7 +22,6 @@ using Android.Content.PM;
 using Android.Provider;
 using Android.App;
 using Android.Database;
-using elsaRa.Mobile.Common.Utilities;
 
 namespace elsaRa.Mobile.UI.Droid.PhotoCapture
 {

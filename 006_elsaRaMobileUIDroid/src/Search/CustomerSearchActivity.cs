@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Search;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Logging;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
 
 namespace elsaRa.Mobile.UI.Droid.Search

@@ -6,28 +6,17 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Allocations.AddItem;
-using elsaRa.Mobile.AppBusinessServices.Allocations.Allocation;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.AppBusinessServices.Navigable;
-using elsaRa.Mobile.AppBusinessServices.Navigable.Base;
-using elsaRa.Mobile.AppBusinessServices.Queries;
-using elsaRa.Mobile.AppBusinessServices.RentalOut.RentalOut;
 using elsaRa.Mobile.AppBusinessServices.Search;
 using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
 using elsaRa.Mobile.CommonData.Constants;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Logging;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
-using elsaRa.Mobile.UI.Droid.Base.Listeners;
-using elsaRa.Mobile.UI.Droid.Collection;
-using elsaRa.Mobile.UI.Droid.Navigation;
 using elsaRa.Mobile.UI.Droid.NfcSupport;
 using elsaRa.Mobile.UI.Droid.Search.AdvancedSearch;
-using elsaRa.Mobile.UI.Droid.Search.SearchResults;
 using elsaRa.Mobile.UI.Droid.Support;
-using elsaRa.Mobile.UI.Droid.TypeMappers.SearchResultOutput;
 
 namespace elsaRa.Mobile.UI.Droid.Search
 {

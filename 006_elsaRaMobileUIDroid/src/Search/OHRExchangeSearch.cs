@@ -7,19 +7,11 @@ using Android.Widget;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.AppBusinessServices.Search;
 using Android.Util;
-using elsaRa.Mobile.AppBusinessServices.Navigable;
-using elsaRa.Mobile.AppBusinessServices.OffHire.OffHire;
-using elsaRa.Mobile.AppBusinessServices.OffHire.Data;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Allocations.AddItem;
 using elsaRa.Mobile.CommonData.Constants;
-using elsaRa.Mobile.Clocking;
-using elsaRa.Mobile.Common.Extensions;
-using elsaRa.Mobile.Common.GPS;
 using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
-using elsaRa.Mobile.AppBusinessServices.RentalOut;
-using elsaRa.Mobile.AppBusinessServices.RentalOut.RentalOutAmendment;
 using elsaRa.Mobile.AppBusinessServices.OffHire.OHRExchange;
 
 namespace elsaRa.Mobile.UI.Droid.Search

@@ -5,22 +5,17 @@ using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Search;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Logging;
 using elsaRa.Mobile.UI.Droid.NfcSupport;
 using elsaRa.Mobile.UI.Droid.Search.AdvancedSearch;
 using elsaRa.Mobile.UI.Droid.Support;
 using System.Linq;
-using elsaRa.Mobile.UI.Droid.Collection;
-using elsaRa.Mobile.UI.Droid.TypeMappers.SearchResultOutput;
 using Android.Runtime;
 using Android.Graphics;
 using Android.Content;
 using Android.Graphics.Pdf;
 using Android.Content.PM;
-using elsaRa.Mobile.UI.Droid.Navigation;
 using elsaRa.Mobile.CommonData.Enums;
 using System.Windows.Input;
-using elsaRa.Mobile.AppBusinessServices.Navigable;
 using elsaRa.Mobile.AppBusinessServices.Helpers;
 
 namespace elsaRa.Mobile.UI.Droid.Search

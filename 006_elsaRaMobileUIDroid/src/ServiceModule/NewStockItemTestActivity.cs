@@ -39,7 +39,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
       var mobileRecId = this.controller.State.MobileRecid;
       var finishOnSave = this.controller.State.FinishOnSave;
       // Any overall result other than PASS counts as a failure.
-      var success = this.controller.State.OverallResult == OverallResultEnum.PASS;
+      var success = this.controller.State.OverallResult == OverallResultEnum.Pass;
 
       // State values are read into locals first because Reset clears the controller state; reading
       // them after this call would lose the item, record ids and result.

@@ -8,6 +8,7 @@ using Android.Widget;
 using Android.Text;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
@@ -82,15 +83,15 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 			switch (listItem.Result)
 			{
 				case ResultEnum.NotTested:
-					btnResult.Text = cdt.Resources.GetString(Resource.String.NotSet);
+					btnResult.Text = context.Resources.GetString(Resource.String.NotSet);
 					btnResult.SetBackgroundResource(Resource.Drawable.TestNotSetButton);
 					break;
 				case ResultEnum.Pass:
-					btnResult.Text = cdt.Resources.GetString(Resource.String.Pass);
+					btnResult.Text = context.Resources.GetString(Resource.String.Pass);
 					btnResult.SetBackgroundResource(Resource.Drawable.TestPassedButton);
 					break;
 				case ResultEnum.Fail:
-					btnResult.Text = cdt.Resources.GetString(Resource.String.Fail);
+					btnResult.Text = context.Resources.GetString(Resource.String.Fail);
 					btnResult.SetBackgroundResource(Resource.Drawable.TestFailedButton);
 					break;
 				case ResultEnum.NA:
@@ -98,7 +99,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 					btnResult.SetBackgroundResource(Resource.Drawable.TestSkippedButton);
 					break;
 				case ResultEnum.Defect:
-					btnResult.Text = cdt.Resources.GetString(Resource.String.Defect);
+					btnResult.Text = context.Resources.GetString(Resource.String.Defect);
 					btnResult.SetBackgroundResource(Resource.Drawable.TestPassedButton);
 					break;
 				default:
@@ -116,7 +117,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 			{
 				txtResult.Click += (sender, args) =>
 				{
-					var fm = cdt.FragmentManager;
+					var fm = context.FragmentManager;
 					// Remembers which field the picker is for, because UpdateDate gets only the
 					// date.
 					txtDateUpdate = txtResult;
@@ -196,7 +197,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 			if (testResultLine.CustomResultOptions != null)
 			{
 				var resultsNames = testResultLine.CustomResultOptions.Select(a => a.Name).ToArray();
-				var adapter = new ArrayAdapter<string>(cdt, Android.Resource.Layout.SimpleSpinnerItem, resultsNames);
+				var adapter = new ArrayAdapter<string>(context, Android.Resource.Layout.SimpleSpinnerItem, resultsNames);
 				adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
 				customOptions.Adapter = adapter;
@@ -219,7 +220,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 			// The toast appears only when the length is exactly 250 characters.
 			if (txt.Text.Count() == 250)
 			{
-				Toast.MakeText(cdt, Resource.String.StringSizeLimit, ToastLength.Short).Show();
+				Toast.MakeText(context, Resource.String.StringSizeLimit, ToastLength.Short).Show();
 			}
 
 			// Only fields tagged as result text are written back to the controller.
@@ -233,7 +234,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 
 		protected virtual void EnableControls(View view)
 		{
-			bool isEditable = (controller.State.State == TestFormState.StateEnum.Edit);
+			bool isEditable = (controller.State.State == TestFormState.StateEnum.Test);
 			var resultText = view.FindViewById<EditText>(Resource.Id.resulttxt);
 			resultText.Enabled = isEditable;
 

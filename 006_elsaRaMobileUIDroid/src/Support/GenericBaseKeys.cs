@@ -1,8 +1,6 @@
 using Android.Content;
 using elsaRa.Mobile.Core;
-using elsaRa.Mobile.Core.FileExport;
 using elsaRa.Mobile.Core.Interfaces;
-using elsaRa.Mobile.UI.Droid.Support.Items;
 
 namespace elsaRa.Mobile.UI.Droid.Support
 {

@@ -7,7 +7,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
     using Android.Text.Method;
     using Android.Views;
     using Android.Widget;
-    using elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
+    using static elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
     using elsaRa.Mobile.CommonData.Models;
     using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
     using System;

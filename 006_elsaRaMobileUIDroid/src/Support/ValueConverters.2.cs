@@ -6,7 +6,7 @@ using Android.Views;
 
 namespace elsaRa.Mobile.UI.Droid.Support
 {
-    static class ValueConverters
+    static partial class ValueConverters
     {
         /// <summary>
         /// True gives Visible; false gives Gone, so the view takes no layout space.

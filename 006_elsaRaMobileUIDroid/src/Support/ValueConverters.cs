@@ -4,12 +4,9 @@ using GalaSoft.MvvmLight.Helpers;
 
 namespace elsaRa.Mobile.UI.Droid.Support;
 
-internal static class ValueConverters
+internal static partial class ValueConverters
 {
-    /// <summary>
-    /// Maps false to Gone, not Invisible, so hidden layouts take no space.
-    /// </summary>
-    public static BindingValueConverter<bool, ViewStates> BoolToVisibility = new(b => b ? ViewStates.Visible : ViewStates.Gone);
+    // BoolToVisibility (false to Gone, not Invisible) is the extension method in ValueConverters.2.cs.
 
     public static BindingValueConverter<ViewStates, bool> VisibilityToBool = new(v => v == ViewStates.Visible);
 

@@ -23,7 +23,7 @@ namespace DeviceShell
             this.output = output;
         }
 
-        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | scan TEXT | pick PATH | wait [SECONDS] | quit";
+        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SECONDS] | quit";
 
         /// <summary>Starts the app (its Application, then its launcher activity) and prints the first screen.</summary>
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -155,6 +155,28 @@ namespace DeviceShell
                 {
                     var view = Find(rest) as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout ?? throw new ShellException("no pull-to-refresh list '" + rest + "'");
                     view.PerformRefresh();
+                    break;
+                }
+
+                case "draw":
+                {
+                    // draw ID x,y x,y ...: one stroke of the finger through the points.
+                    var (target, points) = Split(rest);
+                    var view = Find(target) ?? throw new ShellException("no view '" + target + "'");
+                    var coordinates = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                        .Select(p => p.Split(','))
+                        .Select(p => (x: float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), y: float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture)))
+                        .ToList();
+                    if (coordinates.Count == 0)
+                        throw new ShellException("draw needs points x,y");
+                    for (var i = 0; i < coordinates.Count; i++)
+                    {
+                        var action = i == 0 ? MotionEventActions.Down : MotionEventActions.Move;
+                        view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, coordinates[i].x, coordinates[i].y, 0));
+                    }
+
+                    var last = coordinates[coordinates.Count - 1];
+                    view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, last.x, last.y, 0));
                     break;
                 }
 

@@ -13,6 +13,7 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core.Allocation;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResultWrite = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResultWrite;
 using elsaRa.Mobile.Core.Helpers.StockItemHelpers;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos;

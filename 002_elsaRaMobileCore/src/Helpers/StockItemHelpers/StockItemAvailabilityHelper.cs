@@ -9,6 +9,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResult = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResult;
 using TransactionType = elsaRa.Mobile.CommonData.Enums.TransactionType;
 using elsaRa.Mobile.Core.Models;
 using Newtonsoft.Json;

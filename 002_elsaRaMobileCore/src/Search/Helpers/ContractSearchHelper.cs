@@ -7,6 +7,7 @@ using elsaRa.Mobile.CommonData.Utilities.Helpers;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.MobileWorkingService;
+using ElsaRaTranResult = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTranResult;
 using System.Data;
 
 namespace elsaRa.Mobile.Core.Search.Helpers

@@ -151,7 +151,7 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
 
                 if (availability == StockItemEnums.ItemAvailability.Unavailable)
                 {
-                    RaiseShowMessage(new ShowMessageEventArgs(ShowMessageEventArgsBase.MessageType.Info, string.Empty, Strings.InsufficientStock));
+                    RaiseShowMessage(new ShowMessageEventArgs(ShowMessageEventArgsBase.MessageType.Information, string.Empty, Strings.InsufficientStock));
                 }
                 else if (availability == StockItemEnums.ItemAvailability.OverrideRequired)
                     RaiseOverride();

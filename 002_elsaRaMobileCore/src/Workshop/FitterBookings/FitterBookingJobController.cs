@@ -357,7 +357,7 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
 
         private void RaiseShowMessage(string message)
         {
-            ShowMessage?.Invoke(this, new ShowMessageEventArgs(ShowMessageEventArgsBase.MessageType.Info, string.Empty, message));
+            ShowMessage?.Invoke(this, new ShowMessageEventArgs(ShowMessageEventArgsBase.MessageType.Information, string.Empty, message));
         }
         #endregion
 

@@ -403,7 +403,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
                 RecId = GetDummyRecId(),
                 JobDate = DateTime.Now,
                 EstimatedCompletionDate = DateTime.Now,
-                HeaderStatus = StatusEnum.Planned,
+                HeaderStatus = WorksOrder.StatusEnum.Planned,
                 CreatePushNotification = false,
                 ContNo = string.Empty,
                 WSJCostLinking = true,

@@ -70,7 +70,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
                 // clears State, so the replacement list is not sent a second time.
                 foreach (ReplaceItemsDTO x in State.ReplaceItems)
                 {
-                    Session.SaveTransaction(CommonData.Enums.TransactionType.taskstockreqreplace, replaceItemsHelper.BuildParameters(x));
+                    Session.SaveTransaction(CommonData.Enums.TransactionType.taskstockreqreplace, replaceItemsHelper.BuildParameters(x, false));
                 }
 
                 itemCommitter.CommitChanges(State, bay);

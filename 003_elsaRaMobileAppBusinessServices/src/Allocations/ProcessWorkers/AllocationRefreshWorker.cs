@@ -233,7 +233,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers
 
             // Only office sessions sort by RowOrder. Otherwise the order from inserting and
             // merging is kept.
-            var orderedItems = session.IsOffice ? localAllocationGroups.OrderBy(a => a.RowOrder) : localAllocationGroups;
+            IEnumerable<ContractPrepListItem> orderedItems = session.IsOffice ? localAllocationGroups.OrderBy(a => a.RowOrder) : localAllocationGroups;
             var fixedGroups = orderedItems.ToList();
             ContractPrepListItem.SetItemRelations(fixedGroups);
             return fixedGroups;
@@ -264,7 +264,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers
                 {
                     // Existing items keep their local state. Only the quantities are taken from
                     // the server, with a dummy record id chosen by product edition.
-                    localAllocationItem.SetQuantities(serverAllocationItem.TotalQuantityToProcess, serverAllocationItem.ServerQuantityPicked, session.IsCorporate ? Support.GetDummyRecId(MobileOptions.ElsaRaProductVersionEnum.Corporate) : Support.GetDummyRecId(), liveAllocations);
+                    localAllocationItem.SetQuantities(serverAllocationItem.TotalQuantityToProcess, serverAllocationItem.ServerQuantityPicked, session.IsCorporate ? Support.GetDummyRecId(MobileOptions.ElsaRaProductVersionEnum.Corporate) : Support.GetDummyRecId(session.AppSettings.ProductType), liveAllocations);
                     localAllocationItem.ProcessedByRefreshWorker = true;
                 }
 

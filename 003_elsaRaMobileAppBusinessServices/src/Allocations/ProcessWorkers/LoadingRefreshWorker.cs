@@ -333,12 +333,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers
                     // Existing items take the server's quantities instead of being replaced, so
                     // local state on the object is kept.
                     thisLocal.SetQuantities(
-                        qtyToProcess: serverAllocationItem.TotalQuantityToProcess,
-                        qtyProcessed: serverAllocationItem.ServerQuantityPicked,
-                        siblingRecId: session.IsCorporate
-                            ? Support.GetDummyRecId()
+                        serverQty: serverAllocationItem.TotalQuantityToProcess,
+                        serverQtyPicked: serverAllocationItem.ServerQuantityPicked,
+                        newRecid: session.IsCorporate
+                            ? Support.GetDummyRecId(session.AppSettings.ProductType)
                             : Support.GetDummyRecId(CommonData.Enums.MobileOptions.ElsaRaProductVersionEnum.MobileSales),
-                        liveAllocations: liveAllocations);
+                        livealloc: liveAllocations);
 
                     thisLocal.ProcessedByRefreshWorker = true;
                 }

@@ -96,7 +96,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ReplaceItems
                 NewItem = new ContractPrepListItem
                 {
                     ItemNo = item.ItemNo,
-                    InspRecId = Support.GetDummyRecId(),
+                    InspRecId = Support.GetDummyRecId(session.AppSettings.ProductType),
                     ContNo = currentItem.ContNo,
                     Container = currentItem.Container,
                     Depot = currentItem.Depot,
@@ -127,7 +127,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ReplaceItems
                             Desc = currentItem.Description,
                             OverrideShortage = true,
                             Quantity = 1,
-                            Recid = Support.GetDummyRecId()
+                            Recid = Support.GetDummyRecId(session.AppSettings.ProductType)
                         }
                     },
                     XHSupplierName = currentItem.XHSupplierName,

@@ -1024,8 +1024,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Sales
             else
             {
                 //Search the items considering theoretical allocations
-                var serviceDueItemsToConsider = serviceDueHelper.GetItemServicesDueCorp(item.ItemNo, State.Order.OrderNo, considerOrder: false, considerSuppliedOrders: true,
-                    onlyCheckThisOrder: false, tempGroupId: group.InspRecId, depotTransferDirection: 0);
+                var serviceDueItemsToConsider = serviceDueHelper.GetItemServicesDueCorp(item.ItemNo, State.Order.OrderNo, false, true,
+                    false, group.InspRecId, 0);
                 if (serviceDueItemsToConsider.Any())
                 {
                     var firstResultInListStockItem = serviceDueItemsToConsider.First();

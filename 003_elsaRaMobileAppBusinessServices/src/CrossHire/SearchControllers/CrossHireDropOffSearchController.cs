@@ -28,7 +28,7 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire.SearchControllers
         {
             var lookAtThese = session.DBData
                 .GetTable<CrossHireSearchResult>()
-                .Where(a => a.Type == CrossHireSearchResult.ResultType.Issue)
+                .Where(a => a.Type == (int)CrossHireSearchResult.ResultType.Issue)
                 .AsEnumerable()
                 .Where(a => a.Status == CrossHireStatus.Inwards || a.Status == CrossHireStatus.OutOnHire)
                 .Where(a => a.OrderNumber.Contains(searchText))

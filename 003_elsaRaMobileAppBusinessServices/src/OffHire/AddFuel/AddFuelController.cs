@@ -257,7 +257,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.AddFuel
             {
                 var checkStockController = new CheckStockHelper(this.Session);
                 // Availability is checked from now for one year ahead.
-                switch (checkStockController.CheckAvailability(State.FuelItems[position].FuelItemNo, (double)State.FuelItems[position].Qty, DateTime.Now, DateTime.Now.AddYears(1), (long)Support.GetDummyRecId(this.Session.AppSettings.ProductType), 0, 0))
+                switch (checkStockController.CheckAvailability(State.FuelItems[position].FuelItemNo, (double)State.FuelItems[position].Qty, DateTime.Now, DateTime.Now.AddYears(1), Support.GetDummyRecId(this.Session.AppSettings.ProductType), 0, 0))
                 {
                     case StockItemEnums.ItemAvailability.Available:
                         break;

@@ -26,6 +26,7 @@ using OffHireEnums = elsaRa.Mobile.CommonData.Enums.OffHireEnums;
 using ContractSearchResult = elsaRa.Mobile.AppBusinessServices.OffHire.ContractSearching.ContractSearchResultEnum.ContractSearchResult;
 using elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges;
 using static elsaRa.Mobile.CommonData.Enums.MobileOptions;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 {
@@ -550,7 +551,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
             if (ShowFilter != null)
             {
                 var eventArgs = new ShowFilterEventArgs();
-                eventArgs.FilterType = Session.MobileSystemOptions.GetFilterByModeOffHire(Session);
+                eventArgs.FilterType = (FilterTypeEnum.FilterType)Session.MobileSystemOptions.GetFilterByModeOffHire(Session);
 
                 if (eventArgs.FilterType == FilterTypeEnum.FilterType.Groups && State.State == ContractOffHireState.FormState.Offhire)
                 {
@@ -980,7 +981,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 
             foreach (var image in images)
             {
-                var imageBytes = imageLoader.LoadImage(image.FileName);
+                var imageBytes = imageLoader.LoadImage(image.FileName, !Session.MobileSystemOptions.PreserveImages);
                 if (imageBytes != null)
                 {
                     Transaction t = new Transaction(TransactionType.CmdSaveImagePOD);

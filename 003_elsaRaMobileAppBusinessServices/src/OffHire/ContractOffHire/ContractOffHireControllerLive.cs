@@ -225,7 +225,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
                     offHireItem.TransactionQuantityOK,
                     offHireItem.TransactionQuantityDamaged,
                     offHireItem.TransactionQuantityLost,
-                    OffHireEnums.Source.LiveOffhire, mobileRecId: mobileRecId);
+                    OffHireEnums.Source.LiveOffhire, null, mobileRecId: mobileRecId);
                 OffHireLocal(offHireItem);
 
             }
@@ -243,8 +243,8 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
                 contItem.Description, offHireItem.Key,
                 offHireItem.TransactionQuantityDamaged, offHireItem.TransactionQuantityLost, offHireItem.TransactionQuantityOK,
                 offHireItem.Meter, offHireItem.DaysUnavail,
-                OffHireEnums.Source.LiveOffhire, ohinfoMobileRecid, mobileRecId: mobileRecId,
-                splitID: splitID, beyondRepair: offHireItem.BeyondRepair, soldItemsSold: offHireItem.SalesItemsSold);
+                OffHireEnums.Source.LiveOffhire, ohinfoMobileRecid, null, mobileRecId: mobileRecId,
+                splitID: splitID, beyondRepair: offHireItem.BeyondRepair, salesItemsSold: offHireItem.SalesItemsSold);
 
 
             // Parallel.Invoke with a single action runs it and blocks until it finishes, so the

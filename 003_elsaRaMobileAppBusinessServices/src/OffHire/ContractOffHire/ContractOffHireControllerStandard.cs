@@ -113,7 +113,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 				// The same dummy record id is passed to SaveOffHire and to CreateWorkshopJob, so
 				// the saved off-hire and the repair job item share one id. It is empty unless a
 				// corporate repair job will be raised.
-				var workShopJobItemRecid = Session.IsCorporate & createRepairWorkshopJob ? Support.GetDummyRecId() : String.Empty;
+				var workShopJobItemRecid = Session.IsCorporate & createRepairWorkshopJob ? Support.GetDummyRecId(Session.AppSettings.ProductType) : String.Empty;
 
 				SaveOffHire(matchingContractItem, offHireItem, originalQuantityOK, offHireItem.QuantityDamaged,
 					offHireItem.QuantityLost, OffHireEnums.Source.Machine, null, State.MobileRecid,
@@ -236,7 +236,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 				JobType = WorksOrder.TypeEnum.Transient,
 				JobManager = string.Empty,
 				MobileUsername = Session.Userlicence.Username,
-				RecId = Support.GetDummyRecId(),
+				RecId = Support.GetDummyRecId(Session.AppSettings.ProductType),
 				JobDate = DateTime.Now,
 				EstimatedCompletionDate = DateTime.Now,
 				HeaderStatus = WorksOrder.StatusEnum.Open,
@@ -281,7 +281,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
                 if (matchingStockItemCorporate != null && !string.IsNullOrEmpty(matchingStockItemCorporate.Test3))
 				{
 					testCode = matchingStockItemCorporate.Test3;
-					var testCodeRecId = Support.GetDummyRecId();
+					var testCodeRecId = Support.GetDummyRecId(Session.AppSettings.ProductType);
 					createJobItemParameters[0].TestCodes.Add(testCode, testCodeRecId);
 				}
 			}
@@ -339,7 +339,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 		public override void HandleGroupedNonUniqueItems(string firstItemRecId)
 		{
 			var offhirateItem =
-				State.GetItems(x => x.InspRecId == firstItemRecId, refreshItemLock).FirstOrDefault();
+				State.GetItems(x => x.InspRecId == firstItemRecId, refreshItemLock, false).FirstOrDefault();
 
 			if (offhirateItem == null)
 				return;

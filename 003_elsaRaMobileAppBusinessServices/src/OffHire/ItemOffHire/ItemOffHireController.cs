@@ -1213,7 +1213,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
                                     if (contractItem.Metered)
                                     {
                                         item.Metered = contractItem.Metered;
-                                        item.Meter = stockItem.Meter;
+                                        item.Meter = (double)stockItem.Meter;
                                     }
                                 }
                             }

@@ -286,7 +286,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.OHR
             // the files stay and only the form's records go, through DeletePhotos.
             if (!Session.MobileSystemOptions.PreserveImages)
             {
-                IList<Photo> photos = Photo.GetPhotos(Session.DBData, State.Key, "");
+                IList<Photo> photos = Photo.GetPhotos(Session.DBData, State.Key, "").ToList();
                 foreach (var photo in photos)
                 {
                     if (System.IO.File.Exists(photo.FileName))

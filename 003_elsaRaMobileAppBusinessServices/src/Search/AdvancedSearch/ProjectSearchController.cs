@@ -50,7 +50,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch
         {
             // Contains is applied in the query on the local table, and a null field never matches.
             // There is no result cap and no duplicate check here.
-            var local = session.DBData.GetTable<Project>().Where(p =>
+            var local = session.DBData.GetTable<CommonData.Models.Project>().Where(p =>
                 p.ProjectNo.Contains(searchText) || p.Acct.Contains(searchText) ||
                 p.AcctName.Contains(searchText) || p.Description.Contains(searchText));
 

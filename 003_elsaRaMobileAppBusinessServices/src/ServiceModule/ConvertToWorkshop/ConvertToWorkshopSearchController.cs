@@ -26,7 +26,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.ConvertToWorkshop
 
         protected override IEnumerable<StockItemServiceRecord> GetItemsFromInternalDb(string searchText)
         {
-            return serviceHelper.LoadItemServiceRecords(searchText, session.Depot);
+            return serviceHelper.LoadItemServiceRecords(searchText, session.Depot, string.Empty);
         }
 
         protected override void SaveResult(StockItemServiceRecord webResult, List<StockItemServiceRecord> searchResults)

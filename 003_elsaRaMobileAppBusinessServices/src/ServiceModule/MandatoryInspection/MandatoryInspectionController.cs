@@ -127,7 +127,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.MandatoryInspection
 
                     //Don't create an additional action if we are using electronic
                     if (!CaptureSignature)
-                        CreateMobileAction(State.MobileRecid);
+                        CreateMobileAction(State.MobileRecid, true);
 
                     // Photos are queued after the base save because they are tagged with
                     // State.MobileRecid.

@@ -81,7 +81,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.MandatoryInspection
                 {
                     //Don't create an additional action if we are using electronic
                     if (!CaptureSignature)
-                        CreateMobileAction(State.MobileRecid);
+                        CreateMobileAction(State.MobileRecid, true);
 
                     SaveDefectImages(State.MobileRecid);
 

@@ -290,7 +290,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.PODChecklists
             // and no search is offered.
             if (State.IsXHire)
             {
-                var subGroups = subGroupSearchHelper.GetSubGroups(itemNo);
+                var subGroups = subGroupSearchHelper.GetSubGroups(itemNo, false);
                 var subGroup = subGroups?.FirstOrDefault();
 
                 if (subGroup != null)

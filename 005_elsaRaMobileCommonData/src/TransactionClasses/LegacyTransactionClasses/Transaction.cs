@@ -36,7 +36,8 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses
         /// </summary>
         public enum DocumentType
         {
-            ActionImage
+            ActionImage,
+            Offhire
         }
 
         public enum StatusEnum

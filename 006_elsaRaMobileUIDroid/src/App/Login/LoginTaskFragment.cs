@@ -308,7 +308,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Login
                 // the comma-joined error list.
                 if (errors.Any())
                 {
-                    var strErrors = string.Join(',', errors);
+                    var strErrors = string.Join(",", errors);
 
                     DialogHelper.ShowOK(parent.Activity, string.Empty, strErrors, (sender, args) =>
                     {

@@ -74,7 +74,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.DamageAdmin
         protected override void SaveDamage()
         {
             var validationResult = controller.ValidateBeforeSave();
-            if (validationResult == DamageRegistrationDetailsController.ValidationResult.Ok)
+            if (validationResult == DamageRegistrationDetailsController.ValidationResult.Success)
             {
                 var serializedParameters = JsonConvert.SerializeObject(controller.BuildParameters());
                 

@@ -4,7 +4,6 @@ using Android.Views;
 
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch;
-using elsaRa.Mobile.Common.Extensions;
 
 namespace elsaRa.Mobile.UI.Droid.Search.AdvancedSearch
 {

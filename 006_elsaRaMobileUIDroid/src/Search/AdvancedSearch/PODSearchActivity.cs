@@ -2,7 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Search.Helpers;

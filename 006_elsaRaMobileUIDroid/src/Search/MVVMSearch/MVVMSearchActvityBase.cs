@@ -2,6 +2,7 @@ using Android.App;
 
 namespace elsaRa.Mobile.UI.Droid.Search.MVVMSearch
 {
+    using elsaRa.Mobile.AppBusinessServices.Interfaces;
     using elsaRa.Mobile.AppBusinessServices.Search;
     using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
     using elsaRa.Mobile.UI.Droid.Support;
@@ -10,7 +11,7 @@ namespace elsaRa.Mobile.UI.Droid.Search.MVVMSearch
     /// Base for MVVM search activities. Its task fragment is a search fragment, so searches can run
     /// in the background.
     /// </summary>
-    internal abstract class MVVMSearchActvityBase<TController, TResultItems> : MVVMSingleFragmentActivityBase<TController> where TController : class, IMVVMSearchController<TResultItems>
+    internal abstract class MVVMSearchActvityBase<TController, TResultItems> : MVVMSingleFragmentActivityBase<TController> where TController : class, IMVVMSearchController<TResultItems>, IMVVMController
     {
         public const string SelectedItemKey = "SelectedItemKey";
 

@@ -6,6 +6,7 @@ using Android.Widget;
 
 using GalaSoft.MvvmLight.Helpers;
 
+using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Search;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.UI.Droid.Barcode;
@@ -22,7 +23,7 @@ namespace elsaRa.Mobile.UI.Droid.Search.MVVMSearch
     /// all of them lead to ExecuteSearch.
     /// </summary>
     internal abstract class MVVMSearchFragment<TController, TResultItems> 
-        : MVVMListFragmentBase<TController>, NfcAdapter.IReaderCallback where TController : class, IMVVMSearchController<TResultItems>
+        : MVVMListFragmentBase<TController>, NfcAdapter.IReaderCallback where TController : class, IMVVMSearchController<TResultItems>, IMVVMController
     {
         protected const int BarcodeSearchRequestCode = 2;
         

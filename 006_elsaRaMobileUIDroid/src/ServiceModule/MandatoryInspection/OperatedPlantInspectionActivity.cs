@@ -70,7 +70,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.MandatoryInspection
 			string itemNo = controller.State.ItemNo;
 			string linkrecid = controller.State.LinkRecId;
 			string mobileRecid = controller.State.MobileRecid;
-			bool pass = controller.State.OverallResult == TestFormState.OverallResultEnum.OverallResultPassed;
+			bool pass = controller.State.OverallResult == TestFormState.OverallResultEnum.Pass;
 
 
 			controller.Reset();

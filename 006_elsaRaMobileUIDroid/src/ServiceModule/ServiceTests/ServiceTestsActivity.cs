@@ -69,15 +69,15 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests
 			tabManager = new TabManager(this, GetFragment,
 				1);
 
-			tabManager.AddFragment(Resource.Id.FormSectionTabTestHeaderTab,
+			tabManager.AddFragment(Resource.String.FormSectionTabTestHeaderTab,
 				"TestHeaderFragment");
 
-			tabManager.AddFragment(Resource.Id.TestResultsTab,
+			tabManager.AddFragment(Resource.String.TestResultsTab,
 				"TestResultsFragment");
 
 			if (controller.CaptureSignature)
 			{
-				tabManager.AddFragment(Resource.Id.SignatureTab,
+				tabManager.AddFragment(Resource.String.SignatureTab,
 				"OffHireSignatureFragment");
 			}
 		}

@@ -51,6 +51,14 @@ namespace Android.Content
         }
 
         public virtual Java.Lang.Object GetSystemService(string name) => Device.GetSystemService(this, name);
+
+        public virtual ComponentName StartService(Intent service) => RunningServices.Start(service);
+
+        public virtual bool StopService(Intent service) => RunningServices.Stop(service);
+
+        public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => RunningServices.Bind(service, conn, flags);
+
+        public virtual void UnbindService(IServiceConnection conn) => RunningServices.Unbind(conn);
     }
 
     public class ContextWrapper : Context

@@ -169,6 +169,13 @@ namespace Android.Graphics
                 graphics.Clear(Drawing.Color.FromArgb(color.ToArgb()));
         }
 
+        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
+        {
+            using (var graphics = Drawing.Graphics.FromImage(bitmap.Image))
+            using (var pen = new Drawing.Pen(Drawing.Color.FromArgb(paint.Color.ToArgb()), paint.StrokeWidth))
+                graphics.DrawLine(pen, startX, startY, stopX, stopY);
+        }
+
         public void DrawBitmap(Bitmap source, float left, float top, Paint paint)
         {
             using (var copy = new Drawing.Bitmap(source.Image))
@@ -179,6 +186,9 @@ namespace Android.Graphics
 
     public class Paint : Java.Lang.Object
     {
+        public Color Color { get; set; } = Color.Black;
+
+        public float StrokeWidth { get; set; } = 1;
     }
 
     public class Matrix : Java.Lang.Object

@@ -224,6 +224,11 @@ namespace Android.Views
 
         internal virtual bool OnKeyDefault(KeyEvent e) => false;
 
+        /// <summary>Delivers a touch to an enabled view; true when the view used it.</summary>
+        public virtual bool DispatchTouchEvent(MotionEvent e) => Enabled && OnTouchEvent(e);
+
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+
         public View FindViewById(int id) => id == NoId ? null : FindViewTraversal(id);
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);

@@ -28,7 +28,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
             RaiseEventDelegates raiseEventDelegates,
             IAllocationBuilderHelper helper,
             GartaFenAllocationTextManager textManager,
-            AllocationItemsCommitter allocationItemsCommitter)
+            CommitterBase allocationItemsCommitter)
             : base(session, raiseEventDelegates, textManager, allocationItemsCommitter)
         {
             this.helper = helper;
@@ -247,7 +247,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
                         });
                         allocationRaiseEventDelegates.RaiseServiceDueWarning(
                             new AllocationItemServiceDueWarningEventArgs(
-                                result.WarningMessage, postBack));
+                                result.WarningMessage, postBack, null, string.Empty, string.Empty, ServiceDueEnums.ScreenServiceDueFrom.Allocations));
                         return true;
                     }
                     // Without a message and not MessageOnly, every returned service is tagged with
@@ -262,7 +262,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
                             add.StkItem = item;
                             add.Bay = bay;
                         }
-                        allocationRaiseEventDelegates.RaiseCountryLevelServiceDueWarning(new AllocationItemServiceDueWarningEventArgs(string.Empty, null, servicesDue, item.ItemNo, item.Description));
+                        allocationRaiseEventDelegates.RaiseCountryLevelServiceDueWarning(new AllocationItemServiceDueWarningEventArgs(string.Empty, null, servicesDue, item.ItemNo, item.Description, ServiceDueEnums.ScreenServiceDueFrom.Allocations));
                         return true;
                     }
                 }

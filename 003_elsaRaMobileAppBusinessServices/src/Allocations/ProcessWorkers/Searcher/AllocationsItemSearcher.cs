@@ -190,8 +190,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Searcher
         private SupplierRecallWarningPostBack BuildPostback(StockItemCorporate item, SupplierRecallMessageType messageType, List<SupplierRecallDTO> supplierRecalls)
         {
             return new SupplierRecallWarningPostBack(
-                supplierRecallWarningCompleted: () => SearchForItemWithoutSupplierRecalls(item.ItemNo),
-                disableSupplierRecallWarningCompleted: () =>
+                () => SearchForItemWithoutSupplierRecalls(item.ItemNo),
+                () =>
                 {
                     var input = ItemHelperCorporate.BuildBookinParameters(item.ItemNo, session);
                     session.ExecuteTransaction(TransactionType.BookInService, input);

@@ -74,7 +74,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocatio
         /// </summary>
         public bool SearchForItem(string searchText, bool overrideConfiguredSearch = false)
         {
-            var result = GetSearchResult(searchText, overrideSearch: overrideConfiguredSearch);
+            var result = GetSearchResult(searchText, overrideSearchConfig: overrideConfiguredSearch);
 
             if (result is null || string.IsNullOrWhiteSpace(result.ItemNumber))
             {

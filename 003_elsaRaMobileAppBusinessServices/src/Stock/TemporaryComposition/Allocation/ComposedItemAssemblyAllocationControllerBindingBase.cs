@@ -35,7 +35,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocatio
                 // Search is only offered for Choice groups, and only while some quantity is still
                 // unallocated; over-allocation makes the remainder negative, which also keeps
                 // search on.
-                return Details.Type == Enums.SubGroupCompositionType.Choice && QuantityLeftToAllocate != 0;
+                return Details.Type == CommonData.Enums.SubGroupCompositionType.Choice && QuantityLeftToAllocate != 0;
             }
         }
 

@@ -27,7 +27,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate
             if (string.IsNullOrEmpty(jobNo))
                 return false;
 
-            WorksOrder job = workshopHelper.GetJob(jobNo, ignoreUnavailableAssets: true);
+            WorksOrder job = workshopHelper.GetJob(jobNo, false, false);
 
             if (job == null)
                 return false;

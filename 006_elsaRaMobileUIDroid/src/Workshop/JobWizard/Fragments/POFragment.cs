@@ -207,7 +207,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
         }
 
         /// <summary>
-        /// Creates the request only if validation returns Ok. Otherwise one warning is shown per
+        /// Creates the request only if validation returns Success. Otherwise one warning is shown per
         /// failure, and unknown results are ignored.
         /// </summary>
         private void btnPORequest_Click(object sender, EventArgs e)
@@ -215,7 +215,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
             this.UpdateState();
 
             var invalidPOMessage = this.controller.ValidatePORequest();
-            if (invalidPOMessage == JobWizardController.InvalidPOMessage.Ok)
+            if (invalidPOMessage == JobWizardController.InvalidPOMessage.Success)
             {
                 // The request runs through the task fragment with this tag, which must already be
                 // added to the fragment manager.
@@ -225,16 +225,17 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
             {
                 switch (invalidPOMessage)
                 {
-                    case JobWizardController.InvalidPOMessage.AllocatedIsZero:
+                    case JobWizardController.InvalidPOMessage.NoQuantity:
+                    case JobWizardController.InvalidPOMessage.QuantityMustBeGreaterThan0:
                         DialogHelper.ShowWarning(this.Activity, string.Empty, this.Activity.Resources.GetString(Resource.String.WarningAllocationZeroError));
                         break;
-                    case JobWizardController.InvalidPOMessage.NoItemSelected:
+                    case JobWizardController.InvalidPOMessage.NoPOItems:
                         DialogHelper.ShowWarning(this.Activity, string.Empty, this.Activity.Resources.GetString(Resource.String.WarningSelectItemError));
                         break;
-                    case JobWizardController.InvalidPOMessage.NotApriori:
+                    case JobWizardController.InvalidPOMessage.NoDescription:
                         DialogHelper.ShowWarning(this.Activity, string.Empty, this.Resources.GetString(Resource.String.WarningNotAprioriError));
                         break;
-                    case JobWizardController.InvalidPOMessage.EstimateCost:
+                    case JobWizardController.InvalidPOMessage.NoEstimateCost:
                         DialogHelper.ShowWarning(this.Activity, string.Empty, this.Resources.GetString(Resource.String.WarningZeroEstimateCostError));
                         break;
                     default:

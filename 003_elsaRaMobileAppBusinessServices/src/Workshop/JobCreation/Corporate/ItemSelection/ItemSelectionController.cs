@@ -8,6 +8,7 @@ using elsaRa.Mobile.CommonData.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.ItemSelection
 {

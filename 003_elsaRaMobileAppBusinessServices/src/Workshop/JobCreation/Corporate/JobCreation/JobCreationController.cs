@@ -138,7 +138,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCr
 
             viewModel = savedViewModel ?? new JobCreationViewModel
                                           {
-                                              RecId = Support.GetDummyRecId(),
+                                              RecId = Support.GetDummyRecId(session.AppSettings.ProductType),
                                               Jobdate = DateTime.Now,
                                               EstimatedCompletionDate = DateTime.Now,
                                               Status = DoNotShowEstimate ? WorksOrder.StatusEnum.Pending : WorksOrder.StatusEnum.Estimate,
@@ -352,19 +352,19 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCr
 
             var newJobItem = new WorksOrderItem
             {
-                InspRECID = Support.GetDummyRecId(),
+                InspRECID = Support.GetDummyRecId(session.AppSettings.ProductType),
                 ItemNo = newStockItem.ItemNo,
                 Description = newStockItem.Description,
                 SubGrp = newStockItem.GrpCode,
                 SerialNo = newStockItem.SerialNo,
                 Unique = newStockItem.Unique,
                 Qty = 1,
-                ManualStatus = viewModel.Status,
+                ManualStatus = (WorksOrderItem.ManualStatusEnum)viewModel.Status,
                 CurrDepot = newStockItem.CurrentDepot,
                 ShortageChkExempt = newStockItem.ShortageChkExempt,
                 Metered = newStockItem.Metered,
-                MeterReading = newStockItem.Meter,
-                MeterInitial = newStockItem.Meter
+                MeterReading = (double)newStockItem.Meter,
+                MeterInitial = (double)newStockItem.Meter
             };
 
             // The final inspection test is attached only to the first line for a given item
@@ -373,7 +373,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCr
             {
                 newJobItem.FinalInspectionTestCode = newStockItem.FinalInspectionTestCode;
                 newJobItem.FinalInspectionTestName = newStockItem.FinalInspectionTestName;
-                newJobItem.FinalInspectionJobItemTestRecid = Support.GetDummyRecId();
+                newJobItem.FinalInspectionJobItemTestRecid = Support.GetDummyRecId(session.AppSettings.ProductType);
             }
 
             if (isDirectAllocation)
@@ -578,7 +578,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCr
                     Title = vm.Title,
                     Status = WorksOrderItemTest.TestStatus.pending,
                     InspParItem = itemToUpdate.ItemNo,
-                    InspRecID = Support.GetDummyRecId()
+                    InspRecID = Support.GetDummyRecId(ElsaRaProductVersionEnum.Corporate)
                 });
             }
 
@@ -602,7 +602,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCr
                     IsRechargeable = vm.Recharge,
                     Depot = vm.Depot,
                     Description = vm.ItemDesc,
-                    InspRECID = vm.RecId == string.Empty ? Support.GetDummyRecId() : vm.RecId,
+                    InspRECID = vm.RecId == string.Empty ? Support.GetDummyRecId(ElsaRaProductVersionEnum.Corporate) : vm.RecId,
                     Qty = vm.Quantity,
                     ItemNo = vm.ItemNo ?? string.Empty,
                     Status = WorksOrderAllocation.StatusEnum.pending,

@@ -561,14 +561,15 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobIt
                             jobItemViewModel.Quantity.ConvertToDouble(),
                             DateTime.Now,
                             DateTime.Now,
+                            string.Empty,
+                            itemIsHire: false,
+                            itemIsAllocated: false,
                             depotOverride: false,
-                            partsMode: false,
-                            preventItemInUseCheckOverride: true,
-                            preventIdleOverride: false,
-                            preventExcludedItemOverride: false,
-                            completeStockCheck: true,
-                            checkSubgroupsForJobItems: true,
-                            headerType: jobItemViewModel.HeaderType);
+                            fromServiceRepair: false,
+                            loading: false,
+                            fromWorkshopJob: true,
+                            wsjAdvancedItemAvailabilityChecking: true,
+                            worksOrderType: jobItemViewModel.HeaderType);
 
                         // A null result, meaning the check could not be made, is neither reported
                         // nor blocking. Control falls through to Available with OverrideStockCheck

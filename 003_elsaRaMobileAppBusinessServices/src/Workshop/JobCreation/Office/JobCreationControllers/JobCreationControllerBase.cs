@@ -719,7 +719,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.JobCreat
         {
             // ToList runs the query, so GroupBy and the Join below work on the loaded rows in
             // memory.
-            List<(string ContNo, string RecId)> allContracts = session.DBData.GetTable<ContractItem>().Where(a => a.ItemNo == stockItem.ItemNo && a.Status == Contract.StatusEnum.Live)
+            List<(string ContNo, string RecId)> allContracts = session.DBData.GetTable<ContractItem>().Where(a => a.ItemNo == stockItem.ItemNo && a.Status == ContractItem.StatusEnum.OnHire)
                 .ToList()
                 .GroupBy(a => a.ContNo)
                 .Select(a => (ContNo: a.Key, RecId: a.Min(b => b.InspRECID)))

@@ -159,7 +159,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.ItemS
         /// </summary>
         void UpdateSaveTestResTransaction()
         {
-            var correctTransactionTypes = session.DBData.GetTable<Transaction>().Where(t => t.Status != Transaction.StatusEnum.Complete && t.Type == Transaction.TransactionType.SaveTestResults);
+            var correctTransactionTypes = session.DBData.GetTable<Transaction>().Where(t => t.Status != Transaction.StatusEnum.Complete && t.Type == TransactionType.SaveTestResults);
 
             var transactions = new List<Transaction>();
 

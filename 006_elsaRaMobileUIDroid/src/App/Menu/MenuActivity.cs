@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using elsaRa.Mobile.AppBusinessServices.Models;
+using elsaRa.Mobile.Core.Controllers;
+using elsaRa.Mobile.Interfaces;
+using elsaRa.Mobile.UI.Droid.Menu;
+using elsaRa.Mobile.UI.Droid.ServiceModule.MandatoryInspection;
+using elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests;
+using static elsaRa.Mobile.AppBusinessServices.Models.MenuFormState;
+
+namespace elsaRa.Mobile.UI.Droid.App.Menu
+{
+    /// <summary>
+    /// The main menu, started by the login screen: one tile for each screen the user may open.
+    /// </summary>
+    [Activity]
+    class MenuActivity : MenuActivityBase<MenuController>, IFragmentActivity
+    {
+        /// <summary>
+        /// The screen each tile opens. A tile is shown only once its screen has a line here.
+        /// </summary>
+        internal static readonly Dictionary<MenuItemType, Type> Screens = new Dictionary<MenuItemType, Type>
+        {
+            { MenuItemType.ServiceTest, typeof(ServiceTestsActivity) },
+            { MenuItemType.MandatoryInspection, typeof(MandatoryInspectionActivity) },
+        };
+
+        protected string FragmentTag => nameof(MenuFragment);
+
+        public void InitializeFragment(Fragment fragment)
+        {
+            ((MenuFragment)fragment).Init(controller);
+        }
+
+        protected override MenuController BuildController()
+        {
+            // Logout is an action, not a screen, and is always offered.
+            return new MenuController(Session, Screens.Keys.Concat(new[] { MenuItemType.Logout }).ToList());
+        }
+
+        protected override void BuildFragment()
+        {
+            var fragment = FragmentManager.FindFragmentByTag(FragmentTag);
+            if (fragment == null)
+            {
+                fragment = new MenuFragment();
+                var ft = FragmentManager.BeginTransaction();
+                ft.Add(Android.Resource.Id.Content, fragment, FragmentTag);
+                ft.Commit();
+            }
+        }
+    }
+
+    class MenuFragment : MenuFragmentBase
+    {
+        private MenuController controller;
+        private MenuAdapter adapter;
+
+        public virtual void Init(MenuController controller)
+        {
+            if (controller != null)
+                this.controller = controller;
+        }
+
+        public override void OnActivityCreated(Android.OS.Bundle savedInstanceState)
+        {
+            base.OnActivityCreated(savedInstanceState);
+            adapter = new MenuAdapter(Activity, controller.FormState.Menus[0]);
+            gridview.Adapter = adapter;
+        }
+
+        protected override void Gridview_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            var type = adapter[e.Position].Type;
+            if (type == MenuItemType.Logout)
+            {
+                controller.Logout();
+                Activity.StartActivity(new Intent(Activity, typeof(Login.Login)));
+                Activity.Finish();
+                return;
+            }
+            Activity.StartActivity(MenuActivity.Screens[type]);
+        }
+    }
+
+    class MenuAdapter : BaseAdapter<MenuFormState.MenuItem>
+    {
+        public MenuAdapter(Activity context, MenuFormState.Menu menu)
+        {
+            Context = context;
+            Menu = menu;
+        }
+
+        public override int Count => Menu.Items.Count;
+        public MenuFormState.Menu Menu { get; set; }
+        protected Activity Context { get; set; }
+
+        public override MenuFormState.MenuItem this[int position] => Menu.Items[position];
+
+        public override long GetItemId(int position) => position;
+
+        public override Android.Views.View GetView(int position, Android.Views.View convertView, Android.Views.ViewGroup parent)
+        {
+            var view = convertView ?? Context.LayoutInflater.Inflate(Resource.Layout.ListItem_MenuItem, null);
+            var item = Menu.Items[position];
+            view.FindViewById<TextView>(Resource.Id.Menu_Text).Text = item.Title;
+            view.FindViewById<ImageView>(Resource.Id.Menu_Image).SetImageResource(Resource.Drawable.defaulticon);
+            view.SetBackgroundResource(Resource.Drawable.row_selector);
+            return view;
+        }
+    }
+}
