@@ -24,7 +24,7 @@ namespace elsaRa.Mobile.UI.Droid
 
       if(rowView == null)
       {
-        rowView = _context.LayoutInflater.Inflate(Resource.Layout.AllocateCheckListItem, null);
+        rowView = context.LayoutInflater.Inflate(Resource.Layout.AllocateCheckListItem, null);
       }
 
       DepotTransferItem item = this[position];

@@ -59,7 +59,7 @@ namespace elsaRa.Mobile.Core.Controllers
         /// The menu access flag (and licence option) behind each tile. Logout and the error log
         /// need none; DebugLashup has none and is never shown.
         /// </summary>
-        public bool IsGranted(MenuItemType type)
+        private bool IsGranted(MenuItemType type)
         {
             MenuAccessDetails access = session.MenuAccessDetails;
             if (access == null)

@@ -48,7 +48,7 @@ namespace elsaRa.Mobile.Core.POD
             this.State.State = DefectDeliveryFormState.StateEnum.Saved;
             this.RaiseFormStateChanged();
 
-            SignatureActionHelper.ContractSignatureDetails header = new SignatureActionHelper.ContractSignatureDetails(this.State.ChecklistSignature, this.State.ContNo, SignatureActionHelper.ContractSignatureDetails.ContractActionType.DefectDelivery, this.Session.Userlicence.Username, this.State.ChecklistNotes, DateTime.Now, DateTime.Now, null, false, "", "", false, "");
+            SignatureActionHelper.ContractSignatureDetails header = new SignatureActionHelper.ContractSignatureDetails(this.State.ChecklistSignature, this.State.ContNo, SignatureActionHelper.ContractSignatureDetails.ContractActionType.DeliveryDefectSignature, this.Session.Userlicence.Username, this.State.ChecklistNotes, DateTime.Now, DateTime.Now, null, false, "", "", false, "");
             signatureHelper.SaveSignatureMobileAction(header);
         }
 

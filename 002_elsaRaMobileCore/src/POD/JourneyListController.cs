@@ -120,7 +120,7 @@ namespace elsaRa.Mobile.Core.POD
 					case JourneyEnums.StepTypeEnum.Collection:
 						// Collection steps also pass the delivery type, so both kinds are fetched
 						// as deliveries.
-						DownloadDelivery(step.Reference, ProofOfDel.ProofOfDelType.podDelivery);
+						DownloadDelivery(step.Reference, ProofOfDel.ProofOfDelType.Delivery);
 						break;
 					case JourneyEnums.StepTypeEnum.OHR:
 						DownloadOHR(step);

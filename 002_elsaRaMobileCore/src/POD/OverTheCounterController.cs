@@ -51,7 +51,7 @@ namespace elsaRa.Mobile.Core.POD
 					{
 						case PushMessage.MessageTypeEnum.ContractSignature:
 
-							actionType = SignatureActionHelper.ContractSignatureDetails.ContractActionType.AdditionalSignature;
+							actionType = SignatureActionHelper.ContractSignatureDetails.ContractActionType.ContractSignature;
 							this.CreateContractSignatureAction(State.MessageTarget,actionType);
 
 							break;
@@ -62,7 +62,7 @@ namespace elsaRa.Mobile.Core.POD
 
 							break;
 						case PushMessage.MessageTypeEnum.OffHireSignature:
-							actionType = SignatureActionHelper.ContractSignatureDetails.ContractActionType.OffHire;
+							actionType = SignatureActionHelper.ContractSignatureDetails.ContractActionType.OffHireSignature;
 							this.CreateContractSignatureAction(State.MessageTarget,actionType);
 
 							break;

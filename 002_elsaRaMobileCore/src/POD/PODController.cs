@@ -106,11 +106,11 @@ namespace elsaRa.Mobile.Core.POD
                 {
                     State.ProofOfDel = GetProofOfDel(State.PODNo, PodType, SearchContNo, true);
 
-                    if (State.ProofOfDel.OrderType == ProofOfDel.OrderTypeEnum.HireAgreement)
+                    if (State.ProofOfDel.OrderType == ProofOfDel.OrderTypeEnum.Contract)
                     {
                         State.Contract = contractHelper.GetContract(State.ProofOfDel, true);
                     }
-                    else if (State.ProofOfDel.OrderType == ProofOfDel.OrderTypeEnum.WorksJob)
+                    else if (State.ProofOfDel.OrderType == ProofOfDel.OrderTypeEnum.Workshop)
                     {
                         State.WorksOrder = workshopHelper.GetJob(State.ProofOfDel.ContNo, true, true);
                     }
@@ -184,17 +184,17 @@ namespace elsaRa.Mobile.Core.POD
                 // On the corporate product every POD is treated as a hire agreement, whatever its
                 // order type.
                 if (Session.AppSettings.ProductType == MobileOptions.ElsaRaProductVersionEnum.Corporate ||
-                    proofOfDel.OrderType == ProofOfDel.OrderTypeEnum.HireAgreement)
+                    proofOfDel.OrderType == ProofOfDel.OrderTypeEnum.Contract)
                 {
                     contract = contractHelper.GetContract(proofOfDel, false);
                     result = contract != null;
                 }
-                else if (proofOfDel.OrderType == ProofOfDel.OrderTypeEnum.SalesOrder)
+                else if (proofOfDel.OrderType == ProofOfDel.OrderTypeEnum.Order)
                 {
                     order = orderHelper.GetOrder(proofOfDel.ContNo, false);
                     result = order != null;
                 }
-                else if (proofOfDel.OrderType == ProofOfDel.OrderTypeEnum.WorksJob)
+                else if (proofOfDel.OrderType == ProofOfDel.OrderTypeEnum.Workshop)
                 {
                     worksOrder = workshopHelper.GetJob(proofOfDel.ContNo, false, true);
                     result = worksOrder != null;
@@ -250,7 +250,7 @@ namespace elsaRa.Mobile.Core.POD
 
                     if (Session.IsOffice)
                     {
-                        if (State.ProofOfDel.OrderType == ProofOfDel.OrderTypeEnum.HireAgreement &&
+                        if (State.ProofOfDel.OrderType == ProofOfDel.OrderTypeEnum.Contract &&
                             contract?.Source == Contract.SourceEnum.Inspire)
                         {
                             if (Session.Online)

@@ -23,7 +23,9 @@ namespace elsaRa.Mobile.Core.POD
             Search,
             PODLoaded,
             PODLoadedReadOnly,
-            Test
+            Test,
+            CountingStock,
+            Photos
         }
 
         /// <summary>

@@ -30,6 +30,13 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
         public string Username { get; set; }
 
         public JourneyStatus Status { get; set; }
+
+        /// <summary>
+        /// "0" or "1" as the office sends it.
+        /// </summary>
+        public string InYard { get; set; }
+
+        public string DeliveredToDepot { get; set; }
         /// <summary>
         /// Not stored; must be filled before Complete or GetMinOrderIndex, which throw on null.
         /// </summary>

@@ -28,7 +28,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             Collection = 1,
             Exchange = 2,
             ManualDelivery = 3,
-            ManualCollection = 4
+            ManualCollection = 4,
+            Return2 = 5
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
             // sets the volume of media to be controlled by the buttons on the side of the phone
             VolumeControlStream = Stream.Music;
 
-            SetTitle(Session.Online);
+            this.SetTitle(Session.Online);
         }
 
         protected override void OnStart()
@@ -71,7 +71,7 @@ namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
             base.OnResume();
             // The title is refreshed on every resume because the connection state may have changed
             // while paused.
-            SetTitle(Session.Online);
+            this.SetTitle(Session.Online);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

@@ -45,7 +45,7 @@ namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
             // sets the volume of media to be controlled by the buttons on the side of the phone
             VolumeControlStream = Stream.Music;
 
-            SetTitle(Session.Online);
+            this.SetTitle(Session.Online);
         }
 
         protected override void OnStart()
@@ -74,7 +74,7 @@ namespace elsaRa.Mobile.UI.Droid.ActivityBaseClasses
         {
             base.OnResume();
 
-            SetTitle(Session.Online);
+            this.SetTitle(Session.Online);
         }
 
 

@@ -17,6 +17,11 @@ namespace elsaRa.Mobile.UI.Droid.AdapterBaseClasses
         protected readonly Activity context;
         protected List<T> items;
 
+        /// <summary>
+        /// The adapter's activity under the name the row code reads it by.
+        /// </summary>
+        protected Activity cdt => context;
+
         protected internal AdapterBase(Activity context, List<T> items)
         {
             this.context = context ?? throw new ArgumentNullException("context");

@@ -32,15 +32,15 @@ namespace elsaRa.Mobile.UI.Droid.Helpers
             // context.
             validationMessage = new Dictionary<ValidationResultEventArgs.ValidationResultMessage, string>
             {
-                { ValidationResultEventArgs.ValidationResultMessage.HaventPassedNecessaryTests, Strings.HaventPassedNecessaryTest },
-                { ValidationResultEventArgs.ValidationResultMessage.MeterReadingMustBeHigherThanCurrent, Strings.MeterReadingMustBeGreaterThanCurrentValue },
+                { ValidationResultEventArgs.ValidationResultMessage.HaventPassedNecessaryTest, Strings.HaventPassedNecessaryTest },
+                { ValidationResultEventArgs.ValidationResultMessage.MeterReadingMustBeGreaterThanCurrentValue, Strings.MeterReadingMustBeGreaterThanCurrentValue },
                 { ValidationResultEventArgs.ValidationResultMessage.ValueMustBeNumeric, Strings.ValueMustBeNumeric },
                 { ValidationResultEventArgs.ValidationResultMessage.QuantityMustBeNumeric, Strings.QuantityMustBeNumeric },
                 { ValidationResultEventArgs.ValidationResultMessage.InsufficientAuthorityContinue, Strings.InsufficientAuthorityContinue },
-                { ValidationResultEventArgs.ValidationResultMessage.EmptyString, Strings.EmptyString },
-                { ValidationResultEventArgs.ValidationResultMessage.MeterReadingConfirmation, Strings.MeterReadingConfirmation },
+                { ValidationResultEventArgs.ValidationResultMessage.Success, Strings.EmptyString },
+                { ValidationResultEventArgs.ValidationResultMessage.MeterReadingConfirmationContinue, Strings.MeterReadingConfirmation },
                 { ValidationResultEventArgs.ValidationResultMessage.ItemHasFailedTestsContinue, Strings.ItemHasFailedTestsContinue },
-                { ValidationResultEventArgs.ValidationResultMessage.HaventAttemptedRequiredTests, Strings.HaventAttemptedNecessaryTest }
+                { ValidationResultEventArgs.ValidationResultMessage.HaventAttemptedNecessaryTest, Strings.HaventAttemptedNecessaryTest }
             };
         }
     }

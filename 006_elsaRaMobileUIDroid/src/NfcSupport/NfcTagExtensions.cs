@@ -29,7 +29,7 @@ namespace elsaRa.Mobile.UI.Droid.NfcSupport
                 {
                     // Tags without NDEF fall back to their ID as hex with the bytes reversed, e.g.
                     // 04 A1 B2 gives "B2A104".
-                    var hexNumber = BitConverter.ToString(tag.GetId().Reverse().ToArray()).Replace("-", string.Empty);
+                    var hexNumber = BitConverter.ToString(Enumerable.Reverse(tag.GetId()).ToArray()).Replace("-", string.Empty);
                     if (!string.IsNullOrWhiteSpace(hexNumber))
                     {
                         text = hexNumber;

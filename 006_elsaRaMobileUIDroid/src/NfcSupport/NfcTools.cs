@@ -205,7 +205,7 @@ namespace elsaRa.Mobile.UI.Droid.NfcSupport
                                 TxtSearch.Text = tagText;
                                 // Passing true forces the search even when configured search
                                 // settings would otherwise skip it.
-                                StartSearch(true);
+                                StartSearch(true, true);
                             });
                 }
             }

@@ -1,7 +1,7 @@
 using Android.App;
 using Android.OS;
 using Android.Widget;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 
 namespace elsaRa.Mobile.UI.Droid.POD
 {
@@ -13,7 +13,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
         /// </summary>
         protected override void OnCreate(Bundle bundle)
         {
-            PODType = ProofOfDelType.Journey;
+            PODType = ProofOfDelType.Delivery;
             base.OnCreate(bundle);
         }
 

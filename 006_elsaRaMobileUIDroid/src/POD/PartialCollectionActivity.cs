@@ -9,7 +9,7 @@ using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Provider;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 
 namespace elsaRa.Mobile.UI.Droid.POD

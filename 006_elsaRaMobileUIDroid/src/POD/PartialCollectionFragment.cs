@@ -6,7 +6,7 @@ using elsaRa.Mobile.AppBusinessServices.ProofOfDelivery;
 using elsaRa.Mobile.UI.Droid.Support.QuantityControl;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using GalaSoft.MvvmLight.Helpers;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using Android.Content;
 

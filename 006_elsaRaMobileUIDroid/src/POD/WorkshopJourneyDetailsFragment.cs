@@ -7,7 +7,7 @@ using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
+using static elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Core.POD;
@@ -226,7 +226,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
 
             // so if we are viewing a past item, we want to autofill the controls with the pod data
             // instead of the temp form state info as we use this to input info
-            if (controller.State.State == PODFormState.StateEnum.Viewing)
+            if (controller.State.State == PODFormState.StateEnum.PODLoadedReadOnly)
             {
                 chkCustom1.Checked = controller.State.ProofOfDel.CustomCheckBox;
                 txtNotes.Text = controller.State.ProofOfDel.Notes;
@@ -405,7 +405,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
         protected void EnableControls()
         {
             // As this page is showing and we're not viewing, the form must be in a new state
-            controller.State.State = PODFormState.StateEnum.New;
+            controller.State.State = PODFormState.StateEnum.PODLoaded;
 
             bool enableControls = false;
             bool enableSubmit = false;
@@ -415,14 +415,14 @@ namespace elsaRa.Mobile.UI.Droid.POD
 
             switch (controller.State.State)
             {
-                case PODFormState.StateEnum.New:
+                case PODFormState.StateEnum.PODLoaded:
                     enableControls = true;
                     enableSubmit = true;
                     enableSave = true;
                     enableChk = true;
                     setOffAndArrive = true;
                     break;
-                case PODFormState.StateEnum.Viewing:
+                case PODFormState.StateEnum.PODLoadedReadOnly:
                     enableSubmit = true;
                     break;
                 default:
@@ -558,7 +558,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
         {
             var intent = new Intent(this.Activity, typeof(SignatureCapture));
 
-            if (controller.State.State == PODFormState.StateEnum.Viewing)
+            if (controller.State.State == PODFormState.StateEnum.PODLoadedReadOnly)
             {
                 intent.PutExtra("ReadOnly", true);
                 intent.PutExtra("Image", controller.State.ProofOfDel.Signature);
@@ -603,7 +603,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
             controller.State.SelectedTab = 0;
             controller.SaveState();
 
-            DialogHelper.ShowYesNo(Activity, Resources.GetString(Resource.String.textSetOffTime), Resources.GetString(Resource.String.textSafyeConfirmText), (x, y) => controller.SetSetOffArrivedTimes(PODController.PODDateType.SetOff), (x, y) => { });
+            DialogHelper.ShowYesNo(Activity, Resources.GetString(Resource.String.textSetOffTime), Resources.GetString(Resource.String.textSafyeConfirmText), (x, y) => controller.SetSetOffArrivedTimes(PODController.PODDateType.SetOffTime), (x, y) => { });
         }
 
         /// <summary>
@@ -615,7 +615,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
             controller.State.SelectedTab = 0;
             controller.SaveState();
 
-            DialogHelper.ShowYesNo(Activity, Resources.GetString(Resource.String.textArrivedTime), Resources.GetString(Resource.String.textSafyeConfirmText), (x, y) => controller.SetSetOffArrivedTimes(PODController.PODDateType.Arrived), (x, y) => { });
+            DialogHelper.ShowYesNo(Activity, Resources.GetString(Resource.String.textArrivedTime), Resources.GetString(Resource.String.textSafyeConfirmText), (x, y) => controller.SetSetOffArrivedTimes(PODController.PODDateType.ArrivedTime), (x, y) => { });
         }
 
         /// <summary>
@@ -627,7 +627,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
             controller.State.SelectedTab = 0;
             controller.SaveState();
 
-            DialogHelper.ShowYesNo(Activity, Resources.GetString(Resource.String.textBeginTime), Resources.GetString(Resource.String.textSafyeConfirmText), (x, y) => controller.SetSetOffArrivedTimes(PODController.PODDateType.Begin), (x, y) => { });
+            DialogHelper.ShowYesNo(Activity, Resources.GetString(Resource.String.textBeginTime), Resources.GetString(Resource.String.textSafyeConfirmText), (x, y) => controller.SetSetOffArrivedTimes(PODController.PODDateType.BeginTime), (x, y) => { });
         }
 
         /// <summary>

@@ -35,9 +35,9 @@ namespace elsaRa.Mobile.UI.Droid.Support
 
         private SoundPlayer(Activity activity)
         {
-            sounds.Add(new Sound(SoundType.Error, Resource.Raw.error));
-            sounds.Add(new Sound(SoundType.Success, Resource.Raw.success));
-            sounds.Add(new Sound(SoundType.Warning, Resource.Raw.warning));
+            sounds.Add(new Sound(SoundType.BeepNegative, Resource.Raw.error));
+            sounds.Add(new Sound(SoundType.BeepPositive, Resource.Raw.success));
+            sounds.Add(new Sound(SoundType.BeepTransactionError, Resource.Raw.warning));
 
             // One stream at a time, so a new sound stops the one playing.
             soundPool = new SoundPool(1, Stream.Music, 0);

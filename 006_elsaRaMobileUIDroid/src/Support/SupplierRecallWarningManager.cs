@@ -9,6 +9,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
     using Android.Widget;
     using static elsaRa.Mobile.CommonData.Enums.SupplierRecallEnums;
     using elsaRa.Mobile.CommonData.Models;
+    using elsaRa.Mobile.CommonData.Models.Corporate.SupplierRecall;
     using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
     using System;
     using System.Collections.Generic;

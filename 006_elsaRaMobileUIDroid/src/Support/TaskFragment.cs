@@ -111,7 +111,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             ShowProgress(title, message, cancellable);
         }
 
-        public void ShowProgress(int title, int message, bool cancellable)
+        public void ShowProgress(int title, int message, bool cancellable = false)
         {
             ShowProgress(
                 Activity.Resources.GetString(title),

@@ -8,7 +8,7 @@ using System;
 
 namespace elsaRa.Mobile.UI.Droid.Support
 {
-    internal class TextViewHelper
+    internal static class TextViewHelper
     {
         private const string LinkHtml = "<font color='#34B5E5'><u>{0}</u></font>";
 
@@ -19,7 +19,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             Address
         }
 
-        public static void SetTextAsLink(TextView tv, string text)
+        public static void SetTextAsLink(this TextView tv, string text)
         {
             SetTextAsLink(tv, text, LinkType.None);
         }

@@ -66,7 +66,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
                     this.layError = view.NullCheckFindViewByID<View>(Resource.Id.layError);
 
                     //Pop sound if error detected
-                    SoundPlayer.PlaySound(activity, SC.SoundType.transactionfail);
+                    SoundPlayer.PlaySound(activity, SC.SoundType.BeepTransactionError);
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Transactions
     /// resolved through TransactionsTaskFragment.
     /// </summary>
     [Activity(Label = "@string/Transactions")]
-    internal class TransactionsActivity : ActivityBase
+    internal partial class TransactionsActivity : ActivityBase
     {
         private ListView lstTransactions;
         private TransactionAdapter adapter;
@@ -44,9 +44,6 @@ namespace elsaRa.Mobile.UI.Droid.App.Transactions
             lstTransactions.Adapter = adapter;
             lstTransactions.ItemClick += LstTransactions_ItemClick;
             RegisterForContextMenu(lstTransactions);
-
-            // The task fragment is created now so a resolution started later finds it attached.
-            TaskFragment.GetFragment<TransactionsTaskFragment>(FragmentManager, TransactionsTaskFragment.FragmentTag);
 
             var serviceIntent = new Intent(this, typeof(MainService));
             StartService(serviceIntent);
@@ -159,10 +156,15 @@ namespace elsaRa.Mobile.UI.Droid.App.Transactions
 
             if (controller != null && transaction.Status == Transaction.StatusEnum.NeedsUserInput)
             {
-                var taskFragment = TaskFragment.GetFragment<TransactionsTaskFragment>(FragmentManager, TransactionsTaskFragment.FragmentTag);
-                taskFragment.ResolveActions(controller, transaction);
+                ResolveActions(transaction);
             }
         }
+
+        /// <summary>
+        /// Resolves a transaction that needs user input (TransactionsActivity.Resolve.cs, through
+        /// TransactionsTaskFragment).
+        /// </summary>
+        partial void ResolveActions(Transaction transaction);
 
         private void Controller_TransactionsUpdated(object sender, EventArgs e)
         {

@@ -86,7 +86,7 @@ namespace elsaRa.Mobile.UI.Droid.POD.Manual_Tile
 
             // A signed form shows the saved proof-of-delivery values. Any other state shows the
             // in-progress values.
-            if (controller.State.State == PODFormState.StateEnum.Signed)
+            if (controller.State.State == PODFormState.StateEnum.PODLoadedReadOnly)
             {
                 txtNotes.Text = controller.State.ProofOfDel.Notes;
                 txtPrintedName.Text = controller.State.ProofOfDel.PrintedName;
@@ -107,7 +107,7 @@ namespace elsaRa.Mobile.UI.Droid.POD.Manual_Tile
         {
             // While pending, the detail and notes panels are hidden. The ordered-by panel is
             // always hidden.
-            ViewStates pendingVis = controller.State.State == PODFormState.StateEnum.Pending ? ViewStates.Gone : ViewStates.Visible;
+            ViewStates pendingVis = controller.State.State == PODFormState.StateEnum.Search ? ViewStates.Gone : ViewStates.Visible;
             layDetails1.Visibility = pendingVis;
             layDetails2.Visibility = pendingVis;
             layOrderedBy.Visibility = ViewStates.Gone;

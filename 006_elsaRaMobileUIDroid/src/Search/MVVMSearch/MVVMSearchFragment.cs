@@ -14,6 +14,7 @@ using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using Android.App;
 using System.Linq;
 using elsaRa.Mobile.UI.Droid.NfcSupport;
+using elsaRa.Mobile.UI.Droid.Support;
 using Android.Nfc;
 
 namespace elsaRa.Mobile.UI.Droid.Search.MVVMSearch
@@ -112,7 +113,7 @@ namespace elsaRa.Mobile.UI.Droid.Search.MVVMSearch
 
             // Reader mode needs API level 19 or later, and it also depends on the session's NFC
             // option.
-            if (SessionLocator.GetSession(showMessageOnException: false).MobileSystemOptions.EnableNfc && (int)Build.VERSION.SdkInt >= 19)
+            if (SessionLocator.GetSession(false).MobileSystemOptions.EnableNfc && (int)Build.VERSION.SdkInt >= 19)
             {
                 // The adapter is null on devices without NFC, and the null check skips the call
                 // there.
@@ -126,7 +127,7 @@ namespace elsaRa.Mobile.UI.Droid.Search.MVVMSearch
             
             // This must match the condition in OnResume, so reader mode is only disabled when it
             // was enabled.
-            if (SessionLocator.GetSession(showMessageOnException: false).MobileSystemOptions.EnableNfc && (int)Build.VERSION.SdkInt >= 19)
+            if (SessionLocator.GetSession(false).MobileSystemOptions.EnableNfc && (int)Build.VERSION.SdkInt >= 19)
             {
                 NfcAdapter.GetDefaultAdapter(Activity)?.DisableReaderMode(Activity);
             }

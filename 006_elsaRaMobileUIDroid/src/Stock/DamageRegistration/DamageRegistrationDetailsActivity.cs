@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Stock.DamageRegistration;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
@@ -70,6 +71,11 @@ namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
         protected override DamageRegistrationDetailsController BuildNewController()
         {
             var itemNo = Intent.GetStringExtra(ItemNoKey);
+            // Opened from the menu there is no item yet: the screen asks for it first.
+            if (itemNo == null)
+            {
+                return null;
+            }
             return new DamageRegistrationDetailsController(Session, AccountSearchTrigger, itemNo, ContractSelectionTrigger, DamageCodeSelectionTrigger, new ImageLoader(Session, this));
         }
 
@@ -80,7 +86,32 @@ namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
             SetContentView(Resource.Layout.damage_registration_details);
             ActionBar?.SetDisplayHomeAsUpEnabled(true);
 
-            CreateBindings();
+            bool hasItem = controller != null;
+            FindViewById<LinearLayout>(Resource.Id.layItemNo).Visibility = hasItem ? ViewStates.Gone : ViewStates.Visible;
+            FindViewById<LinearLayout>(Resource.Id.layDetails).Visibility = hasItem ? ViewStates.Visible : ViewStates.Gone;
+            if (hasItem)
+            {
+                CreateBindings();
+            }
+            else
+            {
+                FindViewById<Button>(Resource.Id.btnItemNo).Click += (sender, e) => StartForItem(FindViewById<EditText>(Resource.Id.txtItemNo).Text?.Trim());
+            }
+        }
+
+        /// <summary>
+        /// Opens this screen again for the typed item number.
+        /// </summary>
+        private void StartForItem(string itemNo)
+        {
+            if (string.IsNullOrEmpty(itemNo))
+            {
+                return;
+            }
+            var intent = new Intent(this, GetType());
+            intent.PutExtra(ItemNoKey, itemNo);
+            StartActivity(intent);
+            Finish();
         }
 
         protected void CreateBindings()

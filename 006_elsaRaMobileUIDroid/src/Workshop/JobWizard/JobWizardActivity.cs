@@ -15,6 +15,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
     using elsaRa.Mobile.Core.Helpers.StockItemHelpers;
     using elsaRa.Mobile.Core.Workshop;
     using elsaRa.Mobile.Interfaces;
+    using Resource = elsaRa.Mobile.UI.Droid.Resource;
     using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
     using elsaRa.Mobile.UI.Droid.Email;
     using elsaRa.Mobile.UI.Droid.Support;
@@ -136,7 +137,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
             ActionBar.SetDisplayHomeAsUpEnabled(true);
 
             SetupTabs();
-            RefreshTabs(SelectTabEnum.NoChange);
+            RefreshTabs(FormStateChangeEventArgs.SelectTabEnum.NoChange);
         }
 
         protected override void OnDestroy()
@@ -263,7 +264,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
             }
         }
 
-        private void RefreshTabs(SelectTabEnum selectTab)
+        private void RefreshTabs(FormStateChangeEventArgs.SelectTabEnum selectTab)
         {
             var wanted = TabsForState();
 
@@ -285,18 +286,18 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
             }
         }
 
-        private static string TagForSelection(SelectTabEnum selectTab)
+        private static string TagForSelection(FormStateChangeEventArgs.SelectTabEnum selectTab)
         {
             switch (selectTab)
             {
-                case SelectTabEnum.First: return JobTag;
-                case SelectTabEnum.SelectItem: return ItemsTag;
-                case SelectTabEnum.SelectParts: return PartsTag;
-                case SelectTabEnum.PO: return POTag;
-                case SelectTabEnum.Notes: return NotesTag;
-                case SelectTabEnum.Meter: return MeterTag;
-                case SelectTabEnum.FinalInspections: return FinalInspectionTag;
-                case SelectTabEnum.Documents: return DocumentsTag;
+                case FormStateChangeEventArgs.SelectTabEnum.First: return JobTag;
+                case FormStateChangeEventArgs.SelectTabEnum.SelectItem: return ItemsTag;
+                case FormStateChangeEventArgs.SelectTabEnum.SelectParts: return PartsTag;
+                case FormStateChangeEventArgs.SelectTabEnum.PO: return POTag;
+                case FormStateChangeEventArgs.SelectTabEnum.Notes: return NotesTag;
+                case FormStateChangeEventArgs.SelectTabEnum.Meter: return MeterTag;
+                case FormStateChangeEventArgs.SelectTabEnum.FinalInspections: return FinalInspectionTag;
+                case FormStateChangeEventArgs.SelectTabEnum.Documents: return DocumentsTag;
                 default: return null;
             }
         }

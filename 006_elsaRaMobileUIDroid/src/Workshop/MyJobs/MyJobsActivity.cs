@@ -8,6 +8,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.MyJobs
 
     using elsaRa.Mobile.Core.Workshop;
     using elsaRa.Mobile.Interfaces;
+    using Resource = elsaRa.Mobile.UI.Droid.Resource;
     using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
     using elsaRa.Mobile.UI.Droid.Support;
 

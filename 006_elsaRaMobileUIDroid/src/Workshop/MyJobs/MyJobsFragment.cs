@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.Common;
 using elsaRa.Mobile.Core;
-using elsaRa.Mobile.Core.Widgets;
 using elsaRa.Mobile.Core.Workshop;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;

@@ -103,6 +103,21 @@ namespace Android.App
 
         public View FindViewById(int id) => content?.FindViewById(id);
 
+        /// <summary>The window's content frame, there (empty) before any SetContentView, so fragments can be added to it.</summary>
+        internal ViewGroup ContentFrame()
+        {
+            if (content == null)
+            {
+                var decor = new Widget.FrameLayout(this);
+                decor.AddView(new Widget.FrameLayout(this) { Id = Android.Resource.Id.Content });
+                content = decor;
+                if (State == ActivityState.Resumed)
+                    decor.DispatchAttached(true);
+            }
+
+            return (ViewGroup)content.FindViewById(Android.Resource.Id.Content);
+        }
+
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
         public void RunOnUiThread(Action action)

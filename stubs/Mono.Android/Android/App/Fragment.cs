@@ -375,7 +375,7 @@ namespace Android.App
 
         internal void PushBackStack(FragmentTransaction transaction) => backStack.Push(transaction);
 
-        internal ViewGroup FindContainer(int id) => host.ContentView?.FindViewById(id) as ViewGroup;
+        internal ViewGroup FindContainer(int id) => id == Android.Resource.Id.Content ? host.ContentFrame() : host.ContentView?.FindViewById(id) as ViewGroup;
 
         internal void Attach(Fragment fragment)
         {

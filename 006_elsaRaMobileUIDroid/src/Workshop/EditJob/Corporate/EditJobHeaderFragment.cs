@@ -12,7 +12,6 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Bindings;
-using elsaRa.Mobile.UI.Droid.Support.Spinners;
 using elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.EditJob.Corporate

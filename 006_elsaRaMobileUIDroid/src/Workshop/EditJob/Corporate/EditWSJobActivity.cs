@@ -15,7 +15,7 @@ using elsaRa.Mobile.AppBusinessServices.Workshop.EditJob.Corporate;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.Core.Helpers;
 using Fragment = Android.App.Fragment;
-using elsaRa.Mobile.CommonData.Models.WorksOrderItem;
+using static elsaRa.Mobile.CommonData.Models.WorksOrderItem;
 using AJobCreationController = elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCreation.JobCreationController;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.EditJob.Corporate

@@ -7,7 +7,6 @@ using elsaRa.Mobile.AppBusinessServices.Workshop;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCreation;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
-using elsaRa.Mobile.UI.Droid.Messaging;
 using elsaRa.Mobile.UI.Droid.Search;
 using elsaRa.Mobile.UI.Droid.Support;
 using System;

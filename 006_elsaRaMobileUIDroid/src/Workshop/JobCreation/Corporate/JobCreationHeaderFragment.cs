@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
-using elsaRa.Mobile.UI.Droid.JobCreation;
 using Android.Widget;
 using Android.OS;
 using Android.Views;
@@ -12,8 +11,6 @@ using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCreati
 using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Bindings;
-using elsaRa.Mobile.UI.Droid.ListItems.BindingContexts;
-using elsaRa.Mobile.UI.Droid.Session;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate
 {

@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.OS;
+using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Workshop;

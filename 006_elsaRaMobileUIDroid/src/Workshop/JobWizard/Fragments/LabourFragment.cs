@@ -5,10 +5,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Workshop;
-using elsaRa.Mobile.Common.Utilities;
-using elsaRa.Mobile.Core.Utilities;
 using elsaRa.Mobile.Interfaces;
-using elsaRa.Mobile.UI.Droid.UI.Controls;
 using System;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments

@@ -20,7 +20,6 @@ using GalaSoft.MvvmLight.Messaging;
 using elsaRa.Mobile.AppBusinessServices.SupplierRecalls;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
-using elsaRa.Mobile.UI.Droid.Transactions;
 using elsaRa.Mobile.UI.Droid.Workshop.JobWizard.AddItem;
 using elsaRa.Mobile.UI.Droid.Barcode;
 

@@ -16,7 +16,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.ItemS
     /// Item picker for a job: searches stock items filtered by job type and customer, then hands
     /// the chosen item back as JSON through a callback.
     /// </summary>
-    public class ItemSelectionController : ItemSelectionControllerBindingBase, Search.IMVVMSearchController<SearchResult>
+    public class ItemSelectionController : ItemSelectionControllerBindingBase, Search.IMVVMSearchController<SearchResult>, Interfaces.IMVVMController
     {
         private readonly IAppServices session;
         private readonly Action<string, bool> returnSelectedItem;

@@ -10,14 +10,12 @@ using Android.Widget;
 using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.DocumentSelection;
-using elsaRa.Mobile.CommonData.CorporateModels;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 
 using Android.Media;
-using Java.Net;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using IO = System.IO;

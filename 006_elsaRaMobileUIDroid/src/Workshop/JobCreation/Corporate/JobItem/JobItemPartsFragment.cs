@@ -7,7 +7,6 @@ using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Workshop;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobItem;
 using elsaRa.Mobile.Core;
-using elsaRa.Mobile.Resources;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Workshop.JobWizard.AddItem;

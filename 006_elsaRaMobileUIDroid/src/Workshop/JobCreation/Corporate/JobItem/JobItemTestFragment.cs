@@ -3,12 +3,10 @@ using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobItem;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
-using elsaRa.Mobile.UI.Droid.Support.GetDataHelpers;
 using Android.Views;
 using Android.Content;
 using Android.Widget;
-using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobItem.JobItemViewModel;
-using elsaRa.Mobile.Resources;
+using static elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobItem.JobItemViewModel;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
 {

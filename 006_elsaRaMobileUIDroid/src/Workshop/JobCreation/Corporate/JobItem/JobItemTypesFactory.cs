@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobItem;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.UI.Droid.Resources;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Resources;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
 {

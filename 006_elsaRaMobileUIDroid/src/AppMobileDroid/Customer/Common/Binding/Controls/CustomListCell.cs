@@ -1,6 +1,7 @@
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using Resource = elsaRa.Mobile.UI.Droid.Resource;
 
 namespace AppMobileDroid.Customer.Common.Binding.Controls
 {

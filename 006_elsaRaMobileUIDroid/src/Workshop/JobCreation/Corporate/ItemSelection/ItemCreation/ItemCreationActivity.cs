@@ -10,11 +10,10 @@ using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.ItemSelection.ItemCreation;
-using elsaRa.Mobile.CommonData.ServiceComms.DataContracts.Search.Customer;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Search;
 using elsaRa.Mobile.UI.Droid.Support;
-using elsaRa.Mobile.UI.Droid.Support.ValueConverters;
+using static elsaRa.Mobile.UI.Droid.Support.ValueConverters;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.ItemSelection.ItemCreation
 {

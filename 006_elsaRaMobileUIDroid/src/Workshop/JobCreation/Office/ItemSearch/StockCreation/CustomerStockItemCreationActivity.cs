@@ -8,14 +8,11 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Com.Google.Zxing.Integration.Android;
 using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.CustomerStockCreation;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Transactions.GeneralResults;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Office.JobCreation;
-using AndroidX.Fragment.App;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Office.ItemSearch.StockCreation
 {

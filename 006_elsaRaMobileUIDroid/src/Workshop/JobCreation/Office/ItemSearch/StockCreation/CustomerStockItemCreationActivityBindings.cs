@@ -5,8 +5,6 @@ using Android.Runtime;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.CustomerStockCreation;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
-using elsaRa.Mobile.CommonData.Transactions.GeneralResults;
-using AndroidX.Fragment.App;
 
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Office.ItemSearch.StockCreation

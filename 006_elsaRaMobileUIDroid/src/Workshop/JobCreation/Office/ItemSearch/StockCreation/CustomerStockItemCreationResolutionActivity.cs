@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.CustomerStockCreation;
 using elsaRa.Mobile.CommonData.Enums;
-using AndroidX.Fragment.App;
 using Android.OS;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Office.ItemSearch.StockCreation
