@@ -48,6 +48,7 @@ namespace elsaRa.Mobile.Tests.Server
             if (!process.HasExited)
                 process.Kill();
             process.Dispose();
+            File.Delete(LogPath);
         }
     }
 }

@@ -279,9 +279,9 @@ namespace elsaRa.Mobile.Core.Controllers
                     case PushMessage.MessageTypeEnum.CollectionAssignedToUser:
                         // long.Parse throws if Target is not numeric, which stops the remaining
                         // related downloads in this batch.
-                        DownloadPOD(AppBusinessServices.Models.ProofOfDel.ProofOfDelType.CollectionNote, long.Parse(message.Target)); break;
+                        DownloadPOD(AppBusinessServices.Models.ProofOfDel.ProofOfDelType.Collection, long.Parse(message.Target)); break;
                     case PushMessage.MessageTypeEnum.DeliveryAssignedToUser:
-                        DownloadPOD(AppBusinessServices.Models.ProofOfDel.ProofOfDelType.DeliveryNote, long.Parse(message.Target)); break;
+                        DownloadPOD(AppBusinessServices.Models.ProofOfDel.ProofOfDelType.Delivery, long.Parse(message.Target)); break;
                     case PushMessage.MessageTypeEnum.ExchangeAssignedToUser:
                         DownloadPOD(AppBusinessServices.Models.ProofOfDel.ProofOfDelType.Exchange, long.Parse(message.Target)); break;
                     case PushMessage.MessageTypeEnum.HOPAssignedToUser:

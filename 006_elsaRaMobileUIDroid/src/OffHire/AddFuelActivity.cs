@@ -209,7 +209,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             var title = this.Resources.GetString(Resource.String.AbandonTitle);
             title = string.Format(title, this.Resources.GetString(Resource.String.AddFuel));
 
-            DialogHelper.ShowAreYouSureFragment(this, title, dialogId);
+            DialogHelper.ShowAreYouSureFragment(this, title, dialogId, null);
         }
 
 		protected virtual void HandleHomePress()
@@ -305,7 +305,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             var title = this.Resources.GetString(Resource.String.AddFuel);
             var message = this.Resources.GetString(Resource.String.AddFuelPermInsufficientStockCanOverrideMessage);
             message = string.Format(message);
-            DialogHelper.ShowYesNoFragment(this, title, message, DialogIdInsufficientStockCanOverride);
+            DialogHelper.ShowYesNoFragment(this, title, message, DialogIdInsufficientStockCanOverride, null);
 
         }
 
@@ -330,7 +330,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             var title = this.Resources.GetString(Resource.String.AddFuel);
             var message = this.Resources.GetString(Resource.String.FuelTypeRemoveConfirm);
             message = string.Format(message);
-            DialogHelper.ShowYesNoFragment(this, title, message, DialogIdRemoveAreYouSure);
+            DialogHelper.ShowYesNoFragment(this, title, message, DialogIdRemoveAreYouSure, null);
         }
 
 

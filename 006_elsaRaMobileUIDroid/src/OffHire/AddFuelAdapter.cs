@@ -69,15 +69,15 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
                                 var itemValidationResult = controller.CheckStock(position);
                                 // Any stock result other than the three handled here leaves the
                                 // line unconfirmed and shows no message.
-                                if (itemValidationResult == AddFuelController.ItemValidation.ItemOk)
+                                if (itemValidationResult == AddFuelController.ItemValidation.Valid)
                                 {
                                     controller.ConfirmToggle(position);
                                 }
-                                else if (itemValidationResult == AddFuelController.ItemValidation.ItemDoesntExistInCorp)
+                                else if (itemValidationResult == AddFuelController.ItemValidation.InsufficientStock)
                                 {
                                     controller.RaiseShowInsufficientStock();
                                 }
-                                else if (itemValidationResult == AddFuelController.ItemValidation.ItemDoesntExist)
+                                else if (itemValidationResult == AddFuelController.ItemValidation.InsufficientStockCanOverride)
                                 {
                                     controller.RaiseShowInsufficientStockCanOverride(position);
                                 }

@@ -30,7 +30,6 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
         public const string ProjectSearchKey = "ProjectSearch";
         public const string BayKey = "Bay";
         const string ItemsFragmentTag = "OffHireContractItems";
-        const string ChecklistsFragmentTag = "OffHireContractChecklists";
 
         OffHireContractTaskFragment taskFragment;
         ContractOffHireControllerBase controller;
@@ -119,10 +118,6 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             if (fragment is OffHireContractFragment itemsFragment)
             {
                 itemsFragment.Init(controller);
-            }
-            else if (fragment is OHChecklistsFragment checklistsFragment)
-            {
-                checklistsFragment.Init(controller);
             }
         }
 

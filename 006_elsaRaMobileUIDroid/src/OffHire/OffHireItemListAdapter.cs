@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
+using elsaRa.Mobile.AppBusinessServices.OffHire;
 using elsaRa.Mobile.AppBusinessServices.OffHire.Helpers;
 using elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire;
 using elsaRa.Mobile.Core;
@@ -39,13 +40,13 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
 			// These failed or pending scans have no item data yet, so the row shows the scanned
 			// barcode and details and hides the quantity line.
-			if (item.Status == ItemOffHireItem.StatusEnum.Rejected || item.Status == ItemOffHireItem.StatusEnum.Error || item.Status == ItemOffHireItem.StatusEnum.InQueue || item.Status == ItemOffHireItem.StatusEnum.HireOut)
+			if (item.Status == ItemOffHireItem.StatusEnum.Rejected || item.Status == ItemOffHireItem.StatusEnum.Error || item.Status == ItemOffHireItem.StatusEnum.Outstanding || item.Status == ItemOffHireItem.StatusEnum.HireOut)
 			{
 				view.FindViewById<TextView>(Resource.Id.lblItemOffHireItemItemItemNumber).Text = item.Barcode;
 				view.FindViewById<TextView>(Resource.Id.lblItemOffHireItemItemDescription).Text = item.Details;
 				view.FindViewById<TextView>(Resource.Id.lblItemOffHireItemItemQuantityDetails).Visibility = ViewStates.Gone;
 				// The report button is only offered for Error, and only while online with scan
-				// error logging on; Rejected, InQueue and HireOut rows never show it.
+				// error logging on; Rejected, Outstanding and HireOut rows never show it.
 				if (appServices.MobileSystemOptions.ScanErrorLog && appServices.Online && item.Status == ItemOffHireItem.StatusEnum.Error)
 				{
 					view.FindViewById<Button>(Resource.Id.btnItemOffHireItemReportScanError).Visibility = ViewStates.Visible;
@@ -134,7 +135,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 				case ItemOffHireItem.StatusEnum.Staged:
 					icon.SetImageResource(Resource.Drawable.staged);
 					break;
-				case ItemOffHireItem.StatusEnum.InQueue:
+				case ItemOffHireItem.StatusEnum.Outstanding:
 					icon.SetImageResource(Resource.Drawable.queue);
 					break;
 				case ItemOffHireItem.StatusEnum.AlreadyHiredOut:

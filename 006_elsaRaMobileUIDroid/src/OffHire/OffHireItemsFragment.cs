@@ -215,7 +215,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
             switch (item.Status)
             {
-                case ItemOffHireItem.StatusEnum.NotFound:
+                case ItemOffHireItem.StatusEnum.Search:
                     // The barcode is preferred. The typed item number is used only when no barcode
                     // was recorded.
                     var value = String.IsNullOrWhiteSpace(item.Barcode) ? item.ItemNo : item.Barcode;
@@ -231,12 +231,12 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
                         StartContractSearch(item.Key, value);
                     }
                     break;
-                case ItemOffHireItem.StatusEnum.Ok:
+                case ItemOffHireItem.StatusEnum.OK:
                     ShowItemDetails(item);
                     break;
                 // Tapping an item that is OK but has no stock on hand breaks its package group
                 // instead of opening details. Items with other statuses do nothing.
-                case ItemOffHireItem.StatusEnum.OkNoStockOnHand:
+                case ItemOffHireItem.StatusEnum.BreakPackageGroup:
                     controller.BreakPackageGroup(item);
                     break;
             }

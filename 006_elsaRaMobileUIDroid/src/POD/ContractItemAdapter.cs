@@ -189,7 +189,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
         /// </summary>
         private void HighlightParent(TextView txtView, PODFormStateItem item)
         {
-            var listOfParents = new HashSet<string>(this.Items.Select(a => a.ContItemRecId));
+            var listOfParents = new HashSet<string>(this.items.Select(a => a.ContItemRecId));
             if(!listOfParents.Contains(item.ParentContItemRecId))
             {
                 txtView.SetTypeface(txtView.Typeface, TypefaceStyle.Bold);

@@ -34,7 +34,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
 			/// </summary>
 			protected override void EnableButton(Button button)
 			{
-				if (controller.State.State == DefectDeliveryFormState.StateEnum.Create)
+				if (controller.State.State == DefectDeliveryFormState.StateEnum.DefectDelivery)
 				{
 					button.Enabled = true;		// item checkbox enable - currently all items are optional
 				}
@@ -76,7 +76,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
 
 		protected override bool AllowEdits()
 		{
-			return (controller.State.State == DefectDeliveryFormState.StateEnum.Create);
+			return (controller.State.State == DefectDeliveryFormState.StateEnum.DefectDelivery);
 		}
 
 		/// <summary>

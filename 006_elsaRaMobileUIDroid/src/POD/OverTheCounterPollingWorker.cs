@@ -71,7 +71,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
                 // Polling ends when the session is gone or offline as well as on Stop.
                 while (session != null && session.Online && !stopPolling)
                 {
-                    if (!processingMessage && session.CheckServiceAvailable(session.SessionId) == MobileWorkingService.ElsaRaWebServiceAvailEnum.ElsaRaAvail)
+                    if (!processingMessage && session.CheckServiceAvailable(session.SessionId) == Core.MobileWorkingService.ElsaRaWebServiceAvailEnum.Available)
                     {
                         HandleNewMessages();
                     }

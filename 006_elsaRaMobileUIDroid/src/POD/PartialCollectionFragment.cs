@@ -57,7 +57,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
             Intent resultIntent = new Intent();
             resultIntent.PutExtra(ResultKey, controller.Key);
             resultIntent.PutExtra(QTY, controller.Quantity.ConvertToDouble());
-            Activity.SetResult(Result.Ok, resultIntent);
+            Activity.SetResult(Android.App.Result.Ok, resultIntent);
             Activity.Finish();
         }
     }

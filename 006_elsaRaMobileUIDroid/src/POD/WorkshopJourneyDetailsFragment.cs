@@ -556,7 +556,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
         /// </summary>
         private void ShowSignature()
         {
-            var intent = new Intent(this.Activity, typeof(SignatureCapture));
+            var intent = new Intent(this.Activity, typeof(SignatureCapture.SignatureCapture));
 
             if (controller.State.State == PODFormState.StateEnum.PODLoadedReadOnly)
             {

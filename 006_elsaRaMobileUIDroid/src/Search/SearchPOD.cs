@@ -38,19 +38,19 @@ namespace elsaRa.Mobile.UI.Droid.Search
         }
 
         /// <summary>
-        /// Only Generic, Collection and Note have labels. Any other type leaves podName unchanged.
+        /// Only Delivery, Collection and Exchange have labels. Any other type leaves podName unchanged.
         /// </summary>
         private void SetPODName(ProofOfDel.ProofOfDelType type)
         {
             switch (type)
             {
-                case ProofOfDel.ProofOfDelType.Generic:
+                case ProofOfDel.ProofOfDelType.Delivery:
                     podName = Resources.GetString(Resource.String.Delivery);
                     break;
                 case ProofOfDel.ProofOfDelType.Collection:
                     podName = Resources.GetString(Resource.String.Collection);
                     break;
-                case ProofOfDel.ProofOfDelType.Note:
+                case ProofOfDel.ProofOfDelType.Exchange:
                     podName = Resources.GetString(Resource.String.Note);
                     break;
             }

@@ -81,7 +81,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             ShowYesNo(context, title, message, yes, no);
         }
 
-        internal static void ShowYesNoFragment(Activity activity, string title, string message, int dialogId, string parentFragmentTag)
+        internal static void ShowYesNoFragment(Activity activity, string title, string message, int dialogId, string parentFragmentTag = null)
         {
             QuestionDialogFragment.Create(title, message, dialogId, parentFragmentTag).Show(activity.FragmentManager, FragmentTag);
         }
@@ -156,7 +156,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             MessageDialogFragment.Create(title, message).Show(activity.FragmentManager, FragmentTag);
         }
 
-        internal static void ShowAreYouSureFragment(Activity activity, string title, int dialogId, string parentFragmentTag)
+        internal static void ShowAreYouSureFragment(Activity activity, string title, int dialogId, string parentFragmentTag = null)
         {
             string message = activity.Resources.GetString(Resource.String.are_you_sure);
             ShowYesNoFragment(activity, title, message, dialogId, parentFragmentTag);

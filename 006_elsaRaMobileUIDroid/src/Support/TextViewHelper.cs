@@ -24,7 +24,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             SetTextAsLink(tv, text, LinkType.None);
         }
 
-        public static void SetTextAsLink(TextView tv, string text, LinkType linkType)
+        public static void SetTextAsLink(this TextView tv, string text, LinkType linkType)
         {
             if (text == null)
             {

@@ -53,7 +53,12 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges
             /// <summary>
             /// Item found
             /// </summary>
-            ItemLoaded
+            ItemLoaded,
+
+            /// <summary>
+            /// Screen still being set up
+            /// </summary>
+            Initiating
         }
     }
 }

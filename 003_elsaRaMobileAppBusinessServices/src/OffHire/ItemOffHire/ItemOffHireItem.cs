@@ -16,7 +16,11 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
             Error = 3,
             Search = 4,
             BreakPackageGroup = 5,
-            OffHired = 6
+            OffHired = 6,
+            Rejected = 7,
+            HireOut = 8,
+            Staged = 9,
+            AlreadyHiredOut = 10
         }
 
         public StatusEnum Status { get; set; }

@@ -380,7 +380,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.AdditionalCharges
 
                 txtQuantity.Text = state.Quantity.ToString();
 
-                lblItemDesc.SetTextAndVisibility(state.ItemDescription);
+                TextViewHelper.SetTextAndVisibility(lblItemDesc, state.ItemDescription);
                 adapter.NotifyDataSetChanged();
             });
         }
@@ -453,7 +453,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.AdditionalCharges
             var state = controller.State;
 
             var confirmationFormState = false;
-            if (state.State == AdditionalChargeState.FormState.Confirmation)
+            if (state.State == AdditionalChargeState.FormState.Search)
                 confirmationFormState = true;
 
             // The search field is enabled only in the confirmation state, while quantity and Add
@@ -472,10 +472,10 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.AdditionalCharges
             // rather than from Android string resources.
             messageTexts = new Dictionary<AdditionalChargeController.Message, string>
                                {
-                                   { AdditionalChargeController.Message.InsufficientStock, Common.Resources.Strings.InsufficientStock },
-                                   { AdditionalChargeController.Message.ItemAlreadyOnContract, Common.Resources.Strings.ItemAlreadyOnContract },
-                                   { AdditionalChargeController.Message.UniqueItemAlreadyOnContract, Common.Resources.Strings.UniqueItemAlreadyOnContract },
-                                   { AdditionalChargeController.Message.UniqueItemAlreadyAdded, Common.Resources.Strings.UniqueItemAlreadyAdded },
+                                   { AdditionalChargeController.Message.InsufficientStock, Mobile.Common.Resources.Strings.InsufficientStock },
+                                   { AdditionalChargeController.Message.ItemAlreadyOnContract, Mobile.Common.Resources.Strings.ItemAlreadyOnContract },
+                                   { AdditionalChargeController.Message.UniqueItemAlreadyOnContract, Mobile.Common.Resources.Strings.UniqueItemAlreadyOnContract },
+                                   { AdditionalChargeController.Message.UniqueItemAlreadyAdded, Mobile.Common.Resources.Strings.UniqueItemAlreadyAdded },
                                };
         }
     }

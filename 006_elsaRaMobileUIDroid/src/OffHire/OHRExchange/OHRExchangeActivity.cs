@@ -109,7 +109,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.OHRExchange
 
             // The replacement search stays hidden until an existing item has been chosen;
             // InitialItemFound shows it again.
-            if (this.controller.Mode == OHRExchangeController.ModeEnum.Initial)
+            if (this.controller.Mode == OHRExchangeController.ModeEnum.ExistingItemSearch)
             {
                 layNewItem.Visibility = Android.Views.ViewStates.Gone;
             }
@@ -124,11 +124,11 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.OHRExchange
         /// </summary>
         protected override void OnListItemClick(ListView l, Android.Views.View v, int position, long id)
         {
-            if (this.controller.Mode == OHRExchangeController.ModeEnum.Initial)
+            if (this.controller.Mode == OHRExchangeController.ModeEnum.ExistingItemSearch)
             {
                 this.controller.InitialItemSelected(position);
             }
-            else if (this.controller.Mode == OHRExchangeController.ModeEnum.Replacement)
+            else if (this.controller.Mode == OHRExchangeController.ModeEnum.ReplacementItemSearch)
             {
                 this.controller.ReplacementItemSelected(position);
             }

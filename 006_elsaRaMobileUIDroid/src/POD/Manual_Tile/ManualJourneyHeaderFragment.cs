@@ -1,4 +1,5 @@
 using System;
+using Environment = System.Environment;
 
 using Android.OS;
 using Android.Views;

@@ -246,7 +246,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
                     message = Resource.String.DamageQuantityZero;
                     break;
                 case DamageRegistrationDetailsController.ValidationResult.QuantityCannotBeGreaterThanDamaged:
-                    DialogHelper.ShowMessage(this, Resources.GetString(Resource.String.Warning), Common.Resources.Strings.QuantityHigherThanDamaged);
+                    DialogHelper.ShowMessage(this, Resources.GetString(Resource.String.Warning), Mobile.Common.Resources.Strings.QuantityHigherThanDamaged);
                     return;
                 default:
                     message = Resource.String.DamageCodeOrMemo;

@@ -8,6 +8,7 @@ using Android.Widget;
 using elsaRa.Mobile.Core.Workshop.FitterBookings;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
+using elsaRa.Mobile.UI.Droid.Support;
 
 namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
 {

@@ -177,16 +177,16 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
 
                 switch (controller.State.State)
                 {
-                    case FitterBookingAllocationFormState.StateEnum.Group:
-                    case FitterBookingAllocationFormState.StateEnum.GroupNoNext:
+                    case FitterBookingAllocationFormState.StateEnum.SelectGroup:
+                    case FitterBookingAllocationFormState.StateEnum.Initial:
                         tabManager.ShowTabs(new string[] { FitterBookingPartGroupFragment.FragmentTag });
                         tabManager.SelectTab(FitterBookingPartGroupFragment.FragmentTag);
                         break;
-                    case FitterBookingAllocationFormState.StateEnum.Item:
+                    case FitterBookingAllocationFormState.StateEnum.SelectItem:
                         tabManager.ShowTabs(new string[] { FitterBookingPartGroupFragment.FragmentTag, FitterBookingPartItemFragment.FragmentTag });
                         tabManager.SelectTab(FitterBookingPartItemFragment.FragmentTag);
                         break;
-                    case FitterBookingAllocationFormState.StateEnum.Quantity:
+                    case FitterBookingAllocationFormState.StateEnum.ItemDetails:
                         tabManager.ShowTabs(new string[] { FitterBookingPartGroupFragment.FragmentTag, FitterBookingPartItemFragment.FragmentTag, FitterBookingPartFragment.FragmentTag });
                         tabManager.SelectTab(FitterBookingPartFragment.FragmentTag);
                         break;
@@ -221,7 +221,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
             tabManager = new TabManager(
                 this,
                 GetFragment,
-                TabManager.TabStyle.WithNumbers);
+                1);
 
             tabManager.AddFragment(Resource.String.Group, FitterBookingPartGroupFragment.FragmentTag);
             tabManager.AddFragment(Resource.String.Part, FitterBookingPartItemFragment.FragmentTag);

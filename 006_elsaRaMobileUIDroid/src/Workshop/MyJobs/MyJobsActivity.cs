@@ -164,8 +164,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.MyJobs
         {
             base.OnStart();
 
-            // Only in the Start state, so coming back to the screen does not reload the list.
-            if (controller.State.State == MyJobsFormState.StateEnum.Start)
+            // Only in the Initial state, so coming back to the screen does not reload the list.
+            if (controller.State.State == MyJobsFormState.StateEnum.Initial)
             {
                 // IF first start (ie. not onRestart) then immediately refresh data/screen.
                 taskFragment.RefreshItems();

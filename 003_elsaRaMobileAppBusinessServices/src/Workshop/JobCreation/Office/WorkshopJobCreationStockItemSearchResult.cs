@@ -1,5 +1,6 @@
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Interfaces;
+using Newtonsoft.Json;
 
 namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office
 {
@@ -40,5 +41,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office
         public string ServiceDefaultEmail { get; set; }
 
         public string SubGroup { get; set; }
+
+        /// <summary>
+        /// The result as JSON, the form in which job creation receives the chosen item.
+        /// </summary>
+        public string GetJSON() => JsonConvert.SerializeObject(this);
     }
 }

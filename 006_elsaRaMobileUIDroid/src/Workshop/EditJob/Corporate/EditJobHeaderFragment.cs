@@ -9,6 +9,7 @@ using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.AppBusinessServices.Workshop.EditJob.Corporate;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobCreation;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Bindings;
@@ -239,23 +240,23 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.EditJob.Corporate
             // would throw on lookup.
             var errorMessageDict = new System.Collections.Generic.Dictionary<JobCreationController.IsHeaderValidEnum, string>
             {
-                {JobCreationController.IsHeaderValidEnum.JobTypeHasNotBeenSet,
+                {JobCreationController.IsHeaderValidEnum.InvalidJobHeaderType,
                         Resources.GetString(Resource.String.AlertMessageSelectJobType)},
-                { JobCreationController.IsHeaderValidEnum.StatusHasNotBeenSet,
-                        Resources.GetString(Resource.String.AlertMessageSelectStatus)},
-                {JobCreationController.IsHeaderValidEnum.ShortDescHasNotBeenIndicated,
-                        Resources.GetString(Resource.String.txtEnterSomeShortDescriptionAboutJob)},
-                {JobCreationController.IsHeaderValidEnum.TypeOfHireHasNotBeenSet,
-                        Resources.GetString(Resource.String.AlertMessageIndicateTypeOfJobJobType)},
-                {JobCreationController.IsHeaderValidEnum.NoCustomerSelected,
-                        Resources.GetString(Resource.String.TxtWarningSelectAnAccount)},
-                {JobCreationController.IsHeaderValidEnum.CompletionDateHasNotBeenSet,
+                { JobCreationController.IsHeaderValidEnum.NoJobItemsOnWsj,
+                        Resources.GetString(Resource.String.Validation_NoJobItems)},
+                {JobCreationController.IsHeaderValidEnum.InvalidJobItemQuantity,
+                        Resources.GetString(Resource.String.Validation_InvalidJobItemQuantity)},
+                {JobCreationController.IsHeaderValidEnum.InvalidJobItemType,
+                        Resources.GetString(Resource.String.Validation_InvalidJobItemType)},
+                {JobCreationController.IsHeaderValidEnum.InvalidContractNumber,
+                        Resources.GetString(Resource.String.Validation_NoContractNumber)},
+                {JobCreationController.IsHeaderValidEnum.InvalidCompletionDate,
                         Resources.GetString(Resource.String.AlertMessageEnterEstimatedCompletionDate)}
             };
 
             var validHeaderValue = controller.IsJobHeaderValid();
 
-            if (validHeaderValue != JobCreationController.IsHeaderValidEnum.IsValid)
+            if (validHeaderValue != JobCreationController.IsHeaderValidEnum.Success)
             {
                 var msg = Resources.GetString(Resource.String.TxtWarningMsgTitle);
                 // Shows the warning for the first failing check returned by the controller.

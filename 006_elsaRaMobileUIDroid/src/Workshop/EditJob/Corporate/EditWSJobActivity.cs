@@ -31,6 +31,10 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.EditJob.Corporate
         public const string JobNoKey = "JobNoKey";
         public const string SelectionRejectionStatusKey = "SelectionRejectionStatusKey";
 
+        private const string EditJobHeaderFragmentTag = "EditJobHeaderFragment";
+        private const string EditJobItemsFragmentTag = "EditJobItemsFragment";
+        private const string EditJobDocumentsFragmentTag = "EditJobDocumentsFragment";
+
         /// <summary>
         /// Request codes passed to StartActivityForResult; OnActivityResult routes each result back
         /// by these values, so they must stay distinct.

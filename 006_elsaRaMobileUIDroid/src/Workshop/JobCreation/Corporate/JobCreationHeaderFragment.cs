@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
+using elsaRa.Mobile.UI.Droid.JobCreation;
 using Android.Widget;
 using Android.OS;
 using Android.Views;
@@ -273,24 +274,24 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate
 
         /// <summary>
         /// Returns true when the header is invalid and a warning was shown, so callers stop on
-        /// true. Each result that is not Valid must have an entry in the dictionary, or the lookup
+        /// true. Each result that is not Success must have an entry in the dictionary, or the lookup
         /// below throws KeyNotFoundException.
         /// </summary>
         private bool ValidateJob()
         {
             var errors = new System.Collections.Generic.Dictionary<JobCreationController.IsHeaderValidEnum, string>
             {
-                { JobCreationController.IsHeaderValidEnum.NoJobManager, Resources.GetString(Resource.String.Validation_NoJobManager) },
-                { JobCreationController.IsHeaderValidEnum.NoStatus, Resources.GetString(Resource.String.Validation_NoStatus) },
-                { JobCreationController.IsHeaderValidEnum.NoType, Resources.GetString(Resource.String.Validation_NoType) },
-                { JobCreationController.IsHeaderValidEnum.NoReference, Resources.GetString(Resource.String.Validation_NoReference) },
-                { JobCreationController.IsHeaderValidEnum.NoCustomer, Resources.GetString(Resource.String.Validation_CustomerRequised) },
-                { JobCreationController.IsHeaderValidEnum.NoContractNumber, Resources.GetString(Resource.String.Validation_NoContractNumber) }
+                { JobCreationController.IsHeaderValidEnum.NoJobItemsOnWsj, Resources.GetString(Resource.String.Validation_NoJobItems) },
+                { JobCreationController.IsHeaderValidEnum.InvalidJobItemType, Resources.GetString(Resource.String.Validation_InvalidJobItemType) },
+                { JobCreationController.IsHeaderValidEnum.InvalidJobHeaderType, Resources.GetString(Resource.String.Validation_NoType) },
+                { JobCreationController.IsHeaderValidEnum.InvalidJobItemQuantity, Resources.GetString(Resource.String.Validation_InvalidJobItemQuantity) },
+                { JobCreationController.IsHeaderValidEnum.InvalidCompletionDate, Resources.GetString(Resource.String.AlertMessageEnterEstimatedCompletionDate) },
+                { JobCreationController.IsHeaderValidEnum.InvalidContractNumber, Resources.GetString(Resource.String.Validation_NoContractNumber) }
             };
 
             var valid = controller.IsJobHeaderValid();
 
-            if (valid != JobCreationController.IsHeaderValidEnum.Valid)
+            if (valid != JobCreationController.IsHeaderValidEnum.Success)
             {
                 var title = Resources.GetString(Resource.String.Alert_ValidationErrorTitle);
 

@@ -301,14 +301,14 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.DocumentSelectio
             if (docType == AttachedDocumentEnums.DocumentType.WebPage)
             {
                 laySearch.Visibility = ViewStates.Gone;
-                lblFilePath.Text = Common.Resources.Strings.WebPage;
+                lblFilePath.Text = elsaRa.Mobile.Common.Resources.Strings.WebPage;
                 spiAction.SetSelection(0);
                 spiAction.Enabled = false;
             }
             else
             {
                 laySearch.Visibility = ViewStates.Visible;
-                lblFilePath.Text = Common.Resources.Strings.File;
+                lblFilePath.Text = elsaRa.Mobile.Common.Resources.Strings.File;
                 spiAction.Enabled = true;
             }
         }

@@ -39,7 +39,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
         {
             var jobItemString = Intent.GetStringExtra("JobItemKey");
             jobItem = JsonConvert.DeserializeObject<JobItemViewModel>(jobItemString);
-            StatusEnum headerStatus = JsonConvert.DeserializeObject<StatusEnum>(Intent.GetStringExtra("HeaderStatusKey"));
+            WorksOrder.StatusEnum headerStatus = JsonConvert.DeserializeObject<WorksOrder.StatusEnum>(Intent.GetStringExtra("HeaderStatusKey"));
             // The type factory is built from the deserialized item, so the "JobItemKey" extra must
             // be present and valid or this line fails on a null item.
             var jobItemTypesFactory = new JobItemTypesFactory(jobItem.HeaderType, jobItem.JobItemType);
@@ -133,7 +133,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
             this.fragments.Add(new FragmentDetails() { LabelId = Resource.String.JobItem, FragmentType = typeof(JobItemFragment) });
             // The Tests tab is shown only for a known item type; tab order is item, tests, parts,
             // then final inspection when the system option enables it.
-            if (this.controller.GetJobItemType() != TypeEnum.Unknown)
+            if (this.controller.GetJobItemType() != WorksOrderItem.TypeEnum.Unknown)
             {
                 this.fragments.Add(new FragmentDetails() { LabelId = Resource.String.Tests, FragmentType = typeof(JobItemTestFragment) });
             }

@@ -250,9 +250,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
         {
             var validation = new Dictionary<JobItemController.IsItemValidEnum, string>
             {
-                {JobItemController.IsItemValidEnum.ZeroQuantityRequested, Resources.GetString(Resource.String.operation_error_qty_zero)},
-                {JobItemController.IsItemValidEnum.TollHireNotValid, Resources.GetString(Resource.String.operation_error_invalid_toll) },
-                {JobItemController.IsItemValidEnum.ClosedManagerLineWithNoAction, Resources.GetString(Resource.String.operation_error_cannotcomplete_no_mlmemo) },
+                {JobItemController.IsItemValidEnum.InvalidJobItemQuantity, Resources.GetString(Resource.String.operation_error_qty_zero)},
+                {JobItemController.IsItemValidEnum.InvalidJobItemType, Resources.GetString(Resource.String.Validation_InvalidJobItemType) },
+                {JobItemController.IsItemValidEnum.DirectAllocationMustHaveParts, Resources.GetString(Resource.String.JobItemDirectAllocationNeedsParts) },
             };
 
             // The stock check runs once per entry, tracked by IsStockChecked. When it is not
@@ -261,16 +261,16 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
             if (!controller.IsStockChecked && controller.AdvancedItemAvailabilityChecking)
             {
                 var availabilityCheck = controller.AdvancedAvailabilityCheck(depotOverride, true);
-                if (availabilityCheck != JobItemController.AdvancedAvailabilityCheckEnum.Valid)
+                if (availabilityCheck != JobItemController.AdvancedAvailabilityCheckEnum.Available)
                     return;
             }
 
             var valid = controller.IsJobItemValid();
 
-            if (valid != JobItemController.IsItemValidEnum.Valid)
+            if (valid != JobItemController.IsItemValidEnum.Success)
             {
                 var title = Resources.GetString(Resource.String.error_cannotsave_general);
-                // Every non-Valid result from IsJobItemValid needs an entry in the validation map,
+                // Every non-Success result from IsJobItemValid needs an entry in the validation map,
                 // or this lookup throws KeyNotFoundException.
                 ShowWarning(Activity, title, validation[valid]);
                 return;
@@ -298,14 +298,14 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
             if (controller.AdvancedItemAvailabilityChecking && !controller.TypeOverride && controller.TypeIndex != controller.LastTypeIndex)
             {
                 var availabilityCheck = controller.AdvancedAvailabilityCheck(depotOverride, false);
-                if (availabilityCheck == JobItemController.AdvancedAvailabilityCheckEnum.Valid)
+                if (availabilityCheck == JobItemController.AdvancedAvailabilityCheckEnum.Available)
                 {
                     Type.SetSelection(controller.TypeIndex);
                     // LastTypeIndex advances only after a Valid check, so a cancel always returns
                     // to the last accepted type.
                     controller.LastTypeIndex = controller.TypeIndex;
                 }
-                else if (availabilityCheck == JobItemController.AdvancedAvailabilityCheckEnum.Cancelled)
+                else if (availabilityCheck == JobItemController.AdvancedAvailabilityCheckEnum.NotAvailable)
                 {
                     controller.TypeOverride = true;
                     // This assignment fires the TypeIndex binding again. TypeOverride, set just

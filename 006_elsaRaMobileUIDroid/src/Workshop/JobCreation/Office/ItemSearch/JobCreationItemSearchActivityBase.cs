@@ -144,7 +144,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Office.ItemSearch
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            StockItemSearchResult item = this[position];
+            var item = this[position];
             var view = convertView ?? cdt.LayoutInflater.Inflate(Resource.Layout.basic_list_item_2_line, null);
 
             var txtFirstLine = view.FindViewById<TextView>(Resource.Id.txtFirstLine);

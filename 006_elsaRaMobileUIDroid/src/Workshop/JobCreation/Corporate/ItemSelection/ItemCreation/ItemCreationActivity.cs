@@ -142,10 +142,10 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.ItemSelection.It
             // BoolToVisibility turns the controller flags into Android visibility values for the
             // customer item number row.
             bindings.Add(this.SetBinding(() => controller.CustomerItemNumberVisible, () => LayCustomerItemNo.Visibility)
-                             .ConvertSourceToTarget(BoolToVisibility.Convert));
+                             .ConvertSourceToTarget(ValueConverters.BoolToVisibility));
 
             bindings.Add(this.SetBinding(() => controller.NextItemNoVisible, () => NextItemNo.Visibility)
-                             .ConvertSourceToTarget(BoolToVisibility.Convert));
+                             .ConvertSourceToTarget(ValueConverters.BoolToVisibility));
 
             bindings.Add(this.SetBinding(() => controller.ItemNumberEnabled, () => ItemNumber.Enabled));
 
