@@ -394,7 +394,7 @@ namespace elsaRa.Mobile.Core
 
             switch (item.Status)
             {
-                case OrderItem.ItemStatus.Unallocated:
+                case OrderItem.ItemStatus.Allocated:
                     // Only Subgroup shows Unallocated; unlike contract items there is no sale
                     // subgroup case.
                     if (item.Type == OrderItem.ItemType.Subgroup)

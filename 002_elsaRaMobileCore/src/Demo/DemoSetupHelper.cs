@@ -707,7 +707,7 @@ namespace elsaRa.Mobile.Core.Demo
                     DelAddress = "Address Line 1",
                     DelName = "Address Name",
                     DelPCode = "Post Code",
-                    Status = Order.OrderStatus.SalesOrder,
+                    Status = Order.OrderStatus.WaitingDelivery,
                     DelDate = System.DateTime.Now.Date,
                     TheirRef = "ABC123",
                     Telephone = "01234567890",
@@ -717,15 +717,15 @@ namespace elsaRa.Mobile.Core.Demo
                 };
                 orders.Add(order);
                 // All ten orders carry the same two standalone items, 10101 and 20101, both marked
-                // Completed.
+                // Issued.
                 OrderItem oi1 = new OrderItem()
                 {
                     OrderNo = order.OrderNo,
                     ItemNo = "10101",
                     Description = "Unique Hire Item",
                     SubGroup = "10101",
-                    Type = OrderItem.ItemType.HS,
-                    Status = OrderItem.ItemStatus.Completed,
+                    Type = OrderItem.ItemType.Hire,
+                    Status = OrderItem.ItemStatus.Issued,
                     Depot = "DEP1",
                     InspRecId = Support.GetDummyRecId(((ISettingsManager)session).AppSettings.ProductType),
                     InspParItem = string.Empty,
@@ -744,8 +744,8 @@ namespace elsaRa.Mobile.Core.Demo
                     ItemNo = "20101",
                     Description = "Unique Sale Item",
                     SubGroup = "20101",
-                    Type = OrderItem.ItemType.HS,
-                    Status = OrderItem.ItemStatus.Completed,
+                    Type = OrderItem.ItemType.Hire,
+                    Status = OrderItem.ItemStatus.Issued,
                     Depot = "DEP1",
                     InspRecId = Support.GetDummyRecId(((ISettingsManager)session).AppSettings.ProductType),
                     InspParItem = string.Empty,

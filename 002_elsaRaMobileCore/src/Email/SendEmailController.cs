@@ -133,7 +133,7 @@ namespace elsaRa.Mobile.Core.Email
 			if (!State.Entries.Any(x => x.Selected))
 			{
 				string message = Strings.NoItemsSelected;
-				RaiseShowMessage(ShowMessageEventArgsBase.MessageType.Validation, string.Empty, message);
+				RaiseShowMessage(ShowMessageEventArgsBase.MessageType.Error, string.Empty, message);
 				return false;
 			}
 
@@ -229,7 +229,7 @@ namespace elsaRa.Mobile.Core.Email
 			if (string.IsNullOrEmpty(address) || !address.Contains("@"))
 			{
 				string message = string.Format(Strings.EntityRequired, Strings.Address);
-				RaiseShowMessage(ShowMessageEventArgsBase.MessageType.Validation, string.Empty, message);
+				RaiseShowMessage(ShowMessageEventArgsBase.MessageType.Error, string.Empty, message);
 				return false;
 			}
 

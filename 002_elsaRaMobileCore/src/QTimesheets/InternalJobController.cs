@@ -726,7 +726,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
             var stockDet = new SignatureActionHelper.StockSignatureDetails(
                 this.State.Signature,
                 this.State.ItemNo,
-                SignatureActionHelper.StockSignatureDetails.StockActionType.Internal,
+                SignatureActionHelper.StockSignatureDetails.StockActionType.TimesheetInternalJob,
                 session.Userlicence.Username,
                 notes,
                 this.State.StartTime,
@@ -742,7 +742,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
             var driverDet = new SignatureActionHelper.DriverSignatureDetails(
                 this.State.Signature,
                 this.State.Employee,
-                SignatureActionHelper.DriverSignatureDetails.DriverActionType.Timesheet,
+                SignatureActionHelper.DriverSignatureDetails.DriverActionType.TimesheetInternalJob,
                 session.Userlicence.Username,
                 notes,
                 this.State.StartTime,
@@ -759,7 +759,7 @@ namespace elsaRa.Mobile.Core.QTimesheets
             var details = new SignatureActionHelper.TimesheetSignatureDetails(
                 this.State.Signature,
                 newrecid,
-                SignatureActionHelper.TimesheetSignatureDetails.TimesheetEntryActionType.Internal,
+                SignatureActionHelper.TimesheetSignatureDetails.TimesheetEntryActionType.TimesheetInternalJob,
                 session.Userlicence.Username,
                 notes,
                 this.State.StartTime,

@@ -63,7 +63,10 @@ namespace elsaRa.Mobile.AppBusinessServices.EventArgClasses
             Information,
             Warning,
             Error,
-            Question
+            Question,
+            Validation,
+            Confirm,
+            Save
         }
     }
 }

@@ -6,6 +6,7 @@ using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.TransactionClasses.ResultsClasses;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace elsaRa.Mobile.AppBusinessServices.Helpers
@@ -39,6 +40,26 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
                 return SearchOfflineByRecIdForAllocation(transNo);
             }
             return SearchOnlineByRecIdForAllocation(transNo);
+        }
+
+        /// <summary>
+        /// Downloads the depot transfers for offline allocation and caches each one with its items,
+        /// as an online search by number does.
+        /// </summary>
+        public void DownloadDepotTransfers()
+        {
+            string jsonString = session.ExecuteTransaction(TransactionType.DownloadDepotTransfers, string.Empty).DataString;
+            List<DepotTransfer> transfers = JsonConvert.DeserializeObject<List<DepotTransfer>>(jsonString);
+            foreach (DepotTransfer transfer in transfers)
+            {
+                DeleteDepotTransfer(transfer.RecId);
+                session.DBData.Insert(transfer);
+                foreach (DepotTransferItem depotTransferItem in transfer.DepotTransferGroups.Concat(session.IsCorporate ? transfer.DepotTransferAllItems : new List<DepotTransferItem>()))
+                {
+                    DeleteDepotTransferItem(depotTransferItem.RecId);
+                    session.DBData.Insert(depotTransferItem);
+                }
+            }
         }
 
         /// <summary>

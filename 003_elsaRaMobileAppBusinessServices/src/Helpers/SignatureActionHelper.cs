@@ -345,7 +345,18 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
                 TimesheetTravelCheckPass = 4,
                 TimesheetOnSiteCheckFail = 5,
                 TimesheetOnSiteCheckPass = 6,
-                TimesheetOnSiteSignature = 7
+                TimesheetOnSiteSignature = 7,
+                // The same actions under the names the timesheet controllers use.
+                TravelOnSite = OnSiteTravel,
+                Startride = OnSiteTravel,
+                TravelOffSite = OffSiteTravel,
+                Timesheet = TimesheetInternalJob,
+                UndertakingCheckDefect = TimesheetTravelCheckFail,
+                UndertakingCheck = TimesheetTravelCheckPass,
+                OnSiteCheckDefect = TimesheetOnSiteCheckFail,
+                OnSiteCheck = TimesheetOnSiteCheckPass,
+                InPlace = TimesheetOnSiteSignature,
+                Onsite = TimesheetOnSiteSignature
             }
 
             public DriverSignatureDetails(byte[] signature, string parentRecId, DriverActionType actionType, string printedName, string signatureNotes, DateTime startDate, DateTime endDate, string ref1 = null) : base(signature, parentRecId, printedName, signatureNotes, startDate, endDate, ref1, null, false, "", true)
@@ -412,7 +423,14 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
                 TimesheetDefectSignature = 0,
                 TimesheetCustomerSignature = 1,
                 TimesheetOperatorSignature = 2,
-                TimesheetInternalJob = 3
+                TimesheetInternalJob = 3,
+                // The same actions under the names the timesheet controllers use.
+                Check = TimesheetDefectSignature,
+                Customer = TimesheetCustomerSignature,
+                Signature = TimesheetCustomerSignature,
+                Operator = TimesheetOperatorSignature,
+                OperatorSig = TimesheetOperatorSignature,
+                Internal = TimesheetInternalJob
             }
 
             public TimesheetSignatureDetails(byte[] signature, string parentRecId, TimesheetEntryActionType actionType, string printedName, string signatureNotes, DateTime startDate, DateTime endDate) : base(signature, parentRecId, printedName, signatureNotes, startDate, endDate, null, null, false, "", true)
@@ -445,7 +463,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             {
                 ServiceBookOut = 0,
                 TimesheetInternalJob = 1,
-                SiteVisit = 2
+                SiteVisit = 2,
+                // The same action under the name the internal job controller uses.
+                Internal = TimesheetInternalJob
             }
 
             public StockSignatureDetails(byte[] signature, string parentRecId, StockActionType actionType, string printedName, string signatureNotes, DateTime startDate, DateTime endDate, string ref1 = null) : base(signature, parentRecId, printedName, signatureNotes, startDate, endDate, ref1, null, false, "", true)

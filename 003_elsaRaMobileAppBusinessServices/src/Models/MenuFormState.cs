@@ -106,7 +106,11 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             ConvertToWorkshopJob,
             IDNumber,
             Fuel,
-            BinLocation
+            BinLocation,
+            QuickOutFromBay,
+            ManBayCheckOut,
+            // The contract off-hire screen under the name the activity starter uses.
+            OffhireContract = ContractOffhire
         }
 
     }

@@ -7,6 +7,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
     public enum MenuSource
     {
         Hire,
-        OffHire
+        OffHire,
+        None,
+        ReceiptAllocation
     }
 }

@@ -134,6 +134,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             // abandoned order a cancelled one.
             Quote = Estimate,
             Cancelled = Abandoned,
+            SalesOrder = WaitingDelivery,
         }
 
     }

@@ -97,6 +97,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             // Names the screens also use: a stock line is the firm's own (hire) stock item, a
             // subgroup line is Subgrp.
             Stock = Hire,
+            HS = Hire,
             Subgroup = Subgrp
         }
 
@@ -113,7 +114,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             /// <summary>
             /// Quote is 99, so stored values are not consecutive.
             /// </summary>
-            Quote = 99
+            Quote = 99,
+            Completed,
+            // A subgroup line at status 0 is not yet allocated.
+            Unallocated = Allocated
         }
     }
 }

@@ -29,7 +29,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             Exchange = 2,
             ManualDelivery = 3,
             ManualCollection = 4,
-            Return2 = 5
+            Return2 = 5,
+            None = 6
         }
 
         /// <summary>

@@ -13,7 +13,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
       AllocationItem,
       SplitItem,
       ExtraItem,
-      Error
+      Error,
+      // The same statuses under the names the package group helper uses: a split item is a
+      // substituted one.
+      Allocated = AllocationItem,
+      Substituted = SplitItem,
+      Extra = ExtraItem
     }
 
     /// <summary>

@@ -92,6 +92,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
                 if (!string.IsNullOrWhiteSpace(resultKey))
                 {
                     this.controller.ProcessPartialDelivery(resultKey);
+                    RefreshItems();
                 }
             }
             else if ((requestCode == PartialCollectionRequestCode) && (resultCode == Result.Ok))

@@ -222,6 +222,14 @@ namespace DeviceShell
 
         private void Tap(string target)
         {
+            // An action bar tab is tapped by its text.
+            var tab = Device.Current?.ActionBar.Tabs.FirstOrDefault(t => string.Equals(t.Text, target, StringComparison.OrdinalIgnoreCase));
+            if (Find(target) == null && tab != null)
+            {
+                tab.Select();
+                return;
+            }
+
             var view = Find(target) ?? throw new ShellException("no view '" + target + "'");
             // A tap on a part of a list row that takes no clicks itself goes to the row, as on a phone.
             var row = view;

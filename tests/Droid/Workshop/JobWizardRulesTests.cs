@@ -69,6 +69,44 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         }
 
         [Fact]
+        public void CompleteItem_ReturnsToTheItemsUntilAllAreDoneThenGoesToNotes()
+        {
+            var tabs = new List<JobWizardController.FormStateChangeEventArgs.SelectTabEnum>();
+            controller.FormStateChanged += (s, e) => tabs.Add(e.SelectTab);
+            var first = new JobWizardFormStateItem { InspRecId = "I1", ItemNo = "MX100" };
+            var second = new JobWizardFormStateItem { InspRecId = "I2", ItemNo = "BR200" };
+            controller.State.Items = new List<JobWizardFormStateItem> { first, second };
+
+            controller.State.SelectedItem = first;
+            controller.CompleteCurrentItem();
+            controller.State.SelectedItem = second;
+            controller.CompleteCurrentItem();
+
+            Assert.True(first.Complete && second.Complete && controller.AllItemsComplete());
+            Assert.Equal(new[] { JobWizardController.FormStateChangeEventArgs.SelectTabEnum.SelectItem, JobWizardController.FormStateChangeEventArgs.SelectTabEnum.Notes }, tabs.ToArray());
+        }
+
+        [Fact]
+        public void CompleteItem_MeteredItemWithAnUnchangedReadingIsRefused()
+        {
+            var messages = new List<JobWizardController.WorkshopJobMessage>();
+            controller.ShowMessage += (s, e) => messages.Add(e.Message);
+            var tabs = 0;
+            controller.FormStateChanged += (s, e) => tabs++;
+            session.IsCorporate = true;
+            session.MobileSystemOptions.CompleteWorkshopJob = true;
+            var item = new JobWizardFormStateItem { InspRecId = "I1", ItemNo = "GEN300", Metered = true, MeterInitial = 120 };
+            controller.State.Items = new List<JobWizardFormStateItem> { item };
+            controller.State.SelectedItem = item;
+            controller.State.NewMeterReading = 120;
+
+            controller.CompleteCurrentItem();
+
+            Assert.Equal(new[] { JobWizardController.WorkshopJobMessage.MeterReadingRequired }, messages.ToArray());
+            Assert.Equal(0, tabs);
+        }
+
+        [Fact]
         public void PORequest_NotAprioriPartNeedsDescriptionEstimateAndAWholeQuantity()
         {
             controller.State.CurrentPOReasonSelected = 2;
