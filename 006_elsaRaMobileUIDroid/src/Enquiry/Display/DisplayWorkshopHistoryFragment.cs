@@ -6,22 +6,15 @@ using Android.Views;
 using Android.Widget;
 
 using elsaRa.Mobile.Core.Enquiry;
-using elsaRa.Mobile.BaseClasses.Float;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.AppBusinessServices.Enquiry;
 
-using elsaRa.Mobile.UI.Droid.Support.Adapters;
 using elsaRa.Mobile.CommonData;
-using elsaRa.Mobile.Core.Plant;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Helpers;
-using elsaRa.Mobile.AppBusinessServices.TaskPacks;
-using elsaRa.Mobile.BaseClasses;
-using elsaRa.Mobile.AppBusinessServices.Location;
+using static elsaRa.Mobile.AppBusinessServices.Location;
 using elsaRa.Mobile.CommonData.Interfaces;
-using elsaRa.Mobile.NavigationServices.Interfaces;
 using GalaSoft.MvvmLight.Command;
-using elsaRa.Mobile.Interfaces.Enums;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Dialogs;
 

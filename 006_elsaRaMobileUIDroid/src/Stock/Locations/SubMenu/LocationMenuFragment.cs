@@ -1,7 +1,7 @@
 using Android.App;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Stock.Locations.SubMenu;
-using elsaRa.Mobile.AppBusinessServices.Stock.Locations.SubMenu.LocationMenuFormState;
+using static elsaRa.Mobile.AppBusinessServices.Stock.Locations.SubMenu.LocationMenuFormState;
 using elsaRa.Mobile.UI.Droid.Menu;
 using elsaRa.Mobile.UI.Droid.Stock.Locations.Transfer;
 using elsaRa.Mobile.UI.Droid.Stock.Locations.Update;

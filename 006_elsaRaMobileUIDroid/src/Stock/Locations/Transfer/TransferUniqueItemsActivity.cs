@@ -1,7 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.Widget;
-using elsaRa.Mobile.AppBusinessServices.Enums.Locations;
+using static elsaRa.Mobile.AppBusinessServices.Enums.Locations;
 using elsaRa.Mobile.AppBusinessServices.Stock.Locations.Transfer;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Stock.Locations.SubMenu;

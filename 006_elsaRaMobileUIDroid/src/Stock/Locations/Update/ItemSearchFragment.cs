@@ -12,9 +12,8 @@ using GalaSoft.MvvmLight.Helpers;
 
 using elsaRa.Mobile.AppBusinessServices.Stock.Locations.Update;
 using elsaRa.Mobile.CommonData.Models;
-using elsaRa.Mobile.Support;
 using elsaRa.Mobile.UI.Droid.Search.MVVMSearch;
-using elsaRa.Mobile.UI.Droid.Search.SearchItem;
+using static elsaRa.Mobile.UI.Droid.Search.SearchItem;
 using elsaRa.Mobile.UI.Droid.Stock.Locations.Update.NonUnique;
 using elsaRa.Mobile.UI.Droid.Support;
 

@@ -10,7 +10,7 @@ using Android.Widget;
 
 using GalaSoft.MvvmLight.Helpers;
 
-using elsaRa.Mobile.AppBusinessServices.Enums.Locations;
+using static elsaRa.Mobile.AppBusinessServices.Enums.Locations;
 using elsaRa.Mobile.AppBusinessServices.Stock.Locations.Update;
 using elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocation;
 using elsaRa.Mobile.UI.Droid.Stock.Locations.SubMenu;

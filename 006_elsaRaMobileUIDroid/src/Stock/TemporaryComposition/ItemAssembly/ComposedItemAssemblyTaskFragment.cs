@@ -5,7 +5,6 @@ using Android.App;
 using Java.Lang;
 
 using elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition;
-using elsaRa.Mobile.CommonData.ErrorHandling;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 

@@ -8,7 +8,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using elsaRa.Mobile.AppBusinessServices.Stock.Locations.Update.NonUnique.NonUniqueSubMenu.NonUniqueMenuFormState;
+using static elsaRa.Mobile.AppBusinessServices.Stock.Locations.Update.NonUnique.NonUniqueSubMenu.NonUniqueMenuFormState;
 
 namespace elsaRa.Mobile.UI.Droid.Stock.Locations.Update.NonUnique.NonUniqueSubMenu
 {

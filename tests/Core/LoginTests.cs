@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using elsaRa.Mobile.Common.Resources;
+using elsaRa.Mobile.Core.Controllers;
+using elsaRa.Mobile.Tests.Server;
+using Xunit;
+
+namespace elsaRa.Mobile.Tests.Core
+{
+    /// <summary>
+    /// The login screen's functions against the server stand-in: logon and the connection test.
+    /// </summary>
+    [Collection("Core local databases")]
+    public class LoginTests
+    {
+        [Fact]
+        public void WrongPasswordIsRefusedWithTheServersMessage()
+        {
+            using (var server = new ServerStandIn())
+            {
+                var controller = new LoginController("1.0");
+                var form = controller.Initialize();
+                form.Username = "SMITH";
+                form.Password = "nope";
+                form.Depot = "D1";
+                form.Server = server.Server;
+
+                Assert.False(controller.Login(form, _ => { }, _ => { }));
+                Assert.Equal("Invalid username or password.", form.Message);
+            }
+        }
+
+        [Fact]
+        public void ConnectionTestReportsReachableAndUnreachableServers()
+        {
+            var controller = new LoginController("1.0");
+            controller.Initialize();
+            using (var server = new ServerStandIn())
+            {
+                var form = controller.Initialize();
+                form.Server = server.Server;
+                Assert.True(controller.TestConnection(form));
+                Assert.Equal(Strings.TestSuccess, form.Message);
+            }
+
+            var unreachable = controller.Initialize();
+            unreachable.Server = "127.0.0.1:1";
+            Assert.False(controller.TestConnection(unreachable));
+            Assert.Equal(Strings.TestFail, unreachable.Message);
+        }
+    }
+}
