@@ -13,6 +13,29 @@ namespace elsaRa.Mobile.Tests.Core
     public class LoginTests
     {
         [Fact]
+        public void SeedUserLogsOnAndTheSessionIsReady()
+        {
+            using (var server = new ServerStandIn())
+            {
+                var controller = new LoginController("1.0");
+                var form = controller.Initialize();
+                form.Username = "SMITH";
+                form.Password = "test";
+                form.Depot = "d1";
+                form.Server = server.Server;
+                var errors = new List<string>();
+
+                Assert.True(controller.Login(form, _ => { }, errors.Add), form.Message);
+
+                Assert.Empty(errors);
+                Assert.True(form.Session.LoggedIn);
+                Assert.Equal("D1", form.Session.Depot);
+                Assert.False(form.Session.HasHopLicense);
+                Assert.NotNull(form.Session.Userlicence);
+            }
+        }
+
+        [Fact]
         public void WrongPasswordIsRefusedWithTheServersMessage()
         {
             using (var server = new ServerStandIn())

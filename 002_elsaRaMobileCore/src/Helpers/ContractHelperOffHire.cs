@@ -169,7 +169,7 @@ namespace elsaRa.Mobile.Core.Helpers
         {
             // Ignores saved filters and search text. The positional arguments must follow the base
             // GetContract signature order.
-            return GetContract(contNo, ContractItemDataFilter.LoadParentWithChildItems, null, null, false, default(SearchForOrderBy), string.Empty, string.Empty, false, string.Empty, false, string.Empty, false, true);
+            return GetContract(contNo, ContractItemDataFilter.LoadParentWithChildItems, null, null, false, SearchForOrderBy.ContractNumber, string.Empty, string.Empty, false, string.Empty, false, string.Empty, false, true);
         }
 
         /// <summary>

@@ -8,7 +8,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Enums
         public enum SaveResult
         {
             Success,
-            InvalidLocation
+            InvalidLocation,
+            Failed,
+            FailedATST
         }
     }
 }

@@ -12,7 +12,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Search
     /// Search base that works online when the session is online and offline otherwise; each web
     /// result is handed to SaveResult for storing and adding.
     /// </summary>
-    public abstract class MVVMSearchControllerBase<TResultItems, TTransactionResullts> : MVVMSearchControllerBaseBindings, IMVVMSearchController<TResultItems>
+    public abstract class MVVMSearchControllerBase<TResultItems, TTransactionResullts> : MVVMSearchControllerBaseBindings, IMVVMSearchController<TResultItems>, IMVVMController
     {
         protected IAppServices session;
         private readonly Action<string> openDetailsActivity;

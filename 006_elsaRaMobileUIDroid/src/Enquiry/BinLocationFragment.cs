@@ -14,6 +14,7 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
     using elsaRa.Mobile.CommonData.Models;
     using elsaRa.Mobile.Core.Enquiry;
     using elsaRa.Mobile.Interfaces;
+    using Resource = elsaRa.Mobile.UI.Droid.Resource;
     using elsaRa.Mobile.UI.Droid.NfcSupport;
     using elsaRa.Mobile.UI.Droid.Search.AdvancedSearch;
     using elsaRa.Mobile.UI.Droid.Support;

@@ -79,13 +79,13 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
         public override void OnListItemClick(ListView l, View v, int position, long id)
         {
             var item = adapter[position];
-            // Rows whose type is neither Contract nor Order do nothing when tapped.
+            // Rows whose type is neither Contract nor SalesOrder do nothing when tapped.
             switch (item.Type)
             {
                 case StockItemOrder.OrderType.Contract:
                     StartContractActivty(item.OrderNo);
                     break;
-                case StockItemOrder.OrderType.Order:
+                case StockItemOrder.OrderType.SalesOrder:
                     StartOrderActivity(item.OrderNo);
                     break;
             }
@@ -141,7 +141,7 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
                 View view = convertView;
                 if (view == null)
                 {
-                    view = Context.LayoutInflater.Inflate(Resource.Layout.ListItem_StockInfoOrder, null);
+                    view = context.LayoutInflater.Inflate(Resource.Layout.ListItem_StockInfoOrder, null);
                 }
 
                 var titleText = view.FindViewById<TextView>(Resource.Id.txtOrder_Title);

@@ -133,7 +133,7 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
                 View view = convertView;
                 if (view == null)
                 {
-                    view = Context.LayoutInflater.Inflate(Resource.Layout.ListItem_StockInfoService, null);
+                    view = context.LayoutInflater.Inflate(Resource.Layout.ListItem_StockInfoService, null);
                 }
 
                 var titleText = view.FindViewById<TextView>(Resource.Id.txtService_Title);
@@ -148,11 +148,11 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
                 }
                 else
                 {
-                    lastServiceText.Text = $"{Context.Resources.GetString(Resource.String.ItemService_LastServicePerformed)} {item.LastService.ToShortDateString()}";
+                    lastServiceText.Text = $"{context.Resources.GetString(Resource.String.ItemService_LastServicePerformed)} {item.LastService.ToShortDateString()}";
                 }
 
-                string laststr = Context.GetString(Resource.String.ItemService_HMRServices);
-                string intstr = Context.GetString(Resource.String.ItemService_HMRInterval);
+                string laststr = context.GetString(Resource.String.ItemService_HMRServices);
+                string intstr = context.GetString(Resource.String.ItemService_HMRInterval);
                 var infoText = view.FindViewById<TextView>(Resource.Id.txtService_Info);
                 // Example: a service with period "Monthly", Interval 250 and LastInterval 1000
                 // shows "Monthly - <HMR services label> 250 - <HMR interval label> 1000".

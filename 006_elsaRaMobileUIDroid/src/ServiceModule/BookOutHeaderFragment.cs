@@ -8,7 +8,6 @@ using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
-using elsaRa.Mobile.AppBusinessServices.ServiceModule.ExtendedTest;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.Core;

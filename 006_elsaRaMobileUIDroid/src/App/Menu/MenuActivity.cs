@@ -27,6 +27,12 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
         {
             { MenuItemType.ServiceTest, typeof(ServiceTestsActivity) },
             { MenuItemType.MandatoryInspection, typeof(MandatoryInspectionActivity) },
+            { MenuItemType.OverTheCounter, typeof(POD.OverTheCounterActivity) },
+            { MenuItemType.ServiceAllItems, typeof(ServiceModule.AllItemsActivity) },
+            { MenuItemType.ServiceVisits, typeof(ServiceVisits.ServiceVisitsActivity) },
+            { MenuItemType.StockLocation, typeof(Stock.Locations.SubMenu.LocationMenuActivity) },
+            { MenuItemType.IDNumber, typeof(Stock.IDNumber.NFCBarcodeActivity) },
+            { MenuItemType.BinLocation, typeof(Enquiry.BinLocationActivity) },
         };
 
         protected string FragmentTag => nameof(MenuFragment);

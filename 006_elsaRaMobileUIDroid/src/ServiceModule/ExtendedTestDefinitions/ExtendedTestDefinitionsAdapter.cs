@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.AppBusinessServices.Models;
 using Android.App;
 using Android.Text;
 using Android.Views;
@@ -10,9 +11,7 @@ using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Dialogs;
-using elsaRa.Mobile.UI.Droid.Support.FragmentInteraction;
 using elsaRa.Mobile.UI.Droid.Utilities;
-using elsaRa.Mobile.UI.Droid.ServiceModule.TestResults;
 using Android.Graphics;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceModule.ExtendedTestDefinitions

@@ -1,8 +1,6 @@
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using Android.Views;
 using Android.Widget;
-using elsaRa.Mobile.UI.Droid.ServiceModule.PhotoArchive;
-using elsaRa.Mobile.UI.Droid.ServiceModule.TestResults;
 using Object = Java.Lang.Object;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceModule.ExtendedTestDefinitions

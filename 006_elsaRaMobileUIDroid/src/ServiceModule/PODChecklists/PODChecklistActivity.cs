@@ -7,7 +7,6 @@ using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule.PODChecklists;
-using elsaRa.Mobile.AppBusinessServices.Support.Network;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Core.Helpers.TestHelpers;
 using elsaRa.Mobile.UI.Droid.Support;

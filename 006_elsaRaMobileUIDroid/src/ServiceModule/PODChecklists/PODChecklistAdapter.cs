@@ -66,7 +66,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.PODChecklists
         protected override void EnableControls(View view)
         {
             // Notes and result are editable only while the form is being filled.
-            bool enabled = controller.State.State == TestFormState.StateEnum.FillingForm;
+            bool enabled = controller.State.State == TestFormState.StateEnum.Test;
             view.FindViewById(Resource.Id.txtNotes).Enabled = enabled;
             view.FindViewById(Resource.Id.imgResult).Enabled = enabled;
         }

@@ -4,7 +4,6 @@ using Android.Nfc;
 using Android.OS;
 using Android.Views;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule.PrintTags;
-using elsaRa.Mobile.AppBusinessServices.Support.Network;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 using System;

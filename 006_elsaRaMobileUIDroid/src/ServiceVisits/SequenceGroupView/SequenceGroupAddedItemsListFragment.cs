@@ -10,12 +10,7 @@ using elsaRa.Mobile.AppBusinessServices;
 using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Interfaces;
-using elsaRa.Mobile.UI.Droid.Extensions;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
-using elsaRa.Mobile.UI.Droid.Controls;
-using elsaRa.Mobile.CommonData.Models.ServiceVisitModels;
-using elsaRa.Mobile.UI.Droid.Validation.Validators;
-using elsaRa.Mobile.CommonData.Models.StockModels;
 using FFImageLoading.Views;
 using elsaRa.Mobile.CommonData.Models.RouteModels;
 
@@ -161,7 +156,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
             public override View GetView(int position, View convertView, ViewGroup parent)
             {
                 if (convertView == null)
-                    convertView = Context.LayoutInflater.Inflate(Resource.Layout.seqgroupadditem, parent, false);
+                    convertView = context.LayoutInflater.Inflate(Resource.Layout.seqgroupadditem, parent, false);
 
                 _ = this[position];
 

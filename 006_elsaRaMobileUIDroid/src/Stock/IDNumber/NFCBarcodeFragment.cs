@@ -104,7 +104,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.IDNumber
         public void OnTagDiscovered(Tag tag)
         {
             var nfcText = string.Empty;
-            if (tag.TryGetText(out nfcText))
+            if (tag.TryGetText(ref nfcText))
             {
                 HandleScan(nfcText);
             }

@@ -88,15 +88,15 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.SubMenu
         }
 
         /// <summary>
-        /// Any type other than SingleLocation or TransferMultiple falls back to the third icon.
+        /// Any type other than Update or Transfer falls back to the third icon.
         /// </summary>
         private int GetIcon(LocationMenuItemType type)
         {
             switch (type)
             {
-                case LocationMenuItemType.SingleLocation:
+                case LocationMenuItemType.Update:
                     return Resource.Drawable.ic_R_ACT_0005;
-                case LocationMenuItemType.TransferMultiple:
+                case LocationMenuItemType.Transfer:
                     return Resource.Drawable.ic_R_COL_0010;
                 default:
                     return Resource.Drawable.ic_R_ACT_0006;

@@ -25,12 +25,12 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.SubMenu
 
         protected override void Gridview_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // Only SingleLocation and TransferMultiple open a screen; a click on any other type
+            // Only Update and Transfer open a screen; a click on any other type
             // does nothing.
             var menuItem = adapter.Menu.Items[e.Position];
-            if (menuItem.Type == LocationMenuItemType.SingleLocation)
+            if (menuItem.Type == LocationMenuItemType.Update)
                 Activity.StartActivity(typeof(ItemSearchActivity));
-            else if (menuItem.Type == LocationMenuItemType.TransferMultiple)
+            else if (menuItem.Type == LocationMenuItemType.Transfer)
                 Activity.StartActivity(typeof(TransferUniqueItemsActivity));
         }
 

@@ -49,9 +49,9 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.Update.NonUnique.NonUniqueSubMe
         {
             switch (type)
             {
-                case NonUniqueMenuItemType.UpdateLocation:
+                case NonUniqueMenuItemType.Update:
                     return Resource.Drawable.marker_blue;
-                case NonUniqueMenuItemType.ShowMyRfidTags:
+                case NonUniqueMenuItemType.New:
                     return Resource.Drawable.icons_tablet;
                 default:
                     // Unknown menu types show a warning icon instead of failing.

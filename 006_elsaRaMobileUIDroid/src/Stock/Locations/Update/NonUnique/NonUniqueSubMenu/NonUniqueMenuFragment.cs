@@ -43,14 +43,14 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.Update.NonUnique.NonUniqueSubMe
         {
             switch (this.adapter.Menu.Items[e.Position].Type)
             {
-                case NonUniqueMenuItemType.UpdateLocation:
+                case NonUniqueMenuItemType.Update:
                     Intent nonUnique = new Intent(this.Activity, typeof(UpdateNonUniqueLocationActivity));
                     nonUnique.PutExtra("StockDataKey", this.controller.SerializedStockItem);
                     StartActivity(nonUnique);
                     break;
                 // This entry opens the scanning screen that joins several values, not the
                 // typed-only screen. Types without a case do nothing when tapped.
-                case NonUniqueMenuItemType.ShowMyRfidTags:
+                case NonUniqueMenuItemType.New:
                     Intent newNonUnique = new Intent(this.Activity, typeof(UpdateNewNonUniqueLocationActivity));
                     newNonUnique.PutExtra("StockDataKey", this.controller.SerializedStockItem);
                     StartActivity(newNonUnique);
