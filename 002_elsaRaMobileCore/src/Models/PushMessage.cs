@@ -33,6 +33,7 @@ namespace elsaRa.Mobile.Core.Models
             OffHireSignature = 14,
             DepotTransfer = 15,
             DepotTransferAllocation = 16,
+            Accessories = 17,
         }
 
         /// <summary>
@@ -48,7 +49,13 @@ namespace elsaRa.Mobile.Core.Models
             Declined = 4,
             Completed = 5,
             SetOff = 6,
-            Arrived = 7
+            Arrived = 7,
+            Received = Recieved,
+            New = 8,
+            Held = 9,
+            BatchSend = 10,
+            Outstanding = 11,
+            Unsuccessful = 12
         }
 
         [Collation("nocase")]

@@ -36,6 +36,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             // uses, NotEmailed records a failed attempt.
             Emailed = EmailSent,
             NotEmailed = 3,
+            // The names the error log list shows: a new error is Pending, a read one NoAction.
+            Pending = Unprocessed,
+            NoAction = Read,
+            Sent = EmailSent,
         }
     }
 }

@@ -108,9 +108,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             Fuel,
             BinLocation,
             QuickOutFromBay,
-            ManBayCheckOut,
-            // The contract off-hire screen under the name the activity starter uses.
-            OffhireContract = ContractOffhire
+            ManBayCheckOut
         }
 
     }

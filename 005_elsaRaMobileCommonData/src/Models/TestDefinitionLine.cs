@@ -46,6 +46,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
         [Ignore]
         public List<string> ExtendedResultOptions { get; set; }
         public string ExtendedSerializedResultOptions { get; set; }
+        /// <summary>
+        /// The selected position in ExtendedResultOptions.
+        /// </summary>
+        public int ExtendedResultOptionIndex { get; set; }
 
         /// <summary>
         /// Stored as JSON in CustomSerializedResultOptions; the list itself is not a column.

@@ -73,7 +73,7 @@ namespace elsaRa.Mobile.UI.Droid.App
             // the target instead of passing the document type.
             if (this.session.MobileSystemOptions.OffhireByProjectGroup)
             {
-                StartProjectGroupSelection(ProjectGroupFilterEnum.PickupForShelfA, AppBusinessServices.Models.MenuFormState.MenuItemType.OffhireContract, false);
+                StartProjectGroupSelection(ProjectGroupFilterEnum.PickupForShelfA, AppBusinessServices.Models.MenuFormState.MenuItemType.ContractOffhire, false);
                 return;
             }
             var intent = new Intent(fragment.Activity, typeof(OffHireContract));

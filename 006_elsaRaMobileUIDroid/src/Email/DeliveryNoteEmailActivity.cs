@@ -10,7 +10,6 @@ using elsaRa.Mobile.UI.Droid.Support.Dialogs;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.Core.Email;
 using elsaRa.Mobile.Interfaces;
-using elsaRa.Mobile.Web;
 using elsaRa.Mobile.UI.Droid.App.Menu;
 
 namespace elsaRa.Mobile.UI.Droid.Email

@@ -161,11 +161,11 @@ namespace elsaRa.Mobile.UI.Droid.ErrorManagement
         /// <param name="errorMessage">The error message.</param>
         private void StartShowErrorActivity(Error errorMessage)
         {
-            var showErrorIntent = new Intent(this, typeof(ShowError));
+            var showErrorIntent = new Intent(this, typeof(ShowSavedError));
             showErrorIntent.PutExtra("MessageKey", errorMessage.Message);
             showErrorIntent.PutExtra("StackTraceKey", errorMessage.StackTrace);
             showErrorIntent.PutExtra("ExceptionTypeKey", errorMessage.Type);
-            // The ShowError activity reads these keys, so names must be kept in step with it.
+            // ShowSavedError (through ShowError) reads these keys, so names must be kept in step with it.
             showErrorIntent.PutExtra("ErrorIdKey", errorMessage.Id);
 
             StartActivity(showErrorIntent);

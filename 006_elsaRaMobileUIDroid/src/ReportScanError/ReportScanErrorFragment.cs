@@ -76,10 +76,10 @@ namespace elsaRa.Mobile.UI.Droid.ReportScanError
                 controller.SearchForAccount(txtCustomerCode.Text);
             };
 
-			// Only a non-unique item that is already Confirmed, with a previous unique-item
+			// Only a non-unique item that is already confirmed (OK), with a previous unique-item
 			// contract and an item number, looks up a contract. This runs after the contract
 			// binding exists, so the result can reach txtContract.
-			if (!controller.UniqueItem && controller.ItemStatus == elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire.ItemOffHireItem.StatusEnum.Confirmed
+			if (!controller.UniqueItem && controller.ItemStatus == elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire.ItemOffHireItem.StatusEnum.OK
 				&& !String.IsNullOrEmpty(controller.LastUniqueItemContNo) && !String.IsNullOrEmpty(controller.ItemNo))
 			{
 				controller.GetNonUniqueItemContract();

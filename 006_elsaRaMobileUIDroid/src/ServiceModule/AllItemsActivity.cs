@@ -29,7 +29,6 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
                 controller = new AllItemsController(Session);
                 controller.Initialize();
                 taskFragment.Controller = controller;
-                taskFragment.RefreshItems();
             }
             else
             {

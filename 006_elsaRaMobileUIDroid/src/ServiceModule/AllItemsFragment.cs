@@ -50,6 +50,12 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             spnFilter.SetSelection((int)controller.FormState.Filter);
             spnFilter.ItemSelected += spnFilter_ItemSelected;
 
+            // The first load runs once the screen is up; after that the list is kept.
+            if (controller.FormState.State == AllItemsFormState.StateEnum.Initial)
+            {
+                taskFragment.RefreshItems();
+            }
+
             ShowItems();
         }
 

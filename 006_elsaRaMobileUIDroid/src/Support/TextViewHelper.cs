@@ -55,7 +55,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             }
         }
 
-        public static void SetTextAndVisibility(TextView tv, string text)
+        public static void SetTextAndVisibility(this TextView tv, string text)
         {
             // Null or empty text hides the view with Gone, which also frees its layout space, and
             // clears any earlier value.

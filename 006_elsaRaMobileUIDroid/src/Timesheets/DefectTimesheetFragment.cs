@@ -30,8 +30,8 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 
         protected override bool AllowEdits()
         {
-            // The checklist can be edited only while the form is in the Initial state.
-            return controller.State.State == TimesheetEntryFormState.StateEnum.Initial;
+            // The checklist can be edited only while the form is in the DefectTimesheet state.
+            return controller.State.State == TimesheetEntryFormState.StateEnum.DefectTimesheet;
         }
 
         protected override void StartSave()
@@ -85,7 +85,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
             /// </summary>
             protected override void EnableButton(Button button)
             {
-                if (controller.State.State == TimesheetEntryFormState.StateEnum.Initial)
+                if (controller.State.State == TimesheetEntryFormState.StateEnum.DefectTimesheet)
                 {
                     button.Enabled = true;
                 }

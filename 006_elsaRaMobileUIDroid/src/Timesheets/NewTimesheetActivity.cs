@@ -10,7 +10,6 @@ using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Search.AdvancedSearch;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
-using elsaRa.Mobile.Core.ApplicationWideServices;
 using elsaRa.Mobile.Core.Search;
 using elsaRa.Mobile.Core.Timesheets;
 using elsaRa.Mobile.Interfaces;
@@ -49,7 +48,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 		{
 			// Leaving after the form has moved past Start asks for confirmation, and confirming
 			// resets the controller so the half-done lookup is not restored next time.
-			if (this.controller.State.State != NewTimesheetFormState.StateEnum.Start)
+			if (this.controller.State.State != NewTimesheetFormState.StateEnum.Search)
 			{
 				string message = this.GetAbandonMessage();
 				DialogHelper.ShowAreYouSure(this, message, (x, y) =>
@@ -297,7 +296,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 		{
 			// Search is only editable in the Start state; later states show the chosen item
 			// read-only.
-			bool enabled = this.controller.State.State == NewTimesheetFormState.StateEnum.Start;
+			bool enabled = this.controller.State.State == NewTimesheetFormState.StateEnum.Search;
 			this.serItem.Enabled = enabled;
 			this.serItem.Text = this.controller.State.ItemNo;
 			this.lblItemDesc.Text = this.controller.State.ItemDesc;

@@ -19,7 +19,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 {
 	/// <summary>
 	/// Entry form for a week of hours, bonus, printed name and two signatures; editable only while
-	/// the form state is Reset.
+	/// the form state is TimesheetEntry.
 	/// </summary>
 	class OperatorTimesheetFragment : Fragment
 	{
@@ -243,9 +243,9 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			intent.PutExtra(SignatureCaptureKeys.Image, signature);
 			intent.PutExtra(SignatureCaptureKeys.TextKey, "");
 
-			// Signatures can be redrawn only on a new (Reset) sheet; otherwise the capture screen
+			// Signatures can be redrawn only on a sheet in TimesheetEntry; otherwise the capture screen
 			// opens read-only.
-			if (this.controller.State.State != TimesheetEntryFormState.StateEnum.Reset)
+			if (this.controller.State.State != TimesheetEntryFormState.StateEnum.TimesheetEntry)
 			{
 				intent.PutExtra(SignatureCaptureKeys.ReadOnly, true);
 			}
@@ -289,8 +289,8 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			this.txtPrintedName.Text = this.controller.State.PrintedName;
 			this.txtBonus.SetTextAsLink(this.controller.State.Bonus, TextViewHelper.LinkType.None);
 			this.chkPTS.Checked = this.controller.State.PTS;
-			// Editing is allowed only while the sheet is in the Reset state.
-			bool isNew = (this.controller.State.State == TimesheetEntryFormState.StateEnum.Reset);
+			// Editing is allowed only while the sheet is in the TimesheetEntry state.
+			bool isNew = (this.controller.State.State == TimesheetEntryFormState.StateEnum.TimesheetEntry);
 			this.EnableControls(isNew);
 			this.RefreshStateHours(this.controller.State);
         }
@@ -312,7 +312,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			this.btnOperatorSignature.SetBackgroundResource(background);
 
 			// Save needs both signatures, and this overrides the earlier enable above, even on a
-			// sheet not in Reset.
+			// sheet not in TimesheetEntry.
 			bool saveEnabled = (this.controller.State.CustomerSignature != null && this.controller.State.OperatorSignature != null);
 			this.btnSave.Enabled = saveEnabled;
 		}

@@ -26,13 +26,26 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
         internal static readonly Dictionary<MenuItemType, Type> Screens = new Dictionary<MenuItemType, Type>
         {
             { MenuItemType.ServiceTest, typeof(ServiceTestsActivity) },
+            { MenuItemType.FitterBookings, typeof(Workshop.FitterBookings.FitterBookingListActivity) },
+            { MenuItemType.ConvertToWorkshopJob, typeof(ServiceModule.ConvertToWorkshop.ConvertToWorkshopSearchActivity) },
+            { MenuItemType.ContractOffhire, typeof(OffHire.OffHireContract) },
+            { MenuItemType.DamageRegistration, typeof(Stock.DamageRegistration.DamageRegistrationDetailsActivity) },
             { MenuItemType.MandatoryInspection, typeof(MandatoryInspectionActivity) },
             { MenuItemType.OverTheCounter, typeof(POD.OverTheCounterActivity) },
+            { MenuItemType.ServiceBookIn, typeof(ServiceModule.BookInActivity) },
             { MenuItemType.ServiceAllItems, typeof(ServiceModule.AllItemsActivity) },
             { MenuItemType.ServiceVisits, typeof(ServiceVisits.ServiceVisitsActivity) },
             { MenuItemType.StockLocation, typeof(Stock.Locations.SubMenu.LocationMenuActivity) },
             { MenuItemType.IDNumber, typeof(Stock.IDNumber.NFCBarcodeActivity) },
             { MenuItemType.BinLocation, typeof(Enquiry.BinLocationActivity) },
+            { MenuItemType.MeterReading, typeof(Stock.Meter.MeterReadingActivity) },
+            { MenuItemType.StockInfo, typeof(Enquiry.StockInfoActivity) },
+            { MenuItemType.RecentItems, typeof(Enquiry.RecentItemsActivity) },
+            { MenuItemType.CrossHireEnquiry, typeof(CrossHire.Search.CrossHireEnquirySearchActivity) },
+            { MenuItemType.CrossHireCollection, typeof(CrossHire.Search.CrossHirePickUpSearchActivity) },
+            { MenuItemType.CrossHireReturn, typeof(CrossHire.Search.CrossHireDropOffSearchActivity) },
+            { MenuItemType.OperatedPlantDaysUnavailable, typeof(OperatedPlant.UnavailabilityRequest.DaysUnavailableActivity) },
+            { MenuItemType.NewTimesheet, typeof(Timesheets.NewTimesheetActivity) },
         };
 
         protected string FragmentTag => nameof(MenuFragment);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using elsaRa.Mobile.AppBusinessServices.Axapta;
 using elsaRa.Mobile.AppBusinessServices.CrossHire;
 using elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments;
 using elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments.HeaderFragments;
@@ -74,7 +73,7 @@ namespace elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities
             // Tells the caller under RemoveItemKey whether the saved order should be removed from
             // its list.
             var intent = new Intent();
-            intent.PutExtra(CrossHireItemNotesController.RemoveItemKey, removeItem);
+            intent.PutExtra(GenericBaseKeys.RemoveItemKey, removeItem);
             SetResult(Result.Ok, intent);
             Finish();
         }

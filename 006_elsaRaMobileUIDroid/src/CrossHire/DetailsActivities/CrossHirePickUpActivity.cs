@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using elsaRa.Mobile.AppBusinessServices.Axapta;
 using elsaRa.Mobile.AppBusinessServices.CrossHire;
 using elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments;
 using elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments.HeaderFragments;
@@ -75,7 +74,7 @@ namespace elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities
         private void FinishOnSave(bool removeItem)
         {
             var intent = new Intent();
-            intent.PutExtra(CrossHireItemNotesController.RemoveItemKey, removeItem);
+            intent.PutExtra(GenericBaseKeys.RemoveItemKey, removeItem);
             SetResult(Result.Ok, intent);
             Finish();
         }

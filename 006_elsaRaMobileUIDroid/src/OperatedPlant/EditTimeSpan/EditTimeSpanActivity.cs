@@ -5,11 +5,9 @@ using Android.Views;
 
 using elsaRa.Mobile.AppBusinessServices.OperatedPlant.Timespan;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
-using elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
-using elsaRa.Mobile.UI.Droid.Controls;
+using static elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
 
 using Newtonsoft.Json;
-using elsaRa.Mobile.UI.Droid.Resources;
 
 namespace elsaRa.Mobile.UI.Droid.OperatedPlant.EditTimeSpan
 {

@@ -32,36 +32,36 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar
             // for that cell.
             cellFormatters = new Dictionary<CalendarDayItem.CalendarDayItemType, Action<Button>>
             {
-                {CalendarDayItem.CalendarDayItemType.Blank, (gridcell) =>
+                {CalendarDayItem.CalendarDayItemType.OtherMonthDay, (gridcell) =>
                     {
                         gridcell.SetTextColor(Color.LightGray);
                         // Blank and header cells become non-clickable, which GetView uses to
                         // decide whether to attach the click listener.
                         gridcell.Clickable = false;
                     } },
-                {CalendarDayItem.CalendarDayItemType.ClickableDayNumber, (gridcell) => gridcell.SetTextColor(Color.Black) },
-                {CalendarDayItem.CalendarDayItemType.DayHeader, (gridcell) =>
+                {CalendarDayItem.CalendarDayItemType.EmptyDay, (gridcell) => gridcell.SetTextColor(Color.Black) },
+                {CalendarDayItem.CalendarDayItemType.Header, (gridcell) =>
                     {
                         gridcell.SetTextColor(Color.Black);
                         gridcell.Clickable = false;
                         gridcell.Typeface = Typeface.DefaultBold;
                     } },
-                {CalendarDayItem.CalendarDayItemType.PermittedDay, (gridcell) =>
+                {CalendarDayItem.CalendarDayItemType.SelectedDay, (gridcell) =>
                     {
                         gridcell.SetTextColor(Color.White);
                         gridcell.SetBackgroundColor(Color.ParseColor("#128737"));
                     } },
-                {CalendarDayItem.CalendarDayItemType.ReservedDay, (gridcell) =>
+                {CalendarDayItem.CalendarDayItemType.AbsenceAndJob, (gridcell) =>
                     {
                         gridcell.SetTextColor(Color.White);
                         gridcell.SetBackgroundColor(Color.ParseColor("#19abdd"));
                     } },
-                {CalendarDayItem.CalendarDayItemType.ScheduledDay, (gridcell) =>
+                {CalendarDayItem.CalendarDayItemType.Job, (gridcell) =>
                     {
                         gridcell.SetTextColor(Color.White);
                         gridcell.SetBackgroundColor(Color.ParseColor("#eb8c00"));
                     } },
-                {CalendarDayItem.CalendarDayItemType.UnavailableDay, (gridcell) =>
+                {CalendarDayItem.CalendarDayItemType.Absence, (gridcell) =>
                     {
                         gridcell.SetTextColor(Color.White);
                         gridcell.SetBackgroundColor(Color.ParseColor("#dd101a"));
@@ -96,7 +96,7 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar
             // Finds the month and year from the displayed item with that day number; two matching
             // days would make SingleOrDefault throw, and none gives DateTime's default value.
             DateTime displayedDate = controller.DisplayItemsList
-                .Where(a => a.Type != CalendarDayItem.CalendarDayItemType.Blank && a.Type != CalendarDayItem.CalendarDayItemType.DayHeader && a.Date.Day == day)
+                .Where(a => a.Type != CalendarDayItem.CalendarDayItemType.OtherMonthDay && a.Type != CalendarDayItem.CalendarDayItemType.Header && a.Date.Day == day)
                 .Select(x => x.Date)
                 .SingleOrDefault();
 

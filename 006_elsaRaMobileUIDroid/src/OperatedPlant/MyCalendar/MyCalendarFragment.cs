@@ -122,7 +122,7 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar
             // shows a warning; job entries do nothing.
             if (item.Type == MyCalendarEventType.Type.IndividualPlant && item.ValidMachineStock)
             {
-                var intent = new Intent(Activity, typeof(OperatedPlantJobActivity));
+                var intent = new Intent(Activity, typeof(OperatedPlantJobActivity.OperatedPlantJobActivity));
                 intent.PutExtra("OperatedPlantJob", item.ItemRecId);
                 StartActivityForResult(intent, MyScheduleWizardRequestCode);
             }

@@ -12,7 +12,6 @@ using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Bindings;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
-using static elsaRa.Mobile.UI.Droid.Support.Utility.StringUtility;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 
 namespace elsaRa.Mobile.UI.Droid.OperatedPlant.ScheduleList

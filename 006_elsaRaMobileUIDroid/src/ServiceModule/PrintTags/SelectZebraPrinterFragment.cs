@@ -3,6 +3,7 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule.PrintTags;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;

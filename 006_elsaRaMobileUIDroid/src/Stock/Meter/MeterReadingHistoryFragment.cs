@@ -18,7 +18,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Meter
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			var view = inflater.Inflate(Resource.Layout.MeterReadingHistoryList, container, shouldAttachToParent: false);
+			var view = inflater.Inflate(Resource.Layout.MeterReadingHistoryList, container, false);
 			view.FindViewById(Resource.Id.HistoryHeader).Visibility = ViewStates.Gone;
 			view.FindViewById<TextView>(Resource.Id.SelectedProductTitle).Text = string.Empty;
 			return view;

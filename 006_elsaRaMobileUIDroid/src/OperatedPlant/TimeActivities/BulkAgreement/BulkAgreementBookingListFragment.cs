@@ -10,7 +10,6 @@ using elsaRa.Mobile.AppBusinessServices.OperatedPlant.BulkAcceptance;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.UI.Droid.Support;
-using static elsaRa.Mobile.AppBusinessServices.EventArgClasses.NotifyCollectionChangedEventArgsBase;
 
 namespace elsaRa.Mobile.UI.Droid.OperatedPlant.TimeActivities.BulkAgreement
 {

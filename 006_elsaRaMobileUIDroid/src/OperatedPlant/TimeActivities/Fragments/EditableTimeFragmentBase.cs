@@ -4,7 +4,7 @@ using Android.Widget;
 using GalaSoft.MvvmLight.Helpers;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OperatedPlant.TimeActivityControllers.Interfaces;
-using elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
+using static elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
 using elsaRa.Mobile.UI.Droid.Support;
 using Binding = GalaSoft.MvvmLight.Helpers.Binding;
 

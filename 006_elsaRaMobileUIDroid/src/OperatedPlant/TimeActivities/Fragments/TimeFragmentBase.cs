@@ -9,7 +9,7 @@ using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OperatedPlant.TimeActivityControllers.Interfaces;
 using elsaRa.Mobile.CommonData.Enums;
-using elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
+using static elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
 using elsaRa.Mobile.Common.Resources;
 using GalaSoft.MvvmLight.Helpers;
 using Binding = GalaSoft.MvvmLight.Helpers.Binding;

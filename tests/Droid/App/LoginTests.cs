@@ -1,0 +1,71 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace elsaRa.Mobile.Tests.Droid.App
+{
+    /// <summary>
+    /// The login screen's jobs, driven through the app's Login activity in the device shell against
+    /// the server stand-in (seed user SMITH, password "test", depot D1).
+    /// </summary>
+    public class LoginTests : IDisposable
+    {
+        private readonly AppShell app = new AppShell();
+
+        public void Dispose() => app.Dispose();
+
+        /// <summary>What the shell printed from the last run of the given command on (toasts show once, whenever the work ends).</summary>
+        internal static string From(string transcript, string command)
+        {
+            var start = transcript.LastIndexOf("> " + command + "\n", StringComparison.Ordinal);
+            Assert.True(start >= 0, "no command '" + command + "' in:\n" + transcript);
+            return transcript.Substring(start);
+        }
+
+        [Fact]
+        public void OnlineLoginReachesTheMenuOfTheUsersTilesAndLogoutReturnsToLogin()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Logout" }).ToArray());
+
+            var menu = From(transcript, "wait 5");
+            Assert.Contains("== MenuActivity", menu);
+            Assert.Contains("Menu_Text TextView \"Service Test\"", menu);
+            Assert.Contains("Menu_Text TextView \"Logout\"", menu);
+            // Granted by the seed but its screen is not there: no tile.
+            Assert.DoesNotContain("\"About\"", menu);
+
+            Assert.Contains("== Login", From(transcript, "tap Logout"));
+        }
+
+        [Fact]
+        public void LoginRefusesABlankPasswordAWrongPasswordAndOfflineWorkOnAnExpiredLicence()
+        {
+            var blank = app.Run(app.Login("SMITH", string.Empty));
+            Assert.Contains("toast: Password is required.", From(blank, "tap btnLogin"));
+
+            var wrong = app.Run(app.Login("SMITH", "wrong"));
+            Assert.Contains("toast: Invalid username or password.", From(wrong, "tap btnLogin"));
+
+            // Offline work checks the licence the online login stored: every enable string reads as expired.
+            var offline = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Logout", "type txtPassword test", "check chkWorkOffline", "tap btnLogin", "wait 3",
+            }).ToArray());
+            Assert.Contains("toast: Your licence has expired.", From(offline, "tap btnLogin"));
+            Assert.DoesNotContain("== MenuActivity", From(offline, "tap btnLogin"));
+        }
+
+        [Fact]
+        public void ConnectionPanelTestsTheServerDiagnosesItAndScansItsAddress()
+        {
+            var transcript = app.Run(
+                "type txtServer " + app.Server.Server, "tap btnTestConnection", "wait 2",
+                "tap btnDiagnoseWebService", "wait 1",
+                "tap btnBarcode", "scan http://" + app.Server.Server + "/elsara.mobile.apk");
+
+            Assert.Contains("toast: Connection test succeeded.", From(transcript, "tap btnTestConnection"));
+            Assert.Contains("toast: Success", From(transcript, "tap btnDiagnoseWebService"));
+            Assert.Contains("txtServer EditText \"http://" + app.Server.Server + "/\"", From(transcript, "scan http://" + app.Server.Server + "/elsara.mobile.apk"));
+        }
+    }
+}
