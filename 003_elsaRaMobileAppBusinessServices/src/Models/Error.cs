@@ -33,9 +33,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             Read = 1,
             EmailSent = 2,
             // The automatic email was tried: Emailed is EmailSent under the name the error wrapper
-            // uses, NotEmailed records a failed attempt.
+            // uses, NotEmailed (a failed attempt) shows as NoAction.
             Emailed = EmailSent,
-            NotEmailed = 3,
+            NotEmailed = Read,
             // The names the error log list shows: a new error is Pending, a read one NoAction.
             Pending = Unprocessed,
             NoAction = Read,

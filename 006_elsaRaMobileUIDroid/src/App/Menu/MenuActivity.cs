@@ -26,6 +26,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
         internal static readonly Dictionary<MenuItemType, Type> Screens = new Dictionary<MenuItemType, Type>
         {
             { MenuItemType.ServiceTest, typeof(ServiceTestsActivity) },
+            { MenuItemType.Transactions, typeof(Transactions.TransactionsActivity) },
             { MenuItemType.FitterBookings, typeof(Workshop.FitterBookings.FitterBookingListActivity) },
             { MenuItemType.ConvertToWorkshopJob, typeof(ServiceModule.ConvertToWorkshop.ConvertToWorkshopSearchActivity) },
             { MenuItemType.ContractOffhire, typeof(OffHire.OffHireContract) },
@@ -41,14 +42,27 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.MeterReading, typeof(Stock.Meter.MeterReadingActivity) },
             { MenuItemType.StockInfo, typeof(Enquiry.StockInfoActivity) },
             { MenuItemType.RecentItems, typeof(Enquiry.RecentItemsActivity) },
+            { MenuItemType.Fuel, typeof(Stock.FuelManagement.UnconfirmedFuelActivity) },
             { MenuItemType.CrossHireEnquiry, typeof(CrossHire.Search.CrossHireEnquirySearchActivity) },
             { MenuItemType.CrossHireCollection, typeof(CrossHire.Search.CrossHirePickUpSearchActivity) },
             { MenuItemType.CrossHireReturn, typeof(CrossHire.Search.CrossHireDropOffSearchActivity) },
             { MenuItemType.OperatedPlantDaysUnavailable, typeof(OperatedPlant.UnavailabilityRequest.DaysUnavailableActivity) },
             { MenuItemType.NewTimesheet, typeof(Timesheets.NewTimesheetActivity) },
+            { MenuItemType.About, typeof(AboutActivity) },
+            { MenuItemType.Messages, typeof(Messages.MessagesActivity) },
+            { MenuItemType.DownloadOfflineData, typeof(DownloadDataActivity) },
+            { MenuItemType.ErrorLog, typeof(ErrorManagement.ErrorActivity) },
+            { MenuItemType.SentEmails, typeof(Email.SentEmails.SentEmailsActivity) },
         };
 
         protected string FragmentTag => nameof(MenuFragment);
+
+        protected override void OnCreate(Android.OS.Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            // From the main menu on, the transaction sender runs, so queued work reaches the server.
+            StartService(new Intent(this, typeof(Services.MainService)));
+        }
 
         public void InitializeFragment(Fragment fragment)
         {

@@ -1,5 +1,3 @@
-using elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities;
-using elsaRa.Mobile.UI.Droid.Allocation.AllocationFragments;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -9,6 +7,8 @@ using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces;
 using elsaRa.Mobile.Common;
 using elsaRa.Mobile.Common.Helpers;
 using elsaRa.Mobile.UI.Droid.Allocation;
+using elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities;
+using elsaRa.Mobile.UI.Droid.Allocation.AllocationFragments;
 using elsaRa.Mobile.UI.Droid.Allocation.AllocationGroupActivities;
 using elsaRa.Mobile.UI.Droid.Allocation.Deallocation;
 using elsaRa.Mobile.UI.Droid.Allocation.TaskFragments;

@@ -1,4 +1,3 @@
-using elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities;
 using System;
 using System.Linq;
 using Android.App;
@@ -11,6 +10,7 @@ using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
 using elsaRa.Mobile.CommonData.Models.RouteModels;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Interfaces;
+using elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 {

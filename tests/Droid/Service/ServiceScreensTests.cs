@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.Content;
+using DeviceShell;
+using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
+using elsaRa.Mobile.Core;
+using elsaRa.Mobile.Core.Controllers;
+using elsaRa.Mobile.Tests.Server;
+using Xunit;
+
+namespace elsaRa.Mobile.Tests.Droid.Service
+{
+    /// <summary>
+    /// The service tiles (book in, all service and repair items, service visits) in the device
+    /// shell over the app's own assembly, signed in as the seed user SMITH at depot D1 against the
+    /// server stand-in.
+    /// </summary>
+    public class ServiceScreensTests : IClassFixture<ServerStandIn>, IDisposable
+    {
+        private readonly ServerStandIn server;
+        private readonly StringWriter output = new StringWriter();
+        private Shell shell;
+        private Session session;
+
+        public ServiceScreensTests(ServerStandIn server)
+        {
+            this.server = server;
+        }
+
+        public void Dispose()
+        {
+            var app = typeof(elsaRa.Mobile.UI.Droid.Resource).Assembly;
+            Device.Application?.StopService(new Intent(Device.Application, app.GetType("elsaRa.Mobile.UI.Droid.Services.MainService")));
+            SessionLocator.Session = null;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+        }
+
+        /// <summary>Signs in as the login screen does, then opens the screen a tile opens.</summary>
+        private void Open(string screen)
+        {
+            var controller = new LoginController("1.0.0.0");
+            var form = controller.Initialize();
+            form.Server = server.Server;
+            form.Username = "SMITH";
+            form.Password = "test";
+            form.Depot = "D1";
+            form.WorkOffline = false;
+            form.DeviceId = "DEVICE-1";
+            form.ElsaRaVersionNumber = "1.0.0.0";
+            form.IPAddress = "127.0.0.1";
+            Assert.True(controller.Login(form, _ => { }, _ => { }), form.Message);
+            session = form.Session;
+            SessionLocator.Session = session;
+
+            var app = typeof(elsaRa.Mobile.UI.Droid.Resource).Assembly;
+            shell = new Shell(output);
+            shell.Start(app, launcher: app.GetType(screen));
+        }
+
+        private string Run(string command)
+        {
+            output.GetStringBuilder().Clear();
+            shell.Execute(command);
+            return output.ToString();
+        }
+
+        /// <summary>Book-ins queued in the session's store: without the workshop-job options the corporate book-in queues the legacy BookOut transaction (compared in memory, as the Core does).</summary>
+        private int BookIns()
+        {
+            return session.DBData.GetTable<Transaction>().ToList().Count(t => t.Type == TransactionType.BookOut);
+        }
+
+        [Fact]
+        public void AllItemsListsTheDepotsServiceAndRepairItemsFiltersAndSearches()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceModule.AllItemsActivity");
+            Run("select spnAllItemsFilter 0");
+            var screen = Run("tap btnAllItemsSearch");
+
+            Assert.Contains("GEN300 Generator 3kVA - Service (D1)", screen);
+            Assert.Contains("PMP400 Pump 2 inch - Repair (D1)", screen);
+            // LDR050 is in service at D2.
+            Assert.DoesNotContain("LDR050", screen);
+
+            screen = Run("select spnAllItemsFilter 2");
+            Assert.Contains("PMP400", screen);
+            Assert.DoesNotContain("GEN300", screen);
+
+            Run("select spnAllItemsFilter 0");
+            Run("type txtAllItemsSearch NOSUCH");
+            Assert.Contains("lstAllItems ListView (0 rows)", Run("tap btnAllItemsSearch"));
+        }
+
+        [Fact]
+        public void ServiceVisitsShowsTheDriversRouteForTheDateAndRefusesABadDate()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceVisits.ServiceVisitsActivity");
+            Run("type txtServiceVisitsDate 2026-12-13");
+            var screen = Run("tap btnServiceVisitsRefresh");
+
+            Assert.Contains("NORTH", screen);
+            Assert.Contains("1. C1001 Acme Builders", screen);
+            Assert.Contains("2. C1002 Beta Civil", screen);
+
+            Run("type txtServiceVisitsDate 2026-12-14");
+            Assert.Contains("lstServiceVisits ListView (0 rows)", Run("tap btnServiceVisitsRefresh"));
+
+            Run("type txtServiceVisitsDate notadate");
+            Assert.Contains("toast: Enter a valid date.", Run("tap btnServiceVisitsRefresh"));
+        }
+
+        [Fact]
+        public void BookInQueuesTheItemForRepairAndRefusesUnknownItemsAndTestCodes()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookInActivity");
+            var before = BookIns();
+
+            Run("type txtBookInItemNo NOSUCH");
+            Assert.Contains("toast: No items matched the search.", Run("tap btnBookInSearch"));
+
+            Run("type txtBookInItemNo GEN001");
+            Assert.Contains("GEN001 Generator 20kVA", Run("tap btnBookInSearch"));
+            Run("check chkBookInRepair");
+            Assert.Contains("toast: Book in: GEN001", Run("tap btnBookInSave"));
+            Assert.Equal(before + 1, BookIns());
+
+            Run("type txtBookInItemNo CMP100");
+            Assert.Contains("CMP100 Compressor 100cfm", Run("tap btnBookInSearch"));
+            Run("type txtBookInTestCode ZZZ");
+            Assert.Contains("The test code ZZZ is not known.", Run("tap btnBookInSave"));
+            Assert.Equal(before + 1, BookIns());
+        }
+    }
+}
