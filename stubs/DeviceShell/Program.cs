@@ -27,6 +27,8 @@ namespace DeviceShell
             var shell = new Shell(Console.Out);
             shell.Start(Assembly.LoadFrom(path));
             shell.Run(Console.In);
+            // The device is switched off: the app's process ends with its running services.
+            Environment.Exit(0);
             return 0;
         }
     }

@@ -32,7 +32,7 @@ namespace elsaRa.Mobile.Tests.Droid.App
             Assert.Contains("Menu_Text TextView \"Service Test\"", menu);
             Assert.Contains("Menu_Text TextView \"Logout\"", menu);
             // Granted by the seed but its screen is not there: no tile.
-            Assert.DoesNotContain("\"About\"", menu);
+            Assert.DoesNotContain("\"Hire Enquiry\"", menu);
 
             Assert.Contains("== Login", From(transcript, "tap Logout"));
         }
