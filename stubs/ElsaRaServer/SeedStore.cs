@@ -62,6 +62,15 @@ namespace ElsaRaServer
                     if (!request.TryGetValue(key.Name, out value) || string.IsNullOrEmpty(value))
                         continue;
                     var column = (string) key.Value;
+                    DateTime bound;
+                    if ((column.StartsWith(">=") || column.StartsWith("<=")) && DateTime.TryParse(value, out bound))
+                    {
+                        // ">=Date" / "<=Date": the row's date (day only) is on or after / on or before the request's.
+                        var after = column.StartsWith(">=");
+                        var dateColumn = column.Substring(2);
+                        rows = rows.Where(r => r[dateColumn] == null || (after ? ((DateTime) r[dateColumn]).Date >= bound.Date : ((DateTime) r[dateColumn]).Date <= bound.Date));
+                        continue;
+                    }
                     rows = rows.Where(r => r[column] == null || string.Equals(Text(r[column]), value, StringComparison.OrdinalIgnoreCase));
                 }
             }

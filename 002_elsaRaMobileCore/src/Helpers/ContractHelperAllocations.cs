@@ -36,7 +36,7 @@ namespace elsaRa.Mobile.Core.Helpers
 
             // Uses the OutsideHire item filter, the saved allocation group filter and the saved
             // search text, and includes the child contracts named in childContracts.
-            return GetContract(contNo, ContractItemDataFilter.OutsideHire, null, null, false, default(SearchForOrderBy), groupFilter, string.Empty, true, childContracts, false, searchText, true, false);
+            return GetContract(contNo, ContractItemDataFilter.OutsideHire, null, null, false, SearchForOrderBy.ContractNumber, groupFilter, string.Empty, true, childContracts, false, searchText, true, false);
         }
 
         private string GetGroupFilterAllocations()

@@ -30,7 +30,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             ManualDelivery = 3,
             ManualCollection = 4,
             Return2 = 5,
-            None = 6
+            None = 6,
+            OffHire = 7
         }
 
         /// <summary>

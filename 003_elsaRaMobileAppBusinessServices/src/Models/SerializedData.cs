@@ -22,10 +22,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
     }
     
     
-    public string Identifier { get; private set; }
+    public string Identifier { get; set; }
 
-    public string Data { get; private set; }
+    public string Data { get; set; }
     
-    public string Type { get; private set; }
+    public string Type { get; set; }
   }
 }

@@ -157,7 +157,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
 		/// Checks run in a fixed order and only the first failure is reported. A "valid" result may
 		/// still ask the user to confirm meter reading, failed tests or user access.
 		/// </summary>
-		public void Validate(bool fromTestClick)
+		public void Validate(bool fromTestClick = false)
 		{
 			// Raise the helper local function - i.e invalid data
 			void RaiseInvalidEvent(ValidationResultEventArgs.ValidationResultMessage message)

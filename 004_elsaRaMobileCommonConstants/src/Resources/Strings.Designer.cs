@@ -3272,5 +3272,86 @@ namespace elsaRa.Mobile.Common.Resources {
                 return ResourceManager.GetString("YouMustBeOnline", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bay.
+        /// </summary>
+        public static string Bay {
+            get {
+                return ResourceManager.GetString("Bay", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This item is unavailable. Please resolve it first..
+        /// </summary>
+        public static string UnavailableItemPleaseResolve {
+            get {
+                return ResourceManager.GetString("UnavailableItemPleaseResolve", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Identify the item to allocate..
+        /// </summary>
+        public static string AllocationIdentifyItem {
+            get {
+                return ResourceManager.GetString("AllocationIdentifyItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Contract changed.
+        /// </summary>
+        public static string ContractRefreshTitle {
+            get {
+                return ResourceManager.GetString("ContractRefreshTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The contract has changed on the server. Please reload it..
+        /// </summary>
+        public static string ContractRefreshMessage {
+            get {
+                return ResourceManager.GetString("ContractRefreshMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item description.
+        /// </summary>
+        public static string TextItemDesc {
+            get {
+                return ResourceManager.GetString("TextItemDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The item could not be replaced..
+        /// </summary>
+        public static string ErrorReplacingItemMessage {
+            get {
+                return ResourceManager.GetString("ErrorReplacingItemMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Replace items.
+        /// </summary>
+        public static string ReplaceItems {
+            get {
+                return ResourceManager.GetString("ReplaceItems", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The parameters are not valid..
+        /// </summary>
+        public static string WrongParameterSet {
+            get {
+                return ResourceManager.GetString("WrongParameterSet", resourceCulture);
+            }
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace elsaRa.Mobile.CommonData.Enums
         Working,
         Break,
         Travel,
-        Work,
+        Work = Working,
         EndHours,
         StartHours,
         BreakHours,

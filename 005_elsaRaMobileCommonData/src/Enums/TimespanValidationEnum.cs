@@ -11,13 +11,13 @@ namespace elsaRa.Mobile.CommonData.Enums
         InvalidStartDate = 1,
         InvalidEndDate = 2,
         EndDateBeforeStardDate = 3,
-        ExceededMinimumValue,
-        ExceededMaximumValue,
-        EndTimeNotValid,
-        NoError,
-        StartAndEndTimesIdentical,
-        EndDateTimeAfterAllowed,
-        StartDateBeforeAllowed
+        ExceededMinimumValue = InvalidStartDate,
+        ExceededMaximumValue = InvalidEndDate,
+        EndTimeNotValid = EndDateBeforeStardDate,
+        NoError = Valid,
+        StartAndEndTimesIdentical = 4,
+        EndDateTimeAfterAllowed = InvalidEndDate,
+        StartDateBeforeAllowed = InvalidStartDate
     }
 }
 }

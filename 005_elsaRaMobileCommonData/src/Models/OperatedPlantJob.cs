@@ -110,8 +110,8 @@ namespace elsaRa.Mobile.CommonData.Models
             NotStarted = 0,
             WIP = 1,
             Complete = 2,
-            Completed,
-            InProgress
+            Completed = Complete,
+            InProgress = WIP
         }
 
         #endregion

@@ -5,12 +5,11 @@ using Android.App;
 using Android.Content;
 using Session = elsaRa.Mobile.Core.Session;
 using Collection = elsaRa.Mobile.UI.Droid.POD.Collection ;
-using Writeoff = elsaRa.Mobile.UI.Droid.POD.Writeoff;
-using elsaRa.Mobile.UI.Droid.CompleteDelivery;
 using elsaRa.Mobile.AppBusinessServices.Helpers.OptionHelpers;
 using elsaRa.Mobile.UI.Droid.OffHire;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.Common;
+using elsaRa.Mobile.CommonData;
 using elsaRa.Mobile.UI.Droid.Projects;
 
 

@@ -10,8 +10,8 @@ using elsaRa.Mobile.UI.Droid.Support;
 namespace elsaRa.Mobile.UI.Droid.Enquiry
 {
     /// <summary>
-    /// The StockInfo option from the main menu: an item search, then the item's services and
-    /// workshop history, all on the controller kept by the task fragment.
+    /// The StockInfo option from the main menu: an item search, then the item's orders, services,
+    /// test and workshop history, all on the controller kept by the task fragment.
     /// </summary>
     [Activity(Label = "@string/StockInfo", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
     internal class StockInfoActivity : ActivityBase, IFragmentActivity
@@ -25,9 +25,17 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
             {
                 ((StockInfoFragment)fragment).Init(controller);
             }
+            else if (fragment is StockOrdersFragment)
+            {
+                ((StockOrdersFragment)fragment).Init(controller);
+            }
             else if (fragment is StockServicesFragment)
             {
                 ((StockServicesFragment)fragment).Init(controller);
+            }
+            else if (fragment is TestsHistoryFragment)
+            {
+                ((TestsHistoryFragment)fragment).Init(controller);
             }
             else if (fragment is WorksOrderHistoryFragment)
             {
@@ -72,7 +80,9 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
             {
                 var transaction = FragmentManager.BeginTransaction();
                 transaction.Add(Android.Resource.Id.Content, new StockInfoFragment(), StockInfoFragment.FragmentTag);
+                transaction.Add(Android.Resource.Id.Content, new StockOrdersFragment(), StockOrdersFragment.FragmentTag);
                 transaction.Add(Android.Resource.Id.Content, new StockServicesFragment(), StockServicesFragment.FragmentTag);
+                transaction.Add(Android.Resource.Id.Content, new TestsHistoryFragment(), TestsHistoryFragment.FragmentTag);
                 transaction.Add(Android.Resource.Id.Content, new WorksOrderHistoryFragment(), WorksOrderHistoryFragment.FragmentTag);
                 transaction.Commit();
             }

@@ -12,6 +12,7 @@ using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.AdapterBaseClasses;
 using elsaRa.Mobile.UI.Droid.ServiceModule.PODChecklists;
 using Resource = elsaRa.Mobile.UI.Droid.Resource;
+using JourneyType = elsaRa.Mobile.AppBusinessServices.Models.ProofOfDel.ProofOfDelType;
 
 namespace elsaRa.Mobile.UI.Droid.OffHire
 {

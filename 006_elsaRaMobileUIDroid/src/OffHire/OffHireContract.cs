@@ -11,6 +11,7 @@ using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.Core.OffHire;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
+using elsaRa.Mobile.UI.Droid.Search.AdvancedSearch;
 using elsaRa.Mobile.UI.Droid.Support;
 using Java.Lang;
 
@@ -30,6 +31,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
         public const string ProjectSearchKey = "ProjectSearch";
         public const string BayKey = "Bay";
         const string ItemsFragmentTag = "OffHireContractItems";
+        const int AdvancedSearchRequestCode = 4;
 
         OffHireContractTaskFragment taskFragment;
         ContractOffHireControllerBase controller;
@@ -59,6 +61,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
             controller.ShowMessage += controller_ShowMessage;
             controller.PlaySound += controller_PlaySound;
+            controller.ShowAdvancedSearchContract += controller_ShowAdvancedSearchContract;
 
             if (FragmentManager.FindFragmentByTag(ItemsFragmentTag) == null)
             {
@@ -80,7 +83,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
         private ContractOffHireControllerBase BuildController()
         {
-            var documentType = (OffhireTypeEnum)Intent.GetIntExtra(DocumentTypeKey, (int)OffhireTypeEnum.Contract);
+            var documentType = (OffhireTypeEnum)Intent.GetIntExtra(DocumentTypeKey, (int)OffhireTypeEnum.POD);
             bool projectSearch = Intent.GetBooleanExtra(ProjectSearchKey, false);
             string bay = Intent.GetStringExtra(BayKey) ?? string.Empty;
             List<string> childContracts = Intent.GetStringArrayExtra(ChildContractsKey)?.ToList();
@@ -140,7 +143,34 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             {
                 controller.ShowMessage -= controller_ShowMessage;
                 controller.PlaySound -= controller_PlaySound;
+                controller.ShowAdvancedSearchContract -= controller_ShowAdvancedSearchContract;
             }
+        }
+
+        /// <summary>
+        /// A number that finds no contract opens the off-hire search with that text; the contract
+        /// chosen there is searched again.
+        /// </summary>
+        void controller_ShowAdvancedSearchContract(object sender, ShowAdvancedSearchEventArgs e)
+        {
+            RunOnUiThread(() =>
+            {
+                var intent = new Intent(this, typeof(OffhireSearchActivity));
+                intent.PutExtra(OffhireSearchActivity.DocumentTypeKey, (int)controller.DocumentType);
+                intent.PutExtra(OffhireSearchActivity.SearchTextKey, e.SearchText);
+                intent.PutExtra(OffhireSearchActivity.FilterKey, e.SearchFilter);
+                StartActivityForResult(intent, AdvancedSearchRequestCode);
+            });
+        }
+
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            if (requestCode == AdvancedSearchRequestCode && resultCode == Result.Ok && data != null)
+            {
+                controller.SearchForContract(data.GetStringExtra(AdvancedSearchBase.ResultKey));
+                return;
+            }
+            base.OnActivityResult(requestCode, resultCode, data);
         }
 
         public override void OnBackPressed()

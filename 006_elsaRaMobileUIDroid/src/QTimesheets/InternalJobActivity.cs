@@ -44,7 +44,7 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
             var finish = false;
             // Back finishes the screen only when adding a job or when a job key is set; otherwise
             // it just resets the form and stays open.
-            if (controller.State.State == InternalJobFormState.StateEnum.AddingJob || !String.IsNullOrEmpty(controller.State.JobKey)) finish = true;
+            if (controller.State.State == InternalJobFormState.StateEnum.Intitial || !String.IsNullOrEmpty(controller.State.JobKey)) finish = true;
             controller.Reset();
             if (finish) Finish();
         }

@@ -108,7 +108,7 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
 
             // Only the initial Start state triggers a load; returning to the list otherwise keeps
             // the items already held.
-            if (controller.State.State == JobListFormState.StateEnum.Start)
+            if (controller.State.State == JobListFormState.StateEnum.Initial)
             {
                 RefreshItems();
             }
@@ -294,7 +294,7 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
                     Intent internalIntent = new Intent(Activity, typeof(InternalJobActivity));                   
                     StartActivity(internalIntent);
                     break;
-                case JobListFormStateItem.ItemTypeEnum.NewContractJob:
+                case JobListFormStateItem.ItemTypeEnum.HireContract:
                       Intent contractIntent;
 
                       // The system option decides which contract activity is used; both receive
@@ -316,7 +316,7 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
                     contractIntent.PutExtra("ContNo", item.TargetIdentifier2);
                     StartActivity(contractIntent);
                     break;
-                case JobListFormStateItem.ItemTypeEnum.ResumeInternalJob:
+                case JobListFormStateItem.ItemTypeEnum.InternalJob:
                     Intent resumeIntent = new Intent(Activity, typeof(InternalJobActivity));
                     resumeIntent.PutExtra("JobKey", item.TargetIdentifier);
                     StartActivity(resumeIntent);
@@ -405,7 +405,7 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
                 // the previous row's icon.
                 switch (item.Status)
                 {
-                    case JobListFormStateItem.StatusEnum.New:
+                    case JobListFormStateItem.StatusEnum.Initial:
                         imageView.SetImageResource(Resource.Drawable.new_icon);
                         break;
                     case JobListFormStateItem.StatusEnum.Complete:

@@ -10,6 +10,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
   using Support;
   using Workshop.JobCreation.Office.EmailActivities;
   using static AppBusinessServices.ServiceModule.TestFormState;
+  using TestHelpers = Core.Helpers.TestHelpers;
 
   [Activity(Label = "@string/Test", WindowSoftInputMode = Android.Views.SoftInput.AdjustResize)]
   internal class NewStockItemTestActivity : TestActivity

@@ -115,6 +115,8 @@ namespace AndroidX.ViewPager.Widget
         private readonly List<IOnPageChangeListener> listeners = new List<IOnPageChangeListener>();
         private PagerAdapter adapter;
         private int currentItem;
+        private bool firstLayout = true;
+        private bool layoutRequested;
 
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs)
         {
@@ -160,6 +162,23 @@ namespace AndroidX.ViewPager.Widget
 
         internal void Populate(bool dataChanged)
         {
+            // Until its first layout (a pass of the UI loop after the screen is built) the pager
+            // only asks for one; its pages are made then, as on a device.
+            if (firstLayout && Android.OS.Looper.MainLooper != null)
+            {
+                if (!layoutRequested)
+                {
+                    layoutRequested = true;
+                    new Android.OS.Handler().Post(() =>
+                    {
+                        firstLayout = false;
+                        if (adapter != null)
+                            Populate(true);
+                    });
+                }
+                return;
+            }
+
             var count = adapter.Count;
             if (currentItem >= count)
                 currentItem = Math.Max(0, count - 1);

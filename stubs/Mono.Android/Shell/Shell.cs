@@ -23,7 +23,7 @@ namespace DeviceShell
             this.output = output;
         }
 
-        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SECONDS] | quit";
+        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SECONDS] | quit";
 
         /// <summary>Starts the app (its Application, then its launcher activity) and prints the first screen.</summary>
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -325,6 +325,11 @@ namespace DeviceShell
         {
             if (root == null)
                 return null;
+            // PARENT/ID: a view inside another, for ids a screen holds twice (two search boxes).
+            var slash = target.IndexOf('/');
+            var parent = slash > 0 ? FindIn(root, target.Substring(0, slash)) : null;
+            if (parent != null)
+                return FindIn(parent, target.Substring(slash + 1));
             var views = Visible(root).ToList();
             return views.FirstOrDefault(v => Device.Resources.NameOf(v.Id) == target)
                 ?? views.FirstOrDefault(v => string.Equals(Device.Resources.NameOf(v.Id), target, StringComparison.OrdinalIgnoreCase))

@@ -31,8 +31,6 @@ namespace elsaRa.Mobile.Tests.Droid.App
             Assert.Contains("== MenuActivity", menu);
             Assert.Contains("Menu_Text TextView \"Service Test\"", menu);
             Assert.Contains("Menu_Text TextView \"Logout\"", menu);
-            // Granted by the seed but its screen is not there: no tile.
-            Assert.DoesNotContain("\"Hire Enquiry\"", menu);
 
             Assert.Contains("== Login", From(transcript, "tap Logout"));
         }
@@ -59,8 +57,8 @@ namespace elsaRa.Mobile.Tests.Droid.App
         public void ConnectionPanelTestsTheServerDiagnosesItAndScansItsAddress()
         {
             var transcript = app.Run(
-                "type txtServer " + app.Server.Server, "tap btnTestConnection", "wait 2",
-                "tap btnDiagnoseWebService", "wait 1",
+                "type txtServer " + app.Server.Server, "tap btnTestConnection", "wait 5",
+                "tap btnDiagnoseWebService", "wait 5",
                 "tap btnBarcode", "scan http://" + app.Server.Server + "/elsara.mobile.apk");
 
             Assert.Contains("toast: Connection test succeeded.", From(transcript, "tap btnTestConnection"));

@@ -37,7 +37,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
         IAllocationItemsController, IItemsList, IHasDetailItems,
         IAddedItemsListController,
         IHasAvailableItems,
-        IAllocationServiceableItemController
+        IAllocationServiceableItemController, IAllocationGroupController
     {
         public event EventHandler<SupplierRecallsFoundEventArgs>? SupplierRecallsFound;
         public event EventHandler<AllocationItemServiceNeededEventArgs>? BookIntoService;

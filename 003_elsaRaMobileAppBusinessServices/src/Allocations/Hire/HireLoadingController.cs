@@ -19,7 +19,7 @@ using elsaRa.Mobile.CommonData.Utilities;
 
 namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
 {
-    public class HireLoadingController : HireAllocationControllerBase, IAllocationController, IPackageGroup, IExecuteAllAllocations, IExecuteAllocations, IValidateAllocation, IHasAvailableItems, IAllocationItemsController, IItemsList, IHasDetailItems, IAllocationTaskFragmentController
+    public class HireLoadingController : HireAllocationControllerBase, IAllocationController, IPackageGroup, IExecuteAllAllocations, IExecuteAllocations, IValidateAllocation, IHasAvailableItems, IAllocationItemsController, IItemsList, IHasDetailItems, IAllocationTaskFragmentController, IGroupController
     {
         private readonly GartaFenLoadingHelper hireLoadingHelper;
         private readonly ReplaceItemsHelper replaceItemsHelper;

@@ -95,9 +95,9 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
         {
             { Message.InsufficientStock, Strings.InsufficientStock },
             { Message.ItemAlreadyOnContract, Strings.ItemAlreadyOnContract },
-            { Message.UniqueItemOnContract, Strings.UniqueItemAlreadyOnContract },
+            { Message.UniqueItemAlreadyOnContract, Strings.UniqueItemAlreadyOnContract },
             { Message.UniqueItemAlreadyAdded, Strings.UniqueItemAlreadyAdded },
-            { Message.ParentItemDoesntExistOnContract, Strings.ParentDoesntExistOnContract }
+            { Message.ParentDoesntExistOnContract, Strings.ParentDoesntExistOnContract }
         };
 
         #endregion Fields
@@ -111,7 +111,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
         /// </summary>
         public override void OnBackPressed()
         {
-            if (controller.State.State == FormState.Allocatable || controller.State.State == FormState.ParentItemAllocatable || !string.IsNullOrWhiteSpace(controller.State.ParentItemNo))
+            if (controller.State.State == FormState.ItemLoaded || controller.State.State == FormState.ParentItemLoaded || !string.IsNullOrWhiteSpace(controller.State.ParentItemNo))
             {
                 controller.ClearParentItem();
             }
@@ -713,9 +713,9 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
             var state = controller.State;
 
             bool enableItemType = false;
-            // FormState.None means no item is loaded. Item search and type choice are open, and
+            // FormState.Search means no item is loaded. Item search and type choice are open, and
             // quantity and Add stay locked until an item is found.
-            if (state.State == FormState.None)
+            if (state.State == FormState.Search)
             {
                 enableItemType = true;
             }
@@ -735,7 +735,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
 
             // The meter row is only shown here, never hidden, while an item is loaded. It is
             // hidden again only when the form returns to None.
-            if (state.State != FormState.None)
+            if (state.State != FormState.Search)
             {
                 if (this.Session.IsCorporate && state.ItemUnique && this.Session.MobileSystemOptions.MandatoryMeterReadingAllocation && !this.Intent.GetBooleanExtra(SaleKey, false))
                 {
@@ -756,7 +756,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
 
             // Parent-item layout is used while choosing a parent in accessory mode, or once a
             // parent item is allocatable. All other states use the normal layout.
-            if ((state.State == FormState.None && state.AddingAsAccessory) || state.State == FormState.ParentItemAllocatable)
+            if ((state.State == FormState.Search && state.AddingAsAccessory) || state.State == FormState.ParentItemLoaded)
             {
                 this.StateUpdateParentItemLoaded(state);
             }
@@ -853,7 +853,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
                     resultList = JsonConvert.DeserializeObject<List<ServiceDueSearchResult>>(resultsString);
                     this.controller.State.ServiceDueItems = resultList;
                     // A missing action extra falls back to enum value 0.
-                    var action = (ServiceDueResult)data.GetIntExtra("ReturnedAction", 0);
+                    var action = (ServiceDueEnums.ServiceDueResult)data.GetIntExtra("ReturnedAction", 0);
                     this.controller.ProcessServiceDueResults(action);
                 }
                 else

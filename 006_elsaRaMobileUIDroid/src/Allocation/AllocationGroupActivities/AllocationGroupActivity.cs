@@ -18,14 +18,13 @@ using elsaRa.Mobile.Core.Allocation;
 using elsaRa.Mobile.Core.Helpers;
 using elsaRa.Mobile.Core.Helpers.AppBusinessServiceHelpers;
 using elsaRa.Mobile.Core.Helpers.StockItemHelpers;
-using elsaRa.Mobile.Core.Helpers.ViewingInHire;
 using elsaRa.Mobile.Core.Interfaces;
 using elsaRa.Mobile.Core.Models;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.Allocation.TaskFragments;
 using elsaRa.Mobile.UI.Droid.Support;
-using elsaRa.Mobile.UI.Droid.Support.RadioFragment;
-using elsaRa.Mobile.UI.Droid.Support.TaskFragment;
+using static elsaRa.Mobile.UI.Droid.Support.RadioFragment;
+using static elsaRa.Mobile.UI.Droid.Support.TaskFragment;
 using Newtonsoft.Json;
 
 namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationGroupActivities

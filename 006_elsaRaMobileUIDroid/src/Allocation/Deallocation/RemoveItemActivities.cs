@@ -5,7 +5,6 @@ using Android.Views;
 using elsaRa.Mobile.AppBusinessServices;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Deallocation;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
-using elsaRa.Mobile.UI.Droid.AndroidClasses.AppMenu;
 
 using System;
 

@@ -33,8 +33,14 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.DamageRegistration, typeof(Stock.DamageRegistration.DamageRegistrationDetailsActivity) },
             { MenuItemType.MandatoryInspection, typeof(MandatoryInspectionActivity) },
             { MenuItemType.OverTheCounter, typeof(POD.OverTheCounterActivity) },
+            { MenuItemType.Delivery, typeof(POD.Delivery) },
+            { MenuItemType.Exchange, typeof(POD.Exchange) },
+            { MenuItemType.ItemOffhire, typeof(OffHire.OffhireItems) },
             { MenuItemType.ServiceBookIn, typeof(ServiceModule.BookInActivity) },
             { MenuItemType.ServiceAllItems, typeof(ServiceModule.AllItemsActivity) },
+            { MenuItemType.ServiceBookOut, typeof(ServiceModule.BookOutActivity) },
+            { MenuItemType.JobWizard, typeof(Workshop.JobWizard.JobWizardActivity) },
+            { MenuItemType.MyJobs, typeof(Workshop.MyJobs.MyJobsActivity) },
             { MenuItemType.ServiceVisits, typeof(ServiceVisits.ServiceVisitsActivity) },
             { MenuItemType.StockLocation, typeof(Stock.Locations.SubMenu.LocationMenuActivity) },
             { MenuItemType.IDNumber, typeof(Stock.IDNumber.NFCBarcodeActivity) },
@@ -42,17 +48,29 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.MeterReading, typeof(Stock.Meter.MeterReadingActivity) },
             { MenuItemType.StockInfo, typeof(Enquiry.StockInfoActivity) },
             { MenuItemType.RecentItems, typeof(Enquiry.RecentItemsActivity) },
+            { MenuItemType.HireEnquiry, typeof(Enquiry.HireEnquiryActivity) },
+            { MenuItemType.SaleEnquiry, typeof(Enquiry.SaleEnquiryActivity) },
+            { MenuItemType.StockTake, typeof(Stock.StockTake.StockTakeActivity) },
+            { MenuItemType.PackageGroups, typeof(Stock.PackageGroups.PackageGroupsActivity) },
             { MenuItemType.Fuel, typeof(Stock.FuelManagement.UnconfirmedFuelActivity) },
             { MenuItemType.CrossHireEnquiry, typeof(CrossHire.Search.CrossHireEnquirySearchActivity) },
             { MenuItemType.CrossHireCollection, typeof(CrossHire.Search.CrossHirePickUpSearchActivity) },
             { MenuItemType.CrossHireReturn, typeof(CrossHire.Search.CrossHireDropOffSearchActivity) },
             { MenuItemType.OperatedPlantDaysUnavailable, typeof(OperatedPlant.UnavailabilityRequest.DaysUnavailableActivity) },
+            { MenuItemType.OperatedPlantMySchedule, typeof(OperatedPlant.ScheduleList.MyScheduleActivity) },
+            { MenuItemType.OperatedPlantMyCalendar, typeof(OperatedPlant.MyCalendar.MyCalendarActivity) },
             { MenuItemType.NewTimesheet, typeof(Timesheets.NewTimesheetActivity) },
             { MenuItemType.About, typeof(AboutActivity) },
             { MenuItemType.Messages, typeof(Messages.MessagesActivity) },
             { MenuItemType.DownloadOfflineData, typeof(DownloadDataActivity) },
             { MenuItemType.ErrorLog, typeof(ErrorManagement.ErrorActivity) },
             { MenuItemType.SentEmails, typeof(Email.SentEmails.SentEmailsActivity) },
+            { MenuItemType.HOPAllocation, typeof(Allocation.AllocationActivities.HireAllocation) },
+            { MenuItemType.SOPAllocation, typeof(Allocation.AllocationActivities.SaleAllocation) },
+            { MenuItemType.HOPPacking, typeof(Allocation.AllocationActivities.HirePacking) },
+            { MenuItemType.SOPPacking, typeof(Allocation.AllocationActivities.SalePacking) },
+            { MenuItemType.Collection, ActivityStarter.GetCollectionType() },
+            { MenuItemType.CollectionOffhire, typeof(OffHire.OffHireContract) },
         };
 
         protected string FragmentTag => nameof(MenuFragment);
@@ -114,6 +132,11 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
                 controller.Logout();
                 Activity.StartActivity(new Intent(Activity, typeof(Login.Login)));
                 Activity.Finish();
+                return;
+            }
+            if (type == MenuItemType.Collection || type == MenuItemType.CollectionOffhire)
+            {
+                new ActivityStarter(((MenuActivity)Activity).Session, this).StartCollection();
                 return;
             }
             Activity.StartActivity(MenuActivity.Screens[type]);

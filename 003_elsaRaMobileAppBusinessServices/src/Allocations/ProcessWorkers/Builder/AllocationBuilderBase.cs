@@ -153,9 +153,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
             // can also be the item's own line (office only) or its group-code line (corporate,
             // with the template option).
             bool IsItemProdGroupMatch(ContractPrepListItem x) =>
-                x.ListItemType == ContractPrepListItemType.ItemGroup && x.ItemNo == item.GrpCode
-                || x.ListItemType == ContractPrepListItemType.ItemGroup && prodGrpSearch && item.PGroup == x.ProdGrp
-                || x.ListItemType == ContractPrepListItemType.ItemGroup && Session.MobileSystemOptions.AllowAnyItemAtAllocation
+                x.ListItemType == ContractPrepListItemType.SubGroup && x.ItemNo == item.GrpCode
+                || x.ListItemType == ContractPrepListItemType.SubGroup && prodGrpSearch && item.PGroup == x.ProdGrp
+                || x.ListItemType == ContractPrepListItemType.SubGroup && Session.MobileSystemOptions.AllowAnyItemAtAllocation
                 || x.ListItemType == ContractPrepListItemType.Item && x.ItemNo == item.ItemNo && Session.IsOffice
                 || x.ListItemType == ContractPrepListItemType.Item && x.ItemNo == item.GrpCode && Session.IsCorporate && Session.MobileSystemOptions.AllocateToActiveSGTemplates;
 

@@ -23,13 +23,13 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.TimeActivities.BulkAgreement
         {
             var messageDictionary = new Dictionary<SignatureValidation, String>
             {
-                { SignatureValidation.EmptySignatures, Resources.GetString(Resource.String.EmptySignatures) },
-                { SignatureValidation.OperatorEmpty, Resources.GetString(Resource.String.OperatorNameMissing) },
-                { SignatureValidation.SignatureMissmatch, Resources.GetString(Resource.String.SignatureMissmatch) },               
-                { SignatureValidation.TimeSheetSignatureEmpty, Resources.GetString(Resource.String.TimeSheetSignatureEmpty) }
+                { SignatureValidation.NoSignature, Resources.GetString(Resource.String.EmptySignatures) },
+                { SignatureValidation.NoPrintedName, Resources.GetString(Resource.String.OperatorNameMissing) },
+                { SignatureValidation.NoAcceptedDays, Resources.GetString(Resource.String.SignatureMissmatch) },               
+                { SignatureValidation.OverlappingTimeSpans, Resources.GetString(Resource.String.TimeSheetSignatureEmpty) }
             };
             var valRes = controller.ValidateSignatures();
-            if ( valRes == SignatureValidation.Ok)
+            if ( valRes == SignatureValidation.Success)
             {
                 // Times are agreed before the signature is saved, and the bookings are serialized
                 // before Reset clears the controller.

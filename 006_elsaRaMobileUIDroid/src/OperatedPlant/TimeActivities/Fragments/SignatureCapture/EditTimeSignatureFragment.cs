@@ -21,14 +21,14 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.TimeActivities.Fragments.Signatur
             // errors[validation] throws.
             var errors = new Dictionary<SignatureValidation, string>
             {
-                {SignatureValidation.MissingCustomerSignature, Resources.GetString(Resource.String.missing_customersignature)},
-                {SignatureValidation.MissingNotePrintName, Resources.GetString(Resource.String.missing_printedname)},
-                {SignatureValidation.TimePeriodAgreed, Resources.GetString(Resource.String.timeperiod_not_agreed)},
+                {SignatureValidation.NoSignature, Resources.GetString(Resource.String.missing_customersignature)},
+                {SignatureValidation.NoPrintedName, Resources.GetString(Resource.String.missing_printedname)},
+                {SignatureValidation.OverlappingTimeSpans, Resources.GetString(Resource.String.timeperiod_not_agreed)},
             };
 
             var validation = controller.ValidateSignatures();
 
-            if (validation == SignatureValidation.OK)
+            if (validation == SignatureValidation.Success)
             {
                 // The booking is agreed before it is serialised, so the caller receives the agreed
                 // state.

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using Android.App;
+using Android.Views;
+
+using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
+using elsaRa.Mobile.AppBusinessServices.Allocations.Packages;
+using elsaRa.Mobile.Core.Allocation;
+using elsaRa.Mobile.Core.Helpers;
+using elsaRa.Mobile.Core.Helpers.AppBusinessServiceHelpers;
+using elsaRa.Mobile.UI.Droid.Allocation.TaskFragments;
+using elsaRa.Mobile.UI.Droid.Support;
+
+namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities
+{
+    /// <summary>
+    /// Hire allocation: items are allocated to the lines of a hire contract.
+    /// </summary>
+    [Activity(Label = "@string/HireAllocation", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
+    class HireAllocation : HireAllocationBase<HireAllocationController, AllocationTaskFragment>
+    {
+        protected override void GetTaskFragment()
+        {
+            taskFragment = TaskFragment.GetFragment<AllocationTaskFragment>(FragmentManager, AllocationTaskFragment.FragmentTag);
+        }
+
+        protected override HireAllocationController GetController(string bay)
+        {
+            var contractHelper = new ContractHelperAllocations(Session, Session.MobileSystemOptions.GetFilterByModeAllocation(Session));
+            var packageGroupHandlerFactory = new PackageGroupHandlerFactory(Session, contractHelper, new PackageGroupHelper(Session), new HirePackingTextManager());
+            return new HireAllocationController(Session, new AllocationsHelper(Session), new HireAllocationTextManager(Session, this), new List<string>(), bay, packageGroupHandlerFactory);
+        }
+
+        protected override void CommitAllocations()
+        {
+            taskFragment.CommitAllocations();
+        }
+    }
+
+    /// <summary>
+    /// Hire packing: the items allocated to a hire contract are packed (loaded).
+    /// </summary>
+    [Activity(Label = "@string/HirePacking", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
+    class HirePacking : HireAllocationBase<HireLoadingController, HirePackingTaskFragment>
+    {
+        protected override void GetTaskFragment()
+        {
+            taskFragment = TaskFragment.GetFragment<HirePackingTaskFragment>(FragmentManager, HirePackingTaskFragment.FragmentTag);
+        }
+
+        protected override HireLoadingController GetController(string bay)
+        {
+            var contractHelper = new ContractHelperAllocations(Session, Session.MobileSystemOptions.GetFilterByModeAllocation(Session));
+            return new HireLoadingController(Session, new AllocationsHelper(Session), new HireAllocationTextManager(Session, this), new HireLoadingHelper(Session, contractHelper), new List<string>(), bay);
+        }
+
+        protected override void RegisterControllerEvents()
+        {
+            base.RegisterControllerEvents();
+            controller.OpenNonUniqueQuantitiesForLoading += controller_OpenNonUniqueQuantities;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (controller != null)
+                controller.OpenNonUniqueQuantitiesForLoading -= controller_OpenNonUniqueQuantities;
+        }
+
+        protected override void CommitAllocations()
+        {
+            taskFragment.CommitAllocations();
+        }
+    }
+}

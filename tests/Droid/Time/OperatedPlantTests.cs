@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
+using elsaRa.Mobile.Tests.Server;
+using Xunit;
+
+namespace elsaRa.Mobile.Tests.Droid.Time
+{
+    /// <summary>
+    /// The operator's schedule and calendar tiles with the seed jobs of SMITH (JONES's job stays
+    /// out), and the time screens a booking opens.
+    /// </summary>
+    public class OperatedPlantTests : SignedInShell
+    {
+        public OperatedPlantTests(ServerStandIn server) : base(server)
+        {
+        }
+
+        [Fact]
+        public void AScheduledBookingsTimeIsAgreedWithTheCustomersSignature()
+        {
+            Open("elsaRa.Mobile.UI.Droid.OperatedPlant.ScheduleList.MyScheduleActivity");
+            var screen = Run("show");
+            Assert.Contains("machineTextRow TextView \"C2001\"", screen);
+            Assert.Contains("machineTextRow TextView \"C2002\"", screen);
+            Assert.DoesNotContain("C2003", screen);
+
+            Run("select List 0");
+            Run("tap Diary");
+            screen = Run("select List 1");
+            Assert.Contains("== AgreedTimeActivity", screen);
+            Assert.Contains("chkFullDay CheckBox \"Full day\" [x] [disabled]", screen);
+            Run("back");
+
+            screen = Run("select List 0");
+            Assert.Contains("== EditTimeActivity", screen);
+            Assert.Contains("txtStartTime TextView \"12:30\"", screen);
+            Run("tap Signature");
+            screen = Run("tap btnSave");
+            Assert.Contains("The customer signature is missing.", screen);
+            Run("dialog OK");
+            Run("tap btnCustomerSignature");
+            Run("draw signatureView 10,10 50,50 90,20");
+            Run("tap btnSignatureSave");
+            Run("type txtPrintedName Ann Lee");
+            screen = Run("tap btnSave");
+            Assert.Contains("== OperatedPlantJobActivity", screen);
+
+            var update = Session.DBData.GetTable<Transaction>().ToList().Last(t => t.Type == TransactionType.MY_DAYS_UPDATE_BOOKING);
+            update.LoadParameters(Session);
+            Assert.Contains("\"OperatedPlantBookingRecId\":\"OPB-1\"", string.Concat(update.Parameters.Select(p => p.Value)));
+        }
+
+        [Fact]
+        public void TheCalendarListsTheOperatorsBookingsOfTheDayAndOpensThePlantsJob()
+        {
+            Open("elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar.MyCalendarActivity");
+            var months = (DateTime.Today.Year - 2026) * 12 + DateTime.Today.Month - 1;
+            var screen = string.Empty;
+            for (var i = 0; i < Math.Abs(months); i++)
+                screen = Run(months > 0 ? "tap btnPrevMonth" : "tap btnNextMonth");
+            if (months == 0)
+                screen = Run("tap btnNextMonth") + Run("tap btnPrevMonth");
+
+            Assert.Contains("currentMonth Button \"January 2026\"", screen);
+            Assert.Contains("TVDesc TextView \"EXC100 Excavator - C2001\"", screen);
+            Assert.Contains("TVNotes TextView \"Holiday\"", screen);
+            Assert.DoesNotContain("DMP300", screen);
+
+            screen = Run("select List 0");
+            Assert.Contains("== OperatedPlantJobActivity", screen);
+            Assert.Contains("tvContractor TextView \"C2001\"", screen);
+        }
+    }
+}
