@@ -83,7 +83,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
         private ContractOffHireControllerBase BuildController()
         {
-            var documentType = (OffhireTypeEnum)Intent.GetIntExtra(DocumentTypeKey, (int)OffhireTypeEnum.POD);
+            var documentType = (OffhireTypeEnum)Intent.GetIntExtra(DocumentTypeKey, (int)OffhireTypeEnum.OffHire);
             bool projectSearch = Intent.GetBooleanExtra(ProjectSearchKey, false);
             string bay = Intent.GetStringExtra(BayKey) ?? string.Empty;
             List<string> childContracts = Intent.GetStringArrayExtra(ChildContractsKey)?.ToList();

@@ -38,21 +38,21 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
         }
 
         /// <summary>
-        /// Editable only in the OffSiteTravelCheck state. Every other state, including
-        /// OffSiteTravelRecheck, shows the screen read-only.
+        /// Editable only in the OffSiteTravelChecklist state. Every other state, including
+        /// OffSiteTravelChecklistRecheck, shows the screen read-only.
         /// </summary>
         protected override bool CheckReadonly()
         {
-            return Controller.State.State != ContractJobFormState.StateEnum.OffSiteTravelCheck;
+            return Controller.State.State != ContractJobFormState.StateEnum.OffSiteTravelChecklist;
         }
 
         /// <summary>
-        /// Shown only in OffSiteTravelRecheck, which is a different state from the one that unlocks
+        /// Shown only in OffSiteTravelChecklistRecheck, which is a different state from the one that unlocks
         /// editing.
         /// </summary>
         protected override bool CheckShowRecheck()
         {
-            return Controller.State.State == ContractJobFormState.StateEnum.OffSiteTravelRecheck;
+            return Controller.State.State == ContractJobFormState.StateEnum.OffSiteTravelChecklistRecheck;
         }
 
         protected override string GetNotes()

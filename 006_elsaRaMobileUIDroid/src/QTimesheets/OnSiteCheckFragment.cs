@@ -38,20 +38,20 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
         }
 
         /// <summary>
-        /// Only the OnSiteCheck state unlocks editing. OnSiteRecheck leaves the screen read-only
+        /// Only the OnsiteChecklist state unlocks editing. OnsiteChecklistRecheck leaves the screen read-only
         /// and offers the recheck instead.
         /// </summary>
         protected override bool CheckReadonly()
         {
-            return Controller.State.State != ContractJobFormState.StateEnum.OnSiteCheck;
+            return Controller.State.State != ContractJobFormState.StateEnum.OnsiteChecklist;
         }
 
         /// <summary>
-        /// True only in OnSiteRecheck.
+        /// True only in OnsiteChecklistRecheck.
         /// </summary>
         protected override bool CheckShowRecheck()
         {
-            return Controller.State.State == ContractJobFormState.StateEnum.OnSiteRecheck;
+            return Controller.State.State == ContractJobFormState.StateEnum.OnsiteChecklistRecheck;
         }
 
         protected override string GetNotes()

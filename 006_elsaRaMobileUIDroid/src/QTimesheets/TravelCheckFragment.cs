@@ -38,20 +38,20 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
         }
 
         /// <summary>
-        /// Only the TravelCheck state unlocks editing. TravelRecheck leaves the screen read-only
+        /// Only the TravelChecklist state unlocks editing. TravelChecklistRecheck leaves the screen read-only
         /// and shows the recheck.
         /// </summary>
         protected override bool CheckReadonly()
         {
-            return Controller.State.State != ContractJobFormState.StateEnum.TravelCheck;
+            return Controller.State.State != ContractJobFormState.StateEnum.TravelChecklist;
         }
 
         /// <summary>
-        /// True only in TravelRecheck.
+        /// True only in TravelChecklistRecheck.
         /// </summary>
         protected override bool CheckShowRecheck()
         {
-            return Controller.State.State == ContractJobFormState.StateEnum.TravelRecheck;
+            return Controller.State.State == ContractJobFormState.StateEnum.TravelChecklistRecheck;
         }
 
         protected override string GetNotes()

@@ -10,6 +10,7 @@ using elsaRa.Mobile.Core.ServiceModule;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Support;
+using static elsaRa.Mobile.UI.Droid.Support.Dialogs.QuestionDialogFragment;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceModule
 {
@@ -18,10 +19,12 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
     /// pass the item number and history record, which the fragment searches at once.
     /// </summary>
     [Activity(Label = "@string/bookOutTitle", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
-    internal class BookOutActivity : ActivityBase, IFragmentActivity
+    internal class BookOutActivity : ActivityBase, IFragmentActivity, IQuestionDialogListener
     {
         public const string ItemNumberKey = "ItemNo";
         public const string HistoryRecIdKey = "HistoryRecId";
+
+        private const int DialogIdAbandon = 1;
 
         private BookOutController controller;
         private SupplierRecallWarningManager supplierRecallWarningManager;
@@ -79,6 +82,30 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
         {
             RunOnUiThread(() => DialogHelper.ShowWarning(this, e.Title, e.Message));
         }
+
+        /// <summary>
+        /// Leaving with an item loaded asks first; leaving then clears the form.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            if (controller.CheckShowAbandonDialog())
+            {
+                var message = string.Format(Resources.GetString(Resource.String.LeaveDialog), Resources.GetString(Resource.String.bookOutTitle));
+                DialogHelper.ShowAreYouSureFragment(this, message, DialogIdAbandon);
+            }
+            else
+            {
+                base.OnBackPressed();
+            }
+        }
+
+        public void HandleQuestionDialogYes(int dialogId)
+        {
+            controller.Reset();
+            Finish();
+        }
+
+        public void HandleQuestionDialogNo(int dialogId) { }
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {

@@ -31,6 +31,8 @@ using elsaRa.Mobile.CommonData.Models.RouteModels;
 using elsaRa.Mobile.UI.Droid.NfcSupport;
 using elsaRa.Mobile.UI.Droid.ServiceModule.ServiceDue;
 using elsaRa.Mobile.Common.Resources;
+using elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView;
+using static elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView.SequenceGroupAddedItemsListFragment;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceVisits
 {
@@ -56,7 +58,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
         private const int OverrideDialogId = 1;
 
         private SequenceGroupAddItemController controller;
-        private AddItemTaskFragment taskFragment;
+        private SequenceGroupAddItemTaskFragment taskFragment;
 
         private string podNo;
         private string contract;
@@ -99,7 +101,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
         public override void OnBackPressed()
         {
             if (controller.State.State == AddItemState.FormState.HaveParentContainer ||
-                controller.State.State == AddItemState.FormState.HaveParentItem || !string.IsNullOrWhiteSpace(controller.State.ParentItemNo))
+                controller.State.State == AddItemState.FormState.ParentItemLoaded || !string.IsNullOrWhiteSpace(controller.State.ParentItemNo))
                 controller.ClearParentItem();
             else
                 Cancel();
@@ -165,7 +167,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             // The task fragment survives configuration changes, so the controller and its
             // added-items list outlive a rotation. A new controller is built only when none is
             // held yet.
-            taskFragment = TaskFragment.GetFragment<AddItemTaskFragment>(FragmentManager, "AddItemTaskFragment");
+            taskFragment = TaskFragment.GetFragment<SequenceGroupAddItemTaskFragment>(FragmentManager, "AddItemTaskFragment");
             if (taskFragment.Controller == null)
             {
                 // The Intent extras are read only when the controller is first built. When the
@@ -247,8 +249,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             // the parent item.
             if (Session.MobileSystemOptions.EnableNfc)
             {
-                NfcTools.EnableNfcAdapterReaderMode(this, serItem);
-                NfcTools.EnableNfcAdapterReaderMode(this, parentSerItem);
+                NfcTools.EnableNfcAdapterReaderMode(this, serItem, null);
+                NfcTools.EnableNfcAdapterReaderMode(this, parentSerItem, null);
             }
             // if we're launching auto add an item do that.
             var autoAddItem = Intent.GetStringExtra(AutoAddItemKey);
@@ -642,7 +644,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             // enabled, and quantity and add stay disabled.
             bool isStateInitial = false;
 
-            if (state.State == AddItemState.FormState.Initial)
+            if (state.State == AddItemState.FormState.Search)
             {
                 isStateInitial = true;
             }
@@ -664,7 +666,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             chkAddAsAccessory.Checked = !isStateInitial;
 
             //DES-1638 Mandatory meter reading, only for corporate contracts. 
-            if (state.State != AddItemState.FormState.Initial)
+            if (state.State != AddItemState.FormState.Search)
             {
                 if (Session.IsCorporate && state.ItemUnique && Session.MobileSystemOptions.MandatoryMeterReadingAllocation && !Intent.GetBooleanExtra(SaleKey, false))
                 {
@@ -685,7 +687,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
 
             // && binds tighter than ||, so this reads as (Initial and accessory) or
             // HaveParentItem.
-            if (state.State == AddItemState.FormState.Initial && state.AddingAsAccessory || state.State == AddItemState.FormState.HaveParentItem)
+            if (state.State == AddItemState.FormState.Search && state.AddingAsAccessory || state.State == AddItemState.FormState.ParentItemLoaded)
             {
                 StateUpdateParentItemLoaded(state);
             }

@@ -79,10 +79,11 @@ namespace GalaSoft.MvvmLight.Helpers
             return this;
         }
 
-        /// <summary>Runs the callback each time the source changes.</summary>
+        /// <summary>Runs the callback now, for the source's current value, and each time the source changes.</summary>
         public Binding<TSource, TTarget> WhenSourceChanges(Action callback)
         {
             onSourceUpdate.Add(callback);
+            callback();
             return this;
         }
 

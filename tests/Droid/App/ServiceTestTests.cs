@@ -1,29 +1,56 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
 namespace elsaRa.Mobile.Tests.Droid.App
 {
-    /// <summary>The Service Test tile: the test screen finds the item to test on the server stand-in.</summary>
+    /// <summary>
+    /// The Service Test and Mandatory Inspection tiles: the test screen finds the item and the test
+    /// on the server stand-in, and the passed test is sent to it.
+    /// </summary>
     public class ServiceTestTests : IDisposable
     {
         private readonly AppShell app = new AppShell();
 
         public void Dispose() => app.Dispose();
 
-        [Fact]
-        public void ServiceTestTileOpensTheTestScreenWhichFindsTheItem()
+        private string RecordTest(string tile, string testCode) => app.Run(app.Login("SMITH", "test").Concat(new[]
         {
-            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
-            {
-                "tap Service Test", "type txtSearch GEN001", "tap btnSearch", "wait 2", "back",
-            }).ToArray());
+            "tap " + tile, "type serItem/txtSearch GEN001", "tap serItem/btnSearch", "wait 2",
+            "type serTest/txtSearch " + testCode, "tap serTest/btnSearch", "wait 2",
+            "tap Results", "tap btnPassAll", "tap btnSave", "wait 8",
+        }).ToArray());
+
+        [Fact]
+        public void ServiceTestTileRecordsAPassedTestOfTheItem()
+        {
+            var transcript = RecordTest("Service Test", "ST01");
 
             var test = LoginTests.From(transcript, "tap Service Test");
             Assert.Contains("== ServiceTestsActivity", test);
             Assert.Contains("tabs: [Test] | Results", test);
-            Assert.Contains("txtItemDescription TextView \"GEN001 Generator 20kVA\"", LoginTests.From(transcript, "tap btnSearch"));
-            Assert.Contains("== MenuActivity", LoginTests.From(transcript, "back"));
+            Assert.Contains("txtItemDescription TextView \"GEN001 Generator 20kVA\"", LoginTests.From(transcript, "tap serItem/btnSearch"));
+            Assert.Contains("txtTestTitle TextView \"Annual service test\"", LoginTests.From(transcript, "tap serTest/btnSearch"));
+            Assert.Contains("itemtextview TextView \"Load test - Load test\"", LoginTests.From(transcript, "tap Results"));
+            Assert.Contains("== MenuActivity", LoginTests.From(transcript, "tap btnSave"));
+            var sent = File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tSaveTest\tSMITH\t"));
+            Assert.Contains("AssetNo\\\":\\\"GEN001\\\"", sent);
+            Assert.Contains("TestCode\\\":\\\"ST01\\\"", sent);
+        }
+
+        [Fact]
+        public void MandatoryInspectionTileRecordsTheInspectionAndTheUsersInspectionDate()
+        {
+            var transcript = RecordTest("Mandatory Inspection", "MI01");
+
+            Assert.Contains("== MandatoryInspectionActivity", LoginTests.From(transcript, "tap Mandatory Inspection"));
+            Assert.Contains("txtTestTitle TextView \"Daily inspection\"", LoginTests.From(transcript, "tap serTest/btnSearch"));
+            Assert.Contains("== MenuActivity", LoginTests.From(transcript, "tap btnSave"));
+            var log = File.ReadAllText(app.Server.LogPath);
+            Assert.Contains("\"ItemNumber\":\"GEN001\",\"Timestamp\":", log);
+            Assert.Contains("\"TestCode\":\"MI01\"", log);
+            Assert.Contains("\tUpdateLicence\tSMITH\t", log);
         }
     }
 }

@@ -132,5 +132,32 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Assert.Contains("The test code ZZZ is not known.", Run("tap btnBookInSave"));
             Assert.Equal(before + 1, BookIns());
         }
+
+        [Fact]
+        public void BookOutQueuesPartOfARepairAndRefusesABadQuantityAndAnUntestedItem()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookOutActivity");
+            int BookOuts() => session.DBData.GetTable<Transaction>().ToList().Count(t => t.Type == TransactionType.BookOutCorp);
+            var before = BookOuts();
+
+            Run("type txtSearch PMP400");
+            Run("tap btnSearch");
+            Assert.Contains("Repair: seal leaking - Quantity 3", Run("wait"));
+            Run("type fragment_server_book_quant x");
+            Assert.Contains("The quantity must be numeric.", Run("tap fragment_server_book_btn_save"));
+            Run("back");
+            Run("type fragment_server_book_quant 2");
+            Assert.Contains("txtSearch EditText \"\"", Run("tap fragment_server_book_btn_save"));
+            Assert.Equal(before + 1, BookOuts());
+
+            Run("type txtSearch GEN300");
+            Run("tap btnSearch");
+            Assert.Contains("New test - PAT", Run("wait"));
+            Assert.Contains("You have not passed the necessary test.", Run("tap fragment_server_book_btn_save"));
+            Assert.Equal(before + 1, BookOuts());
+            Run("back");
+            Assert.Contains("Are you sure you want to leave Book Out?", Run("back"));
+            Run("dialog Yes");
+        }
     }
 }

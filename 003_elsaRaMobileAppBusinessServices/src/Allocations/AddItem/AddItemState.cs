@@ -27,7 +27,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.AddItem
             /// <summary>
             /// Item that's currently viewed was loaded, can be either item or accessory
             /// </summary>
-            ItemLoaded
+            ItemLoaded,
+
+            /// <summary>
+            /// A parent container was chosen for the item being added
+            /// </summary>
+            HaveParentContainer
         }
 
         /// <summary>

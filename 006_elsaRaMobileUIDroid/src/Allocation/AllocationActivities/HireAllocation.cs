@@ -3,8 +3,6 @@ using Android.App;
 using Android.Views;
 
 using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
-using elsaRa.Mobile.AppBusinessServices.Allocations.Packages;
-using elsaRa.Mobile.Core.Allocation;
 using elsaRa.Mobile.Core.Helpers;
 using elsaRa.Mobile.Core.Helpers.AppBusinessServiceHelpers;
 using elsaRa.Mobile.UI.Droid.Allocation.TaskFragments;
@@ -21,18 +19,6 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities
         protected override void GetTaskFragment()
         {
             taskFragment = TaskFragment.GetFragment<AllocationTaskFragment>(FragmentManager, AllocationTaskFragment.FragmentTag);
-        }
-
-        protected override HireAllocationController GetController(string bay)
-        {
-            var contractHelper = new ContractHelperAllocations(Session, Session.MobileSystemOptions.GetFilterByModeAllocation(Session));
-            var packageGroupHandlerFactory = new PackageGroupHandlerFactory(Session, contractHelper, new PackageGroupHelper(Session), new HirePackingTextManager());
-            return new HireAllocationController(Session, new AllocationsHelper(Session), new HireAllocationTextManager(Session, this), new List<string>(), bay, packageGroupHandlerFactory);
-        }
-
-        protected override void CommitAllocations()
-        {
-            taskFragment.CommitAllocations();
         }
     }
 

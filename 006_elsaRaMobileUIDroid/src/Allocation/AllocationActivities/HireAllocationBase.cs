@@ -6,6 +6,8 @@ using Android.Views;
 
 using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces;
+using elsaRa.Mobile.AppBusinessServices.Allocations.Packages;
+using elsaRa.Mobile.Core.Allocation;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.Search.SearchEventArgs;
 using elsaRa.Mobile.Core.Helpers;
@@ -46,9 +48,17 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities
 
         protected abstract void GetTaskFragment();
 
-        protected abstract void CommitAllocations();
+        protected virtual void CommitAllocations()
+        {
+            (taskFragment as AllocationTaskFragment)?.CommitAllocations();
+        }
 
-        protected abstract TController GetController(string bay);
+        protected virtual TController GetController(string bay)
+        {
+            var contractHelper = new ContractHelperAllocations(Session, Session.MobileSystemOptions.GetFilterByModeAllocation(Session));
+            var packageGroupHandlerFactory = new PackageGroupHandlerFactory(Session, contractHelper, new PackageGroupHelper(Session), new HirePackingTextManager());
+            return (TController)(object)new HireAllocationController(Session, new AllocationsHelper(Session), new HireAllocationTextManager(Session, this), new System.Collections.Generic.List<string>(), bay, packageGroupHandlerFactory);
+        }
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -276,6 +286,9 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities
                 StartActivityForResult(ItemsFragmentBase.GroupIntent(this, controller, e.Group, e.Item.ItemNo, Enums.AllocationType.HireAllocation), GroupRequestCode);
             });
         }
+
+        protected void controller_ShowPackageGroupQuestion(object sender, PackageGroupQuestionEventArgs e) =>
+            RunOnUiThread(() => DialogHelper.ShowYesNo(this, e.Title, e.Message, e.ActionYes, e.ActionNo));
 
         void controller_ShowMessage(object sender, ShowMessageEventArgs e) => RunOnUiThread(() => DialogHelper.ShowMessage(this, Title, e));
 

@@ -44,6 +44,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Transactions
             lstTransactions.Adapter = adapter;
             lstTransactions.ItemClick += LstTransactions_ItemClick;
             RegisterForContextMenu(lstTransactions);
+            TaskFragment.GetFragment<TransactionsTaskFragment>(FragmentManager, TransactionsTaskFragment.FragmentTag);
 
             var serviceIntent = new Intent(this, typeof(MainService));
             StartService(serviceIntent);

@@ -69,19 +69,19 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets.SlimmedDownTimesheets
                 // completed stages stay reachable.
                 switch (controller.State.State)
                 {
-                    case ContractJobFormState.StateEnum.Contract:
+                    case ContractJobFormState.StateEnum.ContractLoaded:
                     // Before booking on, only the contract tab exists and the tab bar itself is
                     // hidden.
-                    case ContractJobFormState.StateEnum.BookOnRequired:
+                    case ContractJobFormState.StateEnum.Initial:
                         tabManager.HideTabs();
                         tabManager.SelectTab(SlimmedDownContractFragmentTag);
                         break;
-                    case ContractJobFormState.StateEnum.OnsiteTravel:
-                    case ContractJobFormState.StateEnum.ConfirmOnsiteTravel:
+                    case ContractJobFormState.StateEnum.StartTravelOnsite:
+                    case ContractJobFormState.StateEnum.StopTravelOnsite:
                         tabManager.ShowTabs(new string[] { SlimmedDownContractFragmentTag, SlimmedDownOnsiteTravelFragmentTag });
                         tabManager.SelectTab(SlimmedDownOnsiteTravelFragmentTag);
                         break;
-                    case ContractJobFormState.StateEnum.OnSite:
+                    case ContractJobFormState.StateEnum.Onsite:
                         tabManager.ShowTabs(new string[] { SlimmedDownContractFragmentTag, SlimmedDownOnsiteTravelFragmentTag, SlimmedDownOnSiteFragmentTag });
                         tabManager.SelectTab(SlimmedDownOnSiteFragmentTag);
                         break;
@@ -93,16 +93,16 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets.SlimmedDownTimesheets
                         tabManager.ShowTabs(new string[] { SlimmedDownContractFragmentTag, SlimmedDownOnsiteTravelFragmentTag, SlimmedDownOnSiteFragmentTag, SlimmedDownInProgressFragmentTag, SlimmedDownTimesheetFragmentTag });
                         tabManager.SelectTab(SlimmedDownTimesheetFragmentTag);
                         break;
-                    case ContractJobFormState.StateEnum.Complete:
+                    case ContractJobFormState.StateEnum.CompleteJob:
                         tabManager.ShowTabs(new string[] { SlimmedDownContractFragmentTag, SlimmedDownOnsiteTravelFragmentTag, SlimmedDownOnSiteFragmentTag, SlimmedDownInProgressFragmentTag, SlimmedDownTimesheetFragmentTag, SlimmedDownCompleteJobFragmentTag });
                         tabManager.SelectTab(SlimmedDownCompleteJobFragmentTag);
                         break;
-                    case ContractJobFormState.StateEnum.OffsiteTravelRole:
+                    case ContractJobFormState.StateEnum.OffSiteTravelRole:
                         tabManager.ShowTabs(new string[] { SlimmedDownContractFragmentTag, SlimmedDownOnsiteTravelFragmentTag, SlimmedDownOnSiteFragmentTag, SlimmedDownInProgressFragmentTag, SlimmedDownTimesheetFragmentTag, SlimmedDownCompleteJobFragmentTag, SlimmedDownOffSiteTravelRoleFragmentTag});
                         tabManager.SelectTab(SlimmedDownOffSiteTravelRoleFragmentTag);
                         break;
-                    case ContractJobFormState.StateEnum.OffsiteTravel:
-                    case ContractJobFormState.StateEnum.ConfirmOffSiteTravel:
+                    case ContractJobFormState.StateEnum.StartTravelOffsite:
+                    case ContractJobFormState.StateEnum.StopTravelOffsite:
                         tabManager.ShowTabs(new string[] { SlimmedDownContractFragmentTag, SlimmedDownOnsiteTravelFragmentTag, SlimmedDownOnSiteFragmentTag, SlimmedDownInProgressFragmentTag, SlimmedDownTimesheetFragmentTag, SlimmedDownCompleteJobFragmentTag, SlimmedDownOffSiteTravelRoleFragmentTag, SlimmedDownOffsiteTravelFragmentTag });
                         tabManager.SelectTab(SlimmedDownOffsiteTravelFragmentTag);
                         break;

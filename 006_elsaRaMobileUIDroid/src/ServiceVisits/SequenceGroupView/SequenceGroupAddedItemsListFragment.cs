@@ -143,7 +143,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
         }
         #endregion
 
-        private class SequenceGroupAddItemAdapter : ModelAdapter<RouteItemModel>
+        internal class SequenceGroupAddItemAdapter : ModelAdapter<RouteItemModel>
         {
             private List<RouteItemModel> items;
 

@@ -24,9 +24,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AddedItem = elsaRa.Mobile.AppBusinessServices.Allocations.AddItem.AddedItem;
-using AddItemRequest = elsaRa.Mobile.AppBusinessServices.Allocations.AddItem.AddItemRequest;
-using AllocationState = elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces.AllocationState;
-using ItemMessageType = elsaRa.Mobile.AppBusinessServices.Allocations.AddItem.ItemMessageType;
+using AllocationState = elsaRa.Mobile.AppBusinessServices.Allocations.Hire.HireAllocationState.FormState;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 {
@@ -237,7 +235,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 			}
 			else if (fragment is ItemsFragmentBase)
 			{
-				((ItemsFragmentBase)fragment).Init(controller, GroupActivityBase<IAllocationGroupController>.AllocationType.Hire );
+				((ItemsFragmentBase)fragment).Init(controller, Enums.AllocationType.HireAllocation );
 			}
 			else if (fragment is AddedItemsListFragment)
             {
@@ -292,7 +290,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 		/// </summary>
 		private void StartRemoveItem()
 		{
-			if (controller.State.State == AllocationState.FormState)
+			if (controller.State.State == AllocationState.Allocate)
 			{
 				// The system option picks the remove screen that asks for a quantity.
 				var intent = (Session.MobileSystemOptions.NonUniqueQuantitiesPopup)
@@ -305,7 +303,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 		}
 		private void StartDeAllocateItem()
 		{
-			if (controller.State.State == AllocationState.FormState)
+			if (controller.State.State == AllocationState.Allocate)
 			{
 				var intent = new Intent(this, typeof(DeAllocateItemActivity));
 
@@ -316,7 +314,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 
 		protected void StartAddItem(string itemNo, bool isContainer)
 		{
-			if (controller.State.State == AllocationState.FormState)
+			if (controller.State.State == AllocationState.Allocate)
 			{
 				var intent = new Intent(this, typeof(SequenceGroupAddItemActivity));
 

@@ -91,7 +91,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
             // the group's contract number.
             var collectionNumber = controller.GetLastCollectionNumber();
             var activity = new Intent(Activity, typeof(OffHire.OffHireContract));
-            activity.PutExtra("DocumentType", (int)AppBusinessServices.Enums.OffHireDocumentTypeEnum.OffHireCollection);
+            activity.PutExtra("DocumentType", (int)CommonData.Enums.OffhireTypeEnum.CollectionReport);
             activity.PutExtra("ContractNumber", collectionNumber);
             StartActivity(activity);
         }

@@ -166,7 +166,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.FuelManagement
 			intent.PutExtra(ContractKey, controller.SelectedItem.ContNo);
 			intent.PutExtra("FuelKey", string.Empty);
 			intent.PutExtra("CIRECIDKey", controller.SelectedItem.CIRecId);
-			intent.PutExtra("ScreenFromKey", (int)elsaRa.Mobile.CommonData.Enums.FuelManagementEnums.ScreenFuelFrom.StockFuelScreen); // Specifies which screen the user is in
+			intent.PutExtra("ScreenFromKey", (int)elsaRa.Mobile.CommonData.Enums.FuelManagementEnums.ScreenFuelFrom.AddFuelCharge); // The fuel screen saves the confirmed charges itself
 			StartActivityForResult(intent, FuelRequestCode);
 			// clear the screen when showing the selected item
 			if (Activity != null)

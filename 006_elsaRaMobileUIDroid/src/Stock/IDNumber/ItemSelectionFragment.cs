@@ -43,7 +43,8 @@ namespace elsaRa.Mobile.UI.Droid.Stock.IDNumber
 
             // The code is written into the fixed label directly, so it shows even before any
             // binding fires.
-            view.FindViewById<TextView>(Resource.Id.txt_idnumber).Text = controller.Barcode;
+            txtBarcode = view.FindViewById<TextView>(Resource.Id.txt_idnumber);
+            txtBarcode.Text = controller.Barcode;
 
             bindings.Add(
                 this.SetBinding(() => controller.Barcode, () => txtBarcode.Text));

@@ -575,12 +575,23 @@ namespace Android.Widget
 
         public string Prompt { get; set; }
 
+        /// <summary>The position last reported through ItemSelected.</summary>
+        private int reportedPosition = InvalidPosition;
+
         public override void SetSelection(int position)
         {
             if (position == SelectedItemPosition)
                 return;
             SelectedItemPosition = position;
-            DeviceShell.Device.Post(() => RaiseItemSelected(SelectedItemPosition));
+            // As on a device, where the check runs at layout: changes that end where the last
+            // report stood (an adapter cleared and refilled) report nothing.
+            DeviceShell.Device.Post(() =>
+            {
+                if (SelectedItemPosition == reportedPosition)
+                    return;
+                reportedPosition = SelectedItemPosition;
+                RaiseItemSelected(SelectedItemPosition);
+            });
         }
 
         public void SetSelection(int position, bool animate) => SetSelection(position);

@@ -32,7 +32,8 @@ namespace elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation.AllocateIt
             ZeroQuantity,
             InsufficientStock,
             InsufficientStockCanOverride,
-            ServiceDue
+            ServiceDue,
+            ItemAlreadyExists
         }
 
         protected readonly IAppServices session;

@@ -23,6 +23,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 	using elsaRa.Mobile.UI.Droid.Utilities;
 
 	using Newtonsoft.Json;
+	using AllocateItemToGroup = elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation.AllocateItemToGroup;
 
 	/// <summary>
 	/// Screen for adding one item and quantity to a depot transfer; on a successful save it returns
@@ -198,7 +199,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 		{
 			// Only the Add state resets the controller before closing, so a started item is
 			// discarded; in every state the result is Canceled.
-			if (this.controller.State.ScreenState == DepotTransferAddItemState.FormState.Add)
+			if (this.controller.State.ScreenState == DepotTransferAddItemState.FormState.ItemLoaded)
 			{
 				this.controller.Reset();
 				this.SetResult(Result.Canceled);
@@ -443,7 +444,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 
 				switch (validation)
 				{
-					case AllocateItemToGroup.AllocateItemToGroupController.ItemValidation.Success:
+					case AllocateItemToGroup.AllocateItemToGroupController.ItemValidation.Valid:
 						this.SaveNewItem();
 						break;
 
@@ -454,7 +455,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 						{
 							switch (validation)
 							{
-								case AllocateItemToGroup.AllocateItemToGroupController.ItemValidation.InvalidItem:
+								case AllocateItemToGroup.AllocateItemToGroupController.ItemValidation.InsufficientStock:
 									DialogHelper.ShowMessage(this, this.Resources.GetString(Resource.String.Error), this.Resources.GetString(Resource.String.ItemFound_But_It_Is_Not_Available));
 									break;
 
@@ -462,7 +463,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 									DialogHelper.ShowMessage(this, this.Resources.GetString(Resource.String.Error), this.Resources.GetString(Resource.String.item_already_exists_or_is_duplicate));
 									break;
 
-								case AllocateItemToGroup.AllocateItemToGroupController.ItemValidation.LowStock:
+								case AllocateItemToGroup.AllocateItemToGroupController.ItemValidation.InsufficientStockCanOverride:
 									// Answering Yes re-runs the save with the stock check skipped
 									// and the service override kept as it was.
 									EventHandler<Android.Content.DialogClickEventArgs> action = (x, y) =>

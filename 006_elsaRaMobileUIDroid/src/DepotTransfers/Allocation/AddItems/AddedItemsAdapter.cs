@@ -25,7 +25,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 			{
 				// Rows are reused through convertView; every field is set on each call, so reused
 				// rows show no stale values.
-				view = this.ParentContext.LayoutInflater.Inflate(Resource.Layout.CompletedItemsListRow, null);
+				view = this.context.LayoutInflater.Inflate(Resource.Layout.CompletedItemsListRow, null);
 			}
 
 			var transferItem = this[position];

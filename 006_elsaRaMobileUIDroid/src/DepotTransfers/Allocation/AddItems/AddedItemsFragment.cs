@@ -46,7 +46,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 			public override void OnViewCreated(View view, Bundle savedInstanceState)
 			{
 				base.OnViewCreated(view, savedInstanceState);
-				this.ListView.SetBackgroundColor(this.Resources.GetColor(Resource.Color.segmentBackgroundColor));
+				this.ListView.SetBackgroundColor(this.Resources.GetColor(elsaRa.Mobile.UI.Droid.Resource.Color.segmentBackgroundColor));
 			}
 
 			public override void OnResume()

@@ -68,7 +68,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.Transfer
         }
 
         /// <summary>
-        /// Any SaveResult other than Success or Failed throws, so a new enum value must be handled
+        /// Any SaveResult other than Success or InvalidLocation throws, so a new enum value must be handled
         /// here.
         /// </summary>
         private void HandleSave(SaveResult result)
@@ -87,7 +87,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.Transfer
 
                         break;
                     }
-                case SaveResult.Failed:
+                case SaveResult.InvalidLocation:
                     DialogHelper.ShowMessage(this, Resources.GetString(Resource.String.SaveFailed), Resources.GetString(Resource.String.ItemDoesntExist));
                     break;
                 default:

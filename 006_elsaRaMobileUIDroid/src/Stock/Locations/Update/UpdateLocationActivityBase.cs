@@ -75,7 +75,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Locations.Update
                     StartActivity(intent);
                     Finish();
                     break;
-                case SaveResult.FailedATST:
+                case SaveResult.InvalidLocation:
                     DialogHelper.ShowMessage(this, Resources.GetString(Resource.String.LocationUpdateUnableToStore), Resources.GetString(Resource.String.Error2));
                     break;
                 default:
