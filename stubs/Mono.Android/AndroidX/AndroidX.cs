@@ -130,13 +130,7 @@ namespace AndroidX.ViewPager.Widget
             set
             {
                 if (adapter != null)
-                {
-                    foreach (var page in pages)
-                        adapter.DestroyItem(this, page.Key, page.Value);
-                    pages.Clear();
-                    adapter.FinishUpdate(this);
                     adapter.Pager = null;
-                }
                 adapter = value;
                 adapter.Pager = this;
                 currentItem = 0;
@@ -190,9 +184,7 @@ namespace AndroidX.ViewPager.Widget
                 currentItem = Math.Max(0, count - 1);
             foreach (var position in pages.Keys.ToList())
             {
-                // A changed data set keeps the pages still in range (the adapter keeps each page's
-                // position), as ViewPager does for an adapter that does not move its items.
-                if (position >= count || Math.Abs(position - currentItem) > OffscreenPageLimit)
+                if (dataChanged || position >= count || Math.Abs(position - currentItem) > OffscreenPageLimit)
                 {
                     adapter.DestroyItem(this, position, pages[position]);
                     pages.Remove(position);
