@@ -13,8 +13,14 @@ namespace elsaRa.Mobile.Tests.Server
     public sealed class ServerStandIn : IDisposable
     {
         private readonly Process process;
+        private readonly string seedCopy;
 
-        public ServerStandIn()
+        public ServerStandIn() : this(null)
+        {
+        }
+
+        /// <summary>A server on its own copy of the seed, its text changed by editSeed.</summary>
+        internal ServerStandIn(Func<string, string> editSeed)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -24,8 +30,15 @@ namespace elsaRa.Mobile.Tests.Server
             var folder = AppDomain.CurrentDomain.BaseDirectory;
             LogPath = Path.Combine(Path.GetTempPath(), "ElsaRaServer-" + port + ".log");
             File.Delete(LogPath);
+            var seed = Path.Combine(folder, "seed.json");
+            if (editSeed != null)
+            {
+                seedCopy = Path.Combine(Path.GetTempPath(), "ElsaRaServer-" + port + ".json");
+                File.WriteAllText(seedCopy, editSeed(File.ReadAllText(seed)));
+                seed = seedCopy;
+            }
             process = Process.Start(new ProcessStartInfo("mono",
-                $"\"{Path.Combine(folder, "ElsaRaServer.exe")}\" {port} \"{Path.Combine(folder, "seed.json")}\" \"{LogPath}\"")
+                $"\"{Path.Combine(folder, "ElsaRaServer.exe")}\" {port} \"{seed}\" \"{LogPath}\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -49,6 +62,8 @@ namespace elsaRa.Mobile.Tests.Server
                 process.Kill();
             process.Dispose();
             File.Delete(LogPath);
+            if (seedCopy != null)
+                File.Delete(seedCopy);
         }
     }
 }

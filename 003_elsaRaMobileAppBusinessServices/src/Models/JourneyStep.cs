@@ -94,6 +94,18 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
                 case JourneyEnums.StepTypeEnum.OpsHireCallOff:
                 case JourneyEnums.StepTypeEnum.OpsHireRepair:
                 case JourneyEnums.StepTypeEnum.OpsSiteAddress:
+                case JourneyEnums.StepTypeEnum.CollectionToSiteIn:
+                case JourneyEnums.StepTypeEnum.CollectionToDepotIn:
+                case JourneyEnums.StepTypeEnum.ManualCollectionToSiteIn:
+                case JourneyEnums.StepTypeEnum.ManualCollectionToDepotIn:
+                case JourneyEnums.StepTypeEnum.CollectionToDepot:
+                case JourneyEnums.StepTypeEnum.OffHireRequestToDepotOut:
+                case JourneyEnums.StepTypeEnum.UnauthorizedOffHireToDepotOut:
+                case JourneyEnums.StepTypeEnum.CollectionFaultedAssetToDepotOut:
+                case JourneyEnums.StepTypeEnum.ClipboardCollectionToDepotOut:
+                case JourneyEnums.StepTypeEnum.ClipboardDeliveryToSiteIn:
+                case JourneyEnums.StepTypeEnum.ClipboardDeliveryToDepotIn:
+                case JourneyEnums.StepTypeEnum.DepotTransferOut:
                     return true;
                 case JourneyEnums.StepTypeEnum.WorkshopOrder:
                     if (office)

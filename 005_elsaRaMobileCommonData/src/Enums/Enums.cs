@@ -742,10 +742,10 @@ namespace elsaRa.Mobile.CommonData.Enums
             Failed = 2,
             NF,
             Pending,
-            Pass,
-            Fail,
-            pending,
-            Untested
+            Untested,
+            Pass = Passed,
+            Fail = Failed,
+            pending = Pending
         }
     }
     public static class JourneyEnums
@@ -953,7 +953,6 @@ namespace elsaRa.Mobile.CommonData.Enums
         Contract,
         Collection,
         OHNC,
-        Ohnc,
         POD,
         CollectionNotInspected,
         BreakdownNoReplacement,
@@ -964,7 +963,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         Consumables,
         Equipment,
         Vehicle,
-        CollectionReport
+        CollectionReport,
+        Ohnc = OHNC
     }
     /// <summary>
     /// Entered starts at 1. WaitingDelivery, PartDelivered and WaitingInvoice are 2 to 4. Completed
@@ -1757,7 +1757,6 @@ namespace elsaRa.Mobile.CommonData.Enums
         TestInstance,
         PackingAllocation,
         ServiceSchedule,
-        TimeSheetEntry,
         TestRecord,
         WorkOrder,
         WorkShop,
@@ -1766,7 +1765,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         Delivery,
         PurchaseOrderHeader,
         WorkShopItem,
-        Enquiry
+        Enquiry,
+        TimeSheetEntry = TimesheetEntry
     }
     public static class PhotoEnums
     {

@@ -81,7 +81,6 @@ namespace elsaRa.Mobile.CommonData.Enums
         AlreadyThere,
         ContextDependent,
         StockUnavailable,
-        ItemAlreadyOnContract,
         ServiceMessageApplies,
         UNAVAILABLEQTY,
         ALREADYADDED,
@@ -89,8 +88,9 @@ namespace elsaRa.Mobile.CommonData.Enums
         NotLinked,
         Insufficient,
         NoneAvailable,
-        Unavailable,
-        OverrideRequired
+        OverrideRequired,
+        ItemAlreadyOnContract = AlreadyOnContract,
+        Unavailable = NotAvailable
     }
 
     /// <summary>
@@ -228,8 +228,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         NoSearch,
         AllItems,
         UseConfigurationSetting,
-        ACTIVE,
-        DateAndStatusActive
+        DateAndStatusActive,
+        ACTIVE = Active
     }
 
     /// <summary>
@@ -304,8 +304,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         Any,
         AllItems,
         UseConfigurationSetting,
-        UNIQUE,
-        UniqueFirst
+        UniqueFirst,
+        UNIQUE = Unique
     }
 
     public enum Unique

@@ -10,15 +10,15 @@ namespace elsaRa.Mobile.CommonData.Enums
         UseBoth = 2,
         DontMind,
         ItemNo,
-        Barcode,
         SerialNo,
         ItemNoAndSerial,
-        ItemNumber,
         None,
         ItemNoWithAlias,
         InspectionBarcode,
         ItemNoOrIdentifier,
-        Both,
-        itemnumber
+        ItemNumber = UseItemNumber,
+        itemnumber = UseItemNumber,
+        Barcode = UseBarcode,
+        Both = UseBoth
     }
 }

@@ -11,8 +11,8 @@ namespace elsaRa.Mobile.CommonData.Enums
             Normal,
             Urgent,
             INFORMATION,
-            URGENT,
-            WARNING
+            WARNING,
+            URGENT = Urgent
         }
 
         /// <summary>

@@ -61,16 +61,16 @@ namespace elsaRa.Mobile.CommonData.Enums
             WaitingInvoice = 7,
             Complete = 8,
             Abandoned = 9,
-            ESTIMATING,
-            ENTERED,
-            AUTHORISED,
-            WAITINGPARTS,
-            INPROGRESS,
-            WAITINGRETURN,
-            WAITINGPRICING,
-            WAITINGINVOICE,
-            COMPLETE,
-            ABANDONED
+            ESTIMATING = Estimate,
+            ENTERED = Entered,
+            AUTHORISED = Authorised,
+            WAITINGPARTS = WaitingParts,
+            INPROGRESS = WorkInProgress,
+            WAITINGRETURN = WaitingReturn,
+            WAITINGPRICING = WaitingPricing,
+            WAITINGINVOICE = WaitingInvoice,
+            COMPLETE = Complete,
+            ABANDONED = Abandoned
         }
 
         public enum CorporateJobItemIssueStatus

@@ -274,10 +274,10 @@ namespace elsaRa.Mobile.CommonData.Models
             RESERVED,
             NOTAPPLICABLE,
             OUTONHIRE,
-            On_Hire,
             Awaiting_Despatch,
             NotAvailable,
-            PendingPick
+            PendingPick,
+            On_Hire = OnHire
         }
     }
 }

@@ -39,14 +39,7 @@ namespace elsaRa.Mobile.CommonData.Models
             WaitingInvoice,
             Complete,
             Abandoned = 9,
-            Completed,
             Invoiced,
-            Pick,
-            WSAllocationsIssued,
-            Quote,
-            JobOpen,
-            WorksOrderOpen,
-            WorksOrderComplete,
             Provisional,
             Open,
             Hired,
@@ -54,13 +47,10 @@ namespace elsaRa.Mobile.CommonData.Models
             Issued,
             SoftClosed,
             HardClosed,
-            ManagerCreated,
-            Pending,
             FitterComplete,
             OfficeComplete,
             New,
             Tuned,
-            InProgress,
             NotStarted,
             Preview,
             Despatched,
@@ -70,7 +60,17 @@ namespace elsaRa.Mobile.CommonData.Models
             Restore,
             Closed,
             Cancelled,
-            Planned
+            Planned,
+            Completed = Complete,
+            Quote = 1,
+            JobOpen = 2,
+            WorksOrderOpen = 3,
+            WorksOrderComplete = 4,
+            WSAllocationsIssued = 5,
+            Pick = WSAllocationsIssued,
+            ManagerCreated = WSAllocationsIssued,
+            Pending = Quote,
+            InProgress = WIP
         }
 
         /// <summary>
@@ -87,7 +87,6 @@ namespace elsaRa.Mobile.CommonData.Models
             Unknown,
             ServiceRepair,
             None,
-            TemplateJob,
             Brokered,
             InHouseRepair,
             Wsj,
@@ -98,8 +97,6 @@ namespace elsaRa.Mobile.CommonData.Models
             Transient,
             StockRepair,
             RepairOrMaintenance,
-            Normal,
-            JobBreakdown,
             CustomerItem,
             AccountRepair,
             Repair,
@@ -114,7 +111,10 @@ namespace elsaRa.Mobile.CommonData.Models
             Workshop,
             Credit,
             SubHire,
-            Collection
+            Collection,
+            Normal = NotSet,
+            TemplateJob = Template,
+            JobBreakdown = Breakdown
         }
 
         /// <summary>

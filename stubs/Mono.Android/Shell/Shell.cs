@@ -23,7 +23,7 @@ namespace DeviceShell
             this.output = output;
         }
 
-        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SECONDS] | quit";
+        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID or LIST/ROW/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SECONDS] | quit";
 
         /// <summary>Starts the app (its Application, then its launcher activity) and prints the first screen.</summary>
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -329,7 +329,14 @@ namespace DeviceShell
             var slash = target.IndexOf('/');
             var parent = slash > 0 ? FindIn(root, target.Substring(0, slash)) : null;
             if (parent != null)
-                return FindIn(parent, target.Substring(slash + 1));
+            {
+                // LIST/ROW/ID: a view in one row of a list, for ids every row holds.
+                var rest = target.Substring(slash + 1);
+                var rowSlash = rest.IndexOf('/');
+                if (parent is AdapterView list && rowSlash > 0 && int.TryParse(rest.Substring(0, rowSlash), out var row) && row < list.ChildCount)
+                    return FindIn(list.GetChildAt(row), rest.Substring(rowSlash + 1));
+                return FindIn(parent, rest);
+            }
             var views = Visible(root).ToList();
             return views.FirstOrDefault(v => Device.Resources.NameOf(v.Id) == target)
                 ?? views.FirstOrDefault(v => string.Equals(Device.Resources.NameOf(v.Id), target, StringComparison.OrdinalIgnoreCase))

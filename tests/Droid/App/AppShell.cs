@@ -13,10 +13,10 @@ namespace elsaRa.Mobile.Tests.Droid.App
     {
         private readonly string home = Path.Combine(Path.GetTempPath(), "app-shell-" + Guid.NewGuid().ToString("N"));
 
-        public AppShell()
+        public AppShell(Func<string, string> editSeed = null)
         {
             Directory.CreateDirectory(home);
-            Server = new ServerStandIn();
+            Server = new ServerStandIn(editSeed);
         }
 
         public ServerStandIn Server { get; }

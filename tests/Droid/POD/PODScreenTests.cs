@@ -19,7 +19,7 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         private static string From(string transcript, string command) =>
             transcript.Substring(transcript.LastIndexOf("> " + command, StringComparison.Ordinal));
 
-        private static string[] SignAndSave(string tab) => new[]
+        internal static string[] SignAndSave(string tab) => new[]
         {
             "tap " + tab, "type txtPrintedName Bob", "tap btnSignature",
             "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave", "tap btnSave", "wait 8",

@@ -39,15 +39,154 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
         }
 
         [Fact]
-        public void StockInfoTileFindsAnItemOnTheServer()
+        public void StockInfoTileFindsAnItemOnTheServerAndItsContractOpensInTheHireEnquiry()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
             {
-                "tap Stock Info", "type txtSearch GEN001", "tap btnSearch", "wait 2",
+                "tap Stock Info", "type txtSearch GEN001", "tap btnSearch", "wait 2", "select List 0", "wait 3",
             }).ToArray());
 
             Assert.Contains("== StockInfoActivity", From(transcript, "tap Stock Info"));
-            Assert.Contains("GEN001 - Generator 20kVA", From(transcript, "wait 2"));
+            var item = From(transcript, "wait 2");
+            Assert.Contains("GEN001 - Generator 20kVA", item);
+            Assert.Contains("txtOrder_Details2 TextView \"Order S2001\"", item);
+            Assert.Contains("PAT - Portable appliance test", item);
+            var contract = From(transcript, "wait 3");
+            Assert.Contains("== HireEnquiryActivity", contract);
+            Assert.Contains("lblContract TextView \"C1001\"", contract);
+        }
+
+        [Fact]
+        public void HireEnquiryTileShowsAContractAndItsItemsAndSearchesForAnUnknownNumber()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Hire Enquiry", "type txtSearch C1002", "tap btnSearch", "wait 2", "tap Items",
+                "back", "back", "type txtSearch C9999", "tap btnSearch", "wait 1",
+            }).ToArray());
+
+            Assert.Contains("lblContractAccount TextView \"BOB01 - Bob's Plant\"", From(transcript, "wait 2"));
+            Assert.Contains("ITEM300 - Cement mixer", From(transcript, "tap Items"));
+            var unknown = From(transcript, "wait 1");
+            Assert.Contains("== ContractSearchActivity", unknown);
+            Assert.Contains("txtSearch EditText \"C9999\"", unknown);
+        }
+
+        [Fact]
+        public void SaleEnquiryTileShowsAnOrderAndItsItemsAndSearchesForAnUnknownNumber()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Sale Enquiry", "type txtSearch S9", "tap btnSearch", "wait 1", "back",
+                "type txtSearch S2001", "tap btnSearch", "wait 2", "tap Items",
+            }).ToArray());
+
+            Assert.Contains("== SalesOrderSearchActivity", From(transcript, "wait 1"));
+            Assert.Contains("lblOrderStatus TextView \"Waiting Delivery\"", From(transcript, "wait 2"));
+            Assert.Contains("TAP01 - Hazard tape", From(transcript, "tap Items"));
+        }
+
+        [Fact]
+        public void PackageGroupsTileAddsAnItemToAnExistingGroupOnly()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Package Groups", "select spnPackageGroupMode 1", "type txtSearch PG9", "tap btnSearch", "dialog OK",
+                "type txtSearch PG1", "tap btnSearch", "wait 1", "type txtSearch CMP100", "tap btnSearch", "wait 2",
+                "type txtGroupItemQuantity 2", "tap btnSaveGroupItem", "wait 3",
+            }).ToArray());
+
+            Assert.Contains("Group not found.", From(transcript, "type txtSearch PG9"));
+            Assert.Contains("GEN001 - Generator 20kVA", From(transcript, "wait 1"));
+            Assert.Contains("lblPackageGroupItem TextView \"CMP100 - Compressor 100cfm\"", From(transcript, "wait 2"));
+            Assert.Contains("CMP100 - Compressor 100cfm", From(transcript, "wait 3"));
+            Assert.Contains("AddToPackageGroup\tSMITH\t", System.IO.File.ReadAllText(app.Server.LogPath));
+            Assert.Contains("\"GroupCode\":\"PG1\",\"ItemNo\":\"CMP100\",\"Qty\":\"2\"", System.IO.File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
+        public void StockTakeTileCountsAnItemAndSavesTheRestAsZero()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Stock Take", "tap btnStockTakeGetItems", "wait 2", "type txtStockTakeItem XYZ", "tap btnStockTakeFind", "back",
+                "type txtStockTakeItem GEN001", "tap btnStockTakeFind", "type txtStockTakeCount 1", "tap btnStockTakeSaveCount",
+                "tap btnStockTakeSave", "dialog Yes", "wait 4",
+            }).ToArray());
+
+            var items = From(transcript, "wait 2");
+            Assert.Contains("GLV01 - Safety gloves", items);
+            Assert.Contains("Item XYZ is not in this stock take.", items);
+            Assert.Contains("Counted 1", From(transcript, "tap btnStockTakeSaveCount"));
+            Assert.Contains("== MenuActivity", From(transcript, "dialog Yes"));
+            var log = System.IO.File.ReadAllText(app.Server.LogPath);
+            Assert.Contains("\"RecordId\":\"STK1\",\"Reference1\":\"\",\"Reference2\":\"\",\"Count\":\"1\"", log);
+            Assert.Contains("\"RecordId\":\"STK2\",\"Reference1\":\"\",\"Reference2\":\"\",\"Count\":\"0\"", log);
+        }
+
+        [Fact]
+        public void FuelTileConfirmsAnItemsFuelAndDropsItFromTheList()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Fuel", "type txtSearch XX1", "tap btnSearch", "back",
+                "select List 0", "wait 2", "tap itemConfirmButton", "tap btnSave", "wait 3",
+            }).ToArray());
+
+            Assert.Contains("Item not found.", From(transcript, "tap btnSearch"));
+            Assert.Contains("DSL: Diesel (litres)", From(transcript, "wait 2"));
+            var saved = From(transcript, "wait 3");
+            Assert.Contains("List ListView (1 rows)", saved);
+            Assert.DoesNotContain("GEN001", saved);
+            Assert.Contains("\\\"FuelItemNo\\\":\\\"DSL\\\"", System.IO.File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
+        public void StockLocationTileRefusesABlankLocationThenUpdatesAndTransfers()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Stock Location", "tap Update", "type txtSearch GEN001", "tap btnSearch", "wait 2",
+                "tap SaveBtn", "dialog Yes", "back", "type EditText_Location Yard C", "tap SaveBtn", "dialog Yes",
+                "tap Transfer", "type txtCurentLocation Yard B", "type txtNewLocation Yard D", "tap btnSave", "dialog Yes", "wait 5",
+            }).ToArray());
+
+            var found = From(transcript, "wait 2");
+            Assert.Contains("CurrentLocation TextView \"Yard A\"", found);
+            Assert.Contains("The location update could not be stored.", found);
+            var log = System.IO.File.ReadAllText(app.Server.LogPath);
+            Assert.Contains("StockLocationUpdate\tSMITH\t", log);
+            Assert.Contains("\\\"Location\\\":\\\"Yard C\\\"", log);
+            Assert.Contains("\\\"CurrentLocation\\\":\\\"Yard B\\\",\\\"NewLocation\\\":\\\"Yard D\\\"", log);
+        }
+
+        [Fact]
+        public void IDNumberTileRefusesATagInUseAndAssignsANewOne()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap IDNumber", "tap btnBarcode", "scan GEN001", "back",
+                "tap btnBarcode", "scan TAG77", "type txtSearch CMP100", "tap btnSearch", "wait 2", "dialog Yes",
+            }).ToArray());
+
+            Assert.Contains("The barcode is already used by: GEN001", From(transcript, "scan GEN001"));
+            Assert.Contains("txt_idnumber TextView \"TAG77\"", From(transcript, "scan TAG77"));
+            Assert.Contains("The stock item has been updated.", From(transcript, "dialog Yes"));
+            Assert.Contains("UpdateBarcode\tSMITH\t{\"ItemNumber\":\"CMP100\",\"Barcode\":\"TAG77\"}", System.IO.File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
+        public void BinLocationTileMovesAnItemToAnotherBin()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Bin Location", "type txtSearch GEN001", "tap btnSearch", "wait 2",
+                "type txtNewBinCode B02", "tap btnBinSearch", "tap btnSave", "wait 3",
+            }).ToArray());
+
+            Assert.Contains("lblBinDescription TextView \"Bay 2\"", From(transcript, "tap btnBinSearch"));
+            Assert.Contains("== MenuActivity", From(transcript, "tap btnSave"));
+            Assert.Contains("\\\"BinCode\\\":\\\"B02\\\",\\\"ItemNo\\\":\\\"GEN001\\\"", System.IO.File.ReadAllText(app.Server.LogPath));
         }
     }
 }

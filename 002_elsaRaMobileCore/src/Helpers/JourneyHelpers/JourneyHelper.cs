@@ -148,7 +148,8 @@ namespace elsaRa.Mobile.Core.Helpers.JourneyHelpers
         /// <summary>
         /// Rules are checked in order, so an item order type wins over the order type. For example,
         /// "HOP" with "COL" gives OfficeCollection, while "COL" alone falls through to Collection.
-        /// Unmatched pairs give Unknown, never an exception.
+        /// Any other order type that names a step type, such as "CollectionToSiteIn", gives that
+        /// type; unmatched pairs give Unknown, never an exception.
         /// </summary>
         protected static JourneyEnums.StepTypeEnum GetOrderType(string ordType, string itemOrderType)
         {
@@ -248,7 +249,9 @@ namespace elsaRa.Mobile.Core.Helpers.JourneyHelpers
                 case "MEM":
                     return JourneyEnums.StepTypeEnum.Memo;
                 default:
-                    return JourneyEnums.StepTypeEnum.Unknown;
+                    return Enum.TryParse(ordType, out JourneyEnums.StepTypeEnum stepType) && Enum.IsDefined(typeof(JourneyEnums.StepTypeEnum), stepType)
+                        ? stepType
+                        : JourneyEnums.StepTypeEnum.Unknown;
             }
         }
     }

@@ -136,7 +136,24 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition
             WebError,
             OverrideRequested,
             ZeroQuantity,
-            QuantityTooHigh
+            QuantityTooHigh,
+            ContinueAssemblyAfterSave,
+            EanNotValid,
+            NoItemsMatchedTheSearch,
+            FailedToSaveAssembly,
+            TopLevelGroupItemExistsInAnotherGroup,
+            CouldNotRetrieveAssemblyTest,
+            TestedSuccessfully,
+            UnableToAccessOfflineData,
+            CodeNotRecognised,
+            CurrentItemGroupHasCompleteAllocation,
+            ExpirationDatesInvalid,
+            ItemsExceedAllocation,
+            MissingGroupRequirementsOnEntry,
+            NenExpirableScanned,
+            NewItemGroup,
+            NoOfflineDataCantAccept,
+            NotAllowed
         }
     }
 }

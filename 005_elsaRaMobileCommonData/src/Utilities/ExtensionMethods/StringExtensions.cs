@@ -68,5 +68,10 @@ namespace elsaRa.Mobile.CommonData.Utilities.ExtensionMethods
             // matches.
             return text.IndexOf(value, stringComparison) >= 0;
         }
+
+        public static bool IsNotBlank(this string value)
+        {
+            return !string.IsNullOrWhiteSpace(value);
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.OverTheCounter, typeof(POD.OverTheCounterActivity) },
             { MenuItemType.Delivery, typeof(POD.Delivery) },
             { MenuItemType.Exchange, typeof(POD.Exchange) },
+            { MenuItemType.Journeys, typeof(POD.JourneyListActivity) },
             { MenuItemType.ItemOffhire, typeof(OffHire.OffhireItems) },
             { MenuItemType.ServiceBookIn, typeof(ServiceModule.BookInActivity) },
             { MenuItemType.ServiceAllItems, typeof(ServiceModule.AllItemsActivity) },
@@ -42,6 +43,8 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.JobWizard, typeof(Workshop.JobWizard.JobWizardActivity) },
             { MenuItemType.MyJobs, typeof(Workshop.MyJobs.MyJobsActivity) },
             { MenuItemType.CreateWorkshopJobCustomer, typeof(Workshop.JobCreation.Office.ItemSearch.JobCreationCustomerItemSearchActivity) },
+            { MenuItemType.CreateWorkshopJob, typeof(Workshop.JobCreation.Corporate.CorporateJobCreationActivity) },
+            { MenuItemType.EditWorkshopJob, typeof(Workshop.EditJob.Corporate.JobSearchActivity) },
             { MenuItemType.ServiceVisits, typeof(ServiceVisits.ServiceVisitsActivity) },
             { MenuItemType.StockLocation, typeof(Stock.Locations.SubMenu.LocationMenuActivity) },
             { MenuItemType.IDNumber, typeof(Stock.IDNumber.NFCBarcodeActivity) },
@@ -53,6 +56,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.SaleEnquiry, typeof(Enquiry.SaleEnquiryActivity) },
             { MenuItemType.StockTake, typeof(Stock.StockTake.StockTakeActivity) },
             { MenuItemType.PackageGroups, typeof(Stock.PackageGroups.PackageGroupsActivity) },
+            { MenuItemType.TemporaryComposition, typeof(Stock.TemporaryComposition.SubGroupSearch.ComposedSubGroupSearchActivity) },
             { MenuItemType.Fuel, typeof(Stock.FuelManagement.UnconfirmedFuelActivity) },
             { MenuItemType.CrossHireEnquiry, typeof(CrossHire.Search.CrossHireEnquirySearchActivity) },
             { MenuItemType.CrossHireCollection, typeof(CrossHire.Search.CrossHirePickUpSearchActivity) },
@@ -141,6 +145,11 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             if (type == MenuItemType.Collection || type == MenuItemType.CollectionOffhire)
             {
                 new ActivityStarter(((MenuActivity)Activity).Session, this).StartCollection();
+                return;
+            }
+            if (type == MenuItemType.CreateWorkshopJob && !((MenuActivity)Activity).Session.IsCorporate)
+            {
+                Activity.StartActivity(typeof(Workshop.JobCreation.Office.ItemSearch.JobCreationItemSearchActivity));
                 return;
             }
             Activity.StartActivity(MenuActivity.Screens[type]);

@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Barcode;
 using elsaRa.Mobile.UI.Droid.ServiceModule;

@@ -51,7 +51,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.ItemAssembly
                 // to the UI thread.
                 parent.Controller.ExecuteSearch(searchText, runOnUiThread);
 
-                // The result is not read; errors reach OnPostExecute through Error.
+                // The result is not read; errors reach OnPostExecute through exception.
                 return true;
             }
 
@@ -60,9 +60,9 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.ItemAssembly
                 parent.DismissProgress();
 
                 // Any error from the background work is shown to the user.
-                if (Error != null)
+                if (exception != null)
                 {
-                    DialogHelper.ShowWarning(parent.Activity, Resource.String.Alert, Error.Message);
+                    DialogHelper.ShowWarning(parent.Activity, Resource.String.Alert, exception.Message);
                 }
             }
 
@@ -97,9 +97,9 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.ItemAssembly
             {
                 parent.DismissProgress();
 
-                if (Error != null)
+                if (exception != null)
                 {
-                    DialogHelper.ShowWarning(parent.Activity, Resource.String.Alert, Error.Message);
+                    DialogHelper.ShowWarning(parent.Activity, Resource.String.Alert, exception.Message);
                 }
 
                 // Closing follows the controller result, even after an error has been shown.

@@ -50,9 +50,9 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.SubGroupDetails
 			{
 				parent.DismissProgress();
 				// A captured exception takes priority, and in that case tranResult is not read.
-				if (cef != null)
+				if (exception != null)
 				{
-					DialogHelper.ShowWarning(parent.Activity, Resource.String.Disassembly, cef.Message);
+					DialogHelper.ShowWarning(parent.Activity, Resource.String.Disassembly, exception.Message);
 					return;
 				}
 

@@ -31,8 +31,8 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.ItemAssembly.Allocat
 
         private Dictionary<AssemblyControllerBase.MessageType, string> messageDictionary = null;
 
-        protected override Func<Fragment> FragmentConstructor => () => new ComposedItemAssemblyAllocationTabFragment();
-        protected override string FragmentTag => nameof(ComposedItemAssemblyAllocationTabFragment);
+        protected override Func<Fragment> FragmentConstructor => () => new ComposedItemAssemblyAllocationFragment();
+        protected override string FragmentTag => nameof(ComposedItemAssemblyAllocationFragment);
 
         protected override ComposedItemAssemblyAllocationBaseController BuildNewController()
         {
