@@ -66,7 +66,7 @@ namespace elsaRa.Mobile.UI.Droid.App
             this.fragment.Activity.StartActivity(typeof(Collection));
         }
 
-        private void StartOffhire(OffhireTypeEnum offhireType)
+        public void StartOffhire(OffhireTypeEnum offhireType)
         {
             // Project group mode takes over every off-hire type and sends the contract screen as
             // the target instead of passing the document type.

@@ -80,7 +80,14 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
 
             controller.State.ContNo = Intent.GetStringExtra("ContNo");
 
-            if (jobNo != null)
+            string podNo = Intent.GetStringExtra("PODNo");
+
+            if (podNo != null)
+            {
+                controller.LoadChecklistFromJourney(podNo, controller.State.ContNo, serviceRecord, itemNo, testCode, parentTransaction,
+                    Intent.GetStringExtra("JobWizardFormStateTestKey"), Intent.GetIntExtra("JourneyType", 0), Intent.GetBooleanExtra("IsXHire", false));
+            }
+            else if (jobNo != null)
             {
                 controller.LoadTestFromJob(jobNo, serviceRecord, itemNo, testCode, parentTransaction,
                     Intent.GetStringExtra("JobWizardFormStateTestKey"));

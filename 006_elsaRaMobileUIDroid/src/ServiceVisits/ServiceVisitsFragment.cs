@@ -30,6 +30,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             lblRoute = view.FindViewById<TextView>(Resource.Id.lblServiceVisitsRoute);
             lstGroups = view.FindViewById<ListView>(Resource.Id.lstServiceVisits);
             view.FindViewById<Button>(Resource.Id.btnServiceVisitsRefresh).Click += btnRefresh_Click;
+            lstGroups.ItemClick += lstGroups_ItemClick;
             return view;
         }
 
@@ -69,6 +70,23 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             else
             {
                 Toast.MakeText(Activity, Resource.String.InvalidDate, ToastLength.Long).Show();
+            }
+        }
+
+        private void lstGroups_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            var intent = new Android.Content.Intent(Activity, typeof(SequenceGroupView.SequenceGroupActivity));
+            intent.PutExtra(SequenceGroupView.SequenceGroupActivity.SequenceGroupKey, controller.State.RouteHeader.SequenceGroups[e.Position].Key);
+            StartActivityForResult(intent, 1);
+        }
+
+        public override void OnActivityResult(int requestCode, Result resultCode, Android.Content.Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (resultCode == Result.Ok)
+            {
+                controller.MarkSequenceGroupCompletionPending(data.GetStringExtra(SequenceGroupView.SequenceGroupActivity.SequenceGroupKey));
+                ShowRoute();
             }
         }
 

@@ -6,6 +6,7 @@ using DeviceShell;
 using elsaRa.Mobile.AppBusinessServices.Allocation.Sales;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
 using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Core.Controllers;
@@ -40,8 +41,9 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
             System.Threading.SynchronizationContext.SetSynchronizationContext(null);
         }
 
-        private void Open(string screen)
+        private void Open(string screen, ServerStandIn server = null)
         {
+            server = server ?? this.server;
             var controller = new LoginController("1.0.0.0");
             var form = controller.Initialize();
             form.Server = server.Server;
@@ -59,7 +61,8 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
             session.DBApp.FlushSingle(new HireAllocationState());
             session.DBApp.FlushSingle(new SaleAllocationState());
             session.DBData.DeleteByFilter<Transaction>(t => t.Type == TransactionType.Allocate || t.Type == TransactionType.AllocateSales
-                || t.Type == TransactionType.PrepCompleteRemoveLine || t.Type == TransactionType.DeallocateItem || t.Type == TransactionType.DepotTransferAllocateItem);
+                || t.Type == TransactionType.PrepCompleteRemoveLine || t.Type == TransactionType.DeallocateItem || t.Type == TransactionType.DepotTransferAllocateItem
+                || t.Type == TransactionType.ChangeContainer || t.Type == TransactionType.taskstockreqreplace);
 
             var app = typeof(elsaRa.Mobile.UI.Droid.Resource).Assembly;
             shell = new Shell(output);
@@ -215,5 +218,52 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
             Assert.Contains("== HireAllocation", screen);
             Assert.Equal(1, Queued(TransactionType.DeallocateItem));
         }
-    }
+    
+
+        [Fact]
+        public void AnAllocatedItemIsMovedIntoTheCurrentContainer()
+        {
+            Open("Allocation.AllocationActivities.HireAllocation");
+            Search("C2002");
+            Run("menu MenuChangeContainer");
+
+            // Only an item on the contract's list is selected.
+            var screen = Search("ALC100");
+            Assert.True(screen.Contains("Item not found."), screen);
+            Run("dialog OK");
+            screen = Search("ALC400");
+            Assert.True(screen.Contains("[x]"), screen);
+
+            Run("tap btnSave", "wait");
+            Assert.Equal(1, Queued(TransactionType.ChangeContainer));
+        }
+
+        [Fact]
+        public void APackedItemIsReplacedByOneFoundInTheReplaceSearch()
+        {
+            // The replace button is an office one, on a unique item still to pack.
+            using (var office = new ServerStandIn(text =>
+            {
+                var seed = Newtonsoft.Json.Linq.JObject.Parse(text);
+                seed["Server"]["ConnectedTo"] = "Office";
+                var line = seed["Tables"]["ContractItems"].First(x => (string) x["Recid"] == "CI2011");
+                line["ContItemType"] = (int) ContractItem.TypeEnum.Item;
+                line["QtyPicked"] = 0;
+                return seed.ToString();
+            }))
+            {
+                Open("Allocation.AllocationActivities.HirePacking", office);
+                Search("C2002");
+                Run("tap Allocated", "tap replace_button");
+
+                var screen = Run("type txtSearch ALC999", "tap searchButton", "wait");
+                Assert.True(screen.Contains("List ListView (0 rows)"), screen);
+                screen = Run("type txtSearch ALC200", "tap searchButton", "wait", "select List 0", "dialog Yes", "wait", "tap Allocated");
+                Assert.True(screen.Contains("\"ALC200 Lighting tower 4\"") && screen.Contains("\"1/1\""), screen);
+
+                Run("menu MenuCommit", "wait");
+                Assert.Equal(1, Queued(TransactionType.taskstockreqreplace));
+            }
+        }
+}
 }

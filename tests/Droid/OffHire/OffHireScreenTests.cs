@@ -19,6 +19,10 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
         private static string From(string transcript, string command) =>
             transcript.Substring(transcript.LastIndexOf("> " + command, StringComparison.Ordinal));
 
+        /// <summary>The seed with these mobile system options (ConstName, Value) put first.</summary>
+        private static Func<string, string> WithOptions(params string[] names) => seed => seed.Replace("\"MobileSystemOptions\": [",
+            "\"MobileSystemOptions\": [" + string.Concat(names.Select(n => "{ \"ConstName\": \"" + n + "\", \"Value\": \"True\" },")));
+
         [Fact]
         public void ItemOffhireSendsEachItemWithItsDamagedCount()
         {
@@ -80,6 +84,107 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
             var log = File.ReadAllText(app.Server.LogPath);
             Assert.Contains("InsertDamageCharges", log);
             Assert.Contains("\\\"Acct\\\":\\\"ACME01\\\",\\\"AcctName\\\":\\\"Acme Builders\\\",\\\"Code\\\":\\\"SCR\\\",\\\"ContNo\\\":\\\"C1001\\\"", log);
+        }
+
+        [Fact]
+        public void OhncTileOpensTheContractOffHireOnlyWithItsOption()
+        {
+            Assert.DoesNotContain("\"OHNC\"", app.Run(app.Login("SMITH", "test")));
+            using (var ohnc = new AppShell(WithOptions("USEOHNCOFFHIRE")))
+            {
+                var transcript = ohnc.Run(ohnc.Login("SMITH", "test").Concat(new[] { "tap OHNC" }).ToArray());
+
+                Assert.Contains("== OffHireContract", From(transcript, "tap OHNC"));
+            }
+        }
+
+        [Fact]
+        public void CollectionOffhireByProjectGroupOpensTheFirstChosenContract()
+        {
+            using (var pg = new AppShell(WithOptions("USECOLLECTIONOFFHIRE", "OFFHIREBYPROJECTGROUP")))
+            {
+                var transcript = pg.Run(pg.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Collection Offhire", "type txtProject P999", "tap btnProjectSearch", "back",
+                    "type txtProject P100", "tap btnProjectSearch", "tap btnContinue", "back",
+                    "tap Phase 1", "tap Phase 2", "tap btnContinue", "wait 3",
+                }).ToArray());
+
+                Assert.Contains("== ProjectGroupSelectionActivity", From(transcript, "tap Collection Offhire"));
+                Assert.Contains("P999 was not found.", From(transcript, "type txtProject P999"));
+                Assert.Contains("Select at least one group.", From(transcript, "type txtProject P100"));
+                var offHire = From(transcript, "wait 3");
+                Assert.Contains("== OffHireContract", offHire);
+                Assert.Contains("txtContractDetails TextView \"C1001 ACME01 Acme Builders\"", offHire);
+            }
+        }
+
+        [Fact]
+        public void AdditionalChargesAreAddedToTheContractWhenItIsOffHired()
+        {
+            using (var charges = new AppShell(WithOptions("OHRADDITIONALCHARGES")))
+            {
+                var transcript = charges.Run(charges.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Contract Offhire", "type txtContractNo C1002", "tap btnContractSearch", "wait 2",
+                    "tap btnAdditionalCharges", "type txtSearch NOPE9", "tap btnSearch", "wait 2", "back",
+                    "type txtSearch ALC300", "tap btnSearch", "wait 2", "tap btnPlus", "tap btnPlus", "tap btnAdd", "tap btnSave",
+                    "type txtItemNo ITEM300", "tap btnItemSearch", "tap btnSave", "dialog Yes", "wait 4",
+                }).ToArray());
+
+                Assert.Contains("== StockItemSearchActivity \"Item search\" [up]\n  txtSearch EditText \"NOPE9\"", transcript);
+                Assert.Contains("lblQty TextView \"3\"", From(transcript, "tap btnAdd"));
+                var log = File.ReadAllText(charges.Server.LogPath);
+                Assert.Contains("\"ContractNo\":\"C1002\",\"Number\":\"ALC300\",\"OffQty\":\"3\"", log);
+                Assert.Contains("\"ItemCode\":\"ITEM300\",\"RecordID\":\"CI3\"", log);
+            }
+        }
+
+        [Fact]
+        public void GroupedNonUniqueOffHireSpreadsTheCountsOverTheOpenLines()
+        {
+            const string secondLine = "{\"ContNo\": \"C1002\", \"Recid\": \"CI8\", \"Paritem\": \"\", \"ItemNo\": \"ITEM400\", \"ItemDesc\": \"Site light\", \"SubGrp\": \"LGT\", \"SubGrpDesc\": \"LGT\", \"Type\": 0, \"ANLCODE\": \"\", \"CIGROUP\": \"\", \"CIGROUPNAME\": \"\", \"Status\": 1, \"Depot\": \"D1\", \"Barcode\": \"\", \"DocNo#2\": 0, \"DocNo#4\": 0, \"DocNo#5\": 0, \"DocDate#2\": \"2026-12-14T00:00:00\", \"DocDate#4\": \"2026-12-14T00:00:00\", \"DocDate#5\": \"2026-12-14T00:00:00\", \"Meter\": 0, \"DaysUnav\": 0, \"Container\": \"\", \"LevelNo\": 0, \"KitFlag\": false, \"Active\": true, \"HireDate\": \"2026-12-14T00:00:00\", \"EstRetD\": \"2027-01-14T00:00:00\", \"Unique\": false, \"MobileImages\": 0, \"DriverFlag\": 0, \"TSNo\": 0, \"MEMO\": \"\", \"EmployeeFlag\": false, \"Metered\": false, \"FUELMANAGEMENT\": false, \"FUELMANAGEDFUELITEM\": false, \"TestCode\": \"\", \"TestCertNo\": \"\", \"TestStatus\": \"\", \"location\": \"\", \"OHStatus\": 0, \"DEFECTCHECK\": false, \"HASDEFECTCHECKS\": false, \"RESOURCE\": false, \"ROWORDER\": 0, \"NAME\": \"\", \"BinCode\": \"\", \"SALEGROUP\": 0, \"Qty\": 2, \"MobileDelQty\": 2, \"ColQty\": 0, \"QtyRetd\": 0, \"QtyPicked\": 2, \"QtyOHInfoMobile\": 0, \"QtyOHInfoMobileFromJourney\": 0, \"BCOffHire\": 0, \"QtyOHInfo\": 0},";
+            using (var grouped = new AppShell(seed => WithOptions("NONUNIQUEOFFHIREDASGROUP")(seed)
+                .Replace("\"ContractItems\": [", "\"ContractItems\": [" + secondLine)))
+            {
+                var transcript = grouped.Run(grouped.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Contract Offhire", "type txtContractNo C1002", "tap btnContractSearch", "wait 2",
+                    "type txtItemNo ITEM400", "tap btnItemSearch", "wait 2",
+                    "tap btnPlusReturned", "tap btnPlusReturned", "tap btnPlusReturned", "tap btnPlusDamaged", "tap btnSave", "wait 2",
+                    "tap btnSave", "dialog Yes", "wait 4",
+                }).ToArray());
+
+                Assert.Contains("On site: 5", From(transcript, "tap btnItemSearch"));
+                var log = File.ReadAllText(grouped.Server.LogPath);
+                Assert.Contains("\"ItemCode\":\"ITEM400\",\"RecordID\":\"CI8\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"0\",\"QtyLost\":\"0\",\"QtyOK\":\"2\"", log);
+                Assert.Contains("\"ItemCode\":\"ITEM400\",\"RecordID\":\"CI4\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"1\",\"QtyLost\":\"0\",\"QtyOK\":\"1\"", log);
+            }
+        }
+
+        [Fact]
+        public void OhrExchangeSwapsTheCollectedItemForTheChosenReplacement()
+        {
+            using (var ohr = new AppShell(seed => seed.Replace(
+                "\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\"")))
+            {
+                var transcript = ohr.Run(ohr.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/2/clv_cml_pod_detail_button", "wait 3",
+                    "tap btnExchange", "type txtSearch ITEM300", "enter txtSearch", "wait 2",
+                    "type serItemNew/txtSearch NOPE", "enter serItemNew/txtSearch", "wait 2",
+                    "type serItemNew/txtSearch MX200", "enter serItemNew/txtSearch", "wait 2",
+                    "tap btnSave", "dialog Yes", "wait 4",
+                }).ToArray());
+
+                Assert.Contains("== OHRActivity \"Off-hire\" [up]\n  txtOHRDetails TextView \"OHR1 BOB01 Bob's Plant\"", transcript);
+                Assert.Contains("\"ITEM300 - Cement mixer\"", transcript);
+                Assert.Contains("List ListView (0 rows)", From(transcript, "type serItemNew/txtSearch MX200"));
+                Assert.Contains("\"MX200 - Cement mixer 200l\"", From(transcript, "tap btnSave"));
+                var log = File.ReadAllText(ohr.Server.LogPath);
+                Assert.Contains("\"ContractNumber\":\"C1002\",\"ItemCode\":\"MX200\",\"RecordID\":\"CI10\"", log);
+                Assert.DoesNotContain("\"ItemCode\":\"ITEM300\"", log);
+            }
         }
     }
 }

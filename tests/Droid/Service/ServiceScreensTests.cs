@@ -112,6 +112,21 @@ namespace elsaRa.Mobile.Tests.Droid.Service
         }
 
         [Fact]
+        public void AVisitOnTheRouteOpensItsGroupWithItemsPhotosAndSignature()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceVisits.ServiceVisitsActivity");
+            Run("type txtServiceVisitsDate 2026-12-13");
+            Run("tap btnServiceVisitsRefresh");
+
+            var screen = Run("tap lstServiceVisits/0/Text1");
+            Assert.Contains("tabs: [Items] | Photos | Signature", screen);
+            Assert.Contains("GEN001 - Delivery", screen);
+            Assert.Contains("CMP100 - Collection - Pick up", screen);
+            Assert.Contains("btnSave Button \"Save\" [disabled]", Run("tap Signature"));
+            Assert.Contains("lstServiceVisits", Run("back"));
+        }
+
+        [Fact]
         public void BookInQueuesTheItemForRepairAndRefusesUnknownItemsAndTestCodes()
         {
             Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookInActivity");
@@ -158,6 +173,55 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Run("back");
             Assert.Contains("Are you sure you want to leave Book Out?", Run("back"));
             Run("dialog Yes");
+        }
+
+        [Fact]
+        public void ServiceToRepairQueuesTheConversionAndLeavesTheRestOnTheServiceAndRefusesAZeroQuantity()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookOutActivity");
+            int Conversions() => session.DBData.GetTable<Transaction>().ToList().Count(t => t.Type == TransactionType.ConvertToServiceRepair);
+            var before = Conversions();
+
+            Run("type txtSearch CMP100");
+            Run("tap btnSearch");
+            Run("wait");
+            Run("tap fragment_server_book_btn_convert");
+            Run("type txtQuantity 0");
+            Run("tap btnSaveServiceToRepair");
+            Assert.Contains("Quantity warning", Run("dialog Yes"));
+            Run("dialog OK");
+            Assert.Equal(before, Conversions());
+
+            Run("type txtQuantity 1");
+            Run("tap btnSaveServiceToRepair");
+            Assert.Contains("fragment_server_book_quant EditText \"1\"", Run("dialog Yes"));
+            Assert.Equal(before + 1, Conversions());
+        }
+
+        [Fact]
+        public void ExtendedTestFromBookOutLoadsTheServersDefinitionAndSendsTheResultAfterABadQuantityIsRefused()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookOutActivity");
+            session.SystemOptions.ExtendedTests = true;
+
+            Run("type txtSearch CMP100");
+            Run("tap btnSearch");
+            Run("wait");
+            Run("type fragment_server_book_quant x");
+            Run("tap fragment_server_book_btn_newtest");
+            Assert.Contains("The quantity must be numeric.", Run("dialog Yes"));
+            Run("back");
+
+            Run("type fragment_server_book_quant 2");
+            Run("tap fragment_server_book_btn_newtest");
+            Run("dialog Yes");
+            Assert.Contains("txtTestTitle TextView \"Annual service test\"", Run("wait 2"));
+            Assert.Contains("CboExtendedResultOptions Spinner \"Pass\" of [Pass | Fail]", Run("tap Results"));
+            Run("select List/1/CboExtendedResultOptions 1");
+            Run("tap btnSave");
+            var sent = File.ReadAllLines(server.LogPath).Last(l => l.Contains("\tSaveExtendedTestDef\tSMITH\t"));
+            Assert.Contains("\"LinkRecid\":\"SR-3003\"", sent);
+            Assert.Contains("\"Name\":\"Pressure\"", sent);
         }
     }
 }

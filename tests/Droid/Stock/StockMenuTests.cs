@@ -176,6 +176,24 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
         }
 
         [Fact]
+        public void TemporaryCompositionTileAssemblesAnItemOfAGroup()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Temporary Composition", "type txtSearch GEN1", "tap btnSearch", "wait 1", "tap btnAssemble",
+                "type txtSearch ENG20-01", "tap btnSearch", "type txtSearch CBL-01", "tap btnSearch",
+                "type txtSearch CBL-01", "tap btnSearch", "wait 2", "tap btnSave", "wait 3",
+            }).ToArray());
+
+            Assert.Contains("txtItemNo TextView \"GEN1-002\"", From(transcript, "tap btnAssemble"));
+            Assert.Contains("total TextView \"2/2\"", From(transcript, "wait 2"));
+            var saved = From(transcript, "wait 3");
+            Assert.Contains("== ComposedSubGroupDetailsActivity", saved);
+            Assert.Contains("ComposedSubGroupDetailsItemText TextView \"GEN1-002\"", saved);
+            Assert.Contains("AssembleItems\tSMITH\t{\"GrpCode\":\"GEN1\"", System.IO.File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
         public void BinLocationTileMovesAnItemToAnotherBin()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Android.App;
+using Android.Content;
 using Android.Views;
 
 using elsaRa.Mobile.AppBusinessServices.Allocations.Hire;
@@ -55,6 +56,20 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationActivities
         protected override void CommitAllocations()
         {
             taskFragment.CommitAllocations();
+        }
+
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == AllocationFragments.ItemsFragmentBase.ReplaceItemsRequestCode && resultCode == Result.Ok)
+            {
+                var replaceItems = data.GetStringExtra(ReplaceItems.ReplaceItemsActivity.ReplaceItemsKey);
+                if (controller.GetLiveAllocationsMode)
+                    controller.ReplaceItemsLive(replaceItems);
+                else
+                    controller.ReplaceItemsStandard(replaceItems);
+                controller.Initialize();
+            }
         }
     }
 }

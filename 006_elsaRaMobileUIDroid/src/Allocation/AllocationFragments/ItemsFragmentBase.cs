@@ -26,6 +26,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationFragments
     abstract class ItemsFragmentBase : SearchFragmentListBase<SearchItem>
     {
         public const int GroupRequestCode = 1;
+        public const int ReplaceItemsRequestCode = 6;
 
         protected IAllocationTaskFragmentController controller;
         protected Enums.AllocationType allocationType;
@@ -141,6 +142,17 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AllocationFragments
     {
         protected override List<ContractPrepListItem> GetItems() => controller.SortItems(controller.DetailItems);
 
-        protected override ModelAdapter<ContractPrepListItem> CreateAdapter(List<ContractPrepListItem> items) => new AllocationGroupAdapter(Activity, items);
+        protected override ModelAdapter<ContractPrepListItem> CreateAdapter(List<ContractPrepListItem> items) =>
+            controller is HireLoadingController ? new LoadingItemAdapter(Activity, items, ShowReplaceItemScreen, Session) : new AllocationGroupAdapter(Activity, items);
+
+        /// <summary>
+        /// A packing row's replace button opens the search for the item that replaces it.
+        /// </summary>
+        void ShowReplaceItemScreen(ContractPrepListItem item)
+        {
+            var intent = new Intent(Activity, typeof(ReplaceItems.ReplaceItemsActivity));
+            intent.PutExtra(ReplaceItems.ReplaceItemsActivity.CurrentItemKey, Newtonsoft.Json.JsonConvert.SerializeObject(item));
+            Activity.StartActivityForResult(intent, ReplaceItemsRequestCode);
+        }
     }
 }

@@ -79,6 +79,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             { MenuItemType.DepotTransfer, typeof(DepotTransfers.Transfer.DepotTransferActivity) },
             { MenuItemType.Collection, ActivityStarter.GetCollectionType() },
             { MenuItemType.CollectionOffhire, typeof(OffHire.OffHireContract) },
+            { MenuItemType.OHNC, typeof(OffHire.OffHireContract) },
         };
 
         protected string FragmentTag => nameof(MenuFragment);
@@ -145,6 +146,11 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             if (type == MenuItemType.Collection || type == MenuItemType.CollectionOffhire)
             {
                 new ActivityStarter(((MenuActivity)Activity).Session, this).StartCollection();
+                return;
+            }
+            if (type == MenuItemType.OHNC)
+            {
+                new ActivityStarter(((MenuActivity)Activity).Session, this).StartOffhire(CommonData.Enums.OffhireTypeEnum.OHNC);
                 return;
             }
             if (type == MenuItemType.CreateWorkshopJob && !((MenuActivity)Activity).Session.IsCorporate)

@@ -36,7 +36,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ExtendedTestDefinitions
             decimal.TryParse(Intent.GetStringExtra("NewMeterKey"), out newMeter);
 
             controller = new ExtendedTestDefinitionsController((IAppServices)Session, new ImageLoader(Session, this),
-                TestHelperBase.GetProductSpecificInstance(Session), ItemHelper.GetProductSpecificInstance(Session),
+                new ExtendedTestDefsTestHelper(Session), ItemHelper.GetProductSpecificInstance(Session),
                 new ServiceHelper(Session), new TestTextManager(Session), CompleteActivity,
                 Intent.GetStringExtra("JobItemRecIdKey"),
                 Intent.GetStringExtra("JobHdrRecIdKey"),

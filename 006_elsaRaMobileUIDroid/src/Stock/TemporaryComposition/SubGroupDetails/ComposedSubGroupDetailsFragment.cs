@@ -78,7 +78,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.SubGroupDetails
 		{
 			// A new row is inflated every time and listItemView is never reused, so each row gets
 			// a freshly wired checkbox.
-			view = Activity.LayoutInflater.Inflate(Resource.Layout.ComposedSubGroupDetailsItem, null);
+			var view = Activity.LayoutInflater.Inflate(Resource.Layout.ComposedSubGroupDetailsItem, null);
 
 			view.FindViewById<TextView>(Resource.Id.ComposedSubGroupDetailsItemText).Text = item.ItemNumber;
 			var txtDescriptionView = view.FindViewById<TextView>(Resource.Id.ComposedSubGroupDetailsItemDescription);

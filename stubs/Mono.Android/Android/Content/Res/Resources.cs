@@ -25,6 +25,7 @@ namespace Android.Content.Res
         private const string AndroidNs = "http://schemas.android.com/apk/res/android";
         private readonly Dictionary<int, (string kind, string name, bool platform)> names = new Dictionary<int, (string, string, bool)>();
         private readonly Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, int> exactIds = new Dictionary<string, int>();
         private readonly Dictionary<string, Func<Stream>> files = new Dictionary<string, Func<Stream>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
         private readonly Dictionary<string, string[]> arrays = new Dictionary<string, string[]>();
@@ -77,6 +78,7 @@ namespace Android.Content.Res
                     var id = (int)field.GetValue(null);
                     names[id] = (kind, field.Name, platform);
                     ids[(platform ? "android:" : string.Empty) + kind + "/" + field.Name] = id;
+                    exactIds[(platform ? "android:" : string.Empty) + kind + "/" + field.Name] = id;
                 }
             }
         }
@@ -186,7 +188,7 @@ namespace Android.Content.Res
             if (string.IsNullOrEmpty(reference) || reference[0] != '@')
                 return 0;
             var key = reference.Substring(1).Replace("+", string.Empty);
-            return ids.TryGetValue(key, out var id) ? id : 0;
+            return exactIds.TryGetValue(key, out var id) || ids.TryGetValue(key, out id) ? id : 0;
         }
 
         /// <summary>The XML file of a layout, menu or xml resource.</summary>
