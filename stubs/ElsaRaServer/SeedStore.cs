@@ -83,6 +83,18 @@ namespace ElsaRaServer
         /// </summary>
         public int Write(JObject spec, IDictionary<string, string> request, JObject row)
         {
+            // "Deduct": the request's "By" value comes off "Column" of the rows in the lists named
+            // "Within" of the "Table" rows, selected by "Keys" (request key -> column).
+            if (spec?["Deduct"] is JObject deduct && request.TryGetValue((string) deduct["By"], out var by))
+            {
+                var keys = ((JObject) deduct["Keys"]).Properties().ToList();
+                foreach (var r in Table((string) deduct["Table"]).OfType<JObject>().SelectMany(t => (t[(string) deduct["Within"]] as JArray ?? new JArray()).OfType<JObject>())
+                    .Where(r => keys.All(k => request.TryGetValue(k.Name, out var v) && string.Equals(Text(r[(string) k.Value]), v, StringComparison.OrdinalIgnoreCase))))
+                {
+                    var left = (decimal) r[(string) deduct["Column"]] - decimal.Parse(by, System.Globalization.CultureInfo.InvariantCulture);
+                    r[(string) deduct["Column"]] = left % 1 == 0 ? new JValue((long) left) : new JValue(left);
+                }
+            }
             if (spec?["Insert"] != null)
             {
                 Table((string) spec["Insert"]).Add(row);

@@ -98,7 +98,8 @@ namespace Zebra.Sdk.Printer.Discovery
                 handler.FoundPrinter(new DiscoveredPrinter(path, new Dictionary<string, string>
                 {
                     ["SYSTEM_NAME"] = Path.GetFileNameWithoutExtension(path),
-                    ["PRODUCT_NAME"] = "File printer"
+                    ["PRODUCT_NAME"] = "File printer",
+                    ["PORT_NUMBER"] = "9100"
                 }));
             }
             handler.DiscoveryFinished();

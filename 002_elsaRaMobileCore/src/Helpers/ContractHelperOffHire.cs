@@ -37,9 +37,9 @@ namespace elsaRa.Mobile.Core.Helpers
         }
 
         /// <summary>
-        /// POD, OffHire and Contract load without a document number. Collection passes the parsed
-        /// document number with mode 1, and CollectionNotInspected passes it with mode 2. Returns
-        /// null for any other type, or when poddocno is not a valid long.
+        /// POD loads without a document number. Collection passes the parsed document number with
+        /// mode 1, and CollectionNotInspected passes it with mode 2. Returns null for any other
+        /// type, or when poddocno is not a valid long.
         /// </summary>
         public Contract GetContract(string contNo, OffhireTypeEnum type, string poddocno, bool useparentasfilter = false)
         {
@@ -49,7 +49,7 @@ namespace elsaRa.Mobile.Core.Helpers
 
             var searchText = GetFilterSearchText(MenuSource.OffHire);
 
-            if (type == OffhireTypeEnum.POD || type == OffhireTypeEnum.OffHire || type == OffhireTypeEnum.Contract)
+            if (type == OffhireTypeEnum.POD)
             {
                 contract = GetContract(contNo, ContractItemDataFilter.None, groupFilter: groupFilter, includeChildContracts: false, useparentasfilter: useparentasfilter, searchText: searchText);
             }
@@ -85,7 +85,7 @@ namespace elsaRa.Mobile.Core.Helpers
 
             var searchText = "";
 
-            if (type == OffhireTypeEnum.POD || type == OffhireTypeEnum.OffHire || type == OffhireTypeEnum.Contract)
+            if (type == OffhireTypeEnum.POD)
             {
                 contract = GetContract(contNo, ContractItemDataFilter.None, groupFilter: groupFilter, includeChildContracts: false, useparentasfilter: useparentasfilter, searchText: searchText);
             }

@@ -740,9 +740,9 @@ namespace elsaRa.Mobile.CommonData.Enums
             WaitingTest = 0,
             Passed = 1,
             Failed = 2,
-            NF,
-            Pending,
-            Untested,
+            NF = WaitingTest,
+            Pending = WaitingTest,
+            Untested = WaitingTest,
             Pass = Passed,
             Fail = Failed,
             pending = Pending
@@ -953,17 +953,17 @@ namespace elsaRa.Mobile.CommonData.Enums
         Contract,
         Collection,
         OHNC,
-        POD,
-        CollectionNotInspected,
-        BreakdownNoReplacement,
-        InWorksway,
-        OffHire,
-        CollectionNoteScan,
-        ScannedCollectionNote,
+        POD = Contract,
+        CollectionNotInspected = OHNC,
+        BreakdownNoReplacement = Collection,
+        InWorksway = OHNC,
+        OffHire = Contract,
+        CollectionNoteScan = Collection,
+        ScannedCollectionNote = OHNC,
         Consumables,
         Equipment,
         Vehicle,
-        CollectionReport,
+        CollectionReport = Collection,
         Ohnc = OHNC
     }
     /// <summary>
@@ -1775,11 +1775,11 @@ namespace elsaRa.Mobile.CommonData.Enums
             NotSet,
             WSHistory,
             TestHistory,
-            TestWorkshop,
-            Workshop,
-            Test,
-            WOP,
-            SignatureImage
+            SignatureImage = 7,
+            TestWorkshop = TestHistory,
+            Test = TestHistory,
+            Workshop = WSHistory,
+            WOP = WSHistory
         }
     }
     /// <summary>

@@ -12,11 +12,11 @@ namespace elsaRa.Mobile.CommonData.Enums
         PassWithAdvisory,
         NoValue,
         NA,
-        Pass,
-        AttentionRequired,
-        Fail,
-        Repaired,
+        AttentionRequired = 8,
+        Repaired = 10,
         NotTested,
-        Defect
+        Defect,
+        Pass = PassGreen,
+        Fail = FailRed
     }
 }

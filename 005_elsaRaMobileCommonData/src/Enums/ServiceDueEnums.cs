@@ -40,16 +40,16 @@ namespace elsaRa.Mobile.CommonData.Enums
             CancelAllocation,
             OKAllocation,
             TakeIntoService,
-            CheckedOutWithWarehouse,
-            CancelCheckout,
-            SERVICENEEDED,
-            OVERRIDDENANYWAY,
-            CreateWsJob,
-            OverrideRequired,
-            ContinueBookInService,
-            ContinueAllocate,
-            Cancel,
-            Ok
+            CheckedOutWithWarehouse = TakeIntoService,
+            CancelCheckout = OKAllocation,
+            SERVICENEEDED = TakeIntoService,
+            OVERRIDDENANYWAY = OKAllocation,
+            CreateWsJob = TakeIntoService,
+            OverrideRequired = OKAllocation,
+            ContinueBookInService = TakeIntoService,
+            ContinueAllocate = OKAllocation,
+            Cancel = CancelAllocation,
+            Ok = OKAllocation
         }
     }
 }

@@ -10,8 +10,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         SupplierRecall = 8,
         OnSiteRepair = 12,
         OnSiteService = 13,
-        InHouseService,
-        InHouseRepair,
-        WarrantyReturn
+        WarrantyReturn = 16,
+        InHouseService = Service,
+        InHouseRepair = Repair
     }
 }

@@ -251,11 +251,11 @@ namespace elsaRa.Mobile.CommonData.Models
             Invoiced,
             Live,
             ContractAbort,
-            Completed,
-            Cancelled,
-            HireContract,
+            HireContract = 15,
             SaleOrder,
-            Returned
+            Returned,
+            Completed = Complete,
+            Cancelled = Abandoned
         }
     }
 }

@@ -194,11 +194,7 @@ namespace elsaRa.Mobile.CommonData.Models
             SaleSubGrp = 8,
             Stage = 20,
             Item = 21,
-            Subgroup,
-            SaleSubgroup,
-            Extra,
-            SubGroup,
-            Plant,
+            Plant = 26,
             Haulage,
             Equipment,
             Transferred,
@@ -224,7 +220,11 @@ namespace elsaRa.Mobile.CommonData.Models
             Hloss,
             SAL,
             Parent,
-            ParentAsAccessory
+            ParentAsAccessory,
+            Subgroup = Subgrp,
+            SubGroup = Subgrp,
+            SaleSubgroup = SaleSubGrp,
+            Extra = XHire
         }
 
         /// <summary>
@@ -255,29 +255,29 @@ namespace elsaRa.Mobile.CommonData.Models
             OrderAllReceived,
             AllOutOnContract,
             Unallocated,
-            OnHireNotConfirmed,
-            TemporarilyOffSite,
-            Active,
+            Active = 106,
             QuoteCancelled,
             On,
-            OffNotChecked,
-            OffHiredNotInspected,
-            Courier,
+            OffNotChecked = OHNC,
+            OffHiredNotInspected = OHNC,
+            Courier = 111,
             ReturnedCompleted,
             Booked,
             Despatched,
-            InworksWay,
-            Removed,
+            InworksWay = OHNC,
+            Removed = 116,
             PendingReturn,
-            OffhireNotComplete,
-            Open,
+            OffhireNotComplete = OHNC,
+            Open = 119,
             RESERVED,
             NOTAPPLICABLE,
             OUTONHIRE,
             Awaiting_Despatch,
             NotAvailable,
             PendingPick,
-            On_Hire = OnHire
+            On_Hire = OnHire,
+            OnHireNotConfirmed = OHNC,
+            TemporarilyOffSite = TSWI
         }
     }
 }

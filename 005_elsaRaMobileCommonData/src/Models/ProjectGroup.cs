@@ -32,12 +32,12 @@ namespace elsaRa.Mobile.CommonData.Models
             HireContract = 1,
             SalesEstimate = 2,
             SalesOrder = 3,
-            QO,
-            OnHire,
-            QOOrder,
-            OnHireOrder,
-            Estimate,
-            Contract
+            QO = HireEstimate,
+            OnHire = HireContract,
+            QOOrder = SalesEstimate,
+            OnHireOrder = SalesOrder,
+            Estimate = HireEstimate,
+            Contract = HireContract
         }
 
         #endregion

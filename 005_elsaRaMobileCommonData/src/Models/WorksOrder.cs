@@ -97,8 +97,7 @@ namespace elsaRa.Mobile.CommonData.Models
             Transient,
             StockRepair,
             RepairOrMaintenance,
-            CustomerItem,
-            AccountRepair,
+            AccountRepair = 24,
             Repair,
             Refund,
             Certification,
@@ -114,7 +113,8 @@ namespace elsaRa.Mobile.CommonData.Models
             Collection,
             Normal = NotSet,
             TemplateJob = Template,
-            JobBreakdown = Breakdown
+            JobBreakdown = Breakdown,
+            CustomerItem = Workshop
         }
 
         /// <summary>

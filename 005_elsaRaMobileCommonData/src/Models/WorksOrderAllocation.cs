@@ -21,11 +21,11 @@ namespace elsaRa.Mobile.CommonData.Models
             WIP,
             Delivered,
             Completed = 10,
-            Closed,
-            Issue,
+            Issue = 12,
             pending,
             Outstanding,
-            OnJobSheet
+            OnJobSheet,
+            Closed = Completed
         }
 
         /// <summary>
@@ -38,16 +38,16 @@ namespace elsaRa.Mobile.CommonData.Models
             Text = 3,
             Group = 4,
             PartRequest = 5,
-            Request,
-            Part,
-            Line,
-            PartsRequest,
-            ItemNo,
+            ItemNo = 10,
             Lease,
             Sale,
-            Stock,
-            Item,
-            ManualCharge
+            Item = 14,
+            ManualCharge,
+            Request = PartRequest,
+            Part = PartRequest,
+            PartsRequest = PartRequest,
+            Line = Text,
+            Stock = Materials
         }
 
         [Collation("nocase")]

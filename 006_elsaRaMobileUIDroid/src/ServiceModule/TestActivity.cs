@@ -4,6 +4,7 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
+using elsaRa.Mobile.AppBusinessServices.Helpers.Zebra;
 using elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.Core.Helpers;
@@ -12,6 +13,7 @@ using elsaRa.Mobile.Core.ServiceModule;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.Email;
+using elsaRa.Mobile.UI.Droid.ServiceModule.PrintTags;
 using elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests;
 using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Support.Dialogs;
@@ -22,13 +24,17 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
     /// Records one test of an item: header, results and (when the options ask for one) signature
     /// tabs over a controller kept in a retained task fragment. Started with the item, test and
     /// service record or job in its extras; hands back ItemNo, TestRecId, mobileRecIdKey, FailedKey
-    /// and PartialSaveKey.
+    /// and PartialSaveKey. A test whose definition asks for a tag prints it on the depot's default
+    /// printer, or on one picked in Select_ZebraPrinterActivity.
     /// </summary>
     [Activity(Label = "@string/Test", WindowSoftInputMode = SoftInput.AdjustPan)]
     class TestActivity : ActivityBase, IFragmentActivity, QuestionDialogFragment.IQuestionDialogListener
     {
         private const string TaskFragmentTag = "TestTaskFragment";
         private const int ExitDialog = 1;
+        private const int SelectPrinterRequestCode = 1;
+
+        private byte[] tagToPrint;
 
         protected TestController controller;
         protected TaskFragmentWrapper<TestController> taskFragment;
@@ -164,6 +170,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             string linkRecId = controller.State.LinkRecId;
             string mobileRecId = controller.State.MobileRecid;
             bool pass = controller.State.OverallResult == TestFormState.OverallResultEnum.Pass;
+            // A test definition that asks for a tag has it printed as the screen closes.
+            tagToPrint = controller.State.TestDefinition?.ExtendedPrintTag == true ? controller.GetTestTag() : null;
 
             controller.Reset();
 
@@ -192,7 +200,34 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             data.PutExtra("FailedKey", !success);
             data.PutExtra("PartialSaveKey", partialSave);
             SetResult(Result.Ok, data);
+            if (tagToPrint != null)
+            {
+                // Without a default printer for the depot the user picks one first.
+                var connection = controller.GetDefaultConnection();
+                if (connection == null)
+                {
+                    StartActivityForResult(new Intent(this, typeof(Select_ZebraPrinterActivity)), SelectPrinterRequestCode);
+                    return;
+                }
+                controller.PrintTag(connection, tagToPrint);
+            }
             Finish();
+        }
+
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == SelectPrinterRequestCode)
+            {
+                var connection = resultCode == Result.Ok
+                    ? PrinterHelper.GetSelectedPrintersConnection(data.GetStringExtra("SelectedPrinterAddress"), data.GetStringExtra("SelectedPrinterPortNumber"))
+                    : null;
+                if (connection != null)
+                {
+                    controller.PrintTag(connection, tagToPrint);
+                }
+                Finish();
+            }
         }
 
         public override void OnBackPressed()

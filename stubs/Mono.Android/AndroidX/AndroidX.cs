@@ -87,7 +87,13 @@ namespace AndroidX.ViewPager.Widget
     {
         internal Widget.ViewPager Pager;
 
+        public const int PositionUnchanged = -1;
+        public const int PositionNone = -2;
+
         public abstract int Count { get; }
+
+        /// <summary>After a data change a page stays where it is unless this says PositionNone.</summary>
+        public virtual int GetItemPosition(Java.Lang.Object objectValue) => PositionUnchanged;
 
         public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => null;
 
@@ -184,7 +190,7 @@ namespace AndroidX.ViewPager.Widget
                 currentItem = Math.Max(0, count - 1);
             foreach (var position in pages.Keys.ToList())
             {
-                if (dataChanged || position >= count || Math.Abs(position - currentItem) > OffscreenPageLimit)
+                if ((dataChanged && adapter.GetItemPosition(pages[position]) == PagerAdapter.PositionNone) || position >= count || Math.Abs(position - currentItem) > OffscreenPageLimit)
                 {
                     adapter.DestroyItem(this, position, pages[position]);
                     pages.Remove(position);

@@ -23,7 +23,7 @@ namespace DeviceShell
             this.output = output;
         }
 
-        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID or LIST/ROW/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SECONDS] | quit";
+        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID or LIST/ROW/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SCREEN] [SECONDS] | quit";
 
         /// <summary>Starts the app (its Application, then its launcher activity) and prints the first screen.</summary>
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -194,9 +194,11 @@ namespace DeviceShell
                     break;
                 case "wait":
                 {
-                    var seconds = rest.Length == 0 ? 2.0 : double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+                    // "wait 5" runs the UI loop for five seconds; "wait MenuActivity 30" stops early once that screen is on top.
+                    var (screen, limit) = char.IsLetter(rest.FirstOrDefault()) ? Split(rest) : (null, rest);
+                    var seconds = limit.Length == 0 ? 2.0 : double.Parse(limit, System.Globalization.CultureInfo.InvariantCulture);
                     var until = DateTime.UtcNow.AddSeconds(seconds);
-                    while (DateTime.UtcNow < until)
+                    while (DateTime.UtcNow < until && (screen == null || Device.Current?.GetType().Name != screen))
                         Device.RunPending(Math.Max(1, (int)(until - DateTime.UtcNow).TotalMilliseconds));
                     break;
                 }

@@ -57,7 +57,7 @@ namespace elsaRa.Mobile.Tests.Droid.App
             "type txtDepot D1",
             offline ? "check chkWorkOffline" : "show",
             "tap btnLogin",
-            "wait 5",
+            password == "test" && !offline ? "wait MenuActivity 30" : "wait 5",
         };
 
         public void Dispose()

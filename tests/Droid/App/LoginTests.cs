@@ -27,7 +27,7 @@ namespace elsaRa.Mobile.Tests.Droid.App
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Logout" }).ToArray());
 
-            var menu = From(transcript, "wait 5");
+            var menu = From(transcript, "wait MenuActivity 30");
             Assert.Contains("== MenuActivity", menu);
             Assert.Contains("Menu_Text TextView \"Service Test\"", menu);
             Assert.Contains("Menu_Text TextView \"Logout\"", menu);

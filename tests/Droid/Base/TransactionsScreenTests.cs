@@ -69,7 +69,7 @@ namespace elsaRa.Mobile.Tests.Droid.Base
 
             Assert.Contains("== TransactionsActivity", screen);
             Assert.Contains("ErrorEmail", screen);
-            Assert.Contains("Failed", screen);
+            Assert.Contains("txtTransactionStatus TextView \"Error\"", screen);
             Assert.Contains("Refused by the server", screen);
         }
 

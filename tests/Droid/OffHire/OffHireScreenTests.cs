@@ -87,14 +87,50 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
         }
 
         [Fact]
-        public void OhncTileOpensTheContractOffHireOnlyWithItsOption()
+        public void OhncOffhireComesWithItsOptionAndSendsTheNoteItemsFromOhnc()
         {
             Assert.DoesNotContain("\"OHNC\"", app.Run(app.Login("SMITH", "test")));
             using (var ohnc = new AppShell(WithOptions("USEOHNCOFFHIRE")))
             {
-                var transcript = ohnc.Run(ohnc.Login("SMITH", "test").Concat(new[] { "tap OHNC" }).ToArray());
+                var transcript = ohnc.Run(ohnc.Login("SMITH", "test").Concat(new[]
+                {
+                    "wait 3", "tap OHNC", "tap btnContractSearch", "back",
+                    "type txtContractNo 4001", "tap btnContractSearch", "wait 2",
+                    "select List 1", "tap btnMinusReturned", "tap btnPlusLost", "tap btnSave",
+                    "tap btnSave", "dialog Yes", "wait 4",
+                }).ToArray());
 
-                Assert.Contains("== OffHireContract", From(transcript, "tap OHNC"));
+                Assert.Contains("Please enter a contract number.", From(transcript, "tap OHNC"));
+                var loaded = From(transcript, "type txtContractNo 4001");
+                Assert.Contains("txtContractDetails TextView \"C1021 ACME01 Acme Builders\"", loaded);
+                Assert.Contains("\"Off-hire: 4 / 4\"", loaded);
+                var log = File.ReadAllText(ohnc.Server.LogPath);
+                Assert.Contains("\"ItemCode\":\"ITEM700\",\"RecordID\":\"CI22\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"0\",\"QtyLost\":\"0\",\"QtyOK\":\"1\",\"Meter\":\"0\",\"DaysUnavail\":\"0\",\"FromOHNC\":\"1\"", log);
+                Assert.Contains("\"ItemCode\":\"ITEM800\",\"RecordID\":\"CI23\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"0\",\"QtyLost\":\"1\",\"QtyOK\":\"3\"", log);
+            }
+        }
+
+        [Fact]
+        public void CollectionOffhireLoadsTheCollectionNotesContractWithItsCollectedCounts()
+        {
+            using (var collection = new AppShell(WithOptions("USECOLLECTIONOFFHIRE")))
+            {
+                var transcript = collection.Run(collection.Login("SMITH", "test").Concat(new[]
+                {
+                    "wait 3", "tap Collection Offhire", "type txtContractNo 3002", "tap btnContractSearch", "wait 2", "back",
+                    "type txtContractNo 3001", "tap btnContractSearch", "wait 2",
+                    "select List 1", "tap btnMinusReturned", "tap btnPlusDamaged", "tap btnSave",
+                    "tap btnSave", "dialog Yes", "wait 4",
+                }).ToArray());
+
+                Assert.Contains("== OffhireSearchActivity", From(transcript, "type txtContractNo 3002"));
+                var loaded = From(transcript, "type txtContractNo 3001");
+                Assert.Contains("txtContractDetails TextView \"C1020 BOB01 Bob's Plant\"", loaded);
+                Assert.Contains("\"Off-hire: 3 / 3\"", loaded);
+                Assert.Contains("== MenuActivity", From(transcript, "wait 4"));
+                var log = File.ReadAllText(collection.Server.LogPath);
+                Assert.Contains("\"ItemCode\":\"ITEM500\",\"RecordID\":\"CI20\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"0\",\"QtyLost\":\"0\",\"QtyOK\":\"1\"", log);
+                Assert.Contains("\"ItemCode\":\"ITEM600\",\"RecordID\":\"CI21\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"1\",\"QtyLost\":\"0\",\"QtyOK\":\"2\"", log);
             }
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Android.Content;
 using DeviceShell;
+using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core;
@@ -17,6 +18,7 @@ namespace elsaRa.Mobile.Tests.Droid.Service
     /// shell over the app's own assembly, signed in as the seed user SMITH at depot D1 against the
     /// server stand-in.
     /// </summary>
+    [Collection("Service screens")]
     public class ServiceScreensTests : IClassFixture<ServerStandIn>, IDisposable
     {
         private readonly ServerStandIn server;
@@ -53,6 +55,8 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Assert.True(controller.Login(form, _ => { }, _ => { }), form.Message);
             session = form.Session;
             SessionLocator.Session = session;
+            // A book-out left open by an earlier test or run would be reopened instead of a new search.
+            session.DBApp.FlushSingle(new BookOutFormState());
 
             var app = typeof(elsaRa.Mobile.UI.Droid.Resource).Assembly;
             shell = new Shell(output);

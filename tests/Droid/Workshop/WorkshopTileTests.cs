@@ -68,6 +68,93 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         }
 
         [Fact]
+        public void CorporateJobIsCreatedForAStockItemWithTheSignedInUserAsManager()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Create Workshop Job", "tap Items", "tap btnAdditem", "type txtSearch CMP100", "tap btnSearch", "wait",
+                "select jobItemType 0", "tap jobItemFragmentBtnSave", "tap Job Header",
+                "type txtShortDescription Compressor leaking", "tap btnSave", "wait 5",
+            }).ToArray());
+
+            var header = LoginTests.From(transcript, "tap Create Workshop Job");
+            Assert.Contains("txtJobManagerName TextView \"Alex Example\"", header);
+            Assert.Contains("spinType Spinner \"Normal\"", header);
+            Assert.Contains("Item Number CMP100", LoginTests.From(transcript, "tap jobItemFragmentBtnSave"));
+            var log = File.ReadAllText(app.Server.LogPath);
+            Assert.Contains("JobSaveCorporate\tSMITH\t", log);
+            Assert.Contains("\\\"ShortDesc\\\":\\\"Compressor leaking\\\"", log);
+            Assert.Contains("\\\"ItemNo\\\":\\\"CMP100\\\"", log);
+        }
+
+        [Fact]
+        public void EditJobFindsTheJobAndSavesItsNewStatusAndDescription()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Edit Workshop Job", "type txtSearch WJ1003", "tap searchButton", "wait 3", "select List 0", "wait",
+                "select spnStatus 1", "type txtJobHeaderShortDesc Pump seized, quoted", "tap btnJobHeaderSave", "wait 5",
+            }).ToArray());
+
+            var edit = LoginTests.From(transcript, "select List 0");
+            Assert.Contains("== EditWSJobActivity", edit);
+            Assert.Contains("txtJobHeaderShortDesc EditText \"Pump seized\"", edit);
+            var log = File.ReadAllText(app.Server.LogPath);
+            Assert.Contains("WorksOrderReception\tSMITH\t", log);
+            Assert.Contains("\\\"RecId\\\":\\\"WJ1003-R\\\"", log);
+            Assert.Contains("\\\"HeaderStatus\\\":1,", log);
+            Assert.Contains("\\\"ShortDesc\\\":\\\"Pump seized, quoted\\\"", log);
+        }
+
+        [Fact]
+        public void ConvertToWorkshopJobRefusesMoreThanTheRecordsQuantityAndRequestsTheJobForPartOfIt()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Convert To Workshop Job", "type txtSearch PMP400", "tap btnSearch", "wait",
+                "type txtQuantity 5", "tap btnSave", "back", "type txtQuantity 2", "type txtNotes Seal kit needed",
+                "tap btnSave", "wait 10",
+            }).ToArray());
+
+            Assert.Contains("spiJobType Spinner \"Repair\"", LoginTests.From(transcript, "tap btnSearch"));
+            Assert.Contains("The quantity is higher than the quantity of the service record.", LoginTests.From(transcript, "type txtQuantity 5"));
+            var log = File.ReadAllText(app.Server.LogPath);
+            Assert.Equal(1, log.Split('\n').Count(l => l.Contains("\tConvertToWorkshopJob\tSMITH\t")));
+            Assert.Contains("\\\"ServiceRecid\\\":\\\"SR-3002\\\"", log);
+            Assert.Contains("\\\"Desc\\\":\\\"Seal kit needed\\\"", log);
+            Assert.Contains("\\\"Quantity\\\":2.0", log);
+        }
+
+        [Fact]
+        public void FitterBookingItemsTakeTheirPartsAndFaultsAndTheSignedBookingIsCompleted()
+        {
+            using (var today = new AppShell(seed => seed.Replace("\"BookingDate\": \"2026-12-13T00:00:00\"", "\"BookingDate\": \"" + DateTime.Today.ToString("s") + "\"")))
+            {
+                var transcript = today.Run(today.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Fitter Bookings", "wait 2", "select List 1", "tap btnOnSite", "wait", "select List 0", "wait",
+                    "tap btnAdd", "wait", "select List 0", "select List 0", "tap btnSave", "back",
+                    "type txtItemNo Seal kit", "tap btnSave", "wait", "tap btnAdd", "wait", "select List 0", "select List 1", "tap btnSave", "wait",
+                    "tap Faults and photos", "tap btnCompleteItem", "dialog OK", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
+                    "select List 1", "wait", "tap Faults and photos", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
+                    "tap Signature", "tap btnSignature", "draw signatureView 10,10 50,40 90,20", "tap btnSignatureSave",
+                    "type txtSignatoryName A Foreman", "tap btnComplete", "wait 10",
+                }).ToArray());
+
+                Assert.Contains("Item is required.", transcript);
+                Assert.Contains("lblItemNo TextView \"1 x Seal kit\"", transcript);
+                Assert.Contains("lblItemDesc TextView \"Pump seal kit\"", transcript);
+                Assert.Contains("Please complete all faults.", transcript);
+                Assert.Contains("lblType TextView \"WJ1002\"\n      imgStatus ImageView {status_complete}", LoginTests.From(transcript, "wait 10"));
+                var log = File.ReadAllText(today.Server.LogPath);
+                Assert.Contains("\"ItemNumber\":\"SEAL-KIT\"", log);
+                Assert.Contains("SetBookingItemComplete\tSMITH\t", log);
+                Assert.Contains("FitterBookingComplete\tSMITH\t", log);
+                Assert.Contains("\"SignedName\":\"A Foreman\"", log);
+            }
+        }
+
+        [Fact]
         public void MyJobsListsTheFittersJobsAndOpensTheWizardOnTheOneChosen()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "select List 1", "wait" }).ToArray());

@@ -121,9 +121,9 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
 		[Collation("nocase")]
 		public string ItemDepot {get;set;}
 		public bool OverrideShortage {get;set;}
-		public bool Labour {get;internal set;}
+		public bool Labour {get;set;}
 		[Collation("nocase")]
-		public string ParentItemRecId {get;internal set;}
+		public string ParentItemRecId {get;set;}
 	}
 
 	public class FitterBookingJobFormStateItem : ModelBase

@@ -98,7 +98,7 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
             // Pull out local flag values from the table
             foreach (var item in State.Items)
             {
-                item.Complete = session.CheckTransactionExists(TransactionType.FitterBookingItemComplete, ParameterType.BookingItemRecId, item.BookingItemRecId);
+                item.Complete = session.CheckTransactionExists(TransactionType.SetBookingItemComplete, ParameterType.Key, item.BookingItemRecId);
             }
 
             // All() is true on an empty list, so a booking with no items moves straight to the
@@ -142,7 +142,7 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
                     // Items already marked complete on the booking skip the transaction lookup.
                     if (!item.Complete)
                     {
-                        jobItem.Complete = session.CheckTransactionExists(TransactionType.FitterBookingItemComplete, ParameterType.BookingItemRecId, jobItem.BookingItemRecId);
+                        jobItem.Complete = session.CheckTransactionExists(TransactionType.SetBookingItemComplete, ParameterType.Key, jobItem.BookingItemRecId);
                     }
 
                     State.Items.Add(jobItem);

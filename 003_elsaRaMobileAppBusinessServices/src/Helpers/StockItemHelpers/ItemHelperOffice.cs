@@ -60,7 +60,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers.StockItemHelpers
 
                 // Unlike the corporate search this works online too and takes the first match
                 // rather than rejecting duplicates.
-                return resultsQuery.FirstOrDefault(a => filter(a));
+                return resultsQuery.AsEnumerable().FirstOrDefault(a => filter(a));
          
         }
 

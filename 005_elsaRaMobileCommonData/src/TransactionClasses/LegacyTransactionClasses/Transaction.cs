@@ -49,15 +49,15 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses
             Excluded = 5,
             Action = 6,
             Warning = 7,
-            Failed,
-            Complete,
-            Saved,
-            CompletedOk,
-            NeedsUserInput,
-            NeedsWarningMessage,
-            InProgress,
-            NEW,
-            Processed
+            Failed = Error,
+            Complete = Completed,
+            Saved = Completed,
+            CompletedOk = Completed,
+            NeedsUserInput = Action,
+            NeedsWarningMessage = Warning,
+            InProgress = Executing,
+            NEW = Waiting,
+            Processed = Completed
         }
 
         public StatusEnum Status { get; set; }

@@ -2,6 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation;
+using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Core.Helpers.StockItemHelpers;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
@@ -15,7 +16,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation
     /// the items added. The live controller is used when allocations are live.
     /// </summary>
     [Activity(Label = "@string/DepotTransferAllocation", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
-    internal class DepotTransferAllocationActivity : ActivityBase, IFragmentActivity
+    internal class DepotTransferAllocationActivity : ActivityBase, IFragmentActivity, NumberPickerFragment.INumberPickerListener
     {
         const string ItemsFragmentTag = "DepotTransferItemsFragment";
         const string AddedItemsFragmentTag = "DepotTransferAddedItemsFragment";
@@ -23,6 +24,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation
         AllocationTaskFragment taskFragment;
         AllocationControllerBase controller;
         TabManager tabManager;
+        AutoAllocationValidationEventArgs quantityRequest;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -36,7 +38,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation
             if (taskFragment.Controller == null)
             {
                 var serviceDueHelper = new ServiceDueHelper(Session);
-                controller = Session.MobileSystemOptions.LiveAllocations
+                controller = Session.MobileSystemOptions.LiveDepotTransferAllocation
                     ? (AllocationControllerBase)new AllocationControllerLive(Session, serviceDueHelper)
                     : new AllocationControllerStandard(Session, serviceDueHelper);
                 taskFragment.Controller = controller;
@@ -45,6 +47,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation
             {
                 controller = taskFragment.Controller;
             }
+            controller.NonUniqueQuantityRequired += controller_NonUniqueQuantityRequired;
 
             tabManager = new TabManager(this, GetFragment, 2);
             tabManager.AddFragment(Resource.String.Items, ItemsFragmentTag);
@@ -64,12 +67,41 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation
             controller?.StopRefreshThread();
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (controller != null)
+                controller.NonUniqueQuantityRequired -= controller_NonUniqueQuantityRequired;
+        }
+
+        void controller_NonUniqueQuantityRequired(object sender, AutoAllocationValidationEventArgs e)
+        {
+            quantityRequest = e;
+            RunOnUiThread(() => NumberPickerFragment.Display(FragmentManager, e.Item.Description, 1, e.Group.QuantityLeftToAllocate, string.Empty, e.Group.RecId, false, false));
+        }
+
+        public void NumberSelected(double value, string memo, string key)
+        {
+            var item = new DepotTransferItem
+            {
+                ItemNo = quantityRequest.Item.ItemNo,
+                Desc = quantityRequest.Item.Description,
+                Quantity = (decimal)value,
+                Type = 0,
+                TransNo = controller.State.DepotTransfer.TransNo,
+                RecIdOfItemAllocatedFrom = key,
+                RecId = CommonData.Utilities.Support.GetDummyRecId(Session.AppSettings.ProductType),
+                ServicesOverridden = quantityRequest.Item.ServicesOverridden
+            };
+            taskFragment.AddNewAllocationItem(key, item.GetItemJSON());
+        }
+
         Fragment GetFragment(string tag)
         {
             switch (tag)
             {
                 case ItemsFragmentTag:
-                    return Session.MobileSystemOptions.LiveAllocations ? (Fragment)new ItemsFragmentLive() : new ItemsFragmentStandard();
+                    return Session.MobileSystemOptions.LiveDepotTransferAllocation ? (Fragment)new ItemsFragmentLive() : new ItemsFragmentStandard();
                 case DepotTransferAllocationListFragment.FragmentTag:
                     return new DepotTransferAllocationListFragment();
                 case AddedItemsFragmentTag:

@@ -64,7 +64,6 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.PODChecklists
         {
             base.OnCreate(bundle);
             controller.ShowPhotoActivity += controller_ShowPhotoActivity;
-            controller.ShowMessage += controller_ShowMessage;
         }
 
         protected override void OnDestroy()
@@ -73,7 +72,6 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.PODChecklists
             if (controller != null)
             {
                 controller.ShowPhotoActivity -= controller_ShowPhotoActivity;
-                controller.ShowMessage -= controller_ShowMessage;
             }
         }
 

@@ -1,6 +1,7 @@
 using Android.App;
 using Android.OS;
 using Android.Views;
+using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.ServiceVisits;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
@@ -11,6 +12,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
     /// <summary>
     /// One sequence group of the route, opened from the visit list under SequenceGroupKey: its
     /// items (allocate, collect), photos and the customer's signature, which completes the group.
+    /// What stops the group completing is shown in a dialog.
     /// </summary>
     [Activity(Label = "@string/ServiceVisits", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
     internal class SequenceGroupActivity : ActivityBase, IFragmentActivity
@@ -37,12 +39,39 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
                 controller = taskFragment.Controller;
             }
 
+            controller.DisplayMessage += controller_DisplayMessage;
             ActionBar.SetDisplayHomeAsUpEnabled(true);
 
             tabManager = new TabManager(this, GetFragment, 2);
             tabManager.AddFragment(Resource.String.Items, SequenceGroupItemsFragment.FragmentTag);
             tabManager.AddFragment(Resource.String.Photos, PhotosFragmentTag);
             tabManager.AddFragment(Resource.String.Signature, SequenceGroupSignatureFragment.FragmentTag);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            controller.DisplayMessage -= controller_DisplayMessage;
+        }
+
+        private void controller_DisplayMessage(object sender, ShowMessageEnumEventArgs<SequenceGroupController.Message> e)
+        {
+            RunOnUiThread(() => DialogHelper.ShowMessage(this, Title, Resources.GetString(MessageText(e.Message))));
+        }
+
+        private static int MessageText(SequenceGroupController.Message message)
+        {
+            switch (message)
+            {
+                case SequenceGroupController.Message.IncompleteItems:
+                    return Resource.String.SequenceGroupIncompleteItems;
+                case SequenceGroupController.Message.MissingPrintedName:
+                    return Resource.String.missing_printedname;
+                case SequenceGroupController.Message.MissingEmployeeSignature:
+                    return Resource.String.WorkshopJobEmployeeSignature;
+                default:
+                    return Resource.String.missing_customersignature;
+            }
         }
 
         private Fragment GetFragment(string tag)

@@ -19,6 +19,7 @@ using elsaRa.Mobile.UI.Droid.Support;
 using elsaRa.Mobile.UI.Droid.Utilities;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.Models.RouteModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -78,10 +79,13 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 
 						string newItemsList = data.GetStringExtra("NewItemKey");
 						// A missing or blank list means nothing was added, so the controller is
-						// not called; a non-blank string must be a JSON array of AddedItem.
+						// not called; a non-blank string is the add screen's JSON array of route items.
 						if (string.IsNullOrWhiteSpace(newItemsList)) { return; }
-						List<AddedItem> newItems = JsonConvert.DeserializeObject<List<AddedItem>>(newItemsList);
+						List<AddedItem> newItems = JsonConvert.DeserializeObject<List<RouteItemModel>>(newItemsList)
+							.Select(a => new AddedItem { ItemNo = a.ItemNumber, Description = a.Description, Quantity = (double)a.Quantity }).ToList();
 						controller.AddNewItems(newItems);
+						// Added once here; the base would add the same list again.
+						return;
 					}
 					break;
 				// Request code 7 is the one StartRemoveItem passes, for either remove screen.
@@ -277,7 +281,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 		{
 			base.SetUpTabManager();
 
-			tabManager.AddFragment(Resource.Id.Layout_Tabs, AddedItemsListFragmentTag);
+			tabManager.AddFragment(Resource.String.AddedItems, AddedItemsListFragmentTag);
 		}
 
 		#endregion		

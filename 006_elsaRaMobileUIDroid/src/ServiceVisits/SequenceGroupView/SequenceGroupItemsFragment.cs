@@ -80,7 +80,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 
         private void BtnAllocate_Click(object sender, EventArgs e)
         {
-            var serv = new Intent(Activity, typeof(HireAllocation));
+            var serv = new Intent(Activity, typeof(SequenceGroupAllocation));
             serv.PutExtra("ContractNumber", controller.State.SequenceGroup.ContractNumber);
             StartActivity(serv);
         }

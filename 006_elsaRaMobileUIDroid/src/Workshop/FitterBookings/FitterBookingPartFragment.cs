@@ -165,6 +165,13 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
         {
             // Copies the fields into the state before the background save reads them.
             UpdateState();
+            var invalid = controller.ValidateSave();
+            if (invalid.Length > 0)
+            {
+                DialogHelper.ShowWarning(Activity, string.Empty, invalid);
+                return;
+            }
+
             TaskFragment.GetFragment<FitterBookingPartTaskFragment>(
                 Activity.FragmentManager,
                 FitterBookingPartTaskFragment.FragmentTag).ExecuteGenericTask(

@@ -257,7 +257,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
         {
             switch (controller.State.State)
             {
-                case JobWizardFormState.StateEnum.JobSelected: return 2;
+                case JobWizardFormState.StateEnum.JobSelected: return controller.State.Started ? 3 : 2;
                 case JobWizardFormState.StateEnum.JobStarted: return 3;
                 case JobWizardFormState.StateEnum.ItemSelected: return tabTags.Count;
                 default: return 1;
