@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using elsaRa.Mobile.Tests.Droid.App;
 using Xunit;
 
@@ -76,7 +77,26 @@ namespace elsaRa.Mobile.Tests.Droid.Service
         }
 
         [Fact]
-        public void AllocatingAnItemWithServicesDueOpensTheServiceDueScreenWhichWantsATickToTakeItIntoService()
+        public void AVisitGroupsCollectionOffHiresItsCollectionNotesItems()
+        {
+            // The group's collection item CMP100 (RI-2) is on collection note 7001 of C1001.
+            using (var app = new AppShell(seed => Regex.Replace(seed, "(\"Recid\": \"CI5\".*?\"DocNo#4\": )0(.*?\"ColQty\": )0", "${1}7001${2}1")
+                .Replace("\"MobileSystemOptions\": [", "\"MobileSystemOptions\": [{\"ConstName\": \"USECOLLECTIONOFFHIRE\", \"Value\": \"True\"}, ")
+                .Replace("\"OffHireSearch\": [", "\"OffHireSearch\": [{ \"ContNo\": \"C1001\", \"DocNo#4\": 7001, \"DocNo#5\": 0, \"Acct\": \"ACME01\", \"AcctName\": \"Acme Builders\" },")))
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(OpenVisits).Concat(new[]
+                {
+                    "tap lstServiceVisits/0/Text1", "tap btnOffHireCollection", "wait 3", "tap btnSave", "dialog Yes", "wait 5",
+                }).ToArray());
+
+                Assert.Contains("txtItemSubHeading TextView \"Off-hire: 1 / 1\"", From(transcript, "wait 3"));
+                Assert.Contains("== SequenceGroupActivity", From(transcript, "wait 5"));
+                Assert.Contains("\"ContractNumber\":\"C1001\",\"ItemCode\":\"CMP100\",\"RecordID\":\"CI5\"", Log(app, "OffHire").Single());
+            }
+        }
+
+        [Fact]
+        public void AllocatingAnItemWithServicesDueOpensTheServiceDueScreenAndItsOkAllocatesItAnyway()
         {
             using (var app = new AppShell(seed => seed.Replace("\"AlternateServiceTypes\": false", "\"AlternateServiceTypes\": true")
                 .Replace("\"MobileSystemOptions\": [", "\"MobileSystemOptions\": [{\"ConstName\": \"VALIDATESERVICEDUEALLOCATIONCORP\", \"Value\": \"True\"}, ")))
@@ -92,6 +112,7 @@ namespace elsaRa.Mobile.Tests.Droid.Service
                 Assert.Contains("txtServiceCode TextView \"S12 - Annual service\"", screen);
                 Assert.Contains("No service item is selected.", From(transcript, "tap btnTakeIntoService"));
                 Assert.Contains("== SequenceGroupAllocation", From(transcript, "tap btnOK"));
+                Assert.Contains("quantity_text TextView \"1/2\"", From(transcript, "tap btnOK"));
             }
         }
 
