@@ -1,7 +1,6 @@
 using System.Linq;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
-using elsaRa.Mobile.Core.QTimesheets;
 using elsaRa.Mobile.Tests.Server;
 using Xunit;
 
@@ -49,19 +48,16 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         public void AnotherContractCannotStartWhileOneIsInProgress()
         {
             Open("elsaRa.Mobile.UI.Droid.QTimesheets.JobListActivity");
-            var controller = new JobListController(Session);
-            controller.Initialize();
-            controller.RefreshItems();
-            string message = null;
-            controller.ShowMessage += (sender, e) => message = e.Message;
+            Run("wait");
+            Run("select list 0");
+            Run("tap btnTravelPassenger");
+            Run("tap btnStartTravel");
+            Run("back");
+            Run("wait");
 
-            var first = controller.State.Items.First(x => x.TargetIdentifier2 == "C1010");
-            var second = controller.State.Items.First(x => x.TargetIdentifier2 == "C1011");
-            first.Status = JobListFormStateItem.StatusEnum.InProgress;
-
-            Assert.True(controller.CheckItemStartable(first));
-            Assert.False(controller.CheckItemStartable(second));
-            Assert.Contains("Acme Builders", message);
+            var screen = Run("select list 1");
+            Assert.Contains("== JobListActivity", screen);
+            Assert.Contains("Please complete Acme Builders", screen);
         }
 
         private int Timesheets(string userItemRecId)
