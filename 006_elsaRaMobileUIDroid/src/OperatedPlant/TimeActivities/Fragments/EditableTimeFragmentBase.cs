@@ -6,6 +6,8 @@ using elsaRa.Mobile.AppBusinessServices.Interfaces;
 using elsaRa.Mobile.AppBusinessServices.OperatedPlant.TimeActivityControllers.Interfaces;
 using static elsaRa.Mobile.CommonData.Models.OperatedPlantBookingModel;
 using elsaRa.Mobile.UI.Droid.Support;
+using elsaRa.Mobile.UI.Droid.OperatedPlant.EditTimeSpan;
+using Newtonsoft.Json;
 using Binding = GalaSoft.MvvmLight.Helpers.Binding;
 
 namespace elsaRa.Mobile.UI.Droid.OperatedPlant.TimeActivities.Fragments
@@ -40,6 +42,26 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.TimeActivities.Fragments
             // twice per click.
             ListView.ItemClick += ListViewOnItemClick;
             ListView.ItemLongClick += ListView_ItemLongClick;
+        }
+
+        /// <summary>
+        /// A tapped period opens in the period editor; its result comes back to OnActivityResult.
+        /// </summary>
+        private void ListViewOnItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            var period = controller.TimesheetPeriods[e.Position];
+            var intent = new Intent(Activity, typeof(EditTimeSpanActivity));
+            intent.PutExtra(EditTimeSpanActivity.MyScheduleEditTimePeriodsKey, JsonConvert.SerializeObject(period));
+            StartActivityForResult(intent, EditTimeSpansRequestCode);
+        }
+
+        /// <summary>
+        /// A long press offers to delete the period.
+        /// </summary>
+        private void ListView_ItemLongClick(object sender, AdapterView.ItemLongClickEventArgs e)
+        {
+            var period = controller.TimesheetPeriods[e.Position];
+            DialogHelper.ShowAreYouSure(Activity, GetString(Resource.String.DeleteTimeSpan), (x, y) => controller.DeleteTimeSheetPeriod(period));
         }
     }
 }
