@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -33,6 +34,19 @@ namespace elsaRa.Mobile.Tests.Droid.App
             Assert.Contains("Menu_Text TextView \"Logout\"", menu);
 
             Assert.Contains("== Login", From(transcript, "tap Logout"));
+        }
+
+        [Fact]
+        public void AMessageAnsweredAfterLogoutAndANewLoginReachesTheServer()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Logout", "type txtPassword test", "tap btnLogin", "wait MenuActivity 30",
+                "tap Messages", "select List 0", "dialog Yes", "wait 8",
+            }).ToArray());
+
+            Assert.DoesNotContain("Transaction Failed", From(transcript, "tap Logout"));
+            Assert.Contains("\"MessageId\":\"M901\",\"Status\":\"3\"", File.ReadAllText(app.Server.LogPath));
         }
 
         [Fact]

@@ -138,6 +138,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Menu
             var type = adapter[e.Position].Type;
             if (type == MenuItemType.Logout)
             {
+                Activity.StopService(new Intent(Activity, typeof(Services.MainService)));
                 controller.Logout();
                 Activity.StartActivity(new Intent(Activity, typeof(Login.Login)));
                 Activity.Finish();
