@@ -49,6 +49,6 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
 
         public decimal SupplierPrice { get; set; }
 
-        public enum StateEnum { Search, ItemSelected }
+        public enum StateEnum { Search, ItemSelected, Default = ItemSelected }
     }
 }

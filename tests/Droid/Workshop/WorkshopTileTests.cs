@@ -42,6 +42,27 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         }
 
         [Fact]
+        public void JobWizardAddsAStockPartAndATextPartAfterBackFromAChosenPartReturnsToTheSearch()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Job Wizard", "type txtSearch WJ1002", "tap btnSearch", "wait", "tap Start", "tap btnStart", "select List 0",
+                "tap btnAddParts", "tap buttonLabel", "type txtSearch FILTER-1", "tap btnSearch", "wait", "back",
+                "type txtSearch SEAL-KIT", "tap btnSearch", "wait", "tap btnSave",
+                "tap buttonLabel", "select spiItemType 1", "type txtText Gasket sealant", "tap btnSave",
+                "tap Finish", "check radCompleteNo", "tap btnFinish", "wait 10",
+            }).ToArray());
+
+            Assert.Contains("btnSave Button \"Save\" [disabled]", LoginTests.From(transcript, "back"));
+            var parts = LoginTests.From(transcript, "tap btnSave");
+            Assert.Contains("list_header TextView \"Gasket sealant\"", parts);
+            Assert.Contains("list_header TextView \"Pump seal kit\"", parts);
+            var log = File.ReadAllText(app.Server.LogPath);
+            Assert.Equal(2, log.Split('\n').Count(l => l.Contains("\tAllocateItemToJob\tSMITH\t") && l.Contains("\"IssueNo\":\"WJ1002\"")));
+            Assert.Contains("\"ItemNo\":\"SEAL-KIT\"", log);
+        }
+
+        [Fact]
         public void CustomerJobIsCreatedForOneOfTheCustomersItemsAfterAnUnknownCustomerFindsNone()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]

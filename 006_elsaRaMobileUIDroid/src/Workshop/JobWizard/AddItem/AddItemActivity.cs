@@ -43,9 +43,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.AddItem
 
         public override void OnBackPressed()
         {
-            // In the search state Back only resets the form and stays; in any other state it
+            // In the default state Back only resets the form and stays; in any other state it
             // resets and closes the screen.
-            if (controller.State.State == AddItemFormState.StateEnum.Search)
+            if (controller.State.State == AddItemFormState.StateEnum.Default)
             {
                 controller.Reset();
             }

@@ -310,7 +310,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.AddItem
                 generalEnabled = true;
                 quantityEnabled = true;
             }
-            if (controller.State.State == AddItemFormState.StateEnum.Search)
+            if (controller.State.State == AddItemFormState.StateEnum.Default)
             {
                 generalEnabled = true;
                 // Unique items have a fixed quantity, so quantity editing is off for them.
