@@ -23,7 +23,7 @@ namespace DeviceShell
             this.output = output;
         }
 
-        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID or LIST/ROW/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | wait [SCREEN] [SECONDS] | quit";
+        public const string Help = "commands: show | tap ID|TEXT | longtap ID|TEXT [ROW] | type ID TEXT (ID may be PARENT/ID or LIST/ROW/ID) | enter ID | check ID | select ID N | menu [ID|TEXT|up] | dialog BUTTON | back | refresh ID | draw ID X,Y X,Y... | scan TEXT | pick PATH | date YYYY-MM-DD | time HH:MM | wait [SCREEN] [SECONDS] | quit";
 
         /// <summary>Starts the app (its Application, then its launcher activity) and prints the first screen.</summary>
         public void Start(Assembly app, Type resourceClass = null, Type launcher = null, string resourceDirectory = null)
@@ -192,6 +192,27 @@ namespace DeviceShell
                         throw new ShellException("no file '" + rest + "'");
                     Device.CompletePick(Path.GetFullPath(rest));
                     break;
+                case "date":
+                {
+                    // date YYYY-MM-DD sets the open date picker (its months count from 0); OK then gives the date to the app.
+                    var picker = Device.CurrentDialog?.ContentView as DatePicker ?? throw new ShellException("no date picker is open");
+                    if (!DateTime.TryParseExact(rest, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date))
+                        throw new ShellException("date needs YYYY-MM-DD");
+                    picker.UpdateDate(date.Year, date.Month - 1, date.Day);
+                    break;
+                }
+
+                case "time":
+                {
+                    // time HH:MM sets the open time picker; OK then gives the time to the app.
+                    var picker = Device.CurrentDialog?.ContentView as TimePicker ?? throw new ShellException("no time picker is open");
+                    if (!DateTime.TryParseExact(rest, "HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var time))
+                        throw new ShellException("time needs HH:MM");
+                    picker.Hour = time.Hour;
+                    picker.Minute = time.Minute;
+                    break;
+                }
+
                 case "wait":
                 {
                     // "wait 5" runs the UI loop for five seconds; "wait MenuActivity 30" stops early once that screen is on top.
@@ -391,6 +412,10 @@ namespace DeviceShell
                     text.AppendLine("  " + alert.Message.Replace("\n", "\n  "));
                 if (dialog is ProgressDialog progress && progress.Style == ProgressDialogStyle.Horizontal)
                     text.AppendLine("  progress " + progress.Progress + "/" + progress.Max);
+                if (dialog.ContentView is DatePicker datePicker)
+                    text.AppendLine("  date " + datePicker.DateTime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture));
+                if (dialog.ContentView is TimePicker timePicker)
+                    text.AppendLine("  time " + timePicker.Hour.ToString("00") + ":" + timePicker.Minute.ToString("00"));
                 if (dialog.ContentView != null)
                     Describe(dialog.ContentView, 1, text);
                 if (dialog.Buttons.Count > 0)

@@ -9,6 +9,7 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Core.Database;
+using elsaRa.Mobile.Tests.Droid.App;
 using Xunit;
 
 namespace elsaRa.Mobile.Tests.Droid.Time
@@ -65,6 +66,24 @@ namespace elsaRa.Mobile.Tests.Droid.Time
             var sent = request.Parameters.Single(p => p.Type == ParameterType.CreateUnavailabilityRequestByStockNo).Value;
             Assert.Contains("\"ItemNo\":\"OP100\"", sent);
             Assert.Contains("Holiday", sent);
+        }
+
+        [Fact]
+        public void AnEndDatePickedBeforeTheStartIsRefusedWithTheAppsMessage()
+        {
+            using (var app = new AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Operated Plant Days Unavailable", "tap txt_start_date", "date 2026-12-20", "dialog OK",
+                    "tap txt_end_date", "date 2026-12-18", "dialog OK", "tap btn_save",
+                }).ToArray());
+
+                var save = LoginTests.From(transcript, "tap btn_save");
+                Assert.Contains("txt_start_date TextView \"12/20/2026\"", save);
+                Assert.Contains("txt_end_date TextView \"12/18/2026\"", save);
+                Assert.Contains("The requested dates clash with an existing request.", save);
+            }
         }
 
         [Fact]

@@ -149,30 +149,31 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         [Fact]
         public void FitterBookingItemsTakeTheirPartsAndFaultsAndTheSignedBookingIsCompleted()
         {
-            using (var today = new AppShell(seed => seed.Replace("\"BookingDate\": \"2026-12-13T00:00:00\"", "\"BookingDate\": \"" + DateTime.Today.ToString("s") + "\"")))
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
             {
-                var transcript = today.Run(today.Login("SMITH", "test").Concat(new[]
-                {
-                    "tap Fitter Bookings", "wait 2", "select List 1", "tap btnOnSite", "wait", "select List 0", "wait",
-                    "tap btnAdd", "wait", "select List 0", "select List 0", "tap btnSave", "back",
-                    "type txtItemNo Seal kit", "tap btnSave", "wait", "tap btnAdd", "wait", "select List 0", "select List 1", "tap btnSave", "wait",
-                    "tap Faults and photos", "tap btnCompleteItem", "dialog OK", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
-                    "select List 1", "wait", "tap Faults and photos", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
-                    "tap Signature", "tap btnSignature", "draw signatureView 10,10 50,40 90,20", "tap btnSignatureSave",
-                    "type txtSignatoryName A Foreman", "tap btnComplete", "wait 10",
-                }).ToArray());
+                "tap Fitter Bookings", "wait 2", "tap lblDate", "date 2026-12-13", "dialog OK", "wait 2",
+                "select List 1", "tap btnOnSite", "wait", "select List 0", "wait",
+                "tap btnAdd", "wait", "select List 0", "select List 0", "tap btnSave", "back",
+                "type txtItemNo Seal kit", "tap btnSave", "wait", "tap btnAdd", "wait", "select List 0", "select List 1", "tap btnSave", "wait",
+                "tap Faults and photos", "tap btnCompleteItem", "dialog OK", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
+                "select List 1", "wait", "tap Faults and photos", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
+                "tap Signature", "tap btnSignature", "draw signatureView 10,10 50,40 90,20", "tap btnSignatureSave",
+                "type txtSignatoryName A Foreman", "tap btnComplete", "wait 10",
+            }).ToArray());
 
-                Assert.Contains("Item is required.", transcript);
-                Assert.Contains("lblItemNo TextView \"1 x Seal kit\"", transcript);
-                Assert.Contains("lblItemDesc TextView \"Pump seal kit\"", transcript);
-                Assert.Contains("Please complete all faults.", transcript);
-                Assert.Contains("lblType TextView \"WJ1002\"\n      imgStatus ImageView {status_complete}", LoginTests.From(transcript, "wait 10"));
-                var log = File.ReadAllText(today.Server.LogPath);
-                Assert.Contains("\"ItemNumber\":\"SEAL-KIT\"", log);
-                Assert.Contains("SetBookingItemComplete\tSMITH\t", log);
-                Assert.Contains("FitterBookingComplete\tSMITH\t", log);
-                Assert.Contains("\"SignedName\":\"A Foreman\"", log);
-            }
+            var day = LoginTests.From(transcript, "wait 2");
+            Assert.Contains("lblDate TextView \"12/13/2026\"", day);
+            Assert.Contains("lblType TextView \"WJ1002\"", day);
+            Assert.Contains("Item is required.", transcript);
+            Assert.Contains("lblItemNo TextView \"1 x Seal kit\"", transcript);
+            Assert.Contains("lblItemDesc TextView \"Pump seal kit\"", transcript);
+            Assert.Contains("Please complete all faults.", transcript);
+            Assert.Contains("lblType TextView \"WJ1002\"\n      imgStatus ImageView {status_complete}", LoginTests.From(transcript, "wait 10"));
+            var log = File.ReadAllText(app.Server.LogPath);
+            Assert.Contains("\"ItemNumber\":\"SEAL-KIT\"", log);
+            Assert.Contains("SetBookingItemComplete\tSMITH\t", log);
+            Assert.Contains("FitterBookingComplete\tSMITH\t", log);
+            Assert.Contains("\"SignedName\":\"A Foreman\"", log);
         }
 
         [Fact]
