@@ -30,8 +30,8 @@ namespace elsaRa.Mobile.Core.Helpers
             // Determines if a Mandatory Inspection is OK.
             bool mandatoryInspectionNeeded = false;
             // An inspection is only ever needed when the licence demands one and the app runs as
-            // the full version; any other product type returns false whatever the last inspection
-            // date.
+            // the full (Corporate) version; an Office session returns false whatever the last
+            // inspection date.
             if (session.Userlicence.MandatoryInspection && session.AppSettings.ProductType == ElsaRaProductVersionEnum.FullVersion)
             {
                 // If the last Inspect Date is not Today then we need a mandatory inspection.

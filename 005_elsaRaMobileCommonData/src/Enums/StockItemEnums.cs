@@ -150,9 +150,9 @@ namespace elsaRa.Mobile.CommonData.Enums
         Unique,
         LowCostUnique,
         Composite,
-        Accessory,
-        CU,
-        Combination,
+        Accessory = CustomerOwned,
+        CU = CustomerOwned,
+        Combination = 26,
         Goods
     }
 

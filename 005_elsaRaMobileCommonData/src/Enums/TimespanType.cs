@@ -9,11 +9,11 @@ namespace elsaRa.Mobile.CommonData.Enums
         Break,
         Travel,
         Work = Working,
-        EndHours,
-        StartHours,
-        BreakHours,
-        Operating,
-        Standby,
-        Breakdown
+        EndHours = 3,
+        StartHours = 4,
+        BreakHours = Break,
+        Operating = Working,
+        Standby = 5,
+        Breakdown = 6
     }
 }

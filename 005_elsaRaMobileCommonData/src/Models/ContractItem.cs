@@ -257,7 +257,7 @@ namespace elsaRa.Mobile.CommonData.Models
             Unallocated,
             Active = 106,
             QuoteCancelled,
-            On,
+            On = OnHire,
             OffNotChecked = OHNC,
             OffHiredNotInspected = OHNC,
             Courier = 111,

@@ -15,9 +15,9 @@ namespace elsaRa.Mobile.CommonData.Models
             WaitingTest,
             Passed,
             Failed,
-            pending,
-            Outstanding,
-            Yet_Test
+            pending = WaitingTest,
+            Outstanding = WaitingTest,
+            Yet_Test = WaitingTest
         }
 
         [Collation("nocase")]

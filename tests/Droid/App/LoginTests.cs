@@ -54,6 +54,21 @@ namespace elsaRa.Mobile.Tests.Droid.App
         }
 
         [Fact]
+        public void LoginWithTheInspectionDueOpensTheMandatoryInspectionFirstThenTheMenu()
+        {
+            var transcript = app.Run(app.Login("BROWN", "brown1").Concat(new[]
+            {
+                "wait MandatoryInspectionActivity 30", "wait 2", "tap Results", "tap btnPassAll", "tap btnSave", "wait MenuActivity 30", "wait 8",
+            }).ToArray());
+
+            var inspection = From(transcript, "wait MandatoryInspectionActivity 30");
+            Assert.Contains("== MandatoryInspectionActivity", inspection);
+            Assert.Contains("txtTestTitle TextView \"Daily inspection\"", inspection);
+            Assert.Contains("== MenuActivity", From(transcript, "tap btnSave"));
+            Assert.Contains("\tUpdateLicence\tBROWN\t", System.IO.File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
         public void ConnectionPanelTestsTheServerDiagnosesItAndScansItsAddress()
         {
             var transcript = app.Run(

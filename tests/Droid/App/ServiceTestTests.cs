@@ -11,13 +11,15 @@ namespace elsaRa.Mobile.Tests.Droid.App
     /// </summary>
     public class ServiceTestTests : IDisposable
     {
-        private readonly AppShell app = new AppShell();
+        /// <summary>BROWN's mandatory inspection was done today, so his login reaches the menu.</summary>
+        private readonly AppShell app = new AppShell(seed => seed.Replace("\"LastInspectionDate\": \"2026-01-05T00:00:00\"",
+            "\"LastInspectionDate\": \"" + DateTime.Today.ToString("s") + "\""));
 
         public void Dispose() => app.Dispose();
 
-        private string RecordTest(string tile, string testCode) => app.Run(app.Login("SMITH", "test").Concat(new[]
+        private string RecordTest(string tile, string testCode, string user = "SMITH", string password = "test") => app.Run(app.Login(user, password).Concat(new[]
         {
-            "tap " + tile, "type serItem/txtSearch GEN001", "tap serItem/btnSearch", "wait 2",
+            "wait MenuActivity 30", "tap " + tile, "type serItem/txtSearch GEN001", "tap serItem/btnSearch", "wait 2",
             "type serTest/txtSearch " + testCode, "tap serTest/btnSearch", "wait 2",
             "tap Results", "tap btnPassAll", "tap btnSave", "wait 8",
         }).ToArray());
@@ -42,7 +44,7 @@ namespace elsaRa.Mobile.Tests.Droid.App
         [Fact]
         public void MandatoryInspectionTileRecordsTheInspectionAndTheUsersInspectionDate()
         {
-            var transcript = RecordTest("Mandatory Inspection", "MI01");
+            var transcript = RecordTest("Mandatory Inspection", "MI01", "BROWN", "brown1");
 
             Assert.Contains("== MandatoryInspectionActivity", LoginTests.From(transcript, "tap Mandatory Inspection"));
             Assert.Contains("txtTestTitle TextView \"Daily inspection\"", LoginTests.From(transcript, "tap serTest/btnSearch"));
@@ -50,7 +52,7 @@ namespace elsaRa.Mobile.Tests.Droid.App
             var log = File.ReadAllText(app.Server.LogPath);
             Assert.Contains("\"ItemNumber\":\"GEN001\",\"Timestamp\":", log);
             Assert.Contains("\"TestCode\":\"MI01\"", log);
-            Assert.Contains("\tUpdateLicence\tSMITH\t", log);
+            Assert.Contains("\tUpdateLicence\tBROWN\t", log);
         }
     }
 }

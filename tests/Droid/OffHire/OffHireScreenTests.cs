@@ -33,7 +33,7 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
                 "type txtItemNo ITEM200", "enter txtItemNo", "wait 2",
                 "type txtItemNo ITEM300", "enter txtItemNo", "wait 3",
                 "tap ITEM200", "tap btnPlusDamaged", "tap btnSave",
-                "tap btnSave", "dialog Yes", "wait 4",
+                "tap btnSave", "dialog Yes", "wait 8",
             }).ToArray());
 
             Assert.Contains("Item NOPE1 is not on hire.", From(transcript, "wait 3"));
@@ -41,10 +41,7 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
             var log = File.ReadAllText(app.Server.LogPath);
             Assert.Contains("\"ContractNumber\":\"C1001\",\"ItemCode\":\"ITEM100\",\"RecordID\":\"CI1\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"0\"", log);
             Assert.Contains("\"ItemCode\":\"ITEM200\",\"RecordID\":\"CI2\",\"Username\":\"SMITH\",\"DeviceID\":\"\",\"QtyDamaged\":\"1\",\"QtyLost\":\"0\",\"QtyOK\":\"1\"", log);
-            // Only contract lines with status On are drawn from; ITEM300's line is not, so it stays
-            // listed with the error and nothing is sent for it.
-            Assert.Contains("The off-hire quantity was not found.", From(transcript, "wait 4"));
-            Assert.DoesNotContain("\"ItemCode\":\"ITEM300\"", log);
+            Assert.Contains("\"ContractNumber\":\"C1002\",\"ItemCode\":\"ITEM300\"", log);
         }
 
         [Fact]
