@@ -53,6 +53,17 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         }
 
         [Fact]
+        public void TheScheduleDiaryShowsTheDaysOperatingHours()
+        {
+            using (var app = new App.AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Operated Plant My Schedule", "select List 0", "tap Diary" }).ToArray());
+
+                Assert.Contains("tvOperating TextView \"07:30\"", App.LoginTests.From(transcript, "tap Diary"));
+            }
+        }
+
+        [Fact]
         public void TheCalendarListsTheOperatorsBookingsOfTheDayAndOpensThePlantsJob()
         {
             Open("elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar.MyCalendarActivity");
