@@ -42,6 +42,21 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         }
 
         [Fact]
+        public void JobWizardListsTheJobsUntestedTestAndPassesIt()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Job Wizard", "type txtSearch WJ1001", "tap btnSearch", "wait", "tap Start", "tap btnStart",
+                "select List 0", "tap Tests", "select List 0", "tap Results", "tap btnPassAll", "tap btnSave", "wait 8",
+            }).ToArray());
+
+            Assert.Contains("list_header TextView \"ST01 - Annual service test\"", LoginTests.From(transcript, "tap Tests"));
+            Assert.Contains("arrow ImageView {img_greentick}", LoginTests.From(transcript, "tap btnSave"));
+            var sent = File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tSaveTest\tSMITH\t"));
+            Assert.Contains("AssetNo\\\":\\\"MX100\\\"", sent);
+        }
+
+        [Fact]
         public void CustomerJobIsCreatedForOneOfTheCustomersItemsAfterAnUnknownCustomerFindsNone()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
@@ -64,6 +79,7 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
             Assert.Contains("WorkshopComplete\tSMITH\t", log);
             Assert.Contains("\\\"ItemNo\\\":\\\"CUST-002\\\"", log);
             Assert.Contains("\\\"Desc\\\":\\\"Chuck loose\\\"", log);
+            Assert.Contains("\\\"Acct\\\":\\\"ACME01\\\"", log);
             Assert.Contains("office@example.com", log);
         }
 
