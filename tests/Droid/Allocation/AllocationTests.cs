@@ -99,6 +99,22 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
         }
 
         [Fact]
+        public void HireAllocationsAllocatedTabLabelsItsLinesHire()
+        {
+            using (var app = new App.AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap HOPAllocation", "type txtSearch C2001", "tap btnSearch", "wait", "type txtSearch ALC100", "tap btnSearch", "wait", "tap Allocated",
+                }).ToArray());
+
+                var allocated = App.LoginTests.From(transcript, "tap Allocated");
+                Assert.Contains("quantity_text TextView \"1/2\"\n        item_type_data_text TextView \"Hire\"", allocated);
+                Assert.DoesNotContain("Return all", allocated);
+            }
+        }
+
+        [Fact]
         public void HirePackingPacksAScannedItem()
         {
             Open("Allocation.AllocationActivities.HirePacking");
