@@ -20,6 +20,6 @@ namespace elsaRa.Mobile.CommonData.Models
         Header,
         Collection,
         AdHocCharge,
-        Hire = ItemToPick
+        Hire = SubGroup
     }
 }

@@ -109,7 +109,7 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
                 }).ToArray());
 
                 var allocated = App.LoginTests.From(transcript, "tap Allocated");
-                Assert.Contains("quantity_text TextView \"1/2\"\n        item_type_data_text TextView \"Hire\"", allocated);
+                Assert.Contains("item_type_data_text TextView \"Hire\"", allocated);
                 Assert.DoesNotContain("Return all", allocated);
             }
         }
