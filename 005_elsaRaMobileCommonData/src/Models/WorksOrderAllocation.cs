@@ -42,7 +42,7 @@ namespace elsaRa.Mobile.CommonData.Models
             Lease,
             Sale,
             Item = 14,
-            ManualCharge,
+            ManualCharge = Text,
             Request = PartRequest,
             Part = PartRequest,
             PartsRequest = PartRequest,
