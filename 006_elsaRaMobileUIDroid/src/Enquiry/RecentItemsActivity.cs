@@ -67,8 +67,11 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
 
             DialogHelper.ShowList(this, item.Title, options.Select(o => o.GetTitle()).ToArray(), (sender, e) =>
             {
-                var intent = new Intent(this, GetScreen(options[e.Which].Type));
-                intent.PutExtra("ItemNo", item.Target);
+                var type = options[e.Which].Type;
+                var intent = new Intent(this, GetScreen(type));
+                // Each enquiry screen reads its own extra.
+                intent.PutExtra(type == RecentItemsController.ContextOption.TypeEnum.HireEnquiry ? "ContractNumber"
+                    : type == RecentItemsController.ContextOption.TypeEnum.SaleEnquiry ? "OrderNumber" : "ItemNo", item.Target);
                 StartActivity(intent);
             });
         }
@@ -79,6 +82,10 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
             {
                 case RecentItemsController.ContextOption.TypeEnum.StockEnquiry:
                     return typeof(StockInfoActivity);
+                case RecentItemsController.ContextOption.TypeEnum.HireEnquiry:
+                    return typeof(HireEnquiryActivity);
+                case RecentItemsController.ContextOption.TypeEnum.SaleEnquiry:
+                    return typeof(SaleEnquiryActivity);
                 default:
                     return null;
             }

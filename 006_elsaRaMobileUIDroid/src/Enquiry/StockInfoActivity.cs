@@ -58,6 +58,17 @@ namespace elsaRa.Mobile.UI.Droid.Enquiry
             }
         }
 
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Android.Resource.Id.Home)
+            {
+                Finish();
+                return true;
+            }
+
+            return base.OnOptionsItemSelected(item);
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);

@@ -42,13 +42,21 @@ namespace elsaRa.Mobile.UI.Droid.App.Messages
         void Fragment_MessageSelected(PushMessage message)
         {
             DialogHelper.ShowYesNo(this, message.GetTypeName(), message.Description,
-                () => Answer(message, PushMessage.MessageStatus.Accepted),
-                () => Answer(message, PushMessage.MessageStatus.Declined));
+                () => Answer(message, PushMessage.MessageStatus.Accepted, string.Empty),
+                () => Decline(message));
         }
 
-        void Answer(PushMessage message, PushMessage.MessageStatus status)
+        // A decline first asks for one of the server's reasons and sends it with the answer.
+        void Decline(PushMessage message)
         {
-            controller.SetMessageStatus(message, status, string.Empty);
+            var reasons = controller.GetDeclineReasons();
+            DialogHelper.ShowList(this, GetString(Resource.String.MessageDecline), reasons,
+                (sender, e) => Answer(message, PushMessage.MessageStatus.Declined, reasons[e.Which]));
+        }
+
+        void Answer(PushMessage message, PushMessage.MessageStatus status, string comment)
+        {
+            controller.SetMessageStatus(message, status, comment);
             fragment.OnResume();
         }
     }

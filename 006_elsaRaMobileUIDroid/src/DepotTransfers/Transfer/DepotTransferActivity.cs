@@ -15,10 +15,10 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Transfer
 {
     /// <summary>
     /// Delivery of a depot transfer: the transfer named by TransNoKey (or looked up here) with its
-    /// items, then the customer's signature; saving queues the delivery.
+    /// items (a tap changes an item's quantity), then the customer's signature; saving queues the delivery.
     /// </summary>
     [Activity(Label = "@string/DepotTransfer", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
-    internal class DepotTransferActivity : ActivityBase, Interfaces.IFragmentActivity
+    internal class DepotTransferActivity : ActivityBase, Interfaces.IFragmentActivity, NumberPickerFragment.INumberPickerListener
     {
         public const string TransNoKey = "TransNoKey";
         const string ItemsFragmentTag = "DepotTransferItemsFragment";
@@ -84,6 +84,11 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Transfer
             }
         }
 
+        public void NumberSelected(double value, string memo, string key)
+        {
+            controller.HandleQuantityChange(new DepotTransferItem { RecId = key, Quantity = (decimal)value }.GetItemJSON());
+        }
+
         public override void OnBackPressed()
         {
             if (tabManager != null && tabManager.GoBack())
@@ -146,6 +151,11 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Transfer
             view.FindViewById<Button>(Resource.Id.btnFind).Click += (sender, e) => FindTransfer();
             adapter = new ItemAdapter(Activity, new List<DepotTransferItem>());
             lstItems.Adapter = adapter;
+            lstItems.ItemClick += (sender, e) =>
+            {
+                var item = adapter[e.Position];
+                NumberPickerFragment.Display(FragmentManager, item.Desc, (double)item.Quantity, (double)item.Quantity, string.Empty, item.RecId, false, false);
+            };
             return view;
         }
 

@@ -43,6 +43,17 @@ namespace elsaRa.Mobile.UI.Droid.Stock.Meter
 			}
 		}
 
+		public override bool OnOptionsItemSelected(IMenuItem item)
+		{
+			if (item.ItemId == Android.Resource.Id.Home)
+			{
+				Finish();
+				return true;
+			}
+
+			return base.OnOptionsItemSelected(item);
+		}
+
 		protected override void OnCreate(Bundle bundle)
 		{
 			base.OnCreate(bundle);

@@ -112,7 +112,7 @@ namespace elsaRa.Mobile.UI.Droid.CrossHire.DetailsActivities.Fragments.ItemsFrag
         {
             // ToList copies the sequence, so items added to the controller later will not appear.
             // Changes to existing items do show, because the objects are shared.
-            adapter = new PopItemAdapter(Activity, controller.Items.ToList());
+            adapter = new PopItemAdapter(Activity, controller.Items.ToList(), controller is CrossHireDropOffController);
             ListAdapter = adapter;
         }
 
