@@ -32,6 +32,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
         public const string BayKey = "Bay";
         const string ItemsFragmentTag = "OffHireContractItems";
         const int AdvancedSearchRequestCode = 4;
+        const int ItemSearchRequestCode = 5;
 
         OffHireContractTaskFragment taskFragment;
         ContractOffHireControllerBase controller;
@@ -62,6 +63,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             controller.ShowMessage += controller_ShowMessage;
             controller.PlaySound += controller_PlaySound;
             controller.ShowAdvancedSearchContract += controller_ShowAdvancedSearchContract;
+            controller.ShowAdvancedSearchItem += controller_ShowAdvancedSearchItem;
 
             if (FragmentManager.FindFragmentByTag(ItemsFragmentTag) == null)
             {
@@ -144,6 +146,7 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
                 controller.ShowMessage -= controller_ShowMessage;
                 controller.PlaySound -= controller_PlaySound;
                 controller.ShowAdvancedSearchContract -= controller_ShowAdvancedSearchContract;
+                controller.ShowAdvancedSearchItem -= controller_ShowAdvancedSearchItem;
             }
         }
 
@@ -163,11 +166,25 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             });
         }
 
+        /// <summary>
+        /// An item not found on the contract opens the item search with the scanned text; the
+        /// item chosen there is searched again.
+        /// </summary>
+        void controller_ShowAdvancedSearchItem(object sender, ShowAdvancedStockItemSearchEventArgs e)
+        {
+            RunOnUiThread(() => StockItemSearchActivity.ShowSearch(this, ItemSearchRequestCode, e));
+        }
+
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             if (requestCode == AdvancedSearchRequestCode && resultCode == Result.Ok && data != null)
             {
                 controller.SearchForContract(data.GetStringExtra(AdvancedSearchBase.ResultKey));
+                return;
+            }
+            if (requestCode == ItemSearchRequestCode && resultCode == Result.Ok && data != null)
+            {
+                controller.SearchForItem(data.GetStringExtra(AdvancedSearchBase.ResultKey));
                 return;
             }
             base.OnActivityResult(requestCode, resultCode, data);
