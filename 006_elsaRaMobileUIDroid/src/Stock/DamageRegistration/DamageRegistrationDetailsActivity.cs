@@ -1,17 +1,22 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using elsaRa.Mobile.AppBusinessServices.Stock.DamageRegistration;
+using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.Models;
+using elsaRa.Mobile.CommonData.TransactionClasses.ParameterClasses;
 using elsaRa.Mobile.CommonData.Utilities.ExtensionMethods;
 using elsaRa.Mobile.UI.Droid.ActivityBaseClasses;
 using elsaRa.Mobile.UI.Droid.PhotoCapture;
 using elsaRa.Mobile.UI.Droid.Search;
 using elsaRa.Mobile.UI.Droid.Support;
 using GalaSoft.MvvmLight.Helpers;
+using Newtonsoft.Json;
 
 namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
 {
@@ -100,7 +105,8 @@ namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
         }
 
         /// <summary>
-        /// Opens this screen again for the typed item number.
+        /// Opens this screen again for the typed item once the server finds it; the item found is
+        /// kept for its description.
         /// </summary>
         private void StartForItem(string itemNo)
         {
@@ -108,8 +114,22 @@ namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
             {
                 return;
             }
+            var result = Session.ExecuteTransaction(TransactionType.SearchForStockItemsForDamageAdmin, new DamageRegistrationStockSearchParameters
+            {
+                LangId = Session.Userlicence.LanguageId,
+                Depot = Session.Depot,
+                ItemNumber = itemNo,
+                IsMultipleBarcodeOptionOn = Session.SystemOptions.MultipleBarcodes
+            });
+            var item = result.Success ? JsonConvert.DeserializeObject<List<DamageRegistrationStockResult>>(result.DataString)?.FirstOrDefault() : null;
+            if (item == null)
+            {
+                DialogHelper.ShowWarning(this, Title, Mobile.Common.Resources.Strings.ItemNotFound);
+                return;
+            }
+            Session.DBData.FlushSingle(item);
             var intent = new Intent(this, GetType());
-            intent.PutExtra(ItemNoKey, itemNo);
+            intent.PutExtra(ItemNoKey, item.ItemNo);
             StartActivity(intent);
             Finish();
         }
@@ -129,6 +149,11 @@ namespace elsaRa.Mobile.UI.Droid.Stock.DamageRegistration
             bindings.Add(this.SetBinding(() => controller.MinusEnabled, () => Minus.Enabled, BindingMode.OneWay));
             bindings.Add(this.SetBinding(() => controller.EnableAccountSearchControls, () => CustomerCode.Enabled, BindingMode.OneWay));
             bindings.Add(this.SetBinding(() => controller.EnableAccountSearchControls, () => AccountSearch.Enabled, BindingMode.OneWay));
+
+            // What the user types counts only once its search has found it.
+            CustomerCode.TextChanged += (sender, e) => controller.IsAccountValid = false;
+            ContractNumber.TextChanged += (sender, e) => controller.IsContractValid = false;
+            DamageCode.TextChanged += (sender, e) => controller.IsDamageCodeValid = false;
 
             AccountSearch.Click += (sender, e) => controller.AccountSearch();
             ContractSearch.Click += (sender, e) => controller.ContractSearch();
