@@ -10,6 +10,7 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Core.Controllers;
+using elsaRa.Mobile.Tests.Droid.App;
 using elsaRa.Mobile.Tests.Server;
 using Xunit;
 
@@ -195,6 +196,23 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
             Run("tap btnCustomerSignature", "draw signatureView 10,10 50,50 90,20", "tap btnSignatureSave");
             Run("tap btnSave", "wait");
             Assert.Equal(1, Queued(TransactionType.MobileDeliverDepotTransferItems));
+        }
+
+        [Fact]
+        public void DepotTransferDeliversTheQuantityLoweredOnAnItem()
+        {
+            using (var app = new AppShell())
+            {
+                app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Depot Transfer", "type txtTransNo DT100", "tap btnFind", "wait 2",
+                    "select lstItems 1", "type txtNumberPickerValue 2", "tap btnNumberPickerSelect",
+                    "tap Signature", "type txtPrintedName Ann Acme", "tap btnCustomerSignature",
+                    "draw signatureView 10,10 50,50 90,20", "tap btnSignatureSave", "tap btnSave", "wait 5",
+                }).ToArray());
+
+                Assert.Contains("{\\\"Quantity\\\":2.0,\\\"RecId\\\":\\\"DTD2\\\"}", File.ReadAllText(app.Server.LogPath));
+            }
         }
 
         [Fact]

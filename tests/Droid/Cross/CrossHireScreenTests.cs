@@ -11,6 +11,7 @@ using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Core.Database;
+using elsaRa.Mobile.Tests.Droid.App;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -112,6 +113,23 @@ namespace elsaRa.Mobile.Tests.Droid.Cross
 
             Assert.Contains("== CrossHirePickUpSearchActivity", screen);
             Assert.Contains("List ListView (0 rows)", screen);
+        }
+
+        [Fact]
+        public void ReturnOffersOnlyWhatWasCollected()
+        {
+            using (var app = new AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Cross Hire Return", "tap btnSearch", "wait 2", "select List 1", "tap Items",
+                }).ToArray());
+
+                // XH002: one of three scissor lifts collected, the boom lift not yet.
+                var items = LoginTests.From(transcript, "tap Items");
+                Assert.Contains("Scissor lift 8m - Quantity 0/1", items);
+                Assert.Contains("Boom lift 40ft - Quantity 0/0", items);
+            }
         }
     }
 }

@@ -44,6 +44,18 @@ namespace elsaRa.Mobile.Tests.Droid.Misc
         }
 
         [Fact]
+        public void DecliningAMessageAsksForOneOfTheServersReasonsAndSendsIt()
+        {
+            var transcript = RunAfterLogin("tap Messages", "select List 1", "dialog No", "dialog Not my depot", "wait 8");
+
+            var reasons = LoginTests.From(transcript, "dialog No");
+            Assert.Contains("Text1 TextView \"Busy\"", reasons);
+            Assert.Contains("Text1 TextView \"Not my depot\"", reasons);
+            Assert.Contains("\"MessageId\":\"M902\",\"Status\":\"4\"", File.ReadAllText(app.Server.LogPath));
+            Assert.Contains("\"Comment\":\"Not my depot\"", File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
         public void DownloadOfflineDataDownloadsTheQueuedItemsAndReportsAnUnknownOne()
         {
             var result = LoginTests.From(RunAfterLogin("tap Download Offline Data", "tap btnDownloadData", "wait 10"), "wait 10");

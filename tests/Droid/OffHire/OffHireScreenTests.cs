@@ -68,6 +68,19 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
         }
 
         [Fact]
+        public void ContractOffhireOpensTheItemSearchForAnUnknownItemAndCountsTheOneChosen()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Contract Offhire", "type txtContractNo C1002", "tap btnContractSearch", "wait 2",
+                "type txtItemNo CMP", "tap btnItemSearch", "type txtSearch CMP100", "tap searchButton", "wait 2", "select List 0",
+            }).ToArray());
+
+            Assert.Contains("== StockItemSearchActivity", From(transcript, "tap btnItemSearch"));
+            Assert.Contains("\"Off-hire: 1 / 1\"", From(transcript, "select List 0"));
+        }
+
+        [Fact]
         public void DamageRegistrationSavesTheChargeOnceAccountContractAndCodeAreFound()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
@@ -84,6 +97,22 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
             var log = File.ReadAllText(app.Server.LogPath);
             Assert.Contains("InsertDamageCharges", log);
             Assert.Contains("\\\"Acct\\\":\\\"ACME01\\\",\\\"AcctName\\\":\\\"Acme Builders\\\",\\\"Code\\\":\\\"SCR\\\",\\\"ContNo\\\":\\\"C1001\\\"", log);
+        }
+
+        [Fact]
+        public void DamageRegistrationRefusesAnUnknownItemAndAnAccountTypedWithoutSearch()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Damage Registration", "type txtItemNo NOPE", "tap btnItemNo", "back",
+                "type txtItemNo ITEM100", "tap btnItemNo", "type txtCustomerCode NOPE1", "type txtMemo Scratch",
+                "tap btnSave", "dialog Yes",
+            }).ToArray());
+
+            Assert.Contains("Item not found.", From(transcript, "type txtItemNo NOPE"));
+            Assert.Contains("ITEM100 - Mini digger 1.5t", From(transcript, "type txtCustomerCode NOPE1"));
+            Assert.Contains("Enter a valid account.", From(transcript, "dialog Yes"));
+            Assert.DoesNotContain("InsertDamageCharges", File.ReadAllText(app.Server.LogPath));
         }
 
         [Fact]

@@ -35,7 +35,6 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
             // The confirmed reading is queued and the screen goes back to the item search.
             var saved = From(transcript, "dialog Yes");
             Assert.DoesNotContain("layMeterReading", saved);
-            Assert.Contains("GetMeterReadingHistory", System.IO.File.ReadAllText(app.Server.LogPath));
         }
 
         [Fact]
@@ -54,6 +53,47 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
             var contract = From(transcript, "wait 3");
             Assert.Contains("== HireEnquiryActivity", contract);
             Assert.Contains("lblContract TextView \"C1001\"", contract);
+        }
+
+        [Fact]
+        public void StockInfoListsTheItemsServicesAndClosesOnUp()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Stock Info", "type txtSearch GEN001", "tap btnSearch", "wait 3", "menu home",
+            }).ToArray());
+
+            Assert.Contains("txtService_Title TextView \"1 - Annual service\"", From(transcript, "wait 3"));
+            Assert.Contains("== MenuActivity", From(transcript, "menu home"));
+        }
+
+        [Fact]
+        public void MeterReadingShowsTheItemsEarlierReadingsAndClosesOnUp()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Meter reading", "type txtSearch GEN001", "tap btnSearch", "wait 3", "menu home",
+            }).ToArray());
+
+            var history = From(transcript, "wait 3");
+            Assert.Contains("List ListView (2 rows)", history);
+            Assert.Contains("txtItemTitle TextView \"100 - ", history);
+            Assert.Contains("== MenuActivity", From(transcript, "menu home"));
+        }
+
+        [Fact]
+        public void RecentItemsReopensAnOrderInTheSaleEnquiryAndAContractInTheHireEnquiry()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Hire Enquiry", "type txtSearch C1002", "tap btnSearch", "wait 2", "back", "back",
+                "tap Sale Enquiry", "type txtSearch S2001", "tap btnSearch", "wait 2", "back", "back",
+                "tap Recent Items", "select List 0", "dialog Order Enquiry", "wait 2", "back", "back",
+                "select List 1", "dialog Contract Enquiry", "wait 3",
+            }).ToArray());
+
+            Assert.Contains("lblOrder TextView \"S2001\"", From(transcript, "dialog Order Enquiry"));
+            Assert.Contains("lblContract TextView \"C1002\"", From(transcript, "wait 3"));
         }
 
         [Fact]
