@@ -1,11 +1,14 @@
 using System;
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using elsaRa.Mobile.AppBusinessServices.EventArgClasses;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.Interfaces;
 using elsaRa.Mobile.UI.Droid.Search;
+using elsaRa.Mobile.UI.Droid.Search.AdvancedSearch;
 
 namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests
 {
@@ -15,6 +18,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests
     class ServiceTestHeaderFragment : Fragment
     {
         public const string FragmentTag = "TestHeaderFragment";
+        private const int ItemSearchRequestCode = 2;
+        private const int TestSearchRequestCode = 3;
 
         protected TestController controller;
 
@@ -47,6 +52,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests
             {
                 this.controller = controller;
                 controller.FormStateChanged += controller_FormStateChanged;
+                controller.ShowAdvancedSearchItem += controller_ShowAdvancedSearchItem;
+                controller.ShowAdvancedSearchTest += controller_ShowAdvancedSearchTest;
             }
             serItem.Initialize(controller);
             serTest.Initialize(controller);
@@ -60,7 +67,20 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests
             if (controller != null)
             {
                 controller.FormStateChanged -= controller_FormStateChanged;
+                controller.ShowAdvancedSearchItem -= controller_ShowAdvancedSearchItem;
+                controller.ShowAdvancedSearchTest -= controller_ShowAdvancedSearchTest;
             }
+        }
+
+        public override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            if (resultCode == Result.Ok && (requestCode == ItemSearchRequestCode || requestCode == TestSearchRequestCode))
+            {
+                (requestCode == ItemSearchRequestCode ? (SearchBase)serItem : serTest).Search(data.GetStringExtra("Result"), true);
+                return;
+            }
+
+            base.OnActivityResult(requestCode, resultCode, data);
         }
 
         /// <summary>
@@ -68,6 +88,16 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceTests
         /// </summary>
         protected virtual void SetupControllersWithController()
         {
+        }
+
+        private void controller_ShowAdvancedSearchItem(object sender, ShowAdvancedStockItemSearchEventArgs e)
+        {
+            Activity?.RunOnUiThread(() => StockItemSearchActivity.ShowSearch(this, ItemSearchRequestCode, e));
+        }
+
+        private void controller_ShowAdvancedSearchTest(object sender, ShowAdvancedSearchEventArgs e)
+        {
+            Activity?.RunOnUiThread(() => TestSearchActivity.ShowSearch(this, TestSearchRequestCode, e));
         }
 
         private void controller_FormStateChanged(object sender, EventArgs e)
