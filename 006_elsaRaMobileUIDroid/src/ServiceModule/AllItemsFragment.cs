@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -29,6 +30,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             spnFilter = view.FindViewById<Spinner>(Resource.Id.spnAllItemsFilter);
             txtSearch = view.FindViewById<EditText>(Resource.Id.txtAllItemsSearch);
             lstItems = view.FindViewById<ListView>(Resource.Id.lstAllItems);
+            lstItems.ItemClick += lstItems_ItemClick;
             view.FindViewById<Button>(Resource.Id.btnAllItemsSearch).Click += btnSearch_Click;
             return view;
         }
@@ -88,6 +90,15 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             {
                 controller.SearchForItem(txtSearch.Text.Trim());
             }
+        }
+
+        private void lstItems_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            var item = controller.FormState.Items[e.Position];
+            var intent = new Intent(Activity, typeof(BookOutActivity));
+            intent.PutExtra(BookOutActivity.ItemNumberKey, item.ItemNo);
+            intent.PutExtra(BookOutActivity.HistoryRecIdKey, item.HistoryRecId);
+            StartActivity(intent);
         }
 
         private void controller_ItemsUpdated(object sender, EventArgs e)

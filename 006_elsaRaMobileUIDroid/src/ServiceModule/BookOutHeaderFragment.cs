@@ -595,7 +595,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             if (!String.IsNullOrEmpty(itemNo))
             {
                 controller.SearchHistoryRecId = historyRecId;
-                serItem.Search(itemNo, false);
+                // Searched once the screen is up, as the search's task fragment is only then attached.
+                serItem.Post(() => serItem.Search(itemNo, false));
                 controller.State.FinishOnSave = true;
             }
         }
