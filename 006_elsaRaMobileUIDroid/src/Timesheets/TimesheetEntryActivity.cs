@@ -13,14 +13,16 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 {
 	/// <summary>
 	/// Timesheet entry for the item and contract picked on the new timesheet screen (extras Item,
-	/// Contract and CIRecID): start, checklist and the operator's hours, one tab each.
+	/// Contract and CIRecID): start, checklist and the operator's hours, one tab each. Once the
+	/// checklist is saved, the Stop menu item ends the day and opens the hours.
 	/// </summary>
 	[Activity(Label = "@string/Timesheet", WindowSoftInputMode = SoftInput.StateAlwaysHidden)]
-	class TimesheetEntryActivity : ActivityBase, IFragmentActivity
+	class TimesheetEntryActivity : ActivityBase, IFragmentActivity, NumberPickerFragment.INumberPickerListener
 	{
 		private const string StartTag = "StartFragment";
 		private const string ChecklistTag = "DefectTimesheetFragment";
 		private const string TimesheetTag = "OperatorTimesheetFragment";
+		private const int StopMenuId = 1;
 
 		private TimesheetEntryTaskFragment taskFragment;
 		private TimesheetEntryController controller;
@@ -63,6 +65,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 				this.controller = this.taskFragment.Controller;
 			}
 			this.controller.ShowMessage += this.controller_ShowMessage;
+			this.controller.FormStateChanged += this.controller_FormStateChanged;
 			this.ActionBar.SetDisplayHomeAsUpEnabled(true);
 
 			this.tabManager = new TabManager(this, this.GetFragment, 2);
@@ -71,8 +74,26 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			this.tabManager.AddFragment(Resource.String.Timesheet, TimesheetTag);
 		}
 
+		public override bool OnCreateOptionsMenu(IMenu menu)
+		{
+			menu.Add(0, StopMenuId, 0, Resource.String.Stop);
+			return base.OnCreateOptionsMenu(menu);
+		}
+
+		public override bool OnPrepareOptionsMenu(IMenu menu)
+		{
+			menu.FindItem(StopMenuId).SetVisible(this.controller.State.State == TimesheetEntryFormState.StateEnum.Stop);
+			return base.OnPrepareOptionsMenu(menu);
+		}
+
 		public override bool OnOptionsItemSelected(IMenuItem item)
 		{
+			if (item.ItemId == StopMenuId)
+			{
+				this.controller.StopTimesheet();
+				this.controller.ShowTimesheet();
+				return true;
+			}
 			if (item.ItemId == Android.Resource.Id.Home)
 			{
 				this.OnBackPressed();
@@ -99,6 +120,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			if (this.controller != null)
 			{
 				this.controller.ShowMessage -= this.controller_ShowMessage;
+				this.controller.FormStateChanged -= this.controller_FormStateChanged;
 			}
 		}
 
@@ -114,6 +136,19 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 					return new OperatorTimesheetFragment();
 			}
 			throw new Exception("Unexpected fragment");
+		}
+
+		/// <summary>
+		/// The hours picker's key is the cell's tag, "slot-day key".
+		/// </summary>
+		public void NumberSelected(double value, string memo, string key)
+		{
+			this.controller.UpdateHours(key.Substring(2), int.Parse(key.Substring(0, 1)), value, memo);
+		}
+
+		private void controller_FormStateChanged(object sender, EventArgs e)
+		{
+			this.RunOnUiThread(this.InvalidateOptionsMenu);
 		}
 
 		private void controller_ShowMessage(object sender, ShowMessageEventArgs e)
