@@ -7,7 +7,8 @@ namespace elsaRa.Mobile.Tests.Droid.App
 {
     /// <summary>
     /// The Service Test and Mandatory Inspection tiles: the test screen finds the item and the test
-    /// on the server stand-in, and the passed test is sent to it.
+    /// on the server stand-in, its first line failed and its second passed, and the signed test is
+    /// sent to it.
     /// </summary>
     public class ServiceTestTests : IDisposable
     {
@@ -19,11 +20,13 @@ namespace elsaRa.Mobile.Tests.Droid.App
         {
             "tap " + tile, "type serItem/txtSearch GEN001", "tap serItem/btnSearch", "wait 2",
             "type serTest/txtSearch " + testCode, "tap serTest/btnSearch", "wait 2",
-            "tap Results", "tap btnPassAll", "tap btnSave", "wait 8",
+            "tap Results", "tap List/0/btnResult", "tap List/0/btnResult", "tap List/1/btnResult", "tap btnContinue",
+            "type txtCustomerName Ann Acme", "tap btnEmployeeSignature", "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave",
+            "tap btnSave", "wait 12",
         }).ToArray());
 
         [Fact]
-        public void ServiceTestTileRecordsAPassedTestOfTheItem()
+        public void ServiceTestTileRecordsTheItemsTestWithItsLineResultsAndSignature()
         {
             var transcript = RecordTest("Service Test", "ST01");
 
@@ -33,24 +36,35 @@ namespace elsaRa.Mobile.Tests.Droid.App
             Assert.Contains("txtItemDescription TextView \"GEN001 Generator 20kVA\"", LoginTests.From(transcript, "tap serItem/btnSearch"));
             Assert.Contains("txtTestTitle TextView \"Annual service test\"", LoginTests.From(transcript, "tap serTest/btnSearch"));
             Assert.Contains("itemtextview TextView \"Load test - Load test\"", LoginTests.From(transcript, "tap Results"));
-            Assert.Contains("== MenuActivity", LoginTests.From(transcript, "tap btnSave"));
+            Assert.Contains("btnResult Button \"Fail\"", LoginTests.From(transcript, "tap List/1/btnResult"));
+            Assert.Contains("== TestCertEmailActivity", LoginTests.From(transcript, "tap btnSave"));
             var sent = File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tSaveTest\tSMITH\t"));
             Assert.Contains("AssetNo\\\":\\\"GEN001\\\"", sent);
             Assert.Contains("TestCode\\\":\\\"ST01\\\"", sent);
+            Assert.Contains("\"Data_Binary\":\"iVBOR", File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tSaveSignature\tSMITH\t")));
         }
 
         [Fact]
-        public void MandatoryInspectionTileRecordsTheInspectionAndTheUsersInspectionDate()
+        public void MandatoryInspectionTileRecordsTheInspectionItsDefectAndTheUsersInspectionDate()
         {
             var transcript = RecordTest("Mandatory Inspection", "MI01");
 
             Assert.Contains("== MandatoryInspectionActivity", LoginTests.From(transcript, "tap Mandatory Inspection"));
             Assert.Contains("txtTestTitle TextView \"Daily inspection\"", LoginTests.From(transcript, "tap serTest/btnSearch"));
-            Assert.Contains("== MenuActivity", LoginTests.From(transcript, "tap btnSave"));
             var log = File.ReadAllText(app.Server.LogPath);
             Assert.Contains("\"ItemNumber\":\"GEN001\",\"Timestamp\":", log);
             Assert.Contains("\"TestCode\":\"MI01\"", log);
             Assert.Contains("\tUpdateLicence\tSMITH\t", log);
+            Assert.Contains("\"DefectsTestName\":\"Fuel and oil\"", File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tSaveDefect\tSMITH\t")));
+        }
+
+        [Fact]
+        public void AnUnknownItemOnTheServiceTestOpensTheItemSearch()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Service Test", "type serItem/txtSearch NOSUCH", "tap serItem/btnSearch", "wait 2" }).ToArray());
+
+            Assert.Contains("== StockItemSearchActivity", LoginTests.From(transcript, "wait 2"));
+            Assert.Contains("txtSearch EditText \"NOSUCH\"", LoginTests.From(transcript, "wait 2"));
         }
     }
 }

@@ -26,6 +26,20 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             File.ReadAllLines(app.Server.LogPath).Where(l => l.Contains("\t" + transaction + "\tSMITH\t")).ToArray();
 
         [Fact]
+        public void AllItemsOpensBookOutOnTheTappedItem()
+        {
+            using (var app = new AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "wait 3", "tap Service All Items", "wait 2", "select lstAllItems 2", "wait 2" }).ToArray());
+
+                var screen = From(transcript, "wait 2");
+                Assert.Contains("== BookOutActivity", screen);
+                Assert.Contains("fragment_server_book_itemno TextView \"PMP400\"", screen);
+                Assert.Contains("Repair: seal leaking - Quantity 3", screen);
+            }
+        }
+
+        [Fact]
         public void AVisitGroupsAllocationAllocatesAddsRemovesAndDeAllocatesOnItsContract()
         {
             using (var app = new AppShell())

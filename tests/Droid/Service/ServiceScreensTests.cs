@@ -126,6 +126,8 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Assert.Contains("tabs: [Items] | Photos | Signature", screen);
             Assert.Contains("GEN001 - Delivery", screen);
             Assert.Contains("CMP100 - Collection - Pick up", screen);
+            // Collection off-hire is off in the seed, so its button stays hidden.
+            Assert.DoesNotContain("btnOffHireCollection", screen);
             Assert.Contains("btnSave Button \"Save\" [disabled]", Run("tap Signature"));
             Assert.Contains("lstServiceVisits", Run("back"));
         }
@@ -150,6 +152,10 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Run("type txtBookInTestCode ZZZ");
             Assert.Contains("The test code ZZZ is not known.", Run("tap btnBookInSave"));
             Assert.Equal(before + 1, BookIns());
+            Run("back");
+            Run("type txtBookInTestCode ST01");
+            Assert.Contains("toast: Book in: CMP100", Run("tap btnBookInSave"));
+            Assert.Equal(before + 2, BookIns());
         }
 
         [Fact]

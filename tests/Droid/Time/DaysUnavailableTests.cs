@@ -68,6 +68,18 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         }
 
         [Fact]
+        public void TheRequestFromTheMenuNamesTheSignedInOperatorsMachine()
+        {
+            using (var app = new App.AppShell())
+            {
+                app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Operated Plant Days Unavailable", "type edit_description Holiday", "tap btn_save", "wait 4" }).ToArray());
+
+                var sent = File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tCreateUnavailabilityTimeRequestByStockNoNew\tSMITH\t"));
+                Assert.Contains("\\\"ItemNo\\\":\\\"EXC100\\\"", sent);
+            }
+        }
+
+        [Fact]
         public void DatesAndTimesAreCheckedInOrder()
         {
             var controller = new UnavailabilityRequestController(session);
