@@ -59,12 +59,17 @@ namespace elsaRa.Mobile.Tests.Droid.App
         }
 
         [Fact]
-        public void AnUnknownItemOnTheServiceTestOpensTheItemSearch()
+        public void AnUnknownItemOnTheServiceTestOpensTheItemSearchWhosePickIsTested()
         {
-            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Service Test", "type serItem/txtSearch NOSUCH", "tap serItem/btnSearch", "wait 2" }).ToArray());
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Service Test", "type serItem/txtSearch NOSUCH", "tap serItem/btnSearch", "wait 2",
+                "type txtSearch GEN001", "tap searchButton", "wait 2", "select List 0", "wait 2",
+            }).ToArray());
 
-            Assert.Contains("== StockItemSearchActivity", LoginTests.From(transcript, "wait 2"));
-            Assert.Contains("txtSearch EditText \"NOSUCH\"", LoginTests.From(transcript, "wait 2"));
+            Assert.Contains("== StockItemSearchActivity", LoginTests.From(transcript, "tap serItem/btnSearch"));
+            Assert.Contains("txtSearch EditText \"NOSUCH\"", LoginTests.From(transcript, "tap serItem/btnSearch"));
+            Assert.Contains("txtItemDescription TextView \"GEN001 Generator 20kVA\"", LoginTests.From(transcript, "select List 0"));
         }
     }
 }

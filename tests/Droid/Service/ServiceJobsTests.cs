@@ -22,6 +22,9 @@ namespace elsaRa.Mobile.Tests.Droid.Service
         private static string From(string transcript, string command) =>
             transcript.Substring(transcript.LastIndexOf("> " + command, StringComparison.Ordinal));
 
+        /// <summary>The seed without the test signature, for jobs whose tests are saved from their results.</summary>
+        private static string Unsigned(string seed) => Regex.Replace(seed, "(\"TESTSIGNATURE\",\\s*\"Value\": )\"True\"", "${1}\"False\"");
+
         private static string[] Log(AppShell app, string transaction) =>
             File.ReadAllLines(app.Server.LogPath).Where(l => l.Contains("\t" + transaction + "\tSMITH\t")).ToArray();
 
@@ -137,7 +140,7 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Environment.SetEnvironmentVariable("ZEBRA_PRINTER_FILE", printer);
             try
             {
-                using (var app = new AppShell(seed => seed.Replace("\"ExtendedTests\": false", "\"ExtendedTests\": true")))
+                using (var app = new AppShell(seed => Unsigned(seed).Replace("\"ExtendedTests\": false", "\"ExtendedTests\": true")))
                 {
                     string[] test = { "tap fragment_server_book_btn_newtest", "dialog Yes", "wait 2", "tap Results", "select List/0/CboExtendedResultOptions 0", "tap btnSave", "wait 2" };
                     var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "wait 3", "tap Service Book Out", "type txtSearch ALC400", "tap btnSearch", "wait" })
@@ -161,7 +164,7 @@ namespace elsaRa.Mobile.Tests.Droid.Service
         [Fact]
         public void APodChecklistIsCompletedFromTheDeliveryOnceEveryLineHasAResult()
         {
-            using (var app = new AppShell(seed => seed.Replace("\"ConnectedTo\": \"Corporate\"", "\"ConnectedTo\": \"Office\"")))
+            using (var app = new AppShell(seed => Unsigned(seed).Replace("\"ConnectedTo\": \"Corporate\"", "\"ConnectedTo\": \"Office\"")))
             {
                 var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
                 {

@@ -213,6 +213,7 @@ namespace elsaRa.Mobile.Tests.Droid.Service
         {
             Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookOutActivity");
             session.SystemOptions.ExtendedTests = true;
+            session.MobileSystemOptions.TestSignature = false;
 
             Run("type txtSearch CMP100");
             Run("tap btnSearch");
