@@ -167,11 +167,14 @@ namespace DeviceShell
             view?.SetFocused(true);
         }
 
-        /// <summary>Opens the context menu registered for the view (long press).</summary>
-        internal static void OpenContextMenu(Activity activity, View view, IContextMenuContextMenuInfo info)
+        /// <summary>Opens the context menu registered for the view (long press): the registering fragment's, else the activity's.</summary>
+        internal static void OpenContextMenu(Activity activity, View view, IContextMenuContextMenuInfo info, Fragment fragment = null)
         {
             var menu = new Android.Views.Menu { MenuInfo = info };
-            activity.OnCreateContextMenu(menu, view, info);
+            if (fragment != null)
+                fragment.OnCreateContextMenu(menu, view, info);
+            else
+                activity.OnCreateContextMenu(menu, view, info);
             ContextMenu = menu.Size() > 0 ? menu : null;
         }
 

@@ -80,7 +80,11 @@ namespace Android.App
 
         public void StartActivityForResult(Intent intent, int requestCode) => DeviceShell.Device.StartActivity(Activity, this, intent, requestCode);
 
-        public void RegisterForContextMenu(View view) => view.ContextMenuActivity = Activity;
+        public void RegisterForContextMenu(View view)
+        {
+            view.ContextMenuActivity = Activity;
+            view.ContextMenuFragment = this;
+        }
 
         public virtual void OnAttach(Context context)
         {
@@ -310,7 +314,7 @@ namespace Android.App
             Dialog.SetCancelable(Cancelable);
             Dialog.OwnerFragment = this;
             Dialog.Show();
-            return null;
+            return view;
         }
 
         public override void OnDestroyView()

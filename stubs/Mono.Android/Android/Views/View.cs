@@ -27,6 +27,7 @@ namespace Android.Views
         private IOnClickListener clickListener;
         private IOnLongClickListener longClickListener;
         internal App.Activity ContextMenuActivity;
+        internal App.Fragment ContextMenuFragment;
 
         public View(Context context)
         {
@@ -205,7 +206,7 @@ namespace Android.Views
 
             if (ContextMenuActivity != null)
             {
-                DeviceShell.Device.OpenContextMenu(ContextMenuActivity, this, null);
+                DeviceShell.Device.OpenContextMenu(ContextMenuActivity, this, null, ContextMenuFragment);
                 return true;
             }
 

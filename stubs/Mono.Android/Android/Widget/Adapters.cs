@@ -238,7 +238,7 @@ namespace Android.Widget
 
             if (ContextMenuActivity != null)
             {
-                DeviceShell.Device.OpenContextMenu(ContextMenuActivity, this, new AdapterContextMenuInfo(view, position, id));
+                DeviceShell.Device.OpenContextMenu(ContextMenuActivity, this, new AdapterContextMenuInfo(view, position, id), ContextMenuFragment);
                 return true;
             }
 
