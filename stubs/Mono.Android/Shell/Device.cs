@@ -296,7 +296,10 @@ namespace DeviceShell
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
                 outsideIntents.Add(intent.ToString());
-                if (requestCode >= 0 && caller != null)
+                // The shell's pick answers a camera or gallery intent as the phone's camera or gallery app would.
+                if (requestCode >= 0 && caller != null && new[] { Android.Provider.MediaStore.ActionImageCapture, Intent.ActionPick, Intent.ActionGetContent }.Contains(intent.Action))
+                    BeginPick().ContinueWith(t => Post(() => DeliverResult(caller, callerFragment, requestCode, t.Result == null ? Result.Canceled : Result.Ok, Picked(intent, t.Result))), TaskContinuationOptions.ExecuteSynchronously);
+                else if (requestCode >= 0 && caller != null)
                     Post(() => DeliverResult(caller, callerFragment, requestCode, Result.Canceled, null));
                 return;
             }
@@ -401,6 +404,15 @@ namespace DeviceShell
                 activity.PerformStop();
             if (activity.State != ActivityState.Destroyed)
                 activity.PerformDestroy();
+        }
+
+        /// <summary>The camera writes the picked file where the intent asks and gives back no data; the gallery gives back the file's URI.</summary>
+        private static Intent Picked(Intent intent, string path)
+        {
+            if (path == null || intent.Action != Android.Provider.MediaStore.ActionImageCapture)
+                return path == null ? null : new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(path)));
+            File.Copy(path, ((Android.Net.Uri)intent.Extras.Get(Android.Provider.MediaStore.ExtraOutput)).Path, true);
+            return null;
         }
 
         private static void DeliverResult(Activity caller, Fragment fragment, int requestCode, Result resultCode, Intent data)

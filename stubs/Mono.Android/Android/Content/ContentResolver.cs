@@ -30,8 +30,9 @@ namespace Android.Content
             return Net.Uri.FromFile(new Java.IO.File(dir, name));
         }
 
-        /// <summary>No content provider is installed on this device, so a query finds nothing.</summary>
-        public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
+        /// <summary>The media store knows a file: URI's file (as the gallery picks it); other queries find nothing.</summary>
+        public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
+            uri.Scheme == "file" && File.Exists(uri.Path) ? new Database.FileCursor(uri.Path) : null;
     }
 }
 
@@ -45,5 +46,27 @@ namespace Android.Database
         int GetColumnIndexOrThrow(string columnName);
         string GetString(int columnIndex);
         void Close();
+    }
+
+    /// <summary>The one row of a media file: its DATA column is the file's path.</summary>
+    internal class FileCursor : Java.Lang.Object, ICursor
+    {
+        private readonly string path;
+
+        public FileCursor(string path) => this.path = path;
+
+        public int Count => 1;
+
+        public bool MoveToFirst() => true;
+
+        public int GetColumnIndex(string columnName) => columnName == Provider.MediaStore.Images.Media.InterfaceConsts.Data ? 0 : -1;
+
+        public int GetColumnIndexOrThrow(string columnName) => GetColumnIndex(columnName);
+
+        public string GetString(int columnIndex) => columnIndex == 0 ? path : null;
+
+        public void Close()
+        {
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Android.Provider.MediaStore (Mono.Android): the names of the camera intent and the
-// media columns. No camera app or media provider is installed on this device.
+// media columns. The shell's pick command is the camera and gallery app.
 namespace Android.Provider
 {
     public static class MediaStore

@@ -80,10 +80,13 @@ namespace Android.Content.PM
 
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
 
-        /// <summary>This desktop device has no camera.</summary>
-        public bool HasSystemFeature(string name) => false;
+        /// <summary>The camera is the shell's pick command.</summary>
+        public bool HasSystemFeature(string name) => name == FeatureCamera;
 
-        /// <summary>Activities of other apps that would handle the intent: there are none on this device.</summary>
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        /// <summary>The activity that handles the intent: the app's own one it names, else the other app the shell stands in for (it lists the intent as outside the app).</summary>
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>
+        {
+            new ResolveInfo { ActivityInfo = new ActivityInfo { PackageName = intent.Component?.Type != null ? DeviceShell.Device.Resources.PackageName : "shell", Name = intent.ToString() } },
+        };
     }
 }
