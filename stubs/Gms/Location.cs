@@ -1,7 +1,10 @@
-// Stand-in for Google Play services location (Android.Gms.Common, .Common.Apis, .Location). This
-// device has no Play services: connecting a client reports the failure ServiceMissing, with no
-// resolution, to the client's listeners.
+// Stand-in for Google Play services location (Android.Gms.Common, .Common.Apis, .Location). A client
+// connects; the fused provider gives the device's location, set as "LATITUDE,LONGITUDE[,ACCURACY]"
+// in the environment variable DEVICE_LOCATION, to each listener that asks for updates, at its
+// interval (no location without it).
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -11,15 +14,6 @@ namespace Android.Gms.Common
 {
     public class ConnectionResult : Java.Lang.Object
     {
-        public const int ServiceMissing = 1;
-
-        public ConnectionResult(int errorCode)
-        {
-            ErrorCode = errorCode;
-        }
-
-        public int ErrorCode { get; }
-
         public bool HasResolution => Resolution != null;
 
         public PendingIntent Resolution => null;
@@ -34,17 +28,17 @@ namespace Android.Gms.Common.Apis
 
     public class GoogleApiClient : Java.Lang.Object
     {
-        private readonly List<IOnConnectionFailedListener> failedListeners;
+        private readonly HashSet<IConnectionCallbacks> callbacks;
 
-        private GoogleApiClient(List<IOnConnectionFailedListener> failedListeners)
+        private GoogleApiClient(HashSet<IConnectionCallbacks> callbacks)
         {
-            this.failedListeners = failedListeners;
+            this.callbacks = callbacks;
         }
 
         public void Connect() => DeviceShell.Device.Post(() =>
         {
-            foreach (var listener in failedListeners)
-                listener.OnConnectionFailed(new Common.ConnectionResult(Common.ConnectionResult.ServiceMissing));
+            foreach (var listener in callbacks)
+                listener.OnConnected(null);
         });
 
         public interface IConnectionCallbacks : Runtime.IJavaObject
@@ -60,7 +54,7 @@ namespace Android.Gms.Common.Apis
 
         public class Builder : Java.Lang.Object
         {
-            private readonly List<IOnConnectionFailedListener> failedListeners = new List<IOnConnectionFailedListener>();
+            private readonly HashSet<IConnectionCallbacks> callbacks = new HashSet<IConnectionCallbacks>();
 
             public Builder(Context context)
             {
@@ -68,15 +62,15 @@ namespace Android.Gms.Common.Apis
 
             public Builder AddApi(Api api) => this;
 
-            public Builder AddConnectionCallbacks(IConnectionCallbacks listener) => this;
-
-            public Builder AddOnConnectionFailedListener(IOnConnectionFailedListener listener)
+            public Builder AddConnectionCallbacks(IConnectionCallbacks listener)
             {
-                failedListeners.Add(listener);
+                callbacks.Add(listener);
                 return this;
             }
 
-            public GoogleApiClient Build() => new GoogleApiClient(failedListeners);
+            public Builder AddOnConnectionFailedListener(IOnConnectionFailedListener listener) => this;
+
+            public GoogleApiClient Build() => new GoogleApiClient(callbacks);
         }
     }
 }
@@ -126,12 +120,35 @@ namespace Android.Gms.Location
         Task RemoveLocationUpdatesAsync(Common.Apis.GoogleApiClient client, Locations.ILocationListener listener);
     }
 
-    /// <summary>Without a connected client no location update is ever delivered.</summary>
+    /// <summary>The device's location (DEVICE_LOCATION) goes to each listener at the interval it asks for, until it removes itself.</summary>
     internal class FusedLocationProviderApi : Java.Lang.Object, IFusedLocationProviderApi
     {
-        public Task RequestLocationUpdatesAsync(Common.Apis.GoogleApiClient client, LocationRequest request, Locations.ILocationListener listener) =>
-            Task.FromException(new Java.Lang.IllegalStateException("GoogleApiClient is not connected yet."));
+        private readonly Dictionary<Locations.ILocationListener, Timer> updates = new Dictionary<Locations.ILocationListener, Timer>();
 
-        public Task RemoveLocationUpdatesAsync(Common.Apis.GoogleApiClient client, Locations.ILocationListener listener) => Task.CompletedTask;
+        public Task RequestLocationUpdatesAsync(Common.Apis.GoogleApiClient client, LocationRequest request, Locations.ILocationListener listener)
+        {
+            var given = System.Environment.GetEnvironmentVariable("DEVICE_LOCATION")?.Split(',');
+            if (given != null)
+            {
+                RemoveLocationUpdatesAsync(client, listener);
+                var location = new Locations.Location("fused")
+                {
+                    Latitude = double.Parse(given[0], CultureInfo.InvariantCulture),
+                    Longitude = double.Parse(given[1], CultureInfo.InvariantCulture),
+                    Accuracy = given.Length > 2 ? float.Parse(given[2], CultureInfo.InvariantCulture) : 0,
+                };
+                updates[listener] = new Timer(_ => DeviceShell.Device.Post(() => listener.OnLocationChanged(location)), null, 0, request.Interval);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        public Task RemoveLocationUpdatesAsync(Common.Apis.GoogleApiClient client, Locations.ILocationListener listener)
+        {
+            if (updates.TryGetValue(listener, out var timer))
+                timer.Dispose();
+            updates.Remove(listener);
+            return Task.CompletedTask;
+        }
     }
 }

@@ -199,7 +199,7 @@ namespace DeviceShell
                     var seconds = limit.Length == 0 ? 2.0 : double.Parse(limit, System.Globalization.CultureInfo.InvariantCulture);
                     var until = DateTime.UtcNow.AddSeconds(seconds);
                     while (DateTime.UtcNow < until && (screen == null || Device.Current?.GetType().Name != screen))
-                        Device.RunPending(Math.Max(1, Math.Min(screen == null ? int.MaxValue : 100, (int)(until - DateTime.UtcNow).TotalMilliseconds)));
+                        Device.RunPending(Math.Max(1, Math.Min(100, (int)(until - DateTime.UtcNow).TotalMilliseconds)));
                     break;
                 }
 
