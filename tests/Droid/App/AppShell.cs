@@ -21,6 +21,12 @@ namespace elsaRa.Mobile.Tests.Droid.App
 
         public ServerStandIn Server { get; }
 
+        /// <summary>The device's storage (its sdcard folder is external storage).</summary>
+        public string Storage => Path.Combine(home, "storage");
+
+        /// <summary>The device's location given to the shell ("LATITUDE,LONGITUDE"), or null for none.</summary>
+        public string Location { get; set; }
+
         /// <summary>Starts the app, gives it the commands one a line and returns what the shell printed.</summary>
         public string Run(params string[] commands)
         {
@@ -34,6 +40,9 @@ namespace elsaRa.Mobile.Tests.Droid.App
                 WorkingDirectory = home,
             };
             start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["DEVICE_STORAGE"] = Storage;
+            if (Location != null)
+                start.EnvironmentVariables["DEVICE_LOCATION"] = Location;
             using (var process = Process.Start(start))
             {
                 foreach (var command in commands)

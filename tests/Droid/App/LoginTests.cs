@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -64,6 +65,53 @@ namespace elsaRa.Mobile.Tests.Droid.App
             Assert.Contains("toast: Connection test succeeded.", From(transcript, "tap btnTestConnection"));
             Assert.Contains("toast: Success", From(transcript, "tap btnDiagnoseWebService"));
             Assert.Contains("txtServer EditText \"http://" + app.Server.Server + "/\"", From(transcript, "scan http://" + app.Server.Server + "/elsara.mobile.apk"));
+        }
+
+        [Fact]
+        public void TermsLinkStartsTheBrowserOutsideTheApp()
+        {
+            var transcript = app.Run("back", "tap linkTextView");
+
+            Assert.Contains("outside the app: android.intent.action.VIEW https://vendor.example/page/site/documentation-v2", From(transcript, "tap linkTextView"));
+        }
+
+        [Fact]
+        public void AUserLoggedInOnAnotherDeviceIsAskedAndYesLogsThatSessionOff()
+        {
+            var transcript = app.Run(app.Login("BROWN", "brown1").Concat(new[] { "dialog Yes", "wait 2" }).ToArray());
+
+            Assert.Contains("This user is already logged in on another device.", From(transcript, "wait 5"));
+            Assert.Contains("\tLogoff\tBROWN\tsession 3f2c9a1e-7b4d-4e5a-9c61-0d8e2b7f4a10", File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
+        public void MultiEnvironmentListOffersTheLinkedServersAndTheOneChosenIsLoggedInto()
+        {
+            using (var master = new AppShell(seed => seed.Replace("127.0.0.1:8081", app.Server.Server)))
+            {
+                var folder = Directory.CreateDirectory(Path.Combine(master.Storage, "sdcard", "Documents", "elsaRa")).FullName;
+                File.WriteAllText(Path.Combine(folder, "1.xml"), "<Settings><MasterUrl>" + master.Server.Server + "</MasterUrl></Settings>");
+                var transcript = master.Run("select spnMultiEnvironment 1", "type txtUsername SMITH", "type txtPassword test", "type txtDepot D1", "tap btnLogin", "wait MenuActivity 30");
+
+                Assert.Contains("spnMultiEnvironment Spinner \"Live\" of [Live | Training]", transcript);
+                Assert.Contains("== MenuActivity", From(transcript, "wait MenuActivity 30"));
+                Assert.Contains("\tLogon\tSMITH\t", File.ReadAllText(app.Server.LogPath));
+            }
+        }
+
+        [Fact]
+        public void WithLocationCaptureOnAnOfficeServerLogsTheDevicesLocation()
+        {
+            using (var located = new AppShell(seed => seed.Replace("\"CaptureUsersLocation\": false", "\"CaptureUsersLocation\": true")
+                .Replace("\"ConnectedTo\": \"Corporate\"", "\"ConnectedTo\": \"Office\"")
+                .Replace("\"LOCATIONUPDATEINTERVAL\",\n        \"Value\": \"60\"", "\"LOCATIONUPDATEINTERVAL\",\n        \"Value\": \"1\"")) { Location = "53.8008,-1.5491" })
+            {
+                located.Run(located.Login("SMITH", "test").Concat(new[] { "wait 70" }).ToArray());
+
+                var sent = File.ReadAllLines(located.Server.LogPath).First(l => l.Contains("\tWriteUserLocation\tSMITH\t"));
+                Assert.Contains("53.8008", sent);
+                Assert.Contains("-1.5491", sent);
+            }
         }
     }
 }

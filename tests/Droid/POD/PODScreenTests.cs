@@ -44,6 +44,25 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         }
 
         [Fact]
+        public void DeliverySendsTwoPhotosPickedFromTheCameraAndTheGalleryWithItsPod()
+        {
+            var photo = Path.Combine(Directory.CreateDirectory(app.Storage).FullName, "photo.jpg");
+            using (var image = new System.Drawing.Bitmap(40, 30))
+                image.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Delivery", "type txtSearch 5001", "tap btnSearch", "wait 2",
+                "tap Photos", "tap btnNewPhoto", "pick " + photo, "tap btnAddPhoto", "pick " + photo,
+            }).Concat(SignAndSave("Proof of Delivery")).Concat(new[] { "wait 12" }).ToArray());
+
+            Assert.Contains("outside the app: android.media.action.IMAGE_CAPTURE", From(transcript, "tap btnNewPhoto"));
+            Assert.Contains("GridViewPhotos GridView (2 rows)", From(transcript, "tap btnAddPhoto"));
+            var log = File.ReadAllLines(app.Server.LogPath);
+            Assert.Contains(log, l => l.Contains("\tProofOfDeliverySend\tSMITH\t") && l.Contains("\"OrderNumber\":\"5001\""));
+            Assert.Equal(2, log.Count(l => l.Contains("\tActionImage\tSMITH\t")));
+        }
+
+        [Fact]
         public void CollectionAndExchangeSendTheirPods()
         {
             var transcript = app.Run(app.Login("SMITH", "test")

@@ -166,5 +166,28 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
             Assert.Contains("== JobWizardActivity", wizard);
             Assert.Contains("txtCustomer TextView \"C200 Brown Hire\"", wizard);
         }
+
+        [Fact]
+        public void MyJobsLongPressOnAJobOpensEditJob()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "longtap List 2", "menu Edit job", "wait" }).ToArray());
+
+            Assert.Contains("== context menu: CorporateJobsList_EditJobInCorporateMode \"Edit job\"", LoginTests.From(transcript, "longtap List 2"));
+            var edit = LoginTests.From(transcript, "wait");
+            Assert.Contains("== EditWSJobActivity", edit);
+            Assert.Contains("txtJobHeaderShortDesc EditText \"Pump seized\"", edit);
+        }
+
+        [Fact]
+        public void MyJobsSortsByItemFromARadioDialogOfOnlyItsOptions()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "menu Sort", "tap Item" }).ToArray());
+
+            Assert.Contains("== dialog \"Sort Jobs\"\n  layOptions RadioGroup\n    - OptionRadioButton \"Date/Time\" [x]\n    - OptionRadioButton \"Item\" [ ]\n    - OptionRadioButton \"Job\" [ ]\n    - OptionRadioButton \"Sent\" [ ]\n", LoginTests.From(transcript, "menu Sort"));
+            Assert.DoesNotContain("Template radio", transcript);
+            var sorted = LoginTests.From(transcript, "tap Item");
+            Assert.True(sorted.IndexOf("Breaker 1 - BR200", StringComparison.Ordinal) < sorted.IndexOf("Cement mixer - MX100", StringComparison.Ordinal));
+            Assert.True(sorted.IndexOf("Cement mixer - MX100", StringComparison.Ordinal) < sorted.IndexOf("Water pump - PMP100", StringComparison.Ordinal));
+        }
     }
 }
