@@ -1,5 +1,6 @@
 // Stand-in for Android.Content.PM (Mono.Android): the package manager (the app's own package,
-// read from its manifest) and the manifest enums the attributes use.
+// read from its manifest; the camera and other apps are the shell's) and the manifest enums the
+// attributes use.
 using System.Collections.Generic;
 using System.Linq;
 
