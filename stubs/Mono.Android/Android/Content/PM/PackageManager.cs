@@ -1,5 +1,6 @@
 // Stand-in for Android.Content.PM (Mono.Android): the package manager (the app's own package,
-// read from its manifest) and the manifest enums the attributes use.
+// read from its manifest; the camera and other apps are the shell's) and the manifest enums the
+// attributes use.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -80,10 +81,13 @@ namespace Android.Content.PM
 
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
 
-        /// <summary>This desktop device has no camera.</summary>
-        public bool HasSystemFeature(string name) => false;
+        /// <summary>The camera is the shell's pick command.</summary>
+        public bool HasSystemFeature(string name) => name == FeatureCamera;
 
-        /// <summary>Activities of other apps that would handle the intent: there are none on this device.</summary>
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        /// <summary>The activity that handles the intent: the app's own one it names, else the other app the shell stands in for (it lists the intent as outside the app).</summary>
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>
+        {
+            new ResolveInfo { ActivityInfo = new ActivityInfo { PackageName = intent.Component?.Type != null ? DeviceShell.Device.Resources.PackageName : "shell", Name = intent.ToString() } },
+        };
     }
 }
