@@ -72,7 +72,7 @@ namespace elsaRa.Mobile.Tests.Droid.App
         {
             var transcript = app.Run(app.Login("BROWN", "brown1").Concat(new[]
             {
-                "wait MandatoryInspectionActivity 30", "wait 2", "tap Results", "tap btnPassAll", "tap btnSave", "wait MenuActivity 30", "wait 8",
+                "wait MandatoryInspectionActivity 30", "wait 2", "tap Results", "tap btnPassAll", "tap btnContinue", "type txtCustomerName Ann Acme", "tap btnEmployeeSignature", "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave", "tap btnSave", "wait MenuActivity 30", "wait 8",
             }).ToArray());
 
             var inspection = From(transcript, "wait MandatoryInspectionActivity 30");

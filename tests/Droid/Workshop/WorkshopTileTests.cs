@@ -69,11 +69,11 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
             {
                 "tap Job Wizard", "type txtSearch WJ1001", "tap btnSearch", "wait", "tap Start", "tap btnStart",
-                "select List 0", "tap Tests", "select List 0", "tap Results", "tap btnPassAll", "tap btnSave", "wait 8",
+                "select List 0", "tap Tests", "select List 0", "tap Results", "tap btnPassAll", "tap btnContinue", "type txtCustomerName Ann Acme", "tap btnEmployeeSignature", "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave", "tap btnSave", "wait 8", "back", "dialog Yes",
             }).ToArray());
 
             Assert.Contains("list_header TextView \"ST01 - Annual service test\"", LoginTests.From(transcript, "tap Tests"));
-            Assert.Contains("arrow ImageView {img_greentick}", LoginTests.From(transcript, "tap btnSave"));
+            Assert.Contains("arrow ImageView {img_greentick}", LoginTests.From(transcript, "dialog Yes"));
             var sent = File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tSaveTest\tSMITH\t"));
             Assert.Contains("AssetNo\\\":\\\"MX100\\\"", sent);
         }
