@@ -48,8 +48,8 @@ namespace elsaRa.Mobile.CommonData.Enums
             AlliedCorperate = Corporate,
             AlliedOffice = Office,
             onelsaRaOffice2 = 31,
-            Enterprise,
-            Standard,
+            Enterprise = Corporate,
+            Standard = Office,
             MobileSales = Office,
             NonCorporate = Office,
             Loading = 36,
@@ -57,7 +57,8 @@ namespace elsaRa.Mobile.CommonData.Enums
             LHS,
             Delivery,
             ID,
-            MplantMobile
+            MplantMobile,
+            CorporateElsaRa = Corporate
         }
     }
 }

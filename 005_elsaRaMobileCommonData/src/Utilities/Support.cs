@@ -31,7 +31,7 @@ namespace elsaRa.Mobile.CommonData.Utilities
 
             var demoRecId = string.Empty;
 
-            if (product == ElsaRaProductVersionEnum.Corporate)
+            if (product == ElsaRaProductVersionEnum.CorporateElsaRa)
             {
                 // The corporate id is the GUID's 32 hex digits with hyphens removed, then
                 // uppercased.

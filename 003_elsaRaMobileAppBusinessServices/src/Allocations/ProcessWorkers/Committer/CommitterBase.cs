@@ -66,12 +66,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Committer
         {
             ISettingsManager settings = (ISettingsManager)session;
             bool isPickable = contractPrepListItem.ListItemType == ContractPrepListItemType.Pickable;
-            bool isEnterprise = settings.AppSettings.ProductType == MobileOptions.ElsaRaProductVersionEnum.Corporate;
+            bool isEnterprise = settings.AppSettings.ProductType == MobileOptions.ElsaRaProductVersionEnum.Enterprise;
 
             // Standard always commits. Enterprise commits non-pickable items and everything in
             // loading mode, but a pickable item only when its picked quantity changed and this
             // input was not already picked.
-            bool shouldCommit = settings.AppSettings.ProductType == MobileOptions.ElsaRaProductVersionEnum.Office
+            bool shouldCommit = settings.AppSettings.ProductType == MobileOptions.ElsaRaProductVersionEnum.Standard
                 || (isEnterprise && contractPrepListItem.OriginalQuantityPicked != contractPrepListItem.QuantityProcessed && !LoadingMode && isPickable && !contractPrepTranInput.AlreadyPicked)
                 || (isEnterprise && (!isPickable || LoadingMode));
             if (!shouldCommit)
