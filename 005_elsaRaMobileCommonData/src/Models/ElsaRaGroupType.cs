@@ -11,10 +11,10 @@ namespace elsaRa.Mobile.CommonData.Models
         NotAGroup,
         ProdGrpHire,
         General,
-        Hire,
-        IsAElsaRaGroup,
-        Sales,
-        Combined,
+        Hire = HireItemSubGroup,
+        IsAElsaRaGroup = 7,
+        Sales = SalesItemSubGroup,
+        Combined = 9,
         ProdGrpSale,
         subGroup
     }
