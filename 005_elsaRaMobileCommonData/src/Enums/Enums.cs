@@ -293,8 +293,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         StatusAllocated = 4,
         StatusOnHire = 8,
         OutsideHire,
-        None,
-        LoadParentWithChildItems,
+        None = NoFilter,
+        LoadParentWithChildItems = 11,
         NotOnHire
     }
 
