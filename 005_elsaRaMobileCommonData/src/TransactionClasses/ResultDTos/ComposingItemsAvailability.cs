@@ -12,7 +12,7 @@ namespace elsaRa.Mobile.CommonData.TransactionClasses.ResultDTos
         {
             NotAvailable,
             NotAvailableCanOverride,
-            No
+            No = NotAvailable
         }
 
         /// <summary>
