@@ -13,11 +13,11 @@ namespace elsaRa.Mobile.CommonData.Enums
         EndDateIsBeforeStartDate,
         EndTimeIsBeforeStartTime,
         Success,
-        NewDateError,
-        TimeError,
-        Ok,
-        RequestEndTimeLaterThanStart,
-        RequestDatesClash,
-        ValidRequest
+        NewDateError = RequestEndTimeLaterThanStart,
+        TimeError = RequestEndTimeLaterThanStart,
+        Ok = Success,
+        RequestEndTimeLaterThanStart = 8,
+        RequestDatesClash = 9,
+        ValidRequest = Success
     }
 }

@@ -69,20 +69,25 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         }
 
         [Fact]
-        public void AnEndDatePickedBeforeTheStartIsRefusedWithTheAppsMessage()
+        public void AnEndBeforeTheStartIsRefusedWithTheAppsMessageAndNothingIsSent()
         {
             using (var app = new AppShell())
             {
                 var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
                 {
                     "tap Operated Plant Days Unavailable", "tap txt_start_date", "date 2026-12-20", "dialog OK",
-                    "tap txt_end_date", "date 2026-12-18", "dialog OK", "tap btn_save",
+                    "tap txt_end_date", "date 2026-12-18", "dialog OK", "tap btn_save", "back",
+                    "tap txt_end_date", "date 2026-12-20", "dialog OK", "check chkEnableTimes",
+                    "tap txt_start_time", "time 10:00", "dialog OK", "tap txt_end_time", "time 09:00", "dialog OK", "tap btn_save", "wait 2",
                 }).ToArray());
 
-                var save = LoginTests.From(transcript, "tap btn_save");
-                Assert.Contains("txt_start_date TextView \"12/20/2026\"", save);
-                Assert.Contains("txt_end_date TextView \"12/18/2026\"", save);
-                Assert.Contains("The requested dates clash with an existing request.", save);
+                var times = LoginTests.From(transcript, "tap btn_save");
+                var dates = LoginTests.From(transcript.Substring(0, transcript.Length - times.Length), "tap btn_save");
+                Assert.Contains("txt_end_date TextView \"12/18/2026\"", dates);
+                Assert.Contains("The end date must be after the start date.", dates);
+                Assert.Contains("txt_end_time TextView \"09:00\"", times);
+                Assert.Contains("The end date must be after the start date.", times);
+                Assert.DoesNotContain("CreateUnavailability", File.ReadAllText(app.Server.LogPath));
             }
         }
 

@@ -43,8 +43,8 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.UnavailabilityRequest
             // would throw KeyNotFoundException when saving.
             validationDictionary = new Dictionary<UnavailabilityRequestResult, string>
             {
-                { UnavailabilityRequestResult.TimeError, Resources.GetString(Resource.String.DATE_REQ_START_END_VALIDATION) },
-                { UnavailabilityRequestResult.NewDateError, Resources.GetString(Resource.String.DATE_REQ_CLASH_VALIDATION) }
+                { UnavailabilityRequestResult.RequestEndTimeLaterThanStart, Resources.GetString(Resource.String.DATE_REQ_START_END_VALIDATION) },
+                { UnavailabilityRequestResult.RequestDatesClash, Resources.GetString(Resource.String.DATE_REQ_CLASH_VALIDATION) }
             };
 
             // Controls and bindings are set up only when a different controller arrives, so
@@ -138,7 +138,7 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.UnavailabilityRequest
         private void BtnSaveOnClick(object sender, EventArgs e)
         {
             var validationResult = controller.ValidateRequestParameters();
-            if (validationResult != UnavailabilityRequestResult.Ok)
+            if (validationResult != UnavailabilityRequestResult.ValidRequest)
             {
                 // An empty title is passed; only the message text comes from the validation map.
                 DialogHelper.ShowWarning(Activity, string.Empty, validationDictionary[validationResult]);
