@@ -106,10 +106,11 @@ namespace elsaRa.Mobile.Tests.Droid.App
         [Fact]
         public void AUserLoggedInOnAnotherDeviceIsAskedAndYesLogsThatSessionOff()
         {
-            var transcript = app.Run(app.Login("GREEN", "green1").Concat(new[] { "dialog Yes", "wait 2" }).ToArray());
+            var transcript = app.Run(app.Login("GREEN", "green1").Concat(new[] { "dialog Yes", "wait 2", "tap btnLogin", "wait MenuActivity 30" }).ToArray());
 
             Assert.Contains("This user is already logged in on another device.", From(transcript, "wait 5"));
             Assert.Contains("\tLogoff\tGREEN\tsession 3f2c9a1e-7b4d-4e5a-9c61-0d8e2b7f4a10", File.ReadAllText(app.Server.LogPath));
+            Assert.Contains("Menu_Text TextView \"Stock Info\"", From(transcript, "wait MenuActivity 30"));
         }
 
         [Fact]
