@@ -232,6 +232,26 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
         }
 
         [Fact]
+        public void DepotTransferRaisesALoweredItemBackUpToItsOriginalQuantity()
+        {
+            using (var app = new AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Depot Transfer", "type txtTransNo DT100", "tap btnFind", "wait 2",
+                    "select lstItems 1", "type txtNumberPickerValue 2", "tap btnNumberPickerSelect",
+                    "select lstItems 1", "type txtNumberPickerValue 4", "tap btnNumberPickerSelect",
+                    "type txtNumberPickerValue 3", "tap btnNumberPickerSelect",
+                    "tap Signature", "type txtPrintedName Ann Acme", "tap btnCustomerSignature",
+                    "draw signatureView 10,10 50,50 90,20", "tap btnSignatureSave", "tap btnSave", "wait 5",
+                }).ToArray());
+
+                Assert.Contains("toast: The number must not be more than 3.", transcript);
+                Assert.Contains("{\\\"Quantity\\\":3.0,\\\"RecId\\\":\\\"DTD2\\\"}", File.ReadAllText(app.Server.LogPath));
+            }
+        }
+
+        [Fact]
         public void ItemsAreRemovedAndDeAllocatedFromTheContract()
         {
             Open("Allocation.AllocationActivities.HireAllocation");

@@ -154,7 +154,7 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Transfer
             lstItems.ItemClick += (sender, e) =>
             {
                 var item = adapter[e.Position];
-                NumberPickerFragment.Display(FragmentManager, item.Desc, (double)item.Quantity, (double)item.Quantity, string.Empty, item.RecId, false, false);
+                NumberPickerFragment.Display(FragmentManager, item.Desc, (double)item.Quantity, (double)(item.OriginalQuantity ?? item.Quantity), string.Empty, item.RecId, false, false);
             };
             return view;
         }
