@@ -48,7 +48,6 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
                 // response are left in the local table.
                 foreach (var item in depotTransfer.DeliveryItems)
                 {
-                    item.OriginalQuantity = item.OriginalQuantity ?? item.Quantity;     //If the count hasn't been stored by API.
                     DeleteDepotTransferItem(item.RecId);
                     session.DBData.Insert(item);
                 }
