@@ -73,6 +73,9 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             }
             spiOverallResult.Adapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleSpinnerItem, controller.GetOverallResultList());
             SetUpControlsThatNeedTheController();
+            // Here rather than in SetUpControlsThatNeedTheController, which the extended test's
+            // results replace: with a signature to capture the test is saved from the signature tab.
+            btnSave.Visibility = controller.CaptureSignature ? ViewStates.Gone : ViewStates.Visible;
             RefreshState();
         }
 
@@ -92,8 +95,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
         }
 
         /// <summary>
-        /// With a signature to capture the test is saved from the signature tab, so Save gives way
-        /// to Continue.
+        /// With a signature to capture Continue leads to the signature tab.
         /// </summary>
         protected virtual void SetUpControlsThatNeedTheController()
         {
@@ -101,7 +103,6 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             spiCustomOverallResult.Visibility = ViewStates.Gone;
             llApproval.Visibility = ViewStates.Gone;
             btnContinue.Visibility = controller.CaptureSignature ? ViewStates.Visible : ViewStates.Gone;
-            btnSave.Visibility = controller.CaptureSignature ? ViewStates.Gone : ViewStates.Visible;
         }
 
         private void Save(bool partialSave)

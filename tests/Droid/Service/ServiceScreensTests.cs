@@ -234,5 +234,28 @@ namespace elsaRa.Mobile.Tests.Droid.Service
             Assert.Contains("\"LinkRecid\":\"SR-3003\"", sent);
             Assert.Contains("\"Name\":\"Pressure\"", sent);
         }
+
+        [Fact]
+        public void AnExtendedTestWithTheSignatureOptionIsSavedFromTheSignatureTabOnlyAndGoesOnToItsTag()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceModule.BookOutActivity");
+            session.SystemOptions.ExtendedTests = true;
+
+            Run("type txtSearch ALC400");
+            Run("tap btnSearch");
+            Run("wait");
+            Run("tap fragment_server_book_btn_newtest");
+            Run("dialog Yes");
+            Run("wait 2");
+            var results = Run("tap Results");
+            Assert.Contains("btnContinue Button \"Continue\"", results);
+            Assert.DoesNotContain("btnSave", results);
+            foreach (var command in new[] { "tap btnContinue", "type txtCustomerName Ann Acme", "tap btnEmployeeSignature", "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave" })
+                Run(command);
+            Assert.Contains("== Select_ZebraPrinterActivity", Run("tap btnSave"));
+            var sent = File.ReadAllLines(server.LogPath).Last(l => l.Contains("\tSaveExtendedTestDef\tSMITH\t"));
+            Assert.Contains("\"Signature\":\"iVBOR", sent);
+            Assert.Contains("\"LinkRecid\":\"SR-3005\"", sent);
+        }
     }
 }
