@@ -196,11 +196,17 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         [Fact]
         public void MyJobsListsTheFittersJobsAndOpensTheWizardOnTheOneChosen()
         {
-            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "select List 1", "wait" }).ToArray());
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2",
+                "tap MyJobsFragment_Date", "date 2026-12-20", "dialog OK", "tap MyJobsFragment_Date", "date 2026-12-13", "dialog OK", "select List 1", "wait" }).ToArray());
 
-            var jobs = LoginTests.From(transcript, "tap My Jobs");
+            var otherDay = LoginTests.From(transcript, "date 2026-12-20");
+            otherDay = otherDay.Substring(0, otherDay.IndexOf("> date 2026-12-13", StringComparison.Ordinal));
+            Assert.Contains("List ListView (0 rows)", otherDay);
+            Assert.DoesNotContain("Job WJ", otherDay);
+            var jobs = LoginTests.From(transcript, "date 2026-12-13");
             Assert.Contains("Job WJ1001 - Acme Builders", jobs);
             Assert.Contains("Job WJ1002 - Brown Hire", jobs);
+            Assert.Contains("Job WJ1003 - Acme Builders", jobs);
             var wizard = LoginTests.From(transcript, "wait");
             Assert.Contains("== JobWizardActivity", wizard);
             Assert.Contains("txtCustomer TextView \"C200 Brown Hire\"", wizard);
@@ -209,7 +215,7 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         [Fact]
         public void MyJobsLongPressOnAJobOpensEditJob()
         {
-            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "longtap List 2", "menu Edit job", "wait" }).ToArray());
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "tap MyJobsFragment_Date", "date 2026-12-13", "dialog OK", "longtap List 2", "menu Edit job", "wait" }).ToArray());
 
             Assert.Contains("== context menu: CorporateJobsList_EditJobInCorporateMode \"Edit job\"", LoginTests.From(transcript, "longtap List 2"));
             var edit = LoginTests.From(transcript, "wait");
@@ -220,7 +226,7 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         [Fact]
         public void MyJobsSortsByItemFromARadioDialogOfOnlyItsOptions()
         {
-            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "menu Sort", "tap Item" }).ToArray());
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2", "tap MyJobsFragment_Date", "date 2026-12-13", "dialog OK", "menu Sort", "tap Item" }).ToArray());
 
             Assert.Contains("== dialog \"Sort Jobs\"\n  layOptions RadioGroup\n    - OptionRadioButton \"Date/Time\" [x]\n    - OptionRadioButton \"Item\" [ ]\n    - OptionRadioButton \"Job\" [ ]\n    - OptionRadioButton \"Sent\" [ ]\n", LoginTests.From(transcript, "menu Sort"));
             Assert.DoesNotContain("Template radio", transcript);
