@@ -447,22 +447,28 @@ namespace elsaRa.Mobile.Core.Controllers
         }
         
         /// <summary>
-        /// Each sub-download writes item.Success, but the final assignment overwrites those values.
-        /// Only an exception from DownloadTest or DownloadServiceTypes leaves the item failed,
-        /// because the other sub-methods catch their own exceptions. DownloadTest uses item.Number
+        /// Each sub-download writes item.Success, and the final value combines the lookup, test
+        /// code and job manager results. An exception from DownloadTest or DownloadServiceTypes
+        /// also leaves the item failed. DownloadTest uses item.Number
         /// as the test definition key.
         /// </summary>
         private void DownloadCorporateCreateWorkshopJob(DownloadItem item)
         {
             try
             {
-                // These calls share one item, so an earlier step's result is not kept separately.
+                // These calls share one item, so each step's result is kept before the next runs.
+                item.Success = false;
                 DownloadLookUps(item);
+                var stepsSucceeded = item.Success;
+                item.Success = false;
                 DownloadTestCodes(item);
+                stepsSucceeded = stepsSucceeded && item.Success;
                 DownloadTest(item);
+                item.Success = false;
                 DownloadJobManagers(item);
+                stepsSucceeded = stepsSucceeded && item.Success;
                 serviceTypeHelper.DownloadServiceTypes();
-                item.Success = true;
+                item.Success = stepsSucceeded;
             }
             catch (Exception)
             {
