@@ -266,7 +266,8 @@ namespace elsaRa.Mobile.Core.Controllers
 
             // Only an original still in status 0, 1 or 2 is declined, and only the first match. A
             // missing or further-progressed original is left untouched.
-            PushMessage originalMessage = Session.DBData.GetTable<PushMessage>().Where(m => m.ServerId == reassignMessage.Target && ((int)m.Status == 2 || (int)m.Status == 1 || (int)m.Status == 0)).FirstOrDefault();
+            string targetId = reassignMessage.Target.ToUpper();
+            PushMessage originalMessage = Session.DBData.GetTable<PushMessage>().Where(m => m.ServerId == targetId && ((int)m.Status == 2 || (int)m.Status == 1 || (int)m.Status == 0)).FirstOrDefault();
             if (originalMessage != null) SetMessageStatus(originalMessage, PushMessage.MessageStatus.Declined, string.Empty);
         }
 
