@@ -248,12 +248,12 @@ namespace elsaRa.Mobile.Core.Controllers
 					(tran, sessionId) => Session.WebService.DoElsaRaWriteTransaction(tran, sessionId));
 
               
-                // The transaction is saved with its status unchanged, which is InProgress on the
-                // first try. The caller then sees that status, and GetNextTransaction will pick it
-                // again.
+                // The transaction is saved as Failed, so the retry loop tries it again, and the
+                // caller tells it apart from a server refusal by its Details text.
                 if (result == null) 
 				{
 					transaction.Details = "Failed to obtain result from the Web Service";
+					transaction.Status = Transaction.StatusEnum.Failed;
 				}
 				else
 				{
@@ -278,6 +278,8 @@ namespace elsaRa.Mobile.Core.Controllers
 			catch (Exception ex)
 			{
 				transaction.Details = ex.Message;
+				transaction.Status = Transaction.StatusEnum.Failed;
+				Session.DBData.Save(transaction);
 			}
 		}
 
@@ -311,6 +313,8 @@ namespace elsaRa.Mobile.Core.Controllers
 			catch (Exception ex)
 			{
 				transaction.Details = ex.Message;
+				transaction.Status = Transaction.StatusEnum.Failed;
+				Session.DBData.Save(transaction);
 			}
 		}
 
