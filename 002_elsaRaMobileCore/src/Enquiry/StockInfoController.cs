@@ -329,7 +329,7 @@ namespace elsaRa.Mobile.Core.Enquiry
             {
                 // The item number and group code are copied into the thread arguments so each
                 // worker keeps the item it was started for, even if State is replaced meanwhile.
-                var threadArgs = new ThreadArgs() { ItemNo = State.Item.ItemNo, GroupCode = State.Item.GrpCode };
+                var threadArgs = new ThreadArgs() { ItemNo = State.Item.ItemNo, GroupCode = State.Item.GrpCode, FormState = State };
                 // The four loads run in parallel on pool threads with no set order, and their
                 // events fire on those threads, not the UI thread.
                 ThreadPool.QueueUserWorkItem(LoadOrders, threadArgs);
@@ -498,9 +498,9 @@ namespace elsaRa.Mobile.Core.Enquiry
                         order.Title = this.GetOrderTitle(dr);
                         order.Details = this.GetOrderDetails(dr);
                         order.Details2 = this.GetOrderDetails2(order);
-                        // Orders are added to the list held in the state that is current now; if a
-                        // new search has replaced State, they land in the new item's list.
-                        State.CurrentOrders.Add(order);
+                        // Orders are added to the list held in the state the load was started for;
+                        // if a new search has replaced State, the new item's list is untouched.
+                        ((ThreadArgs)state).FormState.CurrentOrders.Add(order);
                     }
                 }
             }
@@ -532,7 +532,7 @@ namespace elsaRa.Mobile.Core.Enquiry
                     List<TestHistoryItem> tests = JsonConvert.DeserializeObject<List<TestHistoryItem>>(result.DataString);
                     // The whole list is replaced only on a non-blank success, so a failed call
                     // leaves any earlier results in place.
-                    this.State.TestResults = tests;
+                    ((ThreadArgs)state).FormState.TestResults = tests;
                 }              
             }
             
@@ -573,7 +573,7 @@ namespace elsaRa.Mobile.Core.Enquiry
                 {
                     List<WorksOrderHistoryItem> wops = JsonConvert.DeserializeObject<List<WorksOrderHistoryItem>>(result.DataString);
                     // Replaced only on a non-blank success; otherwise the previous list stays.
-                    State.WOPHistory = wops;
+                    args.FormState.WOPHistory = wops;
                 }                
             }
 
@@ -600,11 +600,11 @@ namespace elsaRa.Mobile.Core.Enquiry
             if (session.SystemOptions.AlternateServiceTypes)
             {
                 // This runs whether online or offline, unlike the other loaders.
-                State.Services = this.serviceHelper.GetItemServices(groupCode, itemNo);
+                args.FormState.Services = this.serviceHelper.GetItemServices(groupCode, itemNo);
             }
             else
             {
-                State.Services = this.serviceHelper.GetItemServices(string.Empty, itemNo);
+                args.FormState.Services = this.serviceHelper.GetItemServices(string.Empty, itemNo);
             }
 
             // check the correct result is being displayed (race condition)
@@ -731,6 +731,11 @@ namespace elsaRa.Mobile.Core.Enquiry
             /// Gets or sets ItemNo.
             /// </summary>
             public string ItemNo { get; set; }
+
+            /// <summary>
+            /// Gets or sets FormState.
+            /// </summary>
+            public StockInfoFormState FormState { get; set; }
             #endregion Properties 
         }
     }
