@@ -72,12 +72,15 @@ namespace elsaRa.Mobile.Core.Helpers
                 // If all good.
                 if (tranResult.Success)
                 {
+                    // Remove any existing CostGroup that might exist in the Dabase.
+                    foreach (DataRow dr0 in tranResult.Data.Tables[Common.Constants.TableNames.CostGroup].Rows)
+                    {
+                        this.DeleteCostGroup(dr0["Code"].ToString());
+                    }
+
                     // Loop around the rows.
                     foreach (DataRow dr1 in tranResult.Data.Tables[Common.Constants.TableNames.CostGroup].Rows)
                     {
-                        // Remove any existing CostGroup that might exist in the Dabase.
-                        this.DeleteCostGroup(code);
-
                         // Create a new CostGroup.
                         CostGroup n = new CostGroup();
                         n.Code = dr1["Code"].ToString();
