@@ -103,26 +103,25 @@ namespace elsaRa.Mobile.Core.Helpers
                         }
                     }
 
-                    // Each pass overwrites dbData and supplierRecallDTOs, so with several returned
-                    // items only the last item's cached records and recalls are returned.
-                    foreach (StockItemServiceRecord s in ServiceItems)
+                    // Each pass adds that item's cached records and recalls to dbData and
+                    // supplierRecallDTOs, so every returned item is included.
+                    foreach (string n in ServiceItems.Select(s => s.ItemNo).Distinct())
                     {
-                        dbData = LoadItemServiceRecords(s.ItemNo, depot, recId);
-                        supplierRecallDTOs = LoadSupplierRecalls(s.ItemNo);
+                        dbData.AddRange(LoadItemServiceRecords(n, depot, recId));
+                        supplierRecallDTOs.AddRange(LoadSupplierRecalls(n));
                     }
                 }
             }
             else
             {
                 dbData = LoadItemServiceRecords(itemNo, depot, recId);
-                supplierRecallDTOs = LoadSupplierRecalls(itemNo);    
+                supplierRecallDTOs = dbData.Select(r => r.ItemNo).Distinct().SelectMany(n => LoadSupplierRecalls(n)).ToList();
             }
 
-            // Every returned record gets the same recall list, which is the list loaded for a
-            // single item number.
+            // Every returned record gets the recalls loaded for its own item number.
             foreach (StockItemServiceRecord r in dbData)
             {
-                r.SupplierRecalls = supplierRecallDTOs;
+                r.SupplierRecalls = supplierRecallDTOs.Where(a => a.ItemNo == r.ItemNo).ToList();
             }
 
             return dbData;
