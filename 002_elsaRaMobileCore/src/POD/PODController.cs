@@ -265,8 +265,8 @@ namespace elsaRa.Mobile.Core.POD
 
                         if (Session.MobileSystemOptions.ShowSetOffAndArrive && !fromJourney)
                         {
-                            if (State.PODType == ProofOfDel.ProofOfDelType.Delivery ||
-                                State.PODType == ProofOfDel.ProofOfDelType.Collection)
+                            if (PodType == ProofOfDel.ProofOfDelType.Delivery ||
+                                PodType == ProofOfDel.ProofOfDelType.Collection)
                             {
                                 CheckForPushMessageSetOffArrivedTimes();
                             }
@@ -1337,15 +1337,19 @@ namespace elsaRa.Mobile.Core.POD
             var collectionChecklist = PodType == ProofOfDel.ProofOfDelType.Collection;
             IEnumerable<TestDefinition> checklists;
 
-            // Only the flag that matches the POD type is filtered on; for an exchange both flags
-            // are false, so this picks definitions whose MobileColl is false.
+            // Only the flag that matches the POD type is filtered on; an exchange adds no
+            // checklists, as on the online path.
             if (deliveryChecklist)
             {
                 checklists = loadSQL.Where(x => x.MobileDel == deliveryChecklist);
             }
-            else
+            else if (collectionChecklist)
             {
                 checklists = loadSQL.Where(x => x.MobileColl == collectionChecklist);
+            }
+            else
+            {
+                return;
             }
 
             // At most 100 definitions are added, matching the cap used when ChecklistsExist checks
@@ -1443,9 +1447,13 @@ namespace elsaRa.Mobile.Core.POD
                 {
                     checklists = loadSQL.Where(x => x.MobileDel == deliveryChecklist);
                 }
-                else
+                else if (collectionChecklist)
                 {
                     checklists = loadSQL.Where(x => x.MobileColl == collectionChecklist);
+                }
+                else
+                {
+                    return false;
                 }
 
                 // Returns on the first match; the loop only tests whether the query yields
