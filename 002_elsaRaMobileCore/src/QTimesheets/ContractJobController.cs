@@ -811,15 +811,15 @@ namespace elsaRa.Mobile.Core.QTimesheets
                         timesheetRecId,
                         SignatureActionHelper.TimesheetSignatureDetails.TimesheetEntryActionType.Customer,
                         State.CustomerTimesheetSignature,
-                        string.Empty,
-                        State.CustomerTimesheetNotes);
+                        State.CustomerTimesheetNotes,
+                        string.Empty);
 
                     CreateTimesheetAction(
                         timesheetRecId,
                         SignatureActionHelper.TimesheetSignatureDetails.TimesheetEntryActionType.Operator,
                         State.OperatorTimesheetSignature,
-                        string.Empty,
-                        State.OperatorTimesheetNotes);
+                        State.OperatorTimesheetNotes,
+                        string.Empty);
                 }
             }
         }
