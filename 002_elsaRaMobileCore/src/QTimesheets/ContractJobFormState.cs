@@ -177,10 +177,14 @@ namespace elsaRa.Mobile.Core.QTimesheets
                 else
                 {
                     var fromBreaks = new TimeSpan(0);
-                    // An open break still has an unset EndTime, so it can make the sum negative.
+                    // An open break still has an unset EndTime, so it is left out of the sum.
                     // An empty list gives 0.
                     foreach(var brk in this.Breaks)
                     {
+                        if (brk.EndTime == default(DateTime))
+                        {
+                            continue;
+                        }
                         var span = brk.EndTime - brk.StartTime;
                         fromBreaks = fromBreaks.Add(span);
                     }
