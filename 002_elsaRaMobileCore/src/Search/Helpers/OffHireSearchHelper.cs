@@ -32,9 +32,12 @@ namespace elsaRa.Mobile.Core.Search.Helpers
             // An unsuccessful transaction gives an empty list.
             if (tablerows.Success == true) {
                 foreach (DataRow dr in tablerows.Data.Tables[0].Rows) {
-                    // Rows filtered out by BuildSearchResult come back as null and are still added
-                    // here. The list can therefore hold null entries that callers must skip.
-                    results.Add(BuildSearchResult(dr["ContNo"].ToString(), dr["DocNo#4"].ToString(), dr["DocNo#5"].ToString(), dr["Acct"].ToString(), dr["AcctName"].ToString(), documentType));
+                    // Rows filtered out by BuildSearchResult come back as null and are not added
+                    // here. The list therefore holds no null entries.
+                    var result = BuildSearchResult(dr["ContNo"].ToString(), dr["DocNo#4"].ToString(), dr["DocNo#5"].ToString(), dr["Acct"].ToString(), dr["AcctName"].ToString(), documentType);
+                    if (result != null) {
+                        results.Add(result);
+                    }
                 }
             }
             return results;
