@@ -58,9 +58,9 @@ namespace elsaRa.Mobile.Core.Search.Helpers {
 						digsDown = dr["NoSelect"].ConvertToInt();
 					}
 			        // Completion is flagged only when FitterComplete equals 2 and the product is
-			        // Fitter. Convert.ToInt32 throws on DBNull here, unlike the DataSetToInt call
+			        // Fitter. The value is read with DataSetToInt, as in the call
 			        // above.
-			        if (Convert.ToInt32(dr["FitterComplete"]) == 2 &&
+			        if (dr["FitterComplete"].DataSetToInt() == 2 &&
 			            session.AppSettings.ProductType == CommonData.Enums.MobileOptions.ElsaRaProductVersionEnum.Fitter)
 			        {
 				        complete = true;
