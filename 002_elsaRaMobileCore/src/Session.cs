@@ -1005,11 +1005,10 @@ namespace elsaRa.Mobile.Core
                         };
                         depotList.Add(depot);
                     }
-                }
 
-                // When the download fails, an empty list is flushed, so the stored depots may be
-                // cleared.
-                DBData.Flush(depotList);
+                    // The stored depots are replaced only when the download succeeds.
+                    DBData.Flush(depotList);
+                }
             }
         }
 
@@ -1821,9 +1820,10 @@ namespace elsaRa.Mobile.Core
                 if (options.ConnectionWorkerRefreshRate < 15000)
                     options.ConnectionWorkerRefreshRate = 15000;
 
-                // A failed download still flushes this options object, so the stored copy holds
-                // the defaults of a new MobileSystemOptions plus the 15000 floor.
-                DBData.FlushSingle(options);
+                // A failed download keeps the stored options; the defaults plus the 15000 floor
+                // are stored only when no options have been stored yet.
+                if (optionsResult.Success || DBData.LoadSingle<MobileSystemOptions>() == null)
+                    DBData.FlushSingle(options);
             }
 
             // This runs even when offline, so offline sessions read whatever options an earlier
@@ -1832,7 +1832,7 @@ namespace elsaRa.Mobile.Core
         }
 
         /// <summary>
-        /// The download runs only for Corporate online sessions. A failed response flushes an empty
+        /// The download runs only for Corporate online sessions. A failed response keeps the stored
         /// list.
         /// </summary>
         private List<DepotAccess> FetchDepotAccess()
@@ -1857,9 +1857,9 @@ namespace elsaRa.Mobile.Core
 
                         depotAccessList.Add(depotAccess);
                     }
-                }
 
-                DBData.Flush(depotAccessList);
+                    DBData.Flush(depotAccessList);
+                }
             }
 
             return DBData.LoadAll<DepotAccess>();
