@@ -247,7 +247,7 @@ namespace elsaRa.Mobile.Core.Stock
             request.Parameters.Add(ParameterType.ElsaRaRecId, item.InspRecId);
             request.Parameters.Add(ParameterType.Username, this.session.Userlicence.Username);
             request.Parameters.Add(ParameterType.ItemNo, item.ItemNo);
-            request.Parameters.Add(ParameterType.GroupCode, item.GrpCode);
+            request.Parameters.Add(ParameterType.GroupCode, item.Code);
             this.session.SaveTransaction(request);
             this.RaiseFormStateChanged();
         }
