@@ -86,8 +86,13 @@ namespace elsaRa.Mobile.Core.Timesheets
                 State.CIRecId = contItemRecId;
                 State.Item = itemHelper.GetItem(itemNo);
                 State.Contract = contractHelper.GetContract(contNo);
-                // Item and Contract are dereferenced here, before the null check below, so an
-                // unknown item or contract throws instead of returning false.
+                // An unknown item or contract returns false before either is dereferenced.
+                if (State.Item == null || State.Contract == null)
+                {
+                    RaiseFormStateChanged();
+                    return false;
+                }
+
                 State.ItemNo = State.Item.ItemNo;
                 State.ContNo = State.Contract.ContNo;
 
@@ -100,7 +105,8 @@ namespace elsaRa.Mobile.Core.Timesheets
                 SaveLastTimesheetItem(State.Item);
 
                 // Check that the item is actually on the contract
-                if (State.Item != null && State.Contract != null && State.Contract.Items.Where (x => x.ItemNo == itemNo).FirstOrDefault() != null)
+                if (State.Item != null && State.Contract != null && State.Contract.Items.Where (x => x.ItemNo == itemNo).FirstOrDefault() != null
+                    && State.Contract.Items.Any(x => x.InspRECID == contItemRecId))
                 {
                     valid = true;
                 }
@@ -332,7 +338,11 @@ namespace elsaRa.Mobile.Core.Timesheets
         private void LoadHours()
         {
             // Find our ci item
-            var ci = State.Contract.Items.First(x => x.InspRECID == State.CIRecId);
+            var ci = State.Contract.Items.FirstOrDefault(x => x.InspRECID == State.CIRecId);
+            if (ci == null)
+            {
+                return;
+            }
 
             // Load current hours
             var existingHours = timesheetHelper.GetTimesheetParms(ci.TsNo);
