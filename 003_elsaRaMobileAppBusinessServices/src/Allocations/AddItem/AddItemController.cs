@@ -378,6 +378,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.AddItem
                 State.ParentItemNo = item.ItemNo;
                 // This record id is copied onto each added item as ParentRecId.
                 State.ParentContItemRecId = parentCheckItem.InspRECID;
+                result = true;
             }
             else
             {
