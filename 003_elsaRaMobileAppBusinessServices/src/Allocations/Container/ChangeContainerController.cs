@@ -45,7 +45,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Container
             // fetched again.
             State = session.DBApp.LoadSingle<ChangeContainerFormState>();
             State.Items = session.DBApp.LoadAll<ChangeContainerFormStateItem>();
-            if (State.Contract != null)
+            if (!string.IsNullOrEmpty(State.ContNo))
             {
                 State.Contract = this.contractHelper.GetContract(State.ContNo, true);
             }
