@@ -93,20 +93,25 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
             {
                 return;
             }
-            foreach (var addedItem in newItems)
+            StopRefreshThread();
+            lock (itemLock)
             {
-                addedItem.InspRecId = Support.GetDummyRecId(Session.AppSettings.ProductType);
-                // With live allocations on, the item is committed to the server straight away, and
-                // it is also saved locally and added to State.
-                if (Session.MobileSystemOptions.LiveAllocations)
+                foreach (var addedItem in newItems)
                 {
-                    allocationHelper.CommitAddItem(State.Contract, addedItem, bay);
+                    addedItem.InspRecId = Support.GetDummyRecId(Session.AppSettings.ProductType);
+                    // With live allocations on, the item is committed to the server straight away, and
+                    // it is also saved locally and added to State.
+                    if (Session.MobileSystemOptions.LiveAllocations)
+                    {
+                        allocationHelper.CommitAddItem(State.Contract, addedItem, bay);
+                    }
+                    Session.DBApp.Save(addedItem);
+                    State.AddedItems.Add(addedItem);
                 }
-                Session.DBApp.Save(addedItem);
-                State.AddedItems.Add(addedItem);
+                SaveState();
+                RaiseStateChanged();
             }
-            SaveState();
-            RaiseStateChanged();
+            StartRefreshThread();
         }
 
         protected override void BuildProcessWorkers()
