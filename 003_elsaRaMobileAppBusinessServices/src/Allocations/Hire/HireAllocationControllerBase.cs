@@ -297,7 +297,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
                     return textManager.GetQuantityIsMoreThanOutstanding();
                 }
 
-                if (quantity == 0)
+                if (quantity <= 0)
                 {
                     return textManager.GetQuantityMustBeAboveZero();
                 }
@@ -427,7 +427,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
 
             // The current container is skipped when it matches the parent, ignoring case, so the
             // same name is not shown twice.
-            if (!string.IsNullOrEmpty(State.CurrentContainer) && !State.ParentContainer.Equals(State.CurrentContainer, StringComparison.CurrentCultureIgnoreCase))
+            if (!string.IsNullOrEmpty(State.CurrentContainer) && !string.Equals(State.ParentContainer, State.CurrentContainer, StringComparison.CurrentCultureIgnoreCase))
             {
                 if (!string.IsNullOrEmpty(value))
                 {
