@@ -156,6 +156,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
         private void AddItem(TempPackageGroupItem item)
         {
             StockItem stockItem = itemHelper.GetItem(item.ItemNo, session.Depot, StockItemEnums.SearchActive.Both, StockItemEnums.SearchUnique.Both);
+            if (stockItem == null)
+            {
+                return;
+            }
             // New lines get a placeholder inspection record id for the product type, as
             // AddNewItems in the controller does too.
             string dummyString = Support.GetDummyRecId(session.AppSettings.ProductType) ;
