@@ -40,7 +40,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Loader
 			state.ListItems = GetGroups(childContracts, pushMessageRecId);
 			// Keeps only the groups that display in the context of the full list. This is done
 			// before relations and summaries are built so that hidden groups take no part in them.
-			state.ListItems.RemoveAll(x => !x.IsDisplayGroup(state.ListItems));
+			var allGroups = new List<ContractPrepListItem>(state.ListItems);
+			state.ListItems.RemoveAll(x => !x.IsDisplayGroup(allGroups));
 
 			SetItemRelations();
 			SetProjectHeaders(childContracts);
