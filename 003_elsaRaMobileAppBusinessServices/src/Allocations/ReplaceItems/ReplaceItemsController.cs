@@ -64,7 +64,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ReplaceItems
                 {
                     // A null payload becomes an empty list, so Results is never left null after a
                     // successful call.
-                    var list = JsonConvert.DeserializeObject<List<StockItemSearchResult>>(result.DataString);
+                    var list = result.DataString == null ? null :
+                        JsonConvert.DeserializeObject<List<StockItemSearchResult>>(result.DataString);
                     Results = list ?? new List<StockItemSearchResult>();
                 }
             }
