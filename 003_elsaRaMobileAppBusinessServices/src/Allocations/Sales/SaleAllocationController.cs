@@ -874,9 +874,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Sales
             var orderItem = session.DBData.GetTable<OrderItem>().FirstOrDefault(x => x.InspRecId == contractPrepListItem.InspRecId);
             if (orderItem != null)
             {
-                // This assigns rather than adds, so the input's quantity replaces any earlier
-                // packed amount.
-                orderItem.QuantityPacked = contractPrepTranInput.Quantity;
+                // This adds the input's quantity to any earlier packed amount.
+                orderItem.QuantityPacked += contractPrepTranInput.Quantity;
                 session.DBData.Save(orderItem);
             }
         }
