@@ -59,7 +59,9 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire
         {
             // Only one saved state exists for this controller type, whatever the order number, so
             // saving work on a second order replaces the first.
-            return session.DBApp.GetTable<SerializedController>().Where(a => a.Tag == nameof(CrossHireDropOffController)).SingleOrDefault();
+            SerializedController saved = session.DBApp.GetTable<SerializedController>().Where(a => a.Tag == nameof(CrossHireDropOffController)).SingleOrDefault();
+
+            return saved != null && JsonConvert.DeserializeObject<CrossHireDetails>(saved.Data)?.OrderNumber == orderNumber ? saved : null;
         }
 
         public void UpdateItem(string recId, decimal qty)
@@ -101,8 +103,8 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire
             };
 
             session.SaveTransaction(TransactionType.CrossHireItemCollect, parameter);
-            // Judged on the quantities before this session's amounts are added below.
-            bool allCollected = Items.All(a => a.QuantityReturned == a.QuantityOrdered);
+            // Judged on the stored quantities plus this session's amounts, which are added below.
+            bool allCollected = Items.All(a => a.QuantityReturned + parameter.CrossHireItemCollection.Where(p => p.RecId == a.RecId).Sum(p => p.Quantity) == a.QuantityOrdered);
 
             //inform the that we have finished, prior to aftersaves so any further wizarding happens once forms is in background
             finish(allCollected);
