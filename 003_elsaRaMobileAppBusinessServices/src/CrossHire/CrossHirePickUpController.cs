@@ -36,7 +36,7 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire
         }
 
         /// <summary>
-        /// Does nothing if details are already loaded. Otherwise a saved unfinished session wins
+        /// Does nothing if details are already loaded. Otherwise a saved unfinished session for this order wins
         /// over the downloaded search result, so partly entered quantities survive a restart.
         /// </summary>
         public override void Initialise()
@@ -54,7 +54,13 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire
             {
                 crossHire = JsonConvert.DeserializeObject<CrossHireDetails>(controller.Data);
             }
-            else
+
+            if (crossHire != null && crossHire.OrderNumber != orderNumber)
+            {
+                crossHire = null;
+            }
+
+            if (crossHire == null)
             {
                 CrossHireSearchResult result = session
                     .DBData.GetTable<CrossHireSearchResult>()
@@ -140,12 +146,6 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire
 
             session.SaveTransaction(TransactionType.XIssue, parameters);
 
-            // Checked before the quantities below are added, so it reflects collected totals as
-            // they stood before this send.
-            bool allProcessed = Items.All(a => a.QuantityCollected == a.QuantityOrdered);
-
-            finish(allProcessed);
-
             // Clearing the session quantity after it is added keeps the same amount from being
             // counted again on the next send.
             foreach (var parameterItem in parameters.CrossHireItemCollection)
@@ -153,6 +153,12 @@ namespace elsaRa.Mobile.AppBusinessServices.CrossHire
                 crossHire.Items.Single(a => a.RecId == parameterItem.RecId).QuantityCollected += parameterItem.Quantity;
                 crossHire.Items.Single(a => a.RecId == parameterItem.RecId).QuantityProcessedThisSession = 0;
             }
+
+            // Checked after the quantities above are added, so it reflects collected totals
+            // including this send.
+            bool allProcessed = Items.All(a => a.QuantityCollected == a.QuantityOrdered);
+
+            finish(allProcessed);
 
             // Writing back to the search result stops a fully collected order from showing in
             // later pick-up searches.
