@@ -52,17 +52,20 @@ namespace elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation
 
         public override void HandleNewAllocationItem(string groupRecId, string newItemJSON)
         {
-            var depotTransferGroup = State.DepotTransfer.DepotTransferGroups.Where(a => a.RecId == groupRecId).FirstOrDefault();
-            DepotTransferItem newDepotTransferItem = DeserializeDepotTransferItem(newItemJSON);
-            // The item is added to the group and saved locally only after the server accepts it.
-            // When offline, or when the server refuses, the item is dropped without being queued.
-            bool allocated = CommitAllocation(newDepotTransferItem);
-            if (allocated)
+            lock (refreshItemLock)
             {
-                AddNewAllocationItemToGroup(depotTransferGroup, newDepotTransferItem);
-                CommitAllocationLocally(newDepotTransferItem);
-                SaveState();
-                RaiseFormStateChanged();
+                var depotTransferGroup = State.DepotTransfer.DepotTransferGroups.Where(a => a.RecId == groupRecId).FirstOrDefault();
+                DepotTransferItem newDepotTransferItem = DeserializeDepotTransferItem(newItemJSON);
+                // The item is added to the group and saved locally only after the server accepts it.
+                // When offline, or when the server refuses, the item is dropped without being queued.
+                bool allocated = CommitAllocation(newDepotTransferItem);
+                if (allocated)
+                {
+                    AddNewAllocationItemToGroup(depotTransferGroup, newDepotTransferItem);
+                    CommitAllocationLocally(newDepotTransferItem);
+                    SaveState();
+                    RaiseFormStateChanged();
+                }
             }
         }
 
