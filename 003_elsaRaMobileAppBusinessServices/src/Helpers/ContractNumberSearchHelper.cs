@@ -45,7 +45,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             var tranResult = this.session.ExecuteTransaction(TransactionType.TRANS_GET_CONTRACTS_FOR_DAMAGE_CREDIT, transParams);
 
             // A failed call or a null payload gives an empty list, never null.
-            if (tranResult.Success)
+            if (tranResult.Success && tranResult.DataString != null)
             {
                 data = JsonConvert.DeserializeObject<List<ContractDetailSearchResults>>(tranResult.DataString);
             }
