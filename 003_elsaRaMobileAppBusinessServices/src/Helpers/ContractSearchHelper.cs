@@ -50,7 +50,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             var tranResult = session.ExecuteTransaction(TransactionType.TRANS_GET_CONTRACT_DAMAGE, transParams);
 
             // A failed call or a null payload gives an empty list, never null.
-            if (tranResult.Success)
+            if (tranResult.Success && tranResult.DataString != null)
             {
                 data = JsonConvert.DeserializeObject<List<GetStockItemContractDetailsResult>>(tranResult.DataString);
             }
