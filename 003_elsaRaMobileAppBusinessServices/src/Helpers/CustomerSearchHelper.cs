@@ -76,7 +76,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             if (tranResult.Success)
             {
                 data = JsonConvert.DeserializeObject<List<CommonData.Models.CustomerSearchResult>>(tranResult.DataString);
-                session.DBData.Flush(data);
+                session.DBData.Flush(data?.Select(c => new LookUp
+                { ACCT = c.Code, NAME = c.Name, CustomerDefaultMobileEmail = c.CustomerDefaultEmail, ServiceDefaultMobileEmail = c.ServiceDefaultEmail })
+                .ToList());
             }
         }
     }
