@@ -390,14 +390,14 @@ namespace elsaRa.Mobile.AppBusinessServices.Journeys
         }
 
         /// <summary>
-        /// Queued only for Repair steps, and only when both confirm and drop-off OHR options are on
+        /// Queued only for Collection (delivery) steps, and only when both confirm and drop-off OHR options are on
         /// for a corporate product.
         /// </summary>
         private void OffHireOHRItems()
         {
             // Off hire of OHN/OHR only for delivery journeys from the same depot where the option to do it on a job is set
             if (session.MobileSystemOptions.ConfirmJrnSteps &&
-                step.OrdType ==  JourneyEnums.StepTypeEnum.Repair &&
+                step.OrdType ==  JourneyEnums.StepTypeEnum.Collection &&
                 session.SystemOptions.CompleteOHROnJourneyDropOff &&
                 session.AppSettings.ProductType == MobileOptions.ElsaRaProductVersionEnum.Corporate)
             {
