@@ -61,9 +61,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Models
             var relatedTo = false;
             if (otherItem != null)
             {
-                // Both empty parent ids mean no relation, though two null ids still pass this
-                // check and then match as equal.
-                if (this.ParentRecId != string.Empty || otherItem.ParentRecId != string.Empty)
+                // Both empty or null parent ids mean no relation.
+                if (!string.IsNullOrEmpty(this.ParentRecId) || !string.IsNullOrEmpty(otherItem.ParentRecId))
                 {
                     if (this.ParentRecId == otherItem.ParentRecId)
                     {
