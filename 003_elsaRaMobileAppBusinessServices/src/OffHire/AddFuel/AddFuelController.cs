@@ -210,12 +210,11 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.AddFuel
         }
 
         /// <summary>
-        /// Reads FuelItems, not State.FuelItems, so confirmations toggled in the state apply only
-        /// where both refer to the same list.
+        /// Reads State.FuelItems, so confirmations, removals and edits made in the state apply.
         /// </summary>
         protected void SaveFuelManagementCharges()
         {
-            foreach (StockFuelComponentItems fuelItem in this.FuelItems)
+            foreach (StockFuelComponentItems fuelItem in State.FuelItems)
             {
                 if (fuelItem.Confirmed)
                 {
