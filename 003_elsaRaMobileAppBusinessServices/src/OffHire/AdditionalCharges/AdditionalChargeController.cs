@@ -23,6 +23,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges
         private readonly IContractHelper contractHelper;
         private readonly IStockItemAvailabilityHelper availabilityHelper;
         protected Dictionary<int, Func<int>> searchTypeEnumAsInt;
+        private bool serviceDueOverridden;
 
 #endregion
 
@@ -303,6 +304,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges
 
             if (!overrideShortage)
             {
+                serviceDueOverridden = overrideServiceDue;
                 useQty = CheckStock(ref stockWithDiffCntNo);
             }
 
@@ -355,7 +357,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.AdditionalCharges
                 RaiseShowMessage(Message.ItemAlreadyOnContract);
                 canUseQty = false;
             }
-            else if (availability == StockItemEnums.ItemAvailability.ServiceMessageApplies)
+            else if (availability == StockItemEnums.ItemAvailability.ServiceMessageApplies && !serviceDueOverridden)
             {
                 // A service message shows the override prompt and returns false. The caller can
                 // then retry the add with an override.
