@@ -416,8 +416,11 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
             if (item != null)
             {
                 // Clears every outcome quantity along with the sold flag. The Transaction*
-                // counters are left as they are.
+                // counters are cleared too.
                 item.QuantityOK = 0;
+                item.TransactionQuantityOK = 0;
+                item.TransactionQuantityDamaged = 0;
+                item.TransactionQuantityLost = 0;
                 item.QuantityDamaged = 0;
                 item.QuantityLost = 0;
                 item.QuantitySold = 0;
@@ -876,11 +879,11 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
 
             if (Session.IsOffice)
             {
-                if (DocumentType == OffhireTypeEnum.BreakdownNoReplacement ||
-                    DocumentType == OffhireTypeEnum.InWorksway)
+                if ((DocumentType == OffhireTypeEnum.BreakdownNoReplacement ||
+                    DocumentType == OffhireTypeEnum.InWorksway) && State.Items.Count > 0)
                 {
-                    // Assumes at least one item is left after the filter above; with an empty
-                    // list, Items[0] throws. Checklists are looked up from the first item only.
+                    // Only runs when at least one item is left after the filter above.
+                    // Checklists are looked up from the first item only.
                     State.Checklists = LoadChecklists(State.ChecklistPODNo, contract.ContNo, State.Items[0].ItemNo, State.Items[0].IsXHireItem);
                 }
             }
