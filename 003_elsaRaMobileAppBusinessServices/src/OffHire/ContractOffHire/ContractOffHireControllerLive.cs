@@ -283,6 +283,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
                     }
                     else
                     {
+                        Session.SaveTransaction(tran);
                         string title = $"{textManager.OffHire()} {offHireItem.ItemNo}",
 
                                description = tran.Details;
@@ -293,6 +294,10 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
                 }
                 catch (Exception ex)
                 {
+                    if (tran.Status != Transaction.StatusEnum.CompletedOk)
+                    {
+                        Session.SaveTransaction(tran);
+                    }
                     string title = $"{textManager.OffHire()} {offHireItem.ItemNo}";
                     string description = $"{ex.Message}\r\n{ex.StackTrace}";
                     RaiseShowMessage(new ShowMessageEventArgs(ShowMessageEventArgsBase.MessageType.Warning, title,
