@@ -88,7 +88,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
         /// <returns></returns>
         public IEnumerable<ContractOffHireItem> GetItems(Func<ContractOffHireItem, bool> criteria, object itemLock, bool liveoffHire)
         {
-            // When liveoffHire is true the query is built under itemLock; otherwise Items is read
+            // When liveoffHire is true the items are listed under itemLock; otherwise Items is read
             // without taking any lock.
             IEnumerable<ContractOffHireItem> items;
 
@@ -98,7 +98,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
             {
                 lock (itemLock)
                 {
-                    items = Items.Where(a => criteria(a));
+                    items = Items.Where(a => criteria(a)).ToList();
                 }
             }
             else
@@ -126,7 +126,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
             {
                 lock (itemLock)
                 {
-                    items = Items.Select(a => criteria(a));
+                    items = Items.Select(a => criteria(a)).ToList();
                 }
             }
             else
