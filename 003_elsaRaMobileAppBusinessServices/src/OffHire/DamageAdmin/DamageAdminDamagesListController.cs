@@ -126,6 +126,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.DamageAdmin
         {
             // Serialises the whole state into its own TemporaryState field so the ignored Damages
             // list is kept in the database.
+            this.State.TemporaryState = null;
             var stateToSave = JsonConvert.SerializeObject(State);
             // The JSON is taken before this assignment, so it never nests an older TemporaryState.
             this.State.TemporaryState = stateToSave;
