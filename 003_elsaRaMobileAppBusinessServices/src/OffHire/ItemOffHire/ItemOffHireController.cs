@@ -145,13 +145,13 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
             offHireItem.QuantityOK = quantity;
             offHireItem.PackageGroup = packageGroup;
 
-            State.Items.Add(offHireItem);
-            RaiseItemsUpdated();
-
 			// Lock the queue here because the worker thread takes items from newItems at the same
 			// time.
 			lock (itemOffHireLock)
 			{
+                State.Items.Add(offHireItem);
+                RaiseItemsUpdated();
+
                 // Damaged scans are processed at once on the caller's thread under the lock, not
                 // queued for the worker, so the damage split happens before anything else sees the
                 // item.
@@ -201,11 +201,11 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
             offHireItem.PackageGroup = packageGroup;
             offHireItem.InputItemNo = barcode;
 
-            State.Items.Add(offHireItem);
-            RaiseItemsUpdated();
-
 			lock (itemOffHireLock)
 			{
+                State.Items.Add(offHireItem);
+                RaiseItemsUpdated();
+
                 if (damage)
                 {
                     ProcessItem(offHireItem, true);
@@ -469,14 +469,14 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
 
                     // Each contract is fetched only once per run and then reused for the recall
                     // pass below.
-                    var contract = contracts.FirstOrDefault(x => x.ContNo == item.Contract);
+                    var contract = contracts.FirstOrDefault(x => x != null && x.ContNo == item.Contract);
                     var contractItem = contract?.Items?.FirstOrDefault(x => x.ItemNo == item.ItemNo);
 
                     if (contract == null)
                     {
                         contract = contractHelperOffHire.GetContractForItemOffhire(item.Contract);
-                        // A null contract is added to the cache as well, so later items on the
-                        // same contract number find null and are reported as not found.
+                        // A null contract is added to the cache as well; the lookups skip it, so
+                        // later items on the same contract number fetch it again.
                         contracts.Add(contract);
                         contractItem = contract?.Items?.FirstOrDefault(x => x.ItemNo == item.ItemNo);
                     }
@@ -552,7 +552,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
                 var itemsGroupedByItemNo = State.Items.Where(a => a.Status == ItemOffHireItem.StatusEnum.OffHired).GroupBy(p => p.ItemNo).Select(g => g.First()).ToList();
                 foreach (ItemOffHireItem item in itemsGroupedByItemNo)
                 {
-                    var contract = contracts.Where(x =>
+                    var contract = contracts.Where(x => x != null &&
                             string.Equals(x.ContNo, item.Contract, StringComparison.CurrentCultureIgnoreCase))
                         .FirstOrDefault();
 
@@ -1289,17 +1289,20 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
 
             // With OHRetainContractNumber on corporate, only unique items go in ItemsIn. Bulk
             // items are sent as item|contract pairs through GetItemContsIn.
-            if (!Session.MobileSystemOptions.OHRetainContractNumber || Session.IsOffice)
+            lock (itemOffHireLock)
             {
-                itemsList = (from a in State.Items
-                                 where !string.IsNullOrWhiteSpace(a.ItemNo) && a.Status == ItemOffHireItem.StatusEnum.OK
-                                 select a.ItemNo).ToList();
-            }
-            else
-            {
-                itemsList = (from a in State.Items
-                             where !string.IsNullOrWhiteSpace(a.ItemNo) && a.Status == ItemOffHireItem.StatusEnum.OK && a.Unique == true
-                                 select a.ItemNo).ToList();
+                if (!Session.MobileSystemOptions.OHRetainContractNumber || Session.IsOffice)
+                {
+                    itemsList = (from a in State.Items
+                                     where !string.IsNullOrWhiteSpace(a.ItemNo) && a.Status == ItemOffHireItem.StatusEnum.OK
+                                     select a.ItemNo).ToList();
+                }
+                else
+                {
+                    itemsList = (from a in State.Items
+                                 where !string.IsNullOrWhiteSpace(a.ItemNo) && a.Status == ItemOffHireItem.StatusEnum.OK && a.Unique == true
+                                     select a.ItemNo).ToList();
+                }
             }
 
             return JsonConvert.SerializeObject(itemsList);
@@ -1311,9 +1314,12 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
 
             if (Session.MobileSystemOptions.OHRetainContractNumber)
             {
-                itemsList = (from a in State.Items
-                                where !string.IsNullOrWhiteSpace(a.ItemNo) && a.Status == ItemOffHireItem.StatusEnum.OK && a.Unique == false
-                                select a.ItemNo + "|" + a.Contract).ToList();
+                lock (itemOffHireLock)
+                {
+                    itemsList = (from a in State.Items
+                                    where !string.IsNullOrWhiteSpace(a.ItemNo) && a.Status == ItemOffHireItem.StatusEnum.OK && a.Unique == false
+                                    select a.ItemNo + "|" + a.Contract).ToList();
+                }
             }
 
             return JsonConvert.SerializeObject(itemsList);
