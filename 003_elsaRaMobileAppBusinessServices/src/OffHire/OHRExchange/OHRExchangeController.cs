@@ -135,8 +135,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.OHRExchange
             else if (selectedReplacements.Count == 1)
             {
                 // Single result.  Select this item automatically
-                int index = replacementItems.IndexOf(selectedReplacements[0]);
-                ReplacementItemSelected(index);
+                ReplacementItemSelected(0);
             }
             else
             {
@@ -159,8 +158,8 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.OHRExchange
             }
 
             // The index is not checked here. The list positions shown by the UI come from
-            // selectedReplacements, so the caller must map a chosen row back to replacementItems.
-            var item = replacementItems[index];
+            // selectedReplacements, so the index is a position in that list.
+            var item = selectedReplacements[index];
 
             // The replacement is saved before the old item is removed. It records the old item's
             // ContItemRecId, and later candidate searches rely on that to exclude it.
