@@ -53,8 +53,8 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.Quantities
         {
             if (State.Item == null)
                 return false;
-            // Returns true only when the meter still equals the initial reading on a metered item.
-            return State.Meter == State.Item.InitialMeterReading && State.Item.Metered;
+            // Returns true only when the meter differs from the initial reading on a metered item.
+            return State.Meter != State.Item.InitialMeterReading && State.Item.Metered;
         }
 
         public OffHireQuantitiesControllerBase(IAppServices session, OffHireItemHelper offHireItemHelper, IOffHireTextManager textManager, IImageLoader imageLoader, string parentStateKey)
