@@ -69,7 +69,10 @@ namespace elsaRa.Mobile.AppBusinessServices.OperatedPlant.OperatedPlantJobContro
         /// Returns a list of days from the original object that are still unaccepted - for binding to a viewpager
         /// </summary>
         public List<OperatedPlantBookingModel> UnAgreedBookings => OperatedPlantJob
-            .OperatedPlantBookings.Where(a => a.BookingStatus.HasFlag(OperatedPlantBookingModel.Status.PROPOSED))
+            .OperatedPlantBookings.Where(a => a.BookingStatus.HasFlag(OperatedPlantBookingModel.Status.PROPOSED) &&
+                                              !(a.BookingStatus.HasFlag(OperatedPlantBookingModel.Status.ACCEPTED_DRIVER) ||
+                                                a.BookingStatus.HasFlag(OperatedPlantBookingModel.Status.ACCEPTED_COORDINATOR) ||
+                                                a.BookingStatus.HasFlag(OperatedPlantBookingModel.Status.COMPLETED)))
             .ToList();
 
         /// <summary>
