@@ -142,7 +142,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OperatedPlant.ScheduleList
                 if (controllerState != null)
                 {
                     // get number of days since last backup so we can "refresh" date ranges with all previous settings retained
-                    int diff = (DateTime.Now - controllerState.StateSaveDate).Days;
+                    int diff = (DateTime.Now.Date - controllerState.StateSaveDate.Date).Days;
 
                     StartDate = controllerState.StartDate.AddDays(diff);
                     EndDate = controllerState.EndDate.AddDays(diff);
