@@ -85,9 +85,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch
                         {
                            // Corporate only: equipment or extra items that are booked but not yet
                            // fully picked also count as despatchable. This comparison uses
-                           // contract.Contact, not ContNo.
+                           // contract.ContNo.
                            ok = session.DBData.GetTable<ContractItem>().AsEnumerable()
-                                        .Any(x => x.ContNo == contract.Contact && 
+                                        .Any(x => x.ContNo == contract.ContNo && 
                                                     (x.Type == ContractItem.TypeEnum.Equip || x.Type == ContractItem.TypeEnum.Extra) &&
                                                      x.Status == ContractItem.StatusEnum.Booked &&
                                                      x.Qty > x.QtyPicked);
