@@ -51,8 +51,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch
             t.Parameters.Add(ParameterType.LanguageId, session.SystemOptions.UseMultiLanguageItemDescriptions ? session.Userlicence.LanguageId : string.Empty);
 
             t.Parameters.Add(ParameterType.Depot, session.Depot);
-            // The option is inverted: when DontFilterPODByDepot is set, this parameter is false.
-            t.Parameters.Add(ParameterType.ShowPODsWhichBelongToOtherDepots, !session.MobileSystemOptions.DontFilterPODByDepot);
+            // When DontFilterPODByDepot is set, this parameter is true.
+            t.Parameters.Add(ParameterType.ShowPODsWhichBelongToOtherDepots, session.MobileSystemOptions.DontFilterPODByDepot);
 
             // Online results are added as returned, with no null or duplicate filtering, unlike
             // the off-hire search.
