@@ -119,7 +119,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch
             {
                 if (!Results.Any(p => p.Value == stkComposition.ItemNo))
                 {
-                    var itemServiceRecords = GetServiceRecordsFromInternalDB(stkComposition.ItemNo);
+                    var itemServiceRecords = GetServiceRecordsFromInternalDB(stkComposition.ItemNo).Where(s => s.ItemNo == stkComposition.ItemNo).ToList();
                     if (itemServiceRecords != null && itemServiceRecords.Any())
                     {
                         foreach (var serviceRecord in itemServiceRecords)
