@@ -244,7 +244,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Search.AdvancedSearch
                 if (!Results.Any(p => p.Value == stkComposition.ItemNo))
                 {
                     // First get the item.
-                    var stockItem = GetStockItemsFromInternalDB(stkComposition.ItemNo);
+                    var stockItem = GetStockItemsFromInternalDB(stkComposition.ItemNo).Where(i => i.ItemNo == stkComposition.ItemNo).ToList();
 
                     if ((stockItem != null) && (stockItem.Any()))
                     {
