@@ -147,7 +147,11 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
 
                 if (!string.IsNullOrWhiteSpace(selectedService))
                 {
-                    State.ServiceLevel = State.ServiceLevelList.IndexOf(selectedService);
+                    var selectedIndex = State.ServiceLevelList.IndexOf(selectedService);
+                    if (selectedIndex >= 0)
+                    {
+                        State.ServiceLevel = selectedIndex;
+                    }
                 }
                 searchSucceeded = true;
                 RaiseStateChanged();
