@@ -432,8 +432,8 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.ExtendedTestDefinition
         }
 
         /// <summary>
-        /// This calls GetResults with autoSave false, so it deletes local photo rows and may drop
-        /// image files even though the test stays unfinished.
+        /// This calls GetResults in autosave mode, so local photo rows and image files are kept
+        /// while the test stays unfinished.
         /// </summary>
         public JSONResult PartialSave()
         {
@@ -441,7 +441,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.ExtendedTestDefinition
             {
                 ItemNo = State.ItemNo,
                 TestCode = State.TestDefinitionCode,
-                Results = GetResults(false),
+                Results = GetResults(true),
                 Tester = Session.Userlicence.Username
             };
 
