@@ -350,9 +350,9 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.MandatoryInspection
 
         protected List<Defects> GetDefectsOffline()
         {
-            // Matches TestCode against the search text, not TestDefinitionCode, and returns only
+            // Matches TestCode against TestDefinitionCode, and returns only
             // open (CompletFlag 0) defects of this Type.
-            return Session.DBData.GetTable<Defects>().Where(a => a.TestCode == State.TestSearchText && a.ItemNo == State.ItemNo && a.CompletFlag == 0 && a.DefectType == AppBusinessServices.Enums.DefectsDataTypeConversion.ConvertDefectTypeToDecimal(this.Type)).ToList();
+            return Session.DBData.GetTable<Defects>().Where(a => a.TestCode == State.TestDefinitionCode && a.ItemNo == State.ItemNo && a.CompletFlag == 0 && a.DefectType == AppBusinessServices.Enums.DefectsDataTypeConversion.ConvertDefectTypeToDecimal(this.Type)).ToList();
         }
 
         protected void SaveDefectImages(string mobileRecId)
