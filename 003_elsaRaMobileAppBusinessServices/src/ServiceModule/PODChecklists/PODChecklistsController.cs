@@ -208,10 +208,10 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule.PODChecklists
             string errorMessage = string.Empty;
 
             // With MandatoryTestResultsDescriptions on, a mandatory result is incomplete when it
-            // is NA or has no text. Otherwise it is flagged when it is Pass or NA.
+            // is NA or has no text. Otherwise it is flagged when it is NA.
             var mandatoryResultNames = Session.MobileSystemOptions.MandatoryTestResultsDescriptions ? 
                 State.Results.Where(a => a.MandatoryResult && (a.Result == ResultEnum.NA || string.IsNullOrWhiteSpace(a.ResultText))).Select(a => a.Name).ToList()
-                : State.Results.Where(a => a.MandatoryResult && (a.Result == ResultEnum.Pass || a.Result == ResultEnum.NA)).Select(a => a.Name).ToList();
+                : State.Results.Where(a => a.MandatoryResult && a.Result == ResultEnum.NA).Select(a => a.Name).ToList();
 
             if (mandatoryResultNames.Count > 0)
             {
