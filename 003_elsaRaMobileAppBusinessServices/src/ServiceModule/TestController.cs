@@ -490,6 +490,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
         /// <param name="test">The test.</param>
         protected virtual void LoadTest(TestDefinition test, string searchText)
         {
+            var previousTestCode = State.TestDefinitionCode;
             State.TestDefinition = test;
             State.TestDefinitionCode = test.Code;
             State.Tester = Session.Userlicence.Username;
@@ -500,11 +501,11 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
 
             try
             {
-                // Stored lines are reused when present, so lines saved for the form survive
-                // reloading the test. New lines are built from the definition only when none are
-                // stored or the load throws.
+                // Stored lines are reused when present for the same test, so lines saved for the
+                // form survive reloading the test. New lines are built from the definition when
+                // none are stored, the stored lines belong to another test, or the load throws.
                 State.Results = Session.DBApp.LoadAll<TestResultLine>();
-                if (!State.Results.Any())
+                if (!State.Results.Any() || previousTestCode != test.Code)
                 {
                     State.Results = test.Lines.Select(a => new TestResultLine(a)).ToList();
                 }
@@ -669,9 +670,10 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
                 result.Result = ResultEnum.Pass;
             }
 
-            // Every line is set to Pass and the overall result is set directly to Pass, without
-            // the approval step in SetOverallResult.
+            // Every line is set to Pass and the overall result is set to Pass, then the approval
+            // step in SetOverallResult is applied.
             State.OverallResult = TestFormState.OverallResultEnum.Pass;
+            SetOverallResult();
 
             RaiseStateChanged();
         }
@@ -832,11 +834,11 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceModule
             if (this.UseCustomOverallResult)
             {
                 // The custom overall option replaces State.OverallResult just before the save.
-                // Only "F" maps to Fail; every other option maps to Pass. overallPassFail is
-                // re-read from it, but SSrOverallPassFail keeps the value computed before this
-                // override.
+                // Only "F" maps to Fail; every other option maps to Pass. overallPassFail and
+                // SSrOverallPassFail are both re-read from it.
                 State.OverallResult = (State.TestDefinition.CustomOverallResultOptions[State.TestDefinition.CustomOverallResultOptionIndex].Result == "F" ? TestFormState.OverallResultEnum.Fail : TestFormState.OverallResultEnum.Pass);
                 overallPassFail = (int)State.OverallResult;
+                SSrOverallPassFail = (Session.IsCorporate && overallPassFail == 0) ? 2 : overallPassFail;
             }
             string overallPassFailText = string.Empty;
             // Only options after the first two (index 2 or higher) send their name as the overall
