@@ -72,8 +72,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
 
 		public IEnumerable<IFormStateImage> GetGenericImages()
 		{
-			images = images.Where(x => string.IsNullOrEmpty(x.ItemKey)).ToList();
-			return images;
+			return images.Where(x => string.IsNullOrEmpty(x.ItemKey)).ToList();
 		}
 
 		/// <summary>
