@@ -346,9 +346,11 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
         public void CancelAddedItem(RouteItemModel item)
         {
             AddedItemsList.Remove(item);
-            // Remove drops the given instance by equality. RemoveAll then drops every entry that
-            // shares its RouteItemRecId, so duplicates added under one record id all go together.
-            AddedItemsList.RemoveAll(a => a.RouteItemRecId == item.RouteItemRecId);
+            // Remove drops the given instance by equality. When the item has an assigned record id,
+            // RemoveAll then drops every entry that shares its RouteItemRecId, so duplicates added
+            // under one record id all go together.
+            if (item.RouteItemRecId != null)
+                AddedItemsList.RemoveAll(a => a.RouteItemRecId == item.RouteItemRecId);
 
             RaiseFormStateChanged();
         }
