@@ -129,7 +129,7 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
 
             // Status cycles 0 → 1 → 3 → 2 → 0 on each tap, so the result moves through pass, pass
             // with advice and fail, then back to unset. Values outside 0 to 3 are left unchanged.
-            switch (item.Status)
+            switch (item.Status ?? 0)
             {
                 case 0:
                     item.Status = passStatus;
@@ -479,9 +479,9 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
         /// <returns>true if the group can be completed, false otherwise</returns>
         private bool IsGroupValid()
         {
-            // An item with status 0 that is not read-only has no result yet. Completion is blocked
-            // until every editable item has one.
-            if (State.SequenceGroup.RouteListItems.Any(a => a.Status == 0 && !a.ReadOnly))
+            // An item with status 0 or no status that is not read-only has no result yet.
+            // Completion is blocked until every editable item has one.
+            if (State.SequenceGroup.RouteListItems.Any(a => (a.Status ?? 0) == 0 && !a.ReadOnly))
             {
                 RaiseDisplayMessage(Message.IncompleteItems);
                 return false;
