@@ -194,7 +194,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.DamageRegistration
             }
 
             //Check that misc damage has either a code or a memo
-            if (this.DamageCode == null && string.IsNullOrEmpty(this.InternalMemo) && string.IsNullOrEmpty(this.Memo))
+            if (string.IsNullOrWhiteSpace(this.DamageCode) && string.IsNullOrEmpty(this.InternalMemo) && string.IsNullOrEmpty(this.Memo))
             {
                 return ValidationResult.CodeOrMemoMustBeSetForMiscDamage;
             }
