@@ -39,7 +39,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.DamageRegistration
             foreach (var photo in photoListFromOffKey)
             {
                 //Verifying if photo was there before, case there is none add it to the Image list.
-                if (!parameters.Images.Contains(photo))
+                if (!parameters.Images.Any(existing => existing != null && existing.SequenceEqual(photo)))
                 {
                     parameters.Images.Add(photo);
                 }
