@@ -33,7 +33,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.StockTake.StockTakeControllers
                 }
                 else
                 {
-                    result = State.Items.FirstOrDefault(x => x.Barcode.Equals(barcode, StringComparison.CurrentCultureIgnoreCase)) ??
+                    result = State.Items.FirstOrDefault(x => string.Equals(x.Barcode, barcode, StringComparison.CurrentCultureIgnoreCase)) ??
                     State.Items.FirstOrDefault(x => x.ItemNo.Equals(barcode, StringComparison.CurrentCultureIgnoreCase));
 
                     if (result == null)
