@@ -30,7 +30,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.StockTake.StockTakeControllers
             {
                 // A barcode match wins even when another item's number equals the same text,
                 // because the item-number search runs only when no barcode matches.
-                result = State.Items.FirstOrDefault(x => x.Barcode.Equals(barcode, StringComparison.CurrentCultureIgnoreCase)) ??
+                result = State.Items.FirstOrDefault(x => string.Equals(x.Barcode, barcode, StringComparison.CurrentCultureIgnoreCase)) ??
                          State.Items.FirstOrDefault(x => x.ItemNo.Equals(barcode, StringComparison.CurrentCultureIgnoreCase));
             }
 
