@@ -138,6 +138,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocatio
 
             RaisePropertyChanged(() => EnableQuantityControls);
             RaisePropertyChanged(() => QuantityLeftToAllocate);
+            RaisePropertyChanged(() => EnableSearchControl);
         }
 
         public void Save(Action<Action> runOnUi)
@@ -218,6 +219,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition.Allocatio
                 ActiveItem = null;
 
                 RaisePropertyChanged(() => EnableQuantityControls);
+                RaisePropertyChanged(() => QuantityLeftToAllocate);
+                RaisePropertyChanged(() => EnableSearchControl);
             });
         }
 
