@@ -21,8 +21,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition
         public event EventHandler<DelegateMessageEnumEventArgs<MessageType>> ShowMessage;
 
         /// <summary>
-        /// Returns null only when offline; otherwise the result goes back whatever its code, so
-        /// callers must check ResultCode before acting on it.
+        /// Returns null when offline or when the server gives no answer; otherwise the result goes
+        /// back whatever its code, so callers must check ResultCode before acting on it.
         /// </summary>
         protected TemporaryComposedItemStockCheckResultDTO GetSearchResult(string searchText, bool showStockNotFound = true, bool showOverride = true, bool overrideSearchConfig = false)
         {
@@ -47,6 +47,13 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition
             };
 
             JSONResult result = session.ExecuteTransaction(TransactionType.TemporaryComposedItemStockCheck, param);
+
+            if (result == null)
+            {
+                RaiseShowMessage(MessageType.WebError);
+                return null;
+            }
+
             TemporaryComposedItemStockCheckResultDTO data = JsonConvert.DeserializeObject<TemporaryComposedItemStockCheckResultDTO>(result.DataString);
 
             // An override result is returned without being acted on; only HandleOverride decides
