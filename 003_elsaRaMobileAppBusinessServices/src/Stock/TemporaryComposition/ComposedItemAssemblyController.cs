@@ -100,7 +100,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition
 
             JSONResult result = session.ExecuteTransaction(TransactionType.AssembleItems, param);
 
-            if (!result.Success)
+            if (result == null || !result.Success)
             {
                 RaiseShowMessage(MessageType.FailedToSave);
                 return false;
@@ -156,10 +156,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition
             {
                 itemToUpdate.ComposingItems = composingItems;
 
-                if (AllowSave)
-                {
-                    RaisePropertyChanged(() => AllowSave);
-                }
+                RaisePropertyChanged(() => AllowSave);
             });
         }
 
