@@ -135,7 +135,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
                             ItemNumber = State.ItemNo
                         };
                         JSONResult jresult = session.ExecuteTransaction<GetSupplierAndBuyPriceParameters>(elsaRa.Mobile.CommonData.Enums.TransactionType.Get_SupplierAndBuyPrice, param);
-                        if (jresult.Success && !string.IsNullOrWhiteSpace(jresult.DataString))
+                        if (jresult != null && jresult.Success && !string.IsNullOrWhiteSpace(jresult.DataString))
                         {
                             SupplierAndBuyPriceDTO supplierAndPriceOfItem = JsonConvert.DeserializeObject<SupplierAndBuyPriceDTO>(jresult.DataString);
                             State.Supplier = supplierAndPriceOfItem.Supplier;
