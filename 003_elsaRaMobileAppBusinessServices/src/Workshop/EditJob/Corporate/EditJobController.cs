@@ -79,9 +79,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.EditJob.Corporate
             AccountName = thisJob.AcctName ?? string.Empty;
             JobManagerCode = thisJob.Manager ?? string.Empty;
             JobManagerName = thisJob.ManagerName ?? string.Empty;
-            // The completion date is not loaded from the job. It always starts at the current
-            // time.
-            EstimatedCompletionDate = System.DateTime.Now;
+            // The completion date is loaded from the job.
+            EstimatedCompletionDate = thisJob.EstCompDate;
             tempJobNo = thisJob.JobNo;
             // Brokered jobs keep their contract number in BrkContNo and all other job types in
             // ContNo.
@@ -151,7 +150,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.EditJob.Corporate
         /// <summary>
         /// Saving replaces rather than merges. Stored documents, final inspections and tests for
         /// each item are deleted and then written again from memory. An item removed from JobItems
-        /// is not deleted by this method.
+        /// is deleted along with its tests.
         /// </summary>
         protected override void SaveInternally(CreateWorkshopJobParameters parameters)
         {
@@ -213,6 +212,18 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.EditJob.Corporate
             // match the RecId used when they are rebuilt below.
             var finalInspections = session.DBData.GetTable<WorksOrderFinalInspection>().Where(a => a.JobRecid == jobHdrParameters.RecId);
             session.DBData.DeleteCollection(finalInspections);
+
+            // Stored items no longer in JobItems are deleted with their tests.
+            var keptItemIds = JobItems.Select(a => a.InspRECID).ToList();
+            var removedItems = session.DBData.GetTable<WorksOrderItem>().Where(a => a.JobNo == tempJobNo).ToList()
+                                      .Where(a => !keptItemIds.Contains(a.InspRECID)).ToList();
+            foreach (WorksOrderItem removed in removedItems)
+            {
+                var removedTests = session.DBData.GetTable<WorksOrderItemTest>().Where(a => a.InspParItem == removed.InspRECID);
+                session.DBData.DeleteCollection(removedTests);
+                var removedRows = session.DBData.GetTable<WorksOrderItem>().Where(a => a.InspRECID == removed.InspRECID);
+                session.DBData.DeleteCollection(removedRows);
+            }
 
             //Job items & tests
             foreach (WorksOrderItem item in JobItems)
