@@ -103,7 +103,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.ItemS
             {
                 editableCustomerItemNumber = value;
                 RaisePropertyChanged(() => EditableCustomerItemNumber);
-                AllowSave = editableCustomerItemNumber != null && editableCustomerItemNumber.Any();
+                AllowSave = editableCustomerItemNumber != null && editableCustomerItemNumber.Any()
+                    && editableItemNumber != null && editableItemNumber.Any();
             }
         }
 
