@@ -116,10 +116,10 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office
             foreach (var worksOrderItem in job.Items)
             {
                 sqlDelete = "Delete From WorksOrderAllocation Where INSPPARITEM = ?";
-                session.DBData.ExecuteNonQuery(sqlDelete, worksOrderItem.InspPARITEM);
+                session.DBData.ExecuteNonQuery(sqlDelete, worksOrderItem.InspRECID);
 
                 sqlDelete = "Delete From WorksOrderItemTest Where INSPPARITEM = ?";
-                session.DBData.ExecuteNonQuery(sqlDelete, worksOrderItem.InspPARITEM);
+                session.DBData.ExecuteNonQuery(sqlDelete, worksOrderItem.InspRECID);
             }
         }
 
