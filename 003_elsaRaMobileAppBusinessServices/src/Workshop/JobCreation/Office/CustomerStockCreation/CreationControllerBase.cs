@@ -44,7 +44,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.Customer
 		{
 			if (string.IsNullOrWhiteSpace(EditableItemNumber)) { return true; }
 			// Avoids Substring throwing when the input is shorter than the item number.
-			if (input.Length < EditableItemNumber.Length) { return false; }
+			if (input == null || input.Length < EditableItemNumber.Length) { return false; }
 			return input.Substring(0, EditableItemNumber.Length) == EditableItemNumber;
 		}
 
@@ -55,7 +55,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.Customer
 		/// </summary>
 		protected string BuildItemNumber()
 		{
-			string itemNoExceptCode = EditableItemNumber.Substring(0, Math.Min(ItemNoMaxLength, EditableItemNumber.Length));
+			string itemNoExceptCode = EditableItemNumber.Substring(0, Math.Min(Math.Max(0, ItemNoMaxLength), EditableItemNumber.Length));
 			return $"{Code} - {itemNoExceptCode}";
 		}
 	}

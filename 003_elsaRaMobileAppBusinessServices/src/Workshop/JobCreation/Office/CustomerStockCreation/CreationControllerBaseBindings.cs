@@ -70,7 +70,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.Customer
 		}
 
 		/// <summary>
-		/// Can go negative when the code is over 17 characters, which makes BuildItemNumber throw.
+		/// Can go negative when the code is over 17 characters; BuildItemNumber then keeps only the code.
 		/// </summary>
 		public int ItemNoMaxLength => MaxItemNumberFieldSize - (Code?.Length ?? 0) - ItemNumberFormat;
 
