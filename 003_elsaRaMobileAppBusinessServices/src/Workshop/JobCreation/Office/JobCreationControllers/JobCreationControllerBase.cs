@@ -450,6 +450,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Office.JobCreat
                 {
                     templates.Add(new WorkshopTemplate
                     {
+                        Acct = string.Empty,
                         Default = true
                     });
                 }
