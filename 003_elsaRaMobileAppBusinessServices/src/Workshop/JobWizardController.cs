@@ -648,10 +648,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
                     // reading and both are non-zero. A zero reading is not blocked.
                     if (this.session.MobileSystemOptions.CompleteWorkshopJob && this.State.NewMeterReading == this.State.SelectedItem.MeterInitial && this.State.NewMeterReading != 0 && this.State.SelectedItem.MeterInitial != 0)
                     {
+                        this.State.SelectedItem.Complete = false;
                         this.RaiseShowMessage(WorkshopJobMessage.MeterReadingRequired);
                         return;
                     }
 
+                    this.ItemsMeterReadings = this.ItemsMeterReadings ?? new List<WorksOrderItemMeterReadings>();
                     this.ItemsMeterReadings.Add(new WorksOrderItemMeterReadings
                     {
                         ItemNo = this.State.SelectedItem.ItemNo,
