@@ -574,9 +574,8 @@ namespace elsaRa.Mobile.CommonData.Models
             // Everything is folded into the first input, and negative quantities are clamped to 0.
             var firstAllocation = TransactionInputs[0];
             firstAllocation.Quantity = Math.Max(0, newQuantity);
-            // Every input whose Recid differs from the first is removed, so inputs that share the
-            // first one's Recid are kept along with their quantities.
-            TransactionInputs.RemoveAll(a => a.Recid != firstAllocation.Recid);
+            // Every input other than the first is removed, whatever its Recid.
+            TransactionInputs.RemoveAll(a => !ReferenceEquals(a, firstAllocation));
         }
 
         /// <summary>
