@@ -148,7 +148,7 @@ namespace elsaRa.Mobile.CommonData.Models
         /// <summary>
         /// The quantity left to allocate
         /// </summary>
-        public double QuantityLeftToAllocate => (double)Quantity.Value - QuantityAllocated;
+        public double QuantityLeftToAllocate => (double)Quantity.GetValueOrDefault() - QuantityAllocated;
         /// <summary>
         /// The item's description
         /// </summary>
