@@ -81,10 +81,11 @@ namespace elsaRa.Mobile.UI.Droid.AdapterBaseClasses
                 EditText edtPartsCount = expandableChildItemView.FindViewById<EditText>(Resource.Id.editNumber);
                 Button btnPartsPlusCount = expandableChildItemView.FindViewById<Button>(Resource.Id.btnPlus);
                 var serializedApprovedParts = (string)GetChild(groupPosition, childPosition);
-                 // QTY changes made by the buttons go to this copy and to the state item. The
-                 // entry held in listChild keeps its original quantity.
+                 // QTY changes made by the buttons go to this copy, to the state item and to the
+                 // entry held in listChild, so a rebuilt row shows the current quantity.
                  ApprovedPartsResult approvedParts = 
                      JsonConvert.DeserializeObject<ApprovedPartsResult>(serializedApprovedParts);
+                 ApprovedPartsResult childEntry = listChild[listGroup[groupPosition]][childPosition];
                 chkBoxPartsSelector.Text = string.Concat(approvedParts.ItemNo, " - ", approvedParts.StkDesc);
                 edtPartsCount.Text = approvedParts.QTY.ToString();
                 // First() throws unless state.Parts holds a part with this RECID, so every shown
@@ -113,6 +114,7 @@ namespace elsaRa.Mobile.UI.Droid.AdapterBaseClasses
                          approvedParts.QTY -= 1;
                      }
                      item.QTY = approvedParts.QTY;
+                     childEntry.QTY = approvedParts.QTY;
                      edtPartsCount.Text = approvedParts.QTY.ToString();
                  };
                 btnPartsPlusCount.Click += delegate (object o, EventArgs e)
@@ -120,6 +122,7 @@ namespace elsaRa.Mobile.UI.Droid.AdapterBaseClasses
                     // No upper limit is applied on increment.
                     approvedParts.QTY += 1;
                     item.QTY = approvedParts.QTY;
+                    childEntry.QTY = approvedParts.QTY;
                     edtPartsCount.Text = approvedParts.QTY.ToString();
                 };
                 chkBoxPartsSelector.CheckedChange += delegate (object o, CompoundButton.CheckedChangeEventArgs e)
