@@ -52,6 +52,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
         private const int AdvancedSearchRequestCode = 2;
         private const int AdvancedSearchRequestCodeParent = 3;
         private const int CountryLevelServiceDueWarning = 4;
+        private const int BarcodeRequestCodeParent = 5;
         /// <summary>
         /// Shares the number 1 with OverrideDialogId and BarcodeRequestCode. These are told apart
         /// by channel: radio selection, question dialog or activity result.
@@ -218,7 +219,10 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
                 controller.State.PODNo = podNo;
             }
 
-            controller.State.Collection = collection;
+            if (this.collection)
+            {
+                controller.State.Collection = collection;
+            }
 
             controller.FormStateChanged += controller_FormStateChanged;
             controller.ShowAdvancedSearchItem += controller_ShowAdvancedSearchItem;
@@ -333,11 +337,15 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            // Request codes tell apart which screen returned. Barcode results with code 1 always
-            // go to the main search item's barcode button.
+            // Request codes tell apart which screen returned. Barcode results go to the search
+            // item whose barcode button started the scan.
             if (requestCode == BarcodeRequestCode)
             {
                 serItem.BtnBarcode.HandleBarcode(resultCode, data);
+            }
+            else if (requestCode == BarcodeRequestCodeParent)
+            {
+                parentSerItem.BtnBarcode.HandleBarcode(resultCode, data);
             }
             else if (requestCode == AdvancedSearchRequestCode)
             {
@@ -741,6 +749,7 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
                 {
                     this.lblMeter.Visibility = ViewStates.Visible;
                     this.txtMeter.Visibility = ViewStates.Visible;                    
+                    this.txtMeter.Enabled = true;
                 }
             }
             else
@@ -792,8 +801,8 @@ namespace elsaRa.Mobile.UI.Droid.Allocation.AddItems
 
             parentSerItem.Initialize(controller);
             parentSerItem.ParentItem = true;
-            // The parent search item uses the same barcode request code as the main search item.
-            parentSerItem.BtnBarcode.SetupScanner(BarcodeRequestCode);
+            // The parent search item uses its own barcode request code.
+            parentSerItem.BtnBarcode.SetupScanner(BarcodeRequestCodeParent);
 
             parentSerItem.Visibility = ViewStates.Visible;
             parentSerItem.Enabled = false;
