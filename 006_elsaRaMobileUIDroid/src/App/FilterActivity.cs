@@ -108,7 +108,8 @@ namespace elsaRa.Mobile.UI.Droid.App
                 var itemGroupName = Intent.GetBooleanExtra(ItemGroupNameKey, false);
                 // Expects the menu source extra that ShowActivity always writes when its event
                 // args are given.
-                var menuSource = JsonConvert.DeserializeObject<MenuSource>(Intent.GetStringExtra(MenuSourceKey));
+                var menuSourceJson = Intent.GetStringExtra(MenuSourceKey);
+                var menuSource = menuSourceJson == null ? default(MenuSource) : JsonConvert.DeserializeObject<MenuSource>(menuSourceJson);
                 var disableBackControls = Intent.GetBooleanExtra(DisableBackControls, false);
 
                 if (itemGroup)
