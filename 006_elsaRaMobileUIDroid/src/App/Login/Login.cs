@@ -224,6 +224,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Login
         
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
+            Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
             if (grantResults.Any())
@@ -365,12 +366,23 @@ namespace elsaRa.Mobile.UI.Droid.App.Login
             spnMultiEnvironment = FindViewById<Spinner>(Resource.Id.spnMultiEnvironment);
             termsAndConditions = FindViewById<TextView>(Resource.Id.linkTextView);
 
-            var hasElsaRaWebServiceXML = await HasElsaRaWebServiceXML();
+            var hasElsaRaWebServiceXML = false;
             var containsMasterUrl = false;
 
-            if (hasElsaRaWebServiceXML)
+            try
             {
-                containsMasterUrl = await XmlContainsMasterUrl();
+                hasElsaRaWebServiceXML = await HasElsaRaWebServiceXML();
+
+                if (hasElsaRaWebServiceXML)
+                {
+                    containsMasterUrl = await XmlContainsMasterUrl();
+                }
+            }
+            catch (Exception ex)
+            {
+                DialogHelper.ShowWarning(this,
+                    "Multi Environment Feature",
+                    ex.Message);
             }
 
             var multiEnvironment = FindViewById<ImageButton>(Resource.Id.BtnMultiEnvironment);
