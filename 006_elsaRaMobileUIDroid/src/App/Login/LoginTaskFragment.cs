@@ -270,7 +270,7 @@ namespace elsaRa.Mobile.UI.Droid.App.Login
                     // result is false, so OnPostExecute reports a failed login.
                     if (controller.CheckServerChanged(formState))
                     {
-						parent.ShowServerChangedMessage(formState.Server);
+						parent.Activity?.RunOnUiThread(() => parent.ShowServerChangedMessage(formState.Server));
 						return false;
                     }
                     else
