@@ -21,8 +21,8 @@ namespace elsaRa.Mobile.UI.Droid.App.Messages
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            // Recycled rows are reused as they are, so any field set only in one branch, such as
-            // the help text below, keeps the value from the message it last showed.
+            // Recycled rows are reused as they are, so any field set only in one branch keeps the
+            // value from the message it last showed.
             View view = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.MessageListItem, null);
             var item = this[position];
 
@@ -48,9 +48,13 @@ namespace elsaRa.Mobile.UI.Droid.App.Messages
                  item.Type == PushMessage.MessageTypeEnum.Accessories &&
                  item.Status < PushMessage.MessageStatus.Completed)
             {
-                // The help text is only ever made visible here, never hidden again, so a recycled
-                // row can still show it for a message that does not qualify.
+                // The help text is made visible here and hidden otherwise, so a recycled row does
+                // not show it for a message that does not qualify.
                 view.FindViewById<TextView>(Resource.Id.MessageListItemHelpText).Visibility = ViewStates.Visible;
+            }
+            else
+            {
+                view.FindViewById<TextView>(Resource.Id.MessageListItemHelpText).Visibility = ViewStates.Gone;
             }
 
             view.FindViewById<TextView>(Resource.Id.MessageHirecontractName)
