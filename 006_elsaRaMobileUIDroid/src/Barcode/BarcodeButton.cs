@@ -221,14 +221,14 @@ namespace elsaRa.Mobile.UI.Droid.Barcode
             {
                 if (ScanEvent != null)
                 {
-                    // Subscribers hear the result here at once, so they must not also handle it
-                    // again through the fragment route below.
+                    // Subscribers hear the result here at once, so the fragment route below is
+                    // taken only when there are none.
                     ScanEvent(this, new BarcodeEventArgs { BarcodeData = result.Text });
                 }
 
                 Console.WriteLine("Scanned Barcode: " + result.Text);
 
-                if (fragment != null)
+                if (fragment != null && ScanEvent == null)
                 {
                     // The result is sent through a dummy activity only so that the fragment's own
                     // OnActivityResult receives it, the same as with the external-app path.
