@@ -142,11 +142,12 @@ namespace elsaRa.Mobile.UI.Droid.DepotTransfers.Allocation.AddItems
 			base.OnDestroy();
 
 			// Handlers are removed so the reused controller does not call back into a destroyed
-			// activity; ItemSearchCompleted is not among those removed here.
+			// activity.
 			if (this.controller != null)
 			{
 				this.controller.FormStateChanged -= this.controller_FormStateChanged;
 				this.controller.ShowAdvancedSearchItem -= this.controller_ShowAdvancedSearchItem;
+				this.controller.ItemSearchCompleted -= this.controller_ItemSearchCompleted;
 				this.controller.CountryLevelServiceDueWarning -= this.controller_ProcessCountryLevelServiceDueWarnings;
 				this.controller.BookCountryLevelIntoService -= serviceWarningManager.Controller_BookCountryLevelIntoService;
                 this.controller.SaveItem -= controller_ProcessSave;
