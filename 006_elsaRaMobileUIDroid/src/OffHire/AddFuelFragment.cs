@@ -66,13 +66,14 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
                 this.Activity.RunOnUiThread(() =>
                 {
                     RefreshState();
+                    if (adapter != null)
+                        adapter.NotifyDataSetChanged();
                     // State is saved after every change, on the UI thread, once the list has been
                     // refreshed.
                     controller.SaveState();
                 });
             }
             //else we are paused or something and when we return we will have a chance to update the ui
-            adapter.NotifyDataSetChanged();
         }
 
         protected virtual void RefreshState()
