@@ -184,14 +184,16 @@ namespace elsaRa.Mobile.UI.Droid.OffHire.DamageAdmin
                 return;
             }
 
-            // Image bytes are dropped before the damage is serialised into the intent; this
-            // changes the entry in the list as well, not a copy of it.
+            // Image bytes are dropped before the damage is serialised into the intent; they are
+            // put back on the entry in the list once it has been serialised.
+            var originalImages = damage.Images;
             if (damage.Images.Any())
             {
                 damage.Images = new List<byte[]>();
             }
 
            var serializedDamage =  JsonConvert.SerializeObject(damage);
+            damage.Images = originalImages;
 
             var detailIntent = new Intent(this.Activity, typeof(OffHireAmendDamageRegistrationDetailsActivity));
 
