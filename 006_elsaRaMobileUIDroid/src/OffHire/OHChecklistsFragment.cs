@@ -42,8 +42,8 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
                 controller.FormStateChanged += Controller_FormStateChanged;
             }
 
-            // With no checklists, no adapter is created, and a later RefreshState would then fail
-            // on the null adapter.
+            // With no checklists, no adapter is created here; RefreshState creates it once the
+            // checklists are available.
             if (controller.State.Checklists != null)
             {
                 adapter = new TestsAdapter(Activity, controller.State.Checklists);
@@ -52,6 +52,19 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
                 controller.RefreshChecklistResults();
             }
+        }
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            if (savedInstanceState != null)
+                podNo = savedInstanceState.GetLong("OHChecklistPODNo");
+        }
+
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutLong("OHChecklistPODNo", podNo);
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
@@ -159,6 +172,12 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 
             if (list != null)
             {
+                if (adapter == null)
+                {
+                    adapter = new TestsAdapter(Activity, controller.State.Checklists);
+                    ListAdapter = adapter;
+                }
+
                 // The list is rebuilt from the controller every time instead of being diffed.
                 adapter.UpdateItems(list); // this will refresh the complete visible status
                 controller.RefreshChecklistResults();

@@ -40,6 +40,7 @@ namespace Android.OS
 
         public void PutString(string key, string value) => Put(key, value);
         public void PutInt(string key, int value) => Put(key, value);
+        public void PutLong(string key, long value) => Put(key, value);
         public void PutBoolean(string key, bool value) => Put(key, value);
         public void PutDouble(string key, double value) => Put(key, value);
         public void PutStringArray(string key, string[] value) => Put(key, value);
