@@ -98,8 +98,15 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
 					view.FindViewById<Button>(Resource.Id.btnItemOffHireItemReportScanError).Visibility = ViewStates.Invisible;
 				}
 			}
-			// Icon and memo run for every status, including ones matched by no branch above, whose
-			// text fields keep whatever the recycled view held.
+			else
+			{
+				view.FindViewById<TextView>(Resource.Id.lblItemOffHireItemItemItemNumber).Text = item.Barcode ?? "";
+				view.FindViewById<TextView>(Resource.Id.lblItemOffHireItemItemDescription).Text = item.Details;
+				view.FindViewById<TextView>(Resource.Id.lblItemOffHireItemItemQuantityDetails).Visibility = ViewStates.Gone;
+				view.FindViewById<Button>(Resource.Id.btnItemOffHireItemReportScanError).Visibility = ViewStates.Invisible;
+			}
+			// Icon and memo run for every status, including ones matched by no named branch above,
+			// which show the barcode and details with no report button.
 			SetIcon(view, item.Status);
 			SetMemo(view, item);
 
