@@ -943,8 +943,8 @@ namespace elsaRa.Mobile.UI.Droid.OffHire
             damageIntent.PutExtra(AcctNameKey, controller.State.Item.AccountName);
             damageIntent.PutExtra(AcctNoKey, controller.State.Item.Account);
             damageIntent.PutExtra(ContractKey, controller.State.Item.Contract);
-            // Convert.ToInt64 throws on a fractional or empty damaged quantity such as 1.5.
-            damageIntent.PutExtra(QuantityKey, Convert.ToInt64(txtQuantityDamaged.Text));
+            // The damaged quantity is passed as a whole number, rounded to the nearest integer.
+            damageIntent.PutExtra(QuantityKey, Convert.ToInt64(DataTypeConversions.ConvertToDouble(txtQuantityDamaged.Text)));
 
             StartActivityForResult(damageIntent, DamagesRequestCode);
         }
