@@ -76,6 +76,7 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar
 
             var button = (Button)view.FindViewById(Resource.Id.calDayButtonNumber);
             button.SetText(calendarDayItem.Text, TextView.BufferType.Normal);
+            button.Clickable = true;
             cellFormatters[calendarDayItem.Type](button);
 
             // A recycled view can keep a listener from an earlier clickable cell, since nothing is
