@@ -145,22 +145,37 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.ScheduleList
                 : item.StartDate.ToShortDateString();
             view.FindViewById<TextView>(Resource.Id.startDateText).Text = dateString;
             view.FindViewById<TextView>(Resource.Id.machineTypeText).Text = item.MachineItemNo;
-            // These blocks only make views visible and never hide them again, so a recycled row
-            // can keep a label or text from an earlier job when the field is blank.
+            // These blocks show the views when the field has a value and hide or clear them
+            // otherwise, so a recycled row does not keep a label or text from an earlier job.
             if (!String.IsNullOrWhiteSpace(item.AcctName))
             {
                 view.FindViewById<TextView>(Resource.Id.contractorText).Visibility = ViewStates.Visible;
                 view.FindViewById<TextView>(Resource.Id.contractorText).Text = item.AcctName;
+            }
+            else
+            {
+                view.FindViewById<TextView>(Resource.Id.contractorText).Visibility = ViewStates.Gone;
+                view.FindViewById<TextView>(Resource.Id.contractorText).Text = String.Empty;
             }
             if (!String.IsNullOrWhiteSpace(item.SiteAddressLine1))
             {
                 view.FindViewById<TextView>(Resource.Id.siteLabel).Visibility = ViewStates.Visible;
                 view.FindViewById<TextView>(Resource.Id.siteText).Text = item.SiteAddressLine1;
             }
+            else
+            {
+                view.FindViewById<TextView>(Resource.Id.siteLabel).Visibility = ViewStates.Gone;
+                view.FindViewById<TextView>(Resource.Id.siteText).Text = String.Empty;
+            }
             if (!String.IsNullOrWhiteSpace(item.SitePostCode))
             {
                 view.FindViewById<TextView>(Resource.Id.sitePostcodeLabel).Visibility = ViewStates.Visible;
                 view.FindViewById<TextView>(Resource.Id.sitePostcodeText).Text = item.SitePostCode;
+            }
+            else
+            {
+                view.FindViewById<TextView>(Resource.Id.sitePostcodeLabel).Visibility = ViewStates.Gone;
+                view.FindViewById<TextView>(Resource.Id.sitePostcodeText).Text = String.Empty;
             }
             view.FindViewById<TextView>(Resource.Id.statusText).Text = item.Status.GetStatusString();
             return view;
