@@ -81,15 +81,15 @@ namespace elsaRa.Mobile.UI.Droid.OperatedPlant.UnavailabilityRequest
             }
         }
 
-        public override void OnStop()
+        public override void OnDestroy()
         {
-            // Bindings are detached here but only created in Init, so after a stop and restart
-            // with the same controller they stay detached.
+            // Bindings are only created in Init, so they are detached when the fragment is
+            // destroyed rather than on stop, keeping them live across a stop and restart.
             foreach (var b in bindings)
             {
                 b.Detach();
             }
-            base.OnStop();
+            base.OnDestroy();
         }
 
         public override void OnResume()
