@@ -104,8 +104,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
                 checksButton.SetBackgroundResource(Resource.Drawable.button_blue);
 
                 // Once checked, the button is disabled so checks cannot be run twice. The else
-                // branch leaves Enabled untouched, so a recycled row keeps whatever state it had
-                // before.
+                // branch enables it again, so a recycled row does not keep its earlier state.
                 if (item.Checked)
                 {
                     checksButton.Text = context.Resources.GetString(Resource.String.service_btnDefectDeliveryPickListChecked);
@@ -116,6 +115,7 @@ namespace elsaRa.Mobile.UI.Droid.POD
                 {
                     checksButton.Text = context.Resources.GetString(Resource.String.service_btnDefectDeliveryPickList);
                     checksButton.SetBackgroundResource(Resource.Drawable.button_blue);
+                    checksButton.Enabled = true;
                 }
             }
             else
@@ -126,6 +126,8 @@ namespace elsaRa.Mobile.UI.Droid.POD
             // This repeats the not-counted condition from above and sets visibility on every path,
             // so a recycled row never keeps the button from another mode.
             notCountedButtonTextView.Visibility = (controller.Session.MobileSystemOptions.NotCounted && this.PODType == AppBusinessServices.Models.ProofOfDel.ProofOfDelType.Collection) ? ViewStates.Visible : ViewStates.Gone;
+            notCountedButtonTextView.SetBackgroundResource(item.IsNCEnabled ? Resource.Drawable.button_blue_done : Resource.Drawable.button_blue);
+            deliveredOverQuantityTextView.Enabled = !item.IsNCEnabled;
             notCountedButtonTextView.SetOnClickListener(new CollectNotCountedClickListener(controller, item, deliveredOverQuantityTextView, notCountedButtonTextView));
             deliveredOverQuantityTextView.SetOnClickListener(new QuantityClickListener(this.controller, item, this.partialDeliveryStarter, this.partialCollectionStarter, this.PODType));
 
