@@ -94,9 +94,9 @@ namespace elsaRa.Mobile.UI.Droid.POD
 			base.OnCreate(bundle);
 
 			taskFragment = TaskFragment.GetFragment<DefectDeliveryTaskFragment>(FragmentManager, DefectDeliveryTaskFragment.FragmentTag);
-			// controller is always null at this point in a fresh instance, so a new controller is
+			// When the task fragment holds no controller yet, a new controller is
 			// created and stored on the task fragment.
-			if (controller == null)
+			if (taskFragment.Controller == null)
 			{
 				controller = new DefectDeliveryController(Session);
 				controller.Initialize();
