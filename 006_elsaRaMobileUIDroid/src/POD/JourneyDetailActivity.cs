@@ -69,11 +69,12 @@ namespace elsaRa.Mobile.UI.Droid.POD
 		{
 			base.OnCreate(bundle);
 
+			if (taskFragment == null)
  			taskFragment = TaskFragment.GetFragment<JourneyDetailTaskFragment>(FragmentManager, 
  			                                                                   JourneyDetailTaskFragment.FragmentTag);
-			// controller is always null at this point in a fresh instance, so a new controller is
+			// A controller retained in the task fragment is reused; otherwise a new controller is
 			// created.
-			if (controller == null)
+			if (taskFragment.Controller == null)
 			{
 				GetController();
 			}
@@ -146,11 +147,21 @@ namespace elsaRa.Mobile.UI.Droid.POD
 		}
 
 		/// <summary>
-		/// Creates and initialises a controller and stores it on the task fragment for later
-		/// re-creations.
+		/// Reuses the controller retained in the task fragment, or creates and initialises one and
+		/// stores it on the task fragment for later re-creations.
 		/// </summary>
 		private void GetController()
 		{
+			if (taskFragment == null)
+			{
+				taskFragment = TaskFragment.GetFragment<JourneyDetailTaskFragment>(FragmentManager,
+				                                                                   JourneyDetailTaskFragment.FragmentTag);
+			}
+			if (taskFragment.Controller != null)
+			{
+				controller = taskFragment.Controller;
+				return;
+			}
 			controller = new JourneyDetailController(Session);
 			controller.Initialize();
 			taskFragment.Controller = controller;
