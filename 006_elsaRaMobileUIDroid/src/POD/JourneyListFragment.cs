@@ -76,6 +76,13 @@ namespace elsaRa.Mobile.UI.Droid.POD
             controller.SaveState();
         }
 
+        public override void OnDestroy()
+        {
+            if (controller != null)
+                controller.FormStateChanged -= controller_FormStateChanged;
+            base.OnDestroy();
+        }
+
         public override void OnListItemClick(ListView l, View v, int position, long id)
         {
             var journey = adapter[position];
