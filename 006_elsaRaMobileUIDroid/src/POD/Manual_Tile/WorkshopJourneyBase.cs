@@ -128,13 +128,14 @@ namespace elsaRa.Mobile.UI.Droid.POD.Manual_Tile
                 this.dialogueHelper.Show(this, "Searching.....");
                 try
                 {
-                    // A failed search is swallowed, yet dataReceived still becomes true, so no
-                    // later resume retries it.
+                    // dataReceived becomes true only after a successful search, so a later resume
+                    // retries a failed one.
                     await PerformSearch();
+                    dataReceived = true;
                 }
                 catch(System.Exception ex)
                 {
-                    System.Console.WriteLine("test");
+                    System.Console.WriteLine(ex.ToString());
                 }
                 finally
                 {
@@ -142,7 +143,6 @@ namespace elsaRa.Mobile.UI.Droid.POD.Manual_Tile
                     // exception.
                     this.dialogueHelper.Dismiss();
                 }                
-                dataReceived = true;
             }
            
         }
