@@ -205,19 +205,19 @@ namespace elsaRa.Mobile.UI.Droid.PhotoCapture
             #endregion
 
             /// <summary>
-            /// Keeps the shared click listener pointing at the checkbox field and in step with its
-            /// checked state.
+            /// Keeps the shared click listener pointing at the checkbox that changed and in step
+            /// with its checked state.
             /// </summary>
             private void chkFromGalleryChanged(object sender, CompoundButton.CheckedChangeEventArgs args)
             {
                 if (args.IsChecked)
                 {
-                    clickListener.chkFromGallery = chkFromGallery;
+                    clickListener.chkFromGallery = (CheckBox)sender;
                     clickListener.chkFromGallery.Checked = true;
                 }
                 else
                 {
-                    clickListener.chkFromGallery = chkFromGallery;
+                    clickListener.chkFromGallery = (CheckBox)sender;
                     clickListener.chkFromGallery.Checked = false;
                 }
             }
