@@ -145,7 +145,7 @@ namespace elsaRa.Mobile.UI.Droid.PhotoCapture
             // from it, not from the Intent.
             taskFragment = TaskFragment.GetFragment<GalleryTaskFragment>(FragmentManager, "GalleryTaskFragment");
             SetTitleFromIntent();
-            if (controller == null)
+            if (taskFragment.Controller == null)
             {
                 string damageItemKey = Intent.GetStringExtra(DamageItemKey) ?? string.Empty;
                 bool multiDamages = Intent.GetBooleanExtra(MultiDamagesKey, false);
@@ -243,7 +243,6 @@ namespace elsaRa.Mobile.UI.Droid.PhotoCapture
             {
                 Intent intent = GetPhotoIntentAsync();
                 if (intent == null) return;
-                intent.SetFlags(ActivityFlags.NewTask);
                 StartActivityForResult(intent, RequestCodePhoto);
             }
         }
@@ -270,7 +269,6 @@ namespace elsaRa.Mobile.UI.Droid.PhotoCapture
             if (permissionStatus.Equals(PermissionStatus.Granted) && writePermissionStatus.Equals(PermissionStatus.Granted))
             {
                 Intent intent = new Intent();
-                intent.SetFlags(ActivityFlags.NewTask);
                 intent.SetType("image/*");
                 intent.SetAction(Intent.ActionGetContent);
                 if (IntentHelper.IntentExists(this, intent))
