@@ -81,9 +81,9 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
             // Looks up the task fragment by tag so the same instance, and the controller it holds,
             // is reused across recreation.
             taskFragment = TaskFragment.GetFragment<JobListTaskFragment>(FragmentManager, JobListTaskFragment.FragmentTag);
-            // The field is null on every fresh instance, so this branch always builds a new
-            // controller; the else branch reads the one held by the task fragment.
-            if (controller == null)
+            // A new controller is built only when the task fragment does not yet hold one;
+            // the else branch reads the one held by the task fragment.
+            if (taskFragment.Controller == null)
             {
                 controller = new JobListController(Session);
                 controller.Initialize();
@@ -95,6 +95,7 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
             else
             {
                 controller = taskFragment.Controller;
+                controller.ShowMessage += controller_ShowMessage;
             }
 
             ActionBar.SetDisplayHomeAsUpEnabled(true);
@@ -115,6 +116,16 @@ namespace elsaRa.Mobile.UI.Droid.QTimesheets
 
             // Raised on every resume so an attached fragment redraws from the current state.
             controller.RaiseFormStateChanged();
+        }
+
+        protected override void OnDestroy()
+        {
+            if (controller != null)
+            {
+                controller.ShowMessage -= controller_ShowMessage;
+            }
+
+            base.OnDestroy();
         }
 
         private void SetupFragment()
