@@ -249,7 +249,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
                         bool failed = data.GetBooleanExtra("FailedKey", false);
                         if (!partialSave && failed)
                         {
-                            controller.State.ServiceRecord.PassedTest = 1;
+                            controller.State.ServiceRecord.PassedTest = 0;
                             controller.SaveServiceRecord();
                             controller.Reset();
                             Activity.Finish();
@@ -380,10 +380,10 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule
             controller.State.SearchText = serItem.Text;
 
             // When the last test failed and the service may only be updated on a pass, the user is
-            // told about it. The update flag is cleared only when the dialog is acknowledged,
-            // after this method has already returned.
+            // told about it. The update flag is cleared before the dialog is shown.
             if (controller.State.FailedTest && this.controller.session.SystemOptions.OnlyUpdateServiceOnSuccessfulTest)
             {
+                controller.State.UpdateLastServiceDate = false;
                 DialogHelper.ShowOK(Activity, Resources.GetString(Resource.String.bookOutTitle),
                     Resources.GetString(Resource.String.UpdateLastServiceDateIfPassNotSelected),
                     (sender, args) =>
