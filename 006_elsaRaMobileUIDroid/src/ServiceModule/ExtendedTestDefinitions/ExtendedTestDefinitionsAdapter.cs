@@ -123,16 +123,32 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ExtendedTestDefinitions
                 var adapter = new ArrayAdapter<string>(cdt, Android.Resource.Layout.SimpleSpinnerItem, items);
                 adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
                 resultOptions.Adapter = adapter;
-                // The handler is added on every bind, so a recycled spinner accumulates handlers,
-                // and each writes the chosen index back to its own line before asking the
-                // controller to update the result.
-                resultOptions.ItemSelected += (object sender, AdapterView.ItemSelectedEventArgs e) =>
-                {
-                    ((TestDefinitionLine)testResultLine).ExtendedResultOptionIndex = e.Position;
-                    var selectedResult = ((TestDefinitionLine)testResultLine).ExtendedResultOptions[e.Position];
-                    controller.UpdateResultBasedOnSelectedOption(selectedResult, testResultLine, true);                    
-                };
+                // The listener is replaced on every bind, so a recycled spinner only writes the
+                // chosen index back to its current line before asking the controller to update
+                // the result.
+                resultOptions.OnItemSelectedListener = new ResultOptionSelectedListener(testResultLine, controller);
             }
+        }
+
+        class ResultOptionSelectedListener : Java.Lang.Object, AdapterView.IOnItemSelectedListener
+        {
+            private readonly TestResultLine testResultLine;
+            private readonly TestController controller;
+
+            public ResultOptionSelectedListener(TestResultLine testResultLine, TestController controller)
+            {
+                this.testResultLine = testResultLine;
+                this.controller = controller;
+            }
+
+            public void OnItemSelected(AdapterView parent, View view, int position, long id)
+            {
+                ((TestDefinitionLine)testResultLine).ExtendedResultOptionIndex = position;
+                var selectedResult = ((TestDefinitionLine)testResultLine).ExtendedResultOptions[position];
+                controller.UpdateResultBasedOnSelectedOption(selectedResult, testResultLine, true);
+            }
+
+            public void OnNothingSelected(AdapterView parent) { }
         }
 
         protected override int ViewId => Resource.Layout.ExtendedTestResultCell;

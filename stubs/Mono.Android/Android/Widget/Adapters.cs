@@ -192,6 +192,15 @@ namespace Android.Widget
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
+        public interface IOnItemSelectedListener
+        {
+            void OnItemSelected(AdapterView parent, View view, int position, long id);
+
+            void OnNothingSelected(AdapterView parent);
+        }
+
+        public IOnItemSelectedListener OnItemSelectedListener { get; set; }
+
         internal abstract IAdapter RawAdapter { get; }
 
         public int Count => RawAdapter?.Count ?? 0;
@@ -248,7 +257,10 @@ namespace Android.Widget
         internal void RaiseItemSelected(int position)
         {
             if (position >= 0 && position < Count)
+            {
                 ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, GetItemIdAtPosition(position)));
+                OnItemSelectedListener?.OnItemSelected(this, GetChildAt(position), position, GetItemIdAtPosition(position));
+            }
         }
 
         /// <summary>Rebuilds the row views from the adapter, handing back the old row at each position for reuse.</summary>
