@@ -53,6 +53,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
         private const int AdvancedSearchRequestCode = 2;
         private const int AdvancedSearchRequestCodeParent = 3;
         private const int CountryLevelServiceDueWarning = 4;
+        private const int BarcodeRequestCodeParent = 5;
         private const int ItemSelectId = 1;
         private int newParentItemNo = -1;
         private const int OverrideDialogId = 1;
@@ -189,6 +190,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
                 controller = new SequenceGroupAddItemController(Session, sale, container, isContainer, parentContainer, contractHelperAllocs, stockItemAvailabilityHelper, orderHelper, serviceDueHelper);
                 controller.Initialize();
                 taskFragment.Controller = controller;
+                controller.State.Collection = collection;
             }
             else
             {
@@ -205,9 +207,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
                 controller.State.PODNo = podNo;
             }
 
-            // Collection is written to the state every time OnCreate runs, not only when it was
-            // read from the Intent.
-            controller.State.Collection = collection;
+            // Collection is written to the state only when it was read from the Intent, so a
+            // retained controller keeps its value.
 
             controller.FormStateChanged += controller_FormStateChanged;
             controller.ShowAdvancedSearchItem += controller_ShowAdvancedSearchItem;
@@ -304,10 +305,12 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            // Both search fields set up their scanner with BarcodeRequestCode. Every barcode
-            // result is therefore handled by the main item field.
+            // Each search field sets up its scanner with its own request code, so a barcode
+            // result is handled by the field that asked for it.
             if (requestCode == BarcodeRequestCode)
                 serItem.BtnBarcode.HandleBarcode(resultCode, data);
+            else if (requestCode == BarcodeRequestCodeParent)
+                parentSerItem.BtnBarcode.HandleBarcode(resultCode, data);
             else
                 if (requestCode == AdvancedSearchRequestCode)
                 HandleAdvancedSearchResult(resultCode, data, false);
@@ -733,9 +736,9 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
 
             parentSerItem.InitializeSequenceGroupAddItemController(controller);
             parentSerItem.ParentItem = true;
-            // The parent scanner shares BarcodeRequestCode with the item scanner, so their results
-            // reach OnActivityResult the same way.
-            parentSerItem.BtnBarcode.SetupScanner(BarcodeRequestCode);
+            // The parent scanner uses its own request code, so OnActivityResult can route its
+            // results to the parent field.
+            parentSerItem.BtnBarcode.SetupScanner(BarcodeRequestCodeParent);
 
             parentSerItem.Visibility = ViewStates.Visible;
             // Both fields start disabled until the checkbox picks which one takes input.
