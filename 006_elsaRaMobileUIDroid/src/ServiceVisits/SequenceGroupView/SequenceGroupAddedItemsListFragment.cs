@@ -38,9 +38,9 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
                 this.RegisterEvents();
             }
 
-            // ListView is null if Init runs before the view exists; the divider is then left as
+            // The view is null if Init runs before it exists; the divider is then left as
             // is.
-            if (this.ListView != null)
+            if (this.View != null && this.ListView != null)
                 this.ListView.Divider = null;
         }
 
