@@ -60,12 +60,14 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
 
             var txtDescription = view.NullCheckFindViewByID<TextView>(Resource.Id.LblSecondaryText);
 
-            // Rows are recycled, so a row hidden here for an empty description stays Gone when it
-            // is reused for an item that has one.
+            // Rows are recycled, so the description visibility is set on every bind.
             if (string.IsNullOrWhiteSpace(item.Description))
                 txtDescription.Visibility = ViewStates.Gone;
             else
+            {
+                txtDescription.Visibility = ViewStates.Visible;
                 txtDescription.Text = item.Description;
+            }
 
             var txtCriticalTime = view.NullCheckFindViewByID<TextView>(Resource.Id.LblTertiaryText);
             txtCriticalTime.Text = item.CriticalTime;
