@@ -57,9 +57,11 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
         private void SetupControls(View v)
         {
             btnAllocate = v.FindViewById<Button>(Resource.Id.btnAllocate);
+            btnAllocate.Click -= BtnAllocate_Click;
             btnAllocate.Click += BtnAllocate_Click;
 
             btnOffHireCollection = v.FindViewById<Button>(Resource.Id.btnOffHireCollection);
+            btnOffHireCollection.Click -= BtnOffHireCollection_Click;
             btnOffHireCollection.Click += BtnOffHireCollection_Click;
 
             allocationLayout = v.FindViewById<LinearLayout>(Resource.Id.allocationLayout);
