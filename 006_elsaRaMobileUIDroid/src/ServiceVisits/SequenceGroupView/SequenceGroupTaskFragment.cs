@@ -49,9 +49,9 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits.SequenceGroupView
                 catch (System.Exception ex)
                 {
                     ErrorDatabaseWrapper.ManualLog("SequenceGroupTaskFragment.DoBackgroundWork()", "Error Found at groupCompleted = controller.CompleteGroup(); Exception: " + ex.Message + ", " + ex.StackTrace);
-                    // An exception is logged and still treated as a completed group, so the screen
-                    // closes as if completion had succeeded.
-                    groupCompleted = true;
+                    // An exception is logged and treated as an incomplete group, so the screen
+                    // stays open.
+                    groupCompleted = false;
                 }
                 return true;
             }
