@@ -175,7 +175,9 @@ namespace elsaRa.Mobile.UI.Droid.Services
         private void AbortThreads()
         {
             transactionWorkerThread?.Stop();
+            transactionWorkerThread = null;
             connectionWorkerThread?.Stop();
+            connectionWorkerThread = null;
             // Clears the offline notification so it does not stay shown after the workers that
             // would update it have stopped.
             ClearNotification(NotificationIdEnum.Offline);
