@@ -145,12 +145,10 @@ namespace elsaRa.Mobile.UI.Droid.Stock.FuelManagement
 
 		public override void OnListItemClick(ListView l, View v, int position, long id)
 		{
-			// Each row's Tag holds its item number; the first item with that number is taken,
-			// whatever its contract.
-			var itemNo = v.Tag.ToString();
-
+			// The row's position picks the entry, so rows sharing an item number on different
+			// contracts stay apart.
 			controller.SelectedItem =
-				controller.FuelItems.Find(a => a.ItemNo == itemNo);
+				controller.FuelItems[position];
 
 			ShowSelectedItem();
 		}
