@@ -106,7 +106,7 @@ namespace elsaRa.Mobile.UI.Droid.Stock.IDNumber
             var nfcText = string.Empty;
             if (tag.TryGetText(ref nfcText))
             {
-                HandleScan(nfcText);
+                Activity?.RunOnUiThread(() => HandleScan(nfcText));
             }
         }
 
