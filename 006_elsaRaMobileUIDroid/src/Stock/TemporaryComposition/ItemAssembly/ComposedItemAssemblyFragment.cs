@@ -59,6 +59,10 @@ namespace elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.ItemAssembly
             // typed.
             if (requestCode == BarcodeSearchRequestCode)
             {
+                if (data == null)
+                {
+                    return;
+                }
                 txtSearch.Text = data.GetStringExtra("SCAN_RESULT");
                 CallControllerSearch(txtSearch.Text);
                 return;
