@@ -43,7 +43,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             {
                 // The picker month is zero-based, so one is added back; the time of day is kept
                 // from the original date.
-                supplierRecall(new DateTime(year, monthOfYear + 1, dayOfMonth, date.Hour, date.Minute, date.Second));
+                supplierRecall?.Invoke(new DateTime(year, monthOfYear + 1, dayOfMonth, date.Hour, date.Minute, date.Second));
                 onDateSetFired = true;
             }
         }
