@@ -137,13 +137,12 @@ namespace elsaRa.Mobile.UI.Droid.Support
             Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
             Java.IO.File f = new Java.IO.File(newImageFile);
             Android.Net.Uri contentUri;
-            // Paths containing content are treated as content URIs; others are local files shared
-            // through the app file provider.
+            // Paths containing content are treated as content URIs; others are local files passed
+            // as file URIs.
             if (!newImageFile.Contains("content"))
             {
-                // The authority must match the file provider declared in the manifest as the
-                // package name plus .fileprovider.
-                contentUri = FileProvider.GetUriForFile(activity.ApplicationContext, activity.ApplicationContext.PackageName + ".fileprovider", f);
+                // The scanner reads only file URIs, so the local path is passed as one.
+                contentUri = Android.Net.Uri.FromFile(f);
             }
             else
             {
@@ -399,6 +398,11 @@ namespace elsaRa.Mobile.UI.Droid.Support
                     Bitmap loadedBitmap = ImageHelper.LoadImage(filename, false);
                     // The thumbnail has at most 180 dp on its longer side.
                     bitmap = ImageHelper.ResizeBitmapDp(context, loadedBitmap, 180);
+                    if (loadedBitmap != bitmap)
+                    {
+                        loadedBitmap.Recycle();
+                        loadedBitmap.Dispose();
+                    }
                 }
                 catch (System.Exception ex)
                 {
