@@ -151,11 +151,19 @@ namespace elsaRa.Mobile.UI.Droid.Support
             return Convert.ToDouble(input.Replace(",", "."), CultureInfo.InvariantCulture);
         }
 
+        private bool TryConvertToDouble(string input, out double value)
+        {
+            return double.TryParse(input.Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
+        }
+
         public override void OnSaveInstanceState(Bundle outState)
         {
             base.OnSaveInstanceState(outState);
-            // Saved as a number, so the text in the field must parse at this point.
-            outState.PutDouble(ValueKey, ConvertToDouble(txtValue.Text));
+            // Saved as a number; text that does not parse falls back to the starting value.
+            double value;
+            if (!TryConvertToDouble(txtValue.Text, out value))
+                value = startValue;
+            outState.PutDouble(ValueKey, value);
             outState.PutString(NotesKey, txtNotes.Text);
         }
 
@@ -166,7 +174,12 @@ namespace elsaRa.Mobile.UI.Droid.Support
 
         private void btnPlus_Click(object sender, EventArgs e)
         {
-            var value = ConvertToDouble(txtValue.Text);
+            double value;
+            if (!TryConvertToDouble(txtValue.Text, out value))
+            {
+                Toast.MakeText(Activity, Resource.String.ValidNumberError, ToastLength.Short).Show();
+                return;
+            }
             value += 1;
             UpdateValue(value);
         }
@@ -178,7 +191,12 @@ namespace elsaRa.Mobile.UI.Droid.Support
 
         private void btnMinus_Click(object sender, EventArgs e)
         {
-            var value = ConvertToDouble(txtValue.Text);
+            double value;
+            if (!TryConvertToDouble(txtValue.Text, out value))
+            {
+                Toast.MakeText(Activity, Resource.String.ValidNumberError, ToastLength.Short).Show();
+                return;
+            }
             value -= 1;
             UpdateValue(value);
         }
