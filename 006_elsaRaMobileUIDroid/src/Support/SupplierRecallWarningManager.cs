@@ -90,12 +90,12 @@ namespace elsaRa.Mobile.UI.Droid.Support
         }
 
         /// <summary>
-        /// Books the item into service before anything is shown, so the OK button only acknowledges
+        /// Records that the item is not booked into service before anything is shown, so the OK button only acknowledges
         /// and unlocks orientation; the user has no choice here.
         /// </summary>
         private void ShowUrgentDialog(SupplierRecallsFoundEventArgs e)
         {
-            e.PostBack.BookInToService();
+            e.PostBack.DontBookInToService();
 
             string bookInPrompt = this.activity.Resources.GetString(Resource.String.SupplierRecallUnableToBookIn);
             SpannableStringBuilder messageBuilder = this.CreateSupplierRecallList(e, bookInPrompt);
@@ -112,8 +112,8 @@ namespace elsaRa.Mobile.UI.Droid.Support
         }
 
         /// <summary>
-        /// Plain warning with no prompt. OK records "don't book in" but leaves the orientation lock
-        /// from BuildDialog in place, unlike the other two dialogs.
+        /// Plain warning with no prompt. OK records "don't book in" and releases the orientation lock
+        /// from BuildDialog, like the other two dialogs.
         /// </summary>
         private void ShowWarningOnly(SupplierRecallsFoundEventArgs e)
         {
@@ -125,6 +125,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
                         builder.SetNeutralButton(this.activity.Resources.GetString(Resource.String.OK), (x, y) =>
                         {
                             e.PostBack.DontBookInToService();
+                            this.activity.RequestedOrientation = ScreenOrientation.Portrait;
                         });
                     },
                 messageBuilder);
