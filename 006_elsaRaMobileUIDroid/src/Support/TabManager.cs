@@ -83,6 +83,27 @@ namespace elsaRa.Mobile.UI.Droid.Support
                 return currentFragment;
             }
 
+            public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+            {
+                // Recorded here, as a page may reuse a fragment the manager kept rather than call GetItem.
+                var fragment = base.InstantiateItem(container, position);
+                this.fragmentTabs.Where(x => x.Visible).ElementAt(position).Fragment = (Fragment)fragment;
+
+                return fragment;
+            }
+
+            public override long GetItemId(int position)
+            {
+                return this.fragmentTabs.IndexOf(this.fragmentTabs.Where(x => x.Visible).ElementAt(position));
+            }
+
+            public override int GetItemPosition(Java.Lang.Object objectValue)
+            {
+                var index = this.fragmentTabs.Where(x => x.Visible).ToList().FindIndex(x => x.Fragment == objectValue);
+
+                return index < 0 ? PagerAdapter.PositionNone : index;
+            }
+
             public override void SetPrimaryItem(View container, int position, Java.Lang.Object objectValue)
             {
                 base.SetPrimaryItem(container, position, objectValue);
@@ -293,11 +314,10 @@ namespace elsaRa.Mobile.UI.Droid.Support
         {
             for (int i = 0; i < this.fragmentTabs.Count; i++)
             {
-                // Appends a tab only while its index equals the current tab count, so hidden tabs
-                // are re-added from the end in order.
-                if (i == this.activity.ActionBar.TabCount)
+                // Inserts each hidden tab at the position given by the visible tabs before it.
+                if (!this.fragmentTabs[i].Visible)
                 {
-                    this.AddTab(this.fragmentTabs[i]);
+                    this.AddTab(this.fragmentTabs[i], this.fragmentTabs.Take(i).Count(x => x.Visible));
                 } 
             }
         }
@@ -311,12 +331,15 @@ namespace elsaRa.Mobile.UI.Droid.Support
                 if (!tab.Visible
                     && tags.Contains(tab.Tag))
                 {
-                    // Uses the position in the full list; this matches the action bar position
-                    // only when all earlier tabs are visible.
+                    // Uses the count of visible tabs before this one, which is the action bar
+                    // position.
                     AddTab(tab, index);
                 }
 
-                index++;
+                if (tab.Visible)
+                {
+                    index++;
+                }
             }
         }
 

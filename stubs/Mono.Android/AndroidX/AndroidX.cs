@@ -243,10 +243,13 @@ namespace AndroidX.Legacy.App
 
         public abstract Fragment GetItem(int position);
 
+        /// <summary>Names the page's fragment in its tag, so a page keeps its fragment when positions shift.</summary>
+        public virtual long GetItemId(int position) => position;
+
         public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
         {
             transaction = transaction ?? manager.BeginTransaction();
-            var tag = "android:switcher:" + container.Id + ":" + position;
+            var tag = "android:switcher:" + container.Id + ":" + GetItemId(position);
             var fragment = manager.FindFragmentByTag(tag);
             if (fragment != null)
             {
