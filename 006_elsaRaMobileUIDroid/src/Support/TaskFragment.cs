@@ -82,6 +82,19 @@ namespace elsaRa.Mobile.UI.Droid.Support
             }
         }
 
+        public override void OnDetach()
+        {
+            // Dialogs belong to the activity being left; a new one is shown on the next attach.
+            foreach (var dialog in dialogs)
+            {
+                try { dialog.Dismiss(); }
+                catch (Java.Lang.Exception) { }
+            }
+            dialogs.Clear();
+
+            base.OnDetach();
+        }
+
         public override void OnDestroy()
         {
             base.OnDestroy();
