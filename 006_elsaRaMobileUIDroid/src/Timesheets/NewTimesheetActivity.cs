@@ -84,9 +84,9 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			// instance that still holds the earlier controller.
 			this.taskFragment = TaskFragment.GetFragment<NewTimesheetTaskFragment>(this.FragmentManager, NewTimesheetTaskFragment.FragmentTag);
 			
-			// A new activity instance always starts with a null field here, so this branch runs on
-			// every create and a fresh controller replaces the one kept in the task fragment.
-			if (this.controller == null)
+			// A fresh controller is only created when the task fragment holds none yet; otherwise
+			// the one kept in the task fragment is reused.
+			if (this.taskFragment.Controller == null)
 			{
 				this.controller = new NewTimesheetController(Session);
 				this.controller.Initialize();
