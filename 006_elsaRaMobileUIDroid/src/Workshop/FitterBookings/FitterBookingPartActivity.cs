@@ -111,9 +111,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
             taskFragment = TaskFragment.GetFragment<FitterBookingPartTaskFragment>(
                 FragmentManager, FitterBookingPartTaskFragment.FragmentTag);
 
-            // A new activity instance starts with controller null, so this branch always runs here
-            // and builds a fresh controller from the intent extras.
-            if (controller == null)
+            // Without a controller on the task fragment this branch builds a fresh controller from
+            // the intent extras.
+            if (taskFragment.Controller == null)
             {
                 var labour = Intent.GetBooleanExtra(LabourKey, false);
                 var bookingItemRecId = Intent.GetStringExtra(BookingItemRecIdKey);
@@ -139,6 +139,15 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
             else
             {
                 controller = taskFragment.Controller;
+
+                controller.FormStateChanged +=
+                    Controller_FormStateChanged;
+
+                controller.ShowMessage +=
+                    Controller_ShowMessage;
+
+                controller.RequestOverride +=
+                    Controller_RequestOverride;
             }
 
             ActionBar.SetDisplayHomeAsUpEnabled(true);
