@@ -221,8 +221,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
             if (resultCode == Result.Ok)
             {
                 byte[] imgBytes = data.GetByteArrayExtra("Image");
-                // Stored without raising a state change, so the image appears on the next refresh.
+                // Stored without raising a state change, so the view is refreshed here to show the image.
                 controller.State.Signature = imgBytes;
+                RefreshState();
             }
         }
 
