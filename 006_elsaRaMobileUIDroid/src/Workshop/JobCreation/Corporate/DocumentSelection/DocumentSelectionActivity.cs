@@ -161,8 +161,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.DocumentSelectio
 
         public void HandleQuestionDialogYes(int dialogId)
         {
-            // Only the back-press dialog finishes; a yes on the home dialog does nothing here.
-            if (dialogId == DialogIdAbandon)
+            // A yes on either the back-press or the home dialog resets and finishes.
+            if (dialogId == DialogIdAbandon || dialogId == DialogIdHome)
             {
                 controller.Reset();
                 Finish();
