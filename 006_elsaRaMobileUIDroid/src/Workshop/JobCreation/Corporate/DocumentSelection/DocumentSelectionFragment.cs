@@ -172,9 +172,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.DocumentSelectio
             }
             catch (Exception excep)
             {
-                // Any picker failure is rethrown with its message and stack trace folded into the
-                // new message.
-                throw new Exception("Error " + excep.Message + " " + System.Environment.NewLine + " " + excep.StackTrace);
+                // Any picker failure is reported to the user with its message.
+                Toast.MakeText(this.Activity, "Error " + excep.Message, ToastLength.Long).Show();
             }
         }
 
