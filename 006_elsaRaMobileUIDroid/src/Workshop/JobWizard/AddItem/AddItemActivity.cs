@@ -82,9 +82,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.AddItem
             // The task fragment keeps the controller across activity recreation.
             taskFragment = TaskFragment.GetFragment<AddItemTaskFragment>(FragmentManager, AddItemTaskFragment.FragmentTag);
 
-            // A freshly created activity always has a null controller here, so this branch builds
-            // and initialises a new one from the intent extras.
-            if (controller == null)
+            // When the task fragment holds no controller yet, this branch builds and initialises
+            // a new one from the intent extras.
+            if (taskFragment.Controller == null)
             {
                 var jobJson = Intent.GetStringExtra(JobJsonKey);
                 var parentRecId = Intent.GetStringExtra(ParentRecIdKey);
