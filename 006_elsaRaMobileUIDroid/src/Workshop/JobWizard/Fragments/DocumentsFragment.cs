@@ -237,6 +237,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
 									};
 									controller.State.WorkshopJobDocuments.Add(model);
 								}
+
+								RefreshState();
 							}
 						}
 					}
