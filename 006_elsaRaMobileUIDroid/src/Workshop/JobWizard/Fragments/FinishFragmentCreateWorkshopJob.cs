@@ -17,10 +17,17 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
     {
         public override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
-            // Whatever the email screen returns, including a cancel, the job is then completed.
+            // Whatever the email screen returns, including a skip, the job is then finished as usual.
             if (requestCode == RequestCodeCreateEmail)
             {
-                CompleteJob();
+                if (controller.State.Complete)
+                {
+                    CompleteJobWithTestChecks();
+                }
+                else
+                {
+                    controller.SaveJob();
+                }
             }
             else
             {
@@ -52,8 +59,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
 
                 intent.PutExtra("HideSystemAddress", true);
                 
-                // Completion is deferred to OnActivityResult, so in this path the job completes
-                // without failed-test checks or the partial save branch.
+                // Completion is deferred to OnActivityResult, which applies the failed-test checks
+                // or the partial save branch.
                 StartActivityForResult(intent, RequestCodeCreateEmail);
             }
             else
