@@ -161,10 +161,11 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
 
                 TextView txtManualStatus = view.FindViewById<TextView>(Resource.Id.txtManualStatus);
 
-                // Only this branch hides the status; a recycled row keeps Gone, because the
-                // visible branch never resets Visibility.
+                // The status is shown when present and hidden otherwise, so a recycled row
+                // always gets the right Visibility.
                 if (!string.IsNullOrWhiteSpace(listItem.ManualStatusName))
                 {
+                    txtManualStatus.Visibility = Android.Views.ViewStates.Visible;
                     txtManualStatus.Text = listItem.ManualStatusName;
                 }
                 else
