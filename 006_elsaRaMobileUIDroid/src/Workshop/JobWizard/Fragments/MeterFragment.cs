@@ -66,8 +66,11 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
         public override void OnPause()
         {
             base.OnPause();
-            UpdateState();
-            // Reading is copied into state before the state is saved.
+            if (ValidMeterReading())
+            {
+                UpdateState();
+            }
+            // A valid reading is copied into state before the state is saved.
             controller.SaveState();
         }
         public override void OnDestroy()
@@ -83,9 +86,14 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
             txtMeterReading = v.FindViewById<TextView>(Resource.Id.txtMeterReading);
             lblMeterReading = v.FindViewById<TextView>(Resource.Id.lblMeterReading);
             meterReadingValue = v.FindViewById<EditText>(Resource.Id.meterReadingValue);
-            // Two TextChanged handlers are attached: this one stores every non-empty entry, the
-            // later one only valid readings.
-            this.meterReadingValue.TextChanged += (a, b) => UpdateState();
+            // Two TextChanged handlers are attached; both store only valid readings.
+            this.meterReadingValue.TextChanged += (a, b) =>
+            {
+                if (ValidMeterReading())
+                {
+                    UpdateState();
+                }
+            };
             btnMinus = v.FindViewById<Button>(Resource.Id.btnMinus);
             this.btnMinus.Click += btnMinus_Click;
             btnPlus = v.FindViewById<Button>(Resource.Id.btnPlus);
