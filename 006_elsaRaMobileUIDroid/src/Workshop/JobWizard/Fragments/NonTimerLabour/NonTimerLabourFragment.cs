@@ -66,7 +66,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments.NonTimerLabour
             adapter = new LabourAdapter(Activity, controller.State.CurrentItemsListOfLabour);
             ListAdapter = adapter;
             RegisterForContextMenu(ListView);
-            // Each Init call adds another long-click handler to the same ListView.
+            // Removes any earlier long-click handler so repeated Init calls keep only one.
+            ListView.ItemLongClick -= ListViewOnItemLongClick;
             ListView.ItemLongClick += ListViewOnItemLongClick;
             RefreshState();
         }
