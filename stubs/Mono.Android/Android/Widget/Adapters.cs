@@ -510,6 +510,18 @@ namespace Android.Widget
 
         public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
 
+        /// <summary>As on Android: the child flag in the top bit, the group in the next 31 bits, the child in the low 32.</summary>
+        public static long GetPackedPositionForChild(int groupPosition, int childPosition)
+            => long.MinValue | ((long)(groupPosition & 0x7FFFFFFF) << 32) | (childPosition & 0xFFFFFFFFL);
+
+        /// <summary>The row a packed group or child position has among the rows shown, or -1 when it is not shown.</summary>
+        public int GetFlatListPosition(long packedPosition)
+        {
+            var group = (int)((packedPosition >> 32) & 0x7FFFFFFF);
+            var child = packedPosition < 0 ? (int)(packedPosition & 0xFFFFFFFFL) : -1;
+            return rowPositions.IndexOf((group, child));
+        }
+
         internal override void RebuildRows()
         {
             if (expandableAdapter == null)

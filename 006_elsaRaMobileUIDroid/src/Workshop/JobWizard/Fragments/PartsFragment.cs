@@ -341,9 +341,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
             var childPosition = listgroupChild[1];
 
             expandableListView.ExpandGroup(groupPosition);
-            // Scrolls to the child index alone, not a flattened position that counts the groups
-            // above it.
-            expandableListView.SmoothScrollToPosition(childPosition);
+            // Scrolls to the flattened position, which counts the groups and children above it.
+            expandableListView.SmoothScrollToPosition(expandableListView.GetFlatListPosition(ExpandableListView.GetPackedPositionForChild(groupPosition, childPosition)));
         }
 
         /// <summary>
