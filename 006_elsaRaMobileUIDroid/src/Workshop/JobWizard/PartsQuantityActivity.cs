@@ -185,7 +185,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
 		private bool ValidateQuantityIsLess()
 		{
 
-			if (Convert.ToDouble(txtQuantity.Text) <= controller.State.CurrentQuantity)
+			double quantity;
+
+			if (double.TryParse(txtQuantity.Text, out quantity) && quantity <= controller.State.CurrentQuantity)
 			{
 				return true;
 			}
@@ -195,7 +197,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard
 
 		private bool ValidateQuantityToFollowIsLess()
 		{
-			if (Convert.ToDouble(txtQuantityToFollow.Text) <= controller.State.CurrentQuantityToFollow)
+			double quantityToFollow;
+
+			if (double.TryParse(txtQuantityToFollow.Text, out quantityToFollow) && quantityToFollow <= controller.State.CurrentQuantityToFollow)
 			{
 				return true;
 			}
