@@ -47,6 +47,19 @@ namespace elsaRa.Mobile.Tests.CommonData
         }
 
         [Fact]
+        public void LiveAllocation_CollapsesLocalInputsWithoutRecidsWhenTheServerHasPickedLess()
+        {
+            var item = ItemToPick("10201");
+            item.AddAllocation("10201", "Bulk", "DEP1", 4, false, string.Empty);
+            item.AddAllocation("10201", "Bulk", "DEP1", 2, false, string.Empty);
+
+            item.SetQuantities(10, 3, "R3");
+
+            Assert.Single(item.TransactionInputs);
+            Assert.Equal(3, item.QuantityProcessed);
+        }
+
+        [Fact]
         public void SubGroup_TotalIsTheOutstandingQuantityPlusWhatWasProcessedLocally()
         {
             var group = new ContractPrepListItem { ItemNo = "GRP", ListItemType = ContractPrepListItemType.SubGroup };
