@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using elsaRa.Mobile.Common.Resources;
 using elsaRa.Mobile.Core.Controllers;
+using elsaRa.Mobile.Core.FormState;
 using elsaRa.Mobile.Tests.Server;
 using Xunit;
 
@@ -50,6 +51,30 @@ namespace elsaRa.Mobile.Tests.Core
                 Assert.False(controller.Login(form, _ => { }, _ => { }));
                 Assert.Equal("Invalid username or password.", form.Message);
             }
+        }
+
+        [Fact]
+        public void DepotAccessStoredAtAnEarlierLogonStaysWhenItsDownloadFails()
+        {
+            var controller = new LoginController("1.0");
+            LoginFormState LogOn(string server)
+            {
+                var form = controller.Initialize();
+                form.Username = "SMITH";
+                form.Password = "test";
+                form.Depot = "D1";
+                form.Server = server ?? "127.0.0.1:1";
+                form.WorkOffline = server == null;
+                controller.Login(form, _ => { }, _ => { });
+                return form;
+            }
+
+            using (var server = new ServerStandIn())
+                Assert.True(LogOn(server.Server).Session.LoggedIn);
+            using (var server = new ServerStandIn(seed => seed.Replace("\"GetDepotAccess\":", "\"NoDepotAccess\":")))
+                Assert.True(LogOn(server.Server).Session.LoggedIn);
+
+            Assert.NotEqual(string.Format(Strings.InvalidDepotAccess, "D1"), LogOn(null).Message);
         }
 
         [Fact]
