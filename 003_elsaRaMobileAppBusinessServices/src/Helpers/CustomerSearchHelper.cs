@@ -44,7 +44,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             var tranResult = this.session.ExecuteTransaction(TransactionType.TRANS_CUSTOMER_SEARCH, transParams);
 
             // A failed call or a null payload gives an empty list, never null.
-            if (tranResult.Success)
+            if (tranResult.Success && tranResult.DataString != null)
             {
                 data = JsonConvert.DeserializeObject<List<CommonData.Models.CustomerSearchResult>>(tranResult.DataString);
             }
