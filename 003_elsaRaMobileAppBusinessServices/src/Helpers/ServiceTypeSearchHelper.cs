@@ -50,7 +50,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
 
             var results = session.ExecuteTransaction(TransactionType.GetServiceTypes, parameters);
             // Unlike ServiceInfoHelper, results is not checked for null before reading Success.
-            if (results.Success)
+            if (results.Success && results.DataString != null)
                 searchList = JsonConvert.DeserializeObject<List<ServiceType>>(results.DataString);
             return searchList ?? new List<ServiceType>();
         }
