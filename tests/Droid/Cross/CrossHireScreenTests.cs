@@ -107,6 +107,18 @@ namespace elsaRa.Mobile.Tests.Droid.Cross
         }
 
         [Fact]
+        public void PickUpOpensTheChosenOrderAndNotWorkLeftOnAnother()
+        {
+            var other = new CrossHireDetails { OrderNumber = "XT009", PopHdrRecId = "POPXT009", Account = "ACME", Items = new ObservableCollection<PopItem> { new PopItem { ItemNo = "PMP300", ItemDescription = "Pump", QuantityOrdered = 1, RecId = "PL9" } } };
+            session.DBApp.Save(new SerializedController { Tag = "CrossHirePickUpController", Data = JsonConvert.SerializeObject(other) });
+
+            var screen = Run("type txtSearch XT001") + Run("tap btnSearch") + Run("show");
+            Assert.True(screen.Contains("Order: XT001"), screen);
+            screen = Run("tap Items");
+            Assert.True(screen.Contains("Generator") && !screen.Contains("Pump"), screen);
+        }
+
+        [Fact]
         public void AnUnknownOrderNumberFindsNothingAndStaysOnTheSearch()
         {
             var screen = Run("type txtSearch XT999") + Run("tap btnSearch");
