@@ -156,6 +156,19 @@ namespace elsaRa.Mobile.Tests.Droid.Allocation
         }
 
         [Fact]
+        public void SalePackingAddsEachPackedUnitToTheOrderLine()
+        {
+            Open("Allocation.AllocationActivities.SalePacking");
+            Search("S3001");
+            Run("tap Summary");
+            Search("ALC300");
+            Search("ALC300");
+
+            Run("menu MenuCommit", "wait");
+            Assert.Equal(2, session.DBData.GetTable<AppBusinessServices.Models.OrderItem>().Single(x => x.InspRecId == "SO33").QuantityPacked);
+        }
+
+        [Fact]
         public void UnknownNumbersAndWrongQuantitiesAreRefused()
         {
             Open("Allocation.AllocationActivities.HireAllocation");
