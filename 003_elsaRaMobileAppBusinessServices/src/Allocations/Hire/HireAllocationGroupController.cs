@@ -213,9 +213,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
             if (!string.IsNullOrEmpty(State.ParentContainer))
                 containerText += State.ParentContainer;
 
-            // ParentContainer is read without a null check. This relies on the state default of an
-            // empty string.
-            if (!string.IsNullOrEmpty(State.CurrentContainer) && !State.ParentContainer.Equals(State.CurrentContainer, StringComparison.CurrentCultureIgnoreCase))
+            if (!string.IsNullOrEmpty(State.CurrentContainer) && !string.Equals(State.ParentContainer, State.CurrentContainer, StringComparison.CurrentCultureIgnoreCase))
             {
                 if (!string.IsNullOrEmpty(containerText))
                     containerText += " - ";
