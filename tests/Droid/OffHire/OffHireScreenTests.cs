@@ -248,5 +248,27 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
                 Assert.DoesNotContain("\"ItemCode\":\"ITEM300\"", log);
             }
         }
+
+        [Fact]
+        public void OhrExchangeSavesTheReplacementChosenFromSeveralMatches()
+        {
+            const string pump = "{ \"ForCIRecId\": \"CI3\", \"InspRecId\": \"CI11\", \"ContNo\": \"C1002\", \"ItemNo\": \"PMP100\", \"ItemDesc\": \"Pump 2in\", \"Meter\": 0, \"ItemType\": 0, \"Barcode\": \"PMP100\", \"DaysUnavailable\": 0, \"InspParItem\": \"\", \"Quantity\": 1, \"RequiredImageCount\": 0, \"SubGroup\": \"PMP\", \"Accessories\": [] },";
+            using (var ohr = new AppShell(seed => seed.Replace("\"OHRExchangeCandidates\": [", "\"OHRExchangeCandidates\": [" + pump).Replace(
+                "\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\"")))
+            {
+                var transcript = ohr.Run(ohr.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/2/clv_cml_pod_detail_button", "wait 3",
+                    "tap btnExchange", "type txtSearch ITEM300", "enter txtSearch", "wait 2",
+                    "type serItemNew/txtSearch MX", "enter serItemNew/txtSearch", "wait 2", "select List 1", "wait 2",
+                    "tap btnSave", "dialog Yes", "wait 4",
+                }).ToArray());
+
+                Assert.Contains("\"MX200 - Cement mixer 200l\"", From(transcript, "tap btnSave"));
+                var log = File.ReadAllText(ohr.Server.LogPath);
+                Assert.Contains("\"ContractNumber\":\"C1002\",\"ItemCode\":\"MX200\",\"RecordID\":\"CI10\"", log);
+                Assert.DoesNotContain("\"ItemCode\":\"MX100\"", log);
+            }
+        }
     }
 }
