@@ -45,6 +45,23 @@ namespace elsaRa.Mobile.Tests.Droid.OffHire
         }
 
         [Fact]
+        public void ItemOffhireSendsTheOtherItemsWhenOneItemsContractIsNotFound()
+        {
+            using (var items = new AppShell(seed => seed.Replace("\"Cement mixer\",\n        \"ContNo\": \"C1002\"", "\"Cement mixer\",\n        \"ContNo\": \"C1009\"")))
+            {
+                var transcript = items.Run(items.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Item Offhire", "type txtItemNo ITEM300", "enter txtItemNo", "wait 2",
+                    "type txtItemNo ITEM100", "enter txtItemNo", "wait 3",
+                    "tap btnSave", "dialog Yes", "wait 8",
+                }).ToArray());
+
+                Assert.Contains("Contract not found.", From(transcript, "tap btnSave"));
+                Assert.Contains("\"ContractNumber\":\"C1001\",\"ItemCode\":\"ITEM100\",\"RecordID\":\"CI1\"", File.ReadAllText(items.Server.LogPath));
+            }
+        }
+
+        [Fact]
         public void ContractOffhireSearchesAnUnknownNumberAndOffHiresTheCountedLine()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
