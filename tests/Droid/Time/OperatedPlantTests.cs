@@ -64,6 +64,23 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         }
 
         [Fact]
+        public void BulkAgreementListsOnlyTheProposedDaysNotYetAccepted()
+        {
+            const string bookings = "{ \"RecId\": \"OPB-3\", \"JobRecId\": \"OPJ-2\", \"Date\": \"2026-02-02T00:00:00\", \"BookingStatus\": 1024, \"TimePeriods\": [] }, "
+                + "{ \"RecId\": \"OPB-4\", \"JobRecId\": \"OPJ-2\", \"Date\": \"2026-02-03T00:00:00\", \"BookingStatus\": 1024, \"TimePeriods\": [] }, "
+                + "{ \"RecId\": \"OPB-5\", \"JobRecId\": \"OPJ-2\", \"Date\": \"2026-02-04T00:00:00\", \"BookingStatus\": 1056, \"TimePeriods\": [] }";
+            using (var app = new App.AppShell(seed => seed.Replace(
+                "{ \"RecId\": \"OPB-3\", \"JobRecId\": \"OPJ-2\", \"Date\": \"2026-02-02T00:00:00\", \"BookingStatus\": 0, \"TimePeriods\": [] }", bookings)))
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Operated Plant My Schedule", "select List 1", "tap Diary", "tap btnBulkAcceptance" }).ToArray());
+
+                var bulk = App.LoginTests.From(transcript, "tap btnBulkAcceptance");
+                Assert.Contains("== BulkAgreementActivity", bulk);
+                Assert.Contains("List ListView (2 rows)", bulk);
+            }
+        }
+
+        [Fact]
         public void TheCalendarListsTheOperatorsBookingsOfTheDayAndOpensThePlantsJob()
         {
             Open("elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar.MyCalendarActivity");
