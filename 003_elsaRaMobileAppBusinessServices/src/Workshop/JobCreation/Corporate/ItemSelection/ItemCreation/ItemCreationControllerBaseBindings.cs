@@ -200,7 +200,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.ItemS
             }
 
             // If the input text is shorter than the item number, don't change.
-            if (input.Length < EditableItemNumber.Length)
+            if (input == null || input.Length < EditableItemNumber.Length)
             {
                 return false;
             }
