@@ -307,7 +307,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop
             if (session.Online)
             {
                 JSONResult jresult = session.ExecuteTransaction<GetSupplierAndBuyPriceParameters>(elsaRa.Mobile.CommonData.Enums.TransactionType.Get_SupplierAndBuyPrice, param);
-                if (jresult.Success && !string.IsNullOrWhiteSpace(jresult.DataString))
+                if (jresult != null && jresult.Success && !string.IsNullOrWhiteSpace(jresult.DataString))
                 {
                     SupplierAndBuyPriceDTO supplierAndPriceOfItem = JsonConvert.DeserializeObject<SupplierAndBuyPriceDTO>(jresult.DataString);
                     State.Supplier = supplierAndPriceOfItem.Supplier;
