@@ -180,5 +180,21 @@ namespace elsaRa.Mobile.Tests.Droid.Service
                 Assert.Contains("\"ContNo\":\"C3001\",\"PODNo\":\"5003\"", sent);
             }
         }
+
+        [Fact]
+        public void APodChecklistWhoseMandatoryLinesPassedIsSavedFromTheSignatureTab()
+        {
+            using (var app = new AppShell(seed => seed.Replace("\"ConnectedTo\": \"Corporate\"", "\"ConnectedTo\": \"Office\"").Replace("\"Mandatory#1\": true", "\"Mandatory#1\": -1")))
+            {
+                app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "wait 3", "tap Delivery", "type txtSearch 5003", "tap btnSearch", "wait 3", "tap Checklist", "tap List/0/testTitle", "wait 2",
+                    "tap btnPassAll", "tap btnContinue", "type txtCustomerName Ann Acme", "tap btnEmployeeSignature",
+                    "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave", "tap btnSave", "wait 5",
+                }).ToArray());
+
+                Assert.Contains("\"TestCode\":\"CL01\"", Log(app, "PODtest").Single());
+            }
+        }
     }
 }
