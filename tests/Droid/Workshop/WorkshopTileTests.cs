@@ -145,6 +145,18 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         }
 
         [Fact]
+        public void EditJobKeepsTheJobsEstimatedCompletionDate()
+        {
+            app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Edit Workshop Job", "type txtSearch WJ1003", "tap searchButton", "wait 3", "select List 0", "wait",
+                "tap btnJobHeaderSave", "wait 5",
+            }).ToArray());
+
+            Assert.Contains("\\\"EstimatedCompletionDate\\\":\\\"2026-12-20T00:00:00\\\"", File.ReadAllText(app.Server.LogPath));
+        }
+
+        [Fact]
         public void ConvertToWorkshopJobRefusesMoreThanTheRecordsQuantityAndRequestsTheJobForPartOfIt()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
