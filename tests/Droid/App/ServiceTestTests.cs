@@ -61,6 +61,23 @@ namespace elsaRa.Mobile.Tests.Droid.App
         }
 
         [Fact]
+        public void PassAllOnATestThatNeedsApprovalSendsItAwaitingApproval()
+        {
+            using (var approving = new AppShell(seed => seed.Replace("\"TestCertsMustBeApproved\": false", "\"TestCertsMustBeApproved\": true")
+                .Replace("\"RequiresApproval\": 0", "\"RequiresApproval\": 1")))
+            {
+                approving.Run(approving.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Service Test", "type serItem/txtSearch GEN001", "tap serItem/btnSearch", "wait 2", "type serTest/txtSearch ST01", "tap serTest/btnSearch", "wait 2",
+                    "tap Results", "tap btnPassAll", "tap btnContinue", "type txtCustomerName Ann Acme", "tap btnEmployeeSignature",
+                    "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave", "tap btnSave", "wait 12",
+                }).ToArray());
+
+                Assert.Contains("\\\"OverallResult\\\":2,", File.ReadAllLines(approving.Server.LogPath).Single(l => l.Contains("\tSaveTest\tSMITH\t")));
+            }
+        }
+
+        [Fact]
         public void AnUnknownItemOnTheServiceTestOpensTheItemSearchWhosePickIsTested()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
