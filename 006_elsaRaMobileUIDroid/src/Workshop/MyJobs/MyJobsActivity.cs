@@ -124,9 +124,9 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.MyJobs
             // Get/init template fragment
             taskFragment = TaskFragment.GetFragment<MyJobsTaskFragment>(FragmentManager, "MyJobsTaskFragment");
 
-            // The controller field is always null in a new activity instance, so a new controller
-            // is made each time and the else branch is never reached.
-            if (controller == null)
+            // A new controller is made only when the task fragment holds none yet; otherwise the
+            // one kept in the task fragment is reused.
+            if (taskFragment.Controller == null)
             {
                 controller = new MyJobsController(Session);
                 controller.Initialize();
