@@ -40,8 +40,8 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
 
             ListView.Divider = null;
 
-            // Attached on every Init call, so calling Init more than once adds duplicate
-            // long-click handlers.
+            // Removes any earlier long-click handler so repeated Init calls keep only one.
+            ListView.ItemLongClick -= ListView_ItemLongClick;
             ListView.ItemLongClick += ListView_ItemLongClick;
         }
 
