@@ -39,7 +39,7 @@ namespace elsaRa.Mobile.UI.Droid.Support
             // Seconds are always reset to zero; the date part comes from the value given to the
             // constructor.
             DateTime time = new DateTime(date.Year, date.Month, date.Day, hourOfDay, minute, 0);
-            supplierRecall(time);
+            supplierRecall?.Invoke(time);
         }
 
         /// <summary>
