@@ -42,5 +42,22 @@ namespace elsaRa.Mobile.Tests.Droid.Cross
             Assert.Contains("\"GroupRecId\":\"DTG2\",\"ItemNo\":\"ALC300\"", sent[1]);
             Assert.Contains("\"Quantity\":2.0", sent[1]);
         }
+
+        [Fact]
+        public void PlusOnAClearedQuantityAsksForANumberAndTheQuantityCanStillBeGiven()
+        {
+            var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+            {
+                "tap Depot Transfer Allocation", "type txtTransNo DT100", "tap btnFind", "wait",
+                "type txtItem ALC300", "tap btnAllocate", "wait",
+                "type txtNumberPickerValue ", "tap btnNumberPickerPlus",
+                "type txtNumberPickerValue 2", "tap btnNumberPickerSelect", "wait",
+            }).ToArray());
+
+            Assert.Contains("toast: Please enter a valid number.", LoginTests.From(transcript, "tap btnNumberPickerPlus"));
+            var sent = File.ReadAllLines(app.Server.LogPath).Single(l => l.Contains("\tDepotTransferAllocateItem\t"));
+            Assert.Contains("\"ItemNo\":\"ALC300\"", sent);
+            Assert.Contains("\"Quantity\":2.0", sent);
+        }
     }
 }
