@@ -182,6 +182,22 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
         }
 
         [Fact]
+        public void FuelTileOpensTheTappedRowsContractWhenItsItemIsOnTwo()
+        {
+            using (var app = new AppShell(seed => seed
+                .Replace("\"StockFuelUnconfirmed\": [", "\"StockFuelUnconfirmed\": [{ \"Depot\": \"D1\", \"ItemNo\": \"GEN001\", \"GrpCode\": \"GEN\", \"ItemDescription\": \"Generator 20kVA\", \"CIRecId\": \"CI9\", \"ContNo\": \"C2002\" },")
+                .Replace("\"StockFuelComponents\": [", "\"StockFuelComponents\": [{ \"ItemNo\": \"GEN001\", \"CIRecId\": \"CI9\", \"FuelItemNo\": \"PET\", \"FuelItemGrpCode\": \"FUEL\", \"FuelItemDescription\": \"Petrol (litres)\", \"LinkedGroupCode\": \"GEN\", \"Confirmed\": false, \"DefaultItem\": true, \"Qty\": 5, \"ConfirmedInCorp\": false },")))
+            {
+                // The first row is GEN001 on C2002, the second GEN001 on C1001.
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap Fuel", "select List 1", "wait 2" }).ToArray());
+
+                var fuel = From(transcript, "wait 2");
+                Assert.Contains("DSL: Diesel (litres)", fuel);
+                Assert.DoesNotContain("PET: Petrol (litres)", fuel);
+            }
+        }
+
+        [Fact]
         public void StockLocationTileRefusesABlankLocationThenUpdatesAndTransfers()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
