@@ -156,9 +156,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
         {
             lock (itemLock)
             {
-                // The snapshot is taken before TemporaryState is assigned, so the saved JSON never
-                // contains the string it is being stored in. After Initialize has cleared the
-                // field, the snapshot's own TemporaryState is null.
+                // The field is cleared before the snapshot is taken, so the saved JSON never
+                // contains an earlier snapshot.
+                State.TemporaryState = null;
                 var serializedObject = JsonConvert.SerializeObject(State);
 
                 State.TemporaryState = serializedObject;
