@@ -129,6 +129,17 @@ namespace elsaRa.Mobile.Tests.Droid.App
         }
 
         [Fact]
+        public void AnEmptyEnvironmentFileIsReportedAndTheLoginStillReachesTheMenu()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(app.Storage, "sdcard", "Documents", "elsaRa")).FullName;
+            File.WriteAllText(Path.Combine(folder, "1.xml"), string.Empty);
+            var transcript = app.Run(new[] { "back", "tap BtnMultiEnvironment" }.Concat(app.Login("SMITH", "test")).ToArray());
+
+            Assert.Contains("== dialog \"Multi Environment Feature\"", transcript);
+            Assert.Contains("== MenuActivity", From(transcript, "wait MenuActivity 30"));
+        }
+
+        [Fact]
         public void WithLocationCaptureOnAnOfficeServerLogsTheDevicesLocation()
         {
             using (var located = new AppShell(seed => seed.Replace("\"CaptureUsersLocation\": false", "\"CaptureUsersLocation\": true")
