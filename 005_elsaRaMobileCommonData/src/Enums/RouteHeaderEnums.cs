@@ -1,7 +1,7 @@
 namespace elsaRa.Mobile.CommonData.Enums
 {
     /// <summary>
-    /// RouteHeaderStatus is declared in RouteHeaderEnums.2.cs (Pending 0, Complete 40), the values
+    /// RouteHeaderStatus is declared in RouteHeaderEnums.RouteHeaderStatus.cs (Pending 0, Complete 40), the values
     /// the code reads.
     /// </summary>
     public partial class RouteHeaderEnums
