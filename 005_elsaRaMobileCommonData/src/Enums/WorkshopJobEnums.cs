@@ -1,7 +1,7 @@
 namespace elsaRa.Mobile.CommonData.Enums
 {
     /// <summary>
-    /// CorporateJobHdrStatus and CorporateJobItemType are declared in WorkshopJobEnums.2.cs, with
+    /// CorporateJobHdrStatus and CorporateJobItemType are declared in WorkshopJobEnums.StatusesAndTypes.cs, with
     /// explicit values (CorporateJobItemType runs 1 to 17 and DirectAllocations is 99).
     /// </summary>
     public partial class WorkshopJobEnums
