@@ -6,7 +6,7 @@ namespace elsaRa.Mobile.UI.Droid.Support;
 
 internal static partial class ValueConverters
 {
-    // BoolToVisibility (false to Gone, not Invisible) is the extension method in ValueConverters.2.cs.
+    // BoolToVisibility (false to Gone, not Invisible) is the extension method in ValueConverters.BoolToVisibility.cs.
 
     public static BindingValueConverter<ViewStates, bool> VisibilityToBool = new(v => v == ViewStates.Visible);
 
