@@ -336,7 +336,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
                 transaction.Parameters.Add(ParameterType.TransactionHeaderObject, serializedConfig);
                 transaction.Parameters.Add(ParameterType.ItemsIn, GetItemsIn());
 
-                //CORP-8344 Extra config to facilitate offhire of items for workshop to other depots.
+                //Extra config to facilitate offhire of items for workshop to other depots.
                 transaction.Parameters.Add(ParameterType.FilterOffHireItemsByDepot, Session.MobileSystemOptions.OffHireItemsFromLoggedInDepot); //Used by store proc override for CBE_SELECT_CONTRACT
                 transaction.Parameters.Add(ParameterType.OffHireItemsNumberofContracts, Session.MobileSystemOptions.OffHireItemsNumberofContracts); //Used by store proc override for CBE_SELECT_CONTRACT
 
@@ -496,7 +496,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
                         continue;
                     }
 
-                    //CORP-5659 Options
+                    //Options
                     //Description - Automatically create workshop jobs whenever an item is returned, repaired/serviced and current OHNC = 2 (Back To Back)
                     bool createWorkShopJob = false;
                     string workshopJobItemRecid = string.Empty;
@@ -506,7 +506,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
                         // Damaged returns ignore the unused flag and the line's OH status.
                         if (item.QuantityDamaged > 0)
                         {
-                            //CORP-12597. If the item was damaged, pass in a recid to associate it with the item on the job that will be raised
+                            //If the item was damaged, pass in a recid to associate it with the item on the job that will be raised
                             createWorkShopJob = Session.SystemOptions.AlwaysCreateInWorkshopJob && Session.SystemOptions.AllowWorkshopServiceAndRepairs && Session.SystemOptions.BackToBackWorkshopJobs && item.Quantity > 0;
                         }
                         else
@@ -963,7 +963,6 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
 					scannedContracts.Add(item.Contract);
 				}
                 
-                //CORP-6092
 				if (damage && item.Status == ItemOffHireItem.StatusEnum.OK)
 				{
 					RaiseItemUpdated(item, true);
@@ -978,7 +977,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ItemOffHire
             {
                 RaisePlaySound(SoundType.BeepPositive);
 
-                //JERROR-135. Act on both the item and fuel item simultaneously where applicable    
+                //Act on both the item and fuel item simultaneously where applicable    
                 if (item.Metered && item.FuelManagedItem && Session.SystemOptions.UseFuelManagement && Session.IsCorporate)
                 {
                     RaiseMeteredFuelItemFound(item);
