@@ -175,7 +175,7 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.OHRExchange
         }
 
         /// <summary>
-        /// OHR-309 - This sets up candidates for replacement
+        /// This sets up candidates for replacement
         /// </summary>
         private void SearchForReplacementCandidates()
         {
