@@ -668,7 +668,7 @@ namespace elsaRa.Mobile.UI.Droid.ServiceVisits
             chkAddAsAccessory.Enabled = isStateInitial; 
             chkAddAsAccessory.Checked = !isStateInitial;
 
-            //DES-1638 Mandatory meter reading, only for corporate contracts. 
+            //Mandatory meter reading, only for corporate contracts. 
             if (state.State != AddItemState.FormState.Search)
             {
                 if (Session.IsCorporate && state.ItemUnique && Session.MobileSystemOptions.MandatoryMeterReadingAllocation && !Intent.GetBooleanExtra(SaleKey, false))
