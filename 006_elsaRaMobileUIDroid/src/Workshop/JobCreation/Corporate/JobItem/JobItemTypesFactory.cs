@@ -75,7 +75,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobCreation.Corporate.JobItem
 					AddType(WorksOrderItem.TypeEnum.Repair);
 					AddType(WorksOrderItem.TypeEnum.Refund);
 
-					//Rules addtiional bit of the spec - IBP-4873
+					//Rules addtiional bit of the spec
 					if (headerType == WorksOrder.TypeEnum.Repair || headerType == WorksOrder.TypeEnum.Refund)
 					{
 						// ItemDamaged and ItemMissing appear only under Repair or Refund headers,
