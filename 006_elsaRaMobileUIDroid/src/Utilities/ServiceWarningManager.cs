@@ -85,7 +85,7 @@ namespace elsaRa.Mobile.UI.Droid.Utilities
         /// </summary>
         public void Controller_ProcessServiceDueWarnings(object sender, AllocationItemServiceDueWarningEventArgs e)
         {
-            // #9208 We can receive the service due warning events but have nothing in the message string.
+            // We can receive the service due warning events but have nothing in the message string.
             if (!string.IsNullOrWhiteSpace(e.MessageString))
             {
                 EventHandler<DialogClickEventArgs> PickAnywayClickHandler = (a, b) => { e.postBack.DoPostBack(); };
