@@ -256,7 +256,6 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
                         ContractText.Visibility = ViewStates.Gone;
                     }
 
-                    /* Issue 401 */
                     if(Session.IsCorporate)
                     {
                         // Corporate sessions swap the read-only description for the editable short
@@ -275,7 +274,6 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
                 this.View.FindViewById(Resource.Id.layDataRow2).Visibility = visibility;
                 this.View.FindViewById(Resource.Id.layDataRow3).Visibility = visibility;
 
-                /* Issue 401 */
                 if (controller.State.IsJobCreatedInMobile)
                 {
                     // A job created on the device never shows its number in the search box, even
