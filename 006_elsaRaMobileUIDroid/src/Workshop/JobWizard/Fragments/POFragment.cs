@@ -111,7 +111,7 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.JobWizard.Fragments
             this.spiPOReason = v.FindViewById<Spinner>(Resource.Id.spiPOReason);
             // Every selection change goes straight to the controller, so the reason takes effect
             // before the state is saved.
-            this.spiPOReason.ItemSelected += this.spiPOReason_ItemSelected; // issue 123
+            this.spiPOReason.ItemSelected += this.spiPOReason_ItemSelected;
             this.txtComment = v.FindViewById<EditText>(Resource.Id.txtPOComments);
             this.chkManagerAway = v.FindViewById<CheckBox>(Resource.Id.chkPOManagerAway);
             this.layUnknown = v.FindViewById<LinearLayout>(Resource.Id.layUnknown);
