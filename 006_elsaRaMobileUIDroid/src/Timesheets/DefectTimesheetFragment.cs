@@ -40,7 +40,7 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
             UpdateState();
             // The save runs through the retained task fragment, found by its tag, and not directly
             // on this thread.
-            TaskFragment.GetFragment<TimesheetEntryTaskFragment>(Activity.FragmentManager, "TimesheetEntryTaskFragment").ExecuteGenericTask(controller.SaveDefect); // #10127
+            TaskFragment.GetFragment<TimesheetEntryTaskFragment>(Activity.FragmentManager, "TimesheetEntryTaskFragment").ExecuteGenericTask(controller.SaveDefect);
         }
 
         public void Init(TimesheetEntryController controller)
