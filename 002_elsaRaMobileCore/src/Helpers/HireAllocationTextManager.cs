@@ -8,7 +8,7 @@ namespace elsaRa.Mobile.Core.Helpers
     /// <summary>
     /// User-facing text of the hire allocation and hire packing screens.
     /// </summary>
-    public class HireAllocationTextManager : GartaFenAllocationTextManager
+    public class HireAllocationTextManager : IHireAllocationTextManager
     {
         public HireAllocationTextManager(Session session, Context context)
         {

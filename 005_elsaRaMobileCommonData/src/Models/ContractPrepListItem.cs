@@ -510,7 +510,7 @@ namespace elsaRa.Mobile.CommonData.Models
         /// <param name="groups">The original list of all the individual items to pick</param>
         /// <param name="textManager">Used to get the description for the text items</param>
         /// <returns>A new list, combined with all the summative allocations</returns>
-        public static List<ContractPrepListItem> CreateSummaryItems(IEnumerable<ContractPrepListItem> groups, GartaFenAllocationTextManager textManager)
+        public static List<ContractPrepListItem> CreateSummaryItems(IEnumerable<ContractPrepListItem> groups, IHireAllocationTextManager textManager)
         {
             // Only sub groups, items to pick and text are summarised. Every other type is dropped
             // from the result.

@@ -22,7 +22,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
     public class HireAllocationController : HireAllocationGroupController, IAllocationController, IAllocationItemsController, IAllocationAddNewItemsController, IAllocationTaskFragmentController
     {
         private AllocationRefreshWorker refreshWorker;
-        public HireAllocationController(IAppServices session, IAllocationHelper allocationHelper, GartaFenAllocationTextManager hireAllocationTextManager, List<string> childContracts, string bay, PackageGroupHandlerFactory packageGroupHandlerFactory) : base(session, allocationHelper, hireAllocationTextManager, childContracts, bay, packageGroupHandlerFactory)
+        public HireAllocationController(IAppServices session, IAllocationHelper allocationHelper, IHireAllocationTextManager hireAllocationTextManager, List<string> childContracts, string bay, PackageGroupHandlerFactory packageGroupHandlerFactory) : base(session, allocationHelper, hireAllocationTextManager, childContracts, bay, packageGroupHandlerFactory)
         {
         }
 

@@ -36,7 +36,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
         public HireAllocationControllerBase(
             IAppServices session,
             IAllocationHelper allocationHelper,
-            GartaFenAllocationTextManager textManager,
+            IHireAllocationTextManager textManager,
             List<string> childContracts,
             string bay)
         {
@@ -104,7 +104,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
         /// </summary>
         protected readonly IAllocationHelper allocationHelper;
         protected readonly ItemHelper itemHelper;
-        protected readonly GartaFenAllocationTextManager textManager;
+        protected readonly IHireAllocationTextManager textManager;
 
         protected IAppServices Session { get; }
         protected string childContracts;

@@ -51,7 +51,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
         private readonly PackageGroupHandler packageGroupHandler;
 
         public HireAllocationGroupController(IAppServices session, IAllocationHelper allocationHelper,
-            GartaFenAllocationTextManager hireAllocationTextManager, List<string> childContracts,
+            IHireAllocationTextManager hireAllocationTextManager, List<string> childContracts,
             string bay, PackageGroupHandlerFactory packageGroupHandlerFactory)
             : base(session, allocationHelper, hireAllocationTextManager, childContracts, bay)
         {

@@ -32,7 +32,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
         public HireLoadingController(
             IAppServices session,
             IAllocationHelper allocationHelper,
-            GartaFenAllocationTextManager textManager,
+            IHireAllocationTextManager textManager,
             GartaFenLoadingHelper hireLoadingHelper,
             List<string> childContracts,
             string bay)

@@ -19,8 +19,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ReplaceItems
     public class ReplaceItemsHelper
     {
         private readonly IAppServices session;
-        private readonly GartaFenAllocationTextManager textManager;
-        public ReplaceItemsHelper(IAppServices session, GartaFenAllocationTextManager textManager)
+        private readonly IHireAllocationTextManager textManager;
+        public ReplaceItemsHelper(IAppServices session, IHireAllocationTextManager textManager)
         {
             // This throws NullReferenceException rather than ArgumentNullException, unlike the
             // textManager check below.

@@ -27,7 +27,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
             IAppServices session,
             RaiseEventDelegates raiseEventDelegates,
             IAllocationBuilderHelper helper,
-            GartaFenAllocationTextManager textManager,
+            IHireAllocationTextManager textManager,
             CommitterBase allocationItemsCommitter)
             : base(session, raiseEventDelegates, textManager, allocationItemsCommitter)
         {

@@ -34,7 +34,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
 
         protected readonly IAppServices Session;
         protected readonly RaiseEventDelegatesBase raiseEventDelegates;
-        protected readonly GartaFenAllocationTextManager textManager;
+        protected readonly IHireAllocationTextManager textManager;
         protected readonly CommitterBase allocationItemsCommitter;
         protected HireAllocationState state;
         public abstract bool Allocate(HireAllocationState controllerState, ContractPrepListItem group, StockItem item, double quantity, bool overrideShortage, string bay, bool overrideServiceDue = false, string servicesOverridden = "");
@@ -42,7 +42,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
         protected AllocationBuilderBase(
             IAppServices session,
             RaiseEventDelegatesBase raiseEventDelegates,
-            GartaFenAllocationTextManager textManager,
+            IHireAllocationTextManager textManager,
             CommitterBase allocationItemsCommitter)
         {
             Session = session;

@@ -15,7 +15,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Builder
         public HireLoadingAllocationBuilder(
             IAppServices session,
             RaiseEventDelegatesBase raiseEventDelegates,
-            GartaFenAllocationTextManager textManager,
+            IHireAllocationTextManager textManager,
             LoadingItemsCommitter allocationItemsCommitter)
             : base(session, raiseEventDelegates, textManager, allocationItemsCommitter) { }
 

@@ -11,7 +11,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Committer
 {
 	public class AllocationItemsCommitter : CommitterBase
 	{
-		public AllocationItemsCommitter(IAppServices session, IAllocationsCommitterHelper helper, GartaFenAllocationTextManager textManager, Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage, Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation)
+		public AllocationItemsCommitter(IAppServices session, IAllocationsCommitterHelper helper, IHireAllocationTextManager textManager, Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage, Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation)
 			: base(helper, session, textManager, raiseShowMessage, cancelLiveAllocation)
 		{
 		}

@@ -24,14 +24,14 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Committer
         protected HireAllocationState state;
         protected readonly IAllocationsCommitterHelper helper;
         protected readonly IAppServices session;
-        private readonly GartaFenAllocationTextManager textManager;
+        private readonly IHireAllocationTextManager textManager;
         private readonly Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation;
         private readonly Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage;
         private string bay;
 
         protected abstract bool LoadingMode { get; }
 
-        protected CommitterBase(IAllocationsCommitterHelper helper, IAppServices session, GartaFenAllocationTextManager textManager, Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage, Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation)
+        protected CommitterBase(IAllocationsCommitterHelper helper, IAppServices session, IHireAllocationTextManager textManager, Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage, Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation)
         {
             this.session = session;
             this.helper = helper;

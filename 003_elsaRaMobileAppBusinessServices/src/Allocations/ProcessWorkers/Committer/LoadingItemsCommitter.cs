@@ -14,7 +14,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Committer
     /// </summary>
     public class LoadingItemsCommitter : CommitterBase
     {
-        public LoadingItemsCommitter(IAppServices session, IAllocationsCommitterHelper helper, GartaFenAllocationTextManager textManager, Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage, Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation)
+        public LoadingItemsCommitter(IAppServices session, IAllocationsCommitterHelper helper, IHireAllocationTextManager textManager, Action<ShowMessageEventArgsBase.MessageType, string, string> raiseShowMessage, Action<ContractPrepListItem, ContractPrepTranInput> cancelLiveAllocation)
             : base(helper, session, textManager, raiseShowMessage, cancelLiveAllocation)
         {
         }

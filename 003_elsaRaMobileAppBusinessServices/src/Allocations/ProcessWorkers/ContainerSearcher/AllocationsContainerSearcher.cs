@@ -32,7 +32,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Container
 			/// Only the three listed availabilities raise anything. Any other value, including
 			/// Available, raises nothing.
 			/// </summary>
-			public void RaiseUnavailabilityEvent(StockItemEnums.ItemAvailability availabilty, GartaFenAllocationTextManager textManager)
+			public void RaiseUnavailabilityEvent(StockItemEnums.ItemAvailability availabilty, IHireAllocationTextManager textManager)
 			{
 				if (availabilty == StockItemEnums.ItemAvailability.NotEnoughItem)
 				{
@@ -56,12 +56,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Container
 		private readonly IAppServices session;
 
 		protected readonly IAllocationContainerSearchHelper helper;
-		private readonly GartaFenAllocationTextManager textManager;
+		private readonly IHireAllocationTextManager textManager;
 		private readonly Regex regex;
 		private readonly Action saveState;
 		private readonly object containerLock;
 
-		public AllocationsContainerSearcher(IAppServices session, RaiseEventDelegates raiseEventDelegates, IAllocationContainerSearchHelper helper, GartaFenAllocationTextManager textManager, Action saveState, ref object containerLock)
+		public AllocationsContainerSearcher(IAppServices session, RaiseEventDelegates raiseEventDelegates, IAllocationContainerSearchHelper helper, IHireAllocationTextManager textManager, Action saveState, ref object containerLock)
 		{
 			this.session = session;
 			this.raiseEventDelegates = raiseEventDelegates;

@@ -12,7 +12,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Container
 		/// Live allocations get a searcher that checks stock one unit at a time. All others check
 		/// the total pending quantity.
 		/// </summary>
-		public static AllocationsContainerSearcher GetInstance(IAppServices session, AllocationsContainerSearcher.RaiseEventDelegates raiseEventDelegates, IAllocationContainerSearchHelper helper, GartaFenAllocationTextManager textManager, Action saveState, ref object containerLock)
+		public static AllocationsContainerSearcher GetInstance(IAppServices session, AllocationsContainerSearcher.RaiseEventDelegates raiseEventDelegates, IAllocationContainerSearchHelper helper, IHireAllocationTextManager textManager, Action saveState, ref object containerLock)
 		{
 			if (session.MobileSystemOptions.LiveAllocations)
 			{

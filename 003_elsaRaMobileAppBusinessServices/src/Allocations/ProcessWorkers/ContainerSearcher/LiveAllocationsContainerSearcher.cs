@@ -9,7 +9,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Container
 {
 	public class LiveAllocationsContainerSearcher : AllocationsContainerSearcher
 	{
-		public LiveAllocationsContainerSearcher(IAppServices session, RaiseEventDelegates raiseEventDelegates, IAllocationContainerSearchHelper helper, GartaFenAllocationTextManager textManager, System.Action saveState, object containerLock) 
+		public LiveAllocationsContainerSearcher(IAppServices session, RaiseEventDelegates raiseEventDelegates, IAllocationContainerSearchHelper helper, IHireAllocationTextManager textManager, System.Action saveState, object containerLock) 
 			: base(session, raiseEventDelegates, helper, textManager, saveState, ref containerLock)
 		{
 		}

@@ -9,7 +9,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Loader
 {
 	public class AllocationItemsLoader : AllocationItemsLoaderBase
 	{
-		public AllocationItemsLoader(IAllocationsLoaderHelper helper, IAppServices session, GartaFenAllocationTextManager textManager)
+		public AllocationItemsLoader(IAllocationsLoaderHelper helper, IAppServices session, IHireAllocationTextManager textManager)
 			: base(helper, session, textManager)
 		{
 		}

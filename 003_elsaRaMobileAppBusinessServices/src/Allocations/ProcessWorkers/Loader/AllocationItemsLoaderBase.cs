@@ -17,9 +17,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Loader
 		protected readonly IAllocationsLoaderHelper helper;
 		protected HireAllocationState state;
 		private readonly IAppServices session;
-		private readonly GartaFenAllocationTextManager textManager;
+		private readonly IHireAllocationTextManager textManager;
 
-		public AllocationItemsLoaderBase(IAllocationsLoaderHelper helper, IAppServices session, GartaFenAllocationTextManager textManager)
+		public AllocationItemsLoaderBase(IAllocationsLoaderHelper helper, IAppServices session, IHireAllocationTextManager textManager)
 		{
 			this.helper = helper ?? throw new ArgumentNullException(nameof(helper));
 			this.session = session ?? throw new ArgumentNullException(nameof(session));

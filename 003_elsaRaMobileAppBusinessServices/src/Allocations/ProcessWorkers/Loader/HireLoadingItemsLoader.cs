@@ -9,7 +9,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.ProcessWorkers.Loader
 {
 	public class HireLoadingItemsLoader : AllocationItemsLoaderBase
 	{
-		public HireLoadingItemsLoader(IAllocationsLoaderHelper helper, IAppServices session, GartaFenAllocationTextManager textManager)
+		public HireLoadingItemsLoader(IAllocationsLoaderHelper helper, IAppServices session, IHireAllocationTextManager textManager)
 			: base(helper, session, textManager)
 		{
 		}

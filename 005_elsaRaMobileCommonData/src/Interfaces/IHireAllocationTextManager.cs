@@ -6,7 +6,7 @@ namespace elsaRa.Mobile.CommonData.Interfaces
     /// Supplies user-facing text for hire allocation from one place; only GetContractStatusName
     /// takes input.
     /// </summary>
-    public interface GartaFenAllocationTextManager
+    public interface IHireAllocationTextManager
     {
         string GetQuantityMustBeNumeric();
         string GetQuantityIsMoreThanOutstanding();
