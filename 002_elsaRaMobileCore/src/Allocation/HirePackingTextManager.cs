@@ -3,7 +3,7 @@ using elsaRa.Mobile.Common.Resources;
 
 namespace elsaRa.Mobile.Core.Allocation
 {
-    public class HirePackingTextManager : GartaFenPackingTextManager
+    public class HirePackingTextManager : IHirePackingTextManager
     {
         /// <summary>
         /// The strings are returned as stored, and the question texts carry no formatting

@@ -24,9 +24,9 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
         private IContractHelper contractHelper;
         private IPackageGroupHelper packageGroupHelper;
         private string packageCode = string.Empty;
-        private GartaFenPackingTextManager textManager;
+        private IHirePackingTextManager textManager;
 
-        public PackageGroupHandler(IAppServices session, IPackageGroup controller, IContractHelper contractHelper, IPackageGroupHelper packageGroupHelper, GartaFenPackingTextManager textManager)
+        public PackageGroupHandler(IAppServices session, IPackageGroup controller, IContractHelper contractHelper, IPackageGroupHelper packageGroupHelper, IHirePackingTextManager textManager)
         {
             this.session = session;
             this.controller = controller;

@@ -13,13 +13,13 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
         private readonly IAppServices session;
         private readonly IContractHelper contractHelper;
         private readonly IPackageGroupHelper packageGroupHelper;
-        private readonly GartaFenPackingTextManager textManager;
+        private readonly IHirePackingTextManager textManager;
 
         public PackageGroupHandlerFactory(
             IAppServices session,
             IContractHelper contractHelper,
             IPackageGroupHelper packageGroupHelper,
-            GartaFenPackingTextManager textManager)
+            IHirePackingTextManager textManager)
         {
             this.session = session;
             this.contractHelper = contractHelper;

@@ -3,7 +3,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
     /// <summary>
     /// Display texts for the hire packing screens.
     /// </summary>
-    public interface GartaFenPackingTextManager
+    public interface IHirePackingTextManager
     {
         string GetExtraItems();
         string GetAddItemsQuestion();
