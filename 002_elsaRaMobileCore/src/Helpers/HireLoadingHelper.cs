@@ -19,7 +19,7 @@ using ElsaRaTranResultWrite = elsaRa.Mobile.Core.MobileWorkingService.ElsaRaTran
 
 namespace elsaRa.Mobile.Core.Helpers
 {
-    public class HireLoadingHelper : GartaFenLoadingHelper
+    public class HireLoadingHelper : IHireLoadingHelper
     {
         private Session session;
         private ContractHelperAllocations contractHelper;

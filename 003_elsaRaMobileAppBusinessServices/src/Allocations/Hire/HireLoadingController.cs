@@ -21,7 +21,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
 {
     public class HireLoadingController : HireAllocationControllerBase, IAllocationController, IPackageGroup, IExecuteAllAllocations, IExecuteAllocations, IValidateAllocation, IHasAvailableItems, IAllocationItemsController, IItemsList, IHasDetailItems, IAllocationTaskFragmentController, IGroupController
     {
-        private readonly GartaFenLoadingHelper hireLoadingHelper;
+        private readonly IHireLoadingHelper hireLoadingHelper;
         private readonly ReplaceItemsHelper replaceItemsHelper;
 
         private LoadingRefreshWorker refreshWorker;
@@ -33,7 +33,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Hire
             IAppServices session,
             IAllocationHelper allocationHelper,
             IHireAllocationTextManager textManager,
-            GartaFenLoadingHelper hireLoadingHelper,
+            IHireLoadingHelper hireLoadingHelper,
             List<string> childContracts,
             string bay)
             : base(session, allocationHelper, textManager, childContracts, bay)

@@ -5,7 +5,7 @@ using static elsaRa.Mobile.AppBusinessServices.EventArgClasses.ShowMessageEventA
 
 namespace elsaRa.Mobile.AppBusinessServices.Interfaces;
 
-public interface GartaFenLoadingHelper
+public interface IHireLoadingHelper
 {
     /// <summary>
     /// Messages go through the supplied callback, taking a MessageType and two strings, so this
