@@ -50,7 +50,7 @@ namespace elsaRa.Mobile.CommonData.Utilities.ExtensionMethods
         public static double ConvertToDouble(this object input)
         {
             // A null input throws from ToString; DBNull gives empty text and therefore 0.
-            return ConvertToDouble((string)input.ToString());
+            return ConvertToDouble(input.ToString());
         }
 
         public static bool DataSetToBool(this object input)
