@@ -110,7 +110,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             return session.DBData
                 .GetTable<StockItemOffice>()
                 .Where(a => (a.ItemNo.Equals(searchText) || a.Barcode.Equals(searchText))
-                && ((a.Type == 0) || (a.Type == StockItemEnums.ItemType.Sale)) && (a.GrpCode == groupNo))
+                && ((a.Type == StockItemEnums.ItemType.Hire) || (a.Type == StockItemEnums.ItemType.Sale)) && (a.GrpCode == groupNo))
                 .Select(a => new StockItemSearchResult()
                 {
                     RecId = a.RecId,
@@ -137,7 +137,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             StockItemSearchResult results = session.DBData
             .GetTable<StockItemCorporate>()
             .Where(a => (a.ItemNo.Equals(searchText) || a.Barcode.Equals(searchText))
-            && ((a.Type == 0) || (a.Type == StockItemEnums.ItemType.Sale)) && (a.GrpCode == groupNo))
+            && ((a.Type == StockItemEnums.ItemType.Hire) || (a.Type == StockItemEnums.ItemType.Sale)) && (a.GrpCode == groupNo))
             .Select(a => new StockItemSearchResult()
             {
                 RecId = a.RecId,
@@ -192,7 +192,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             // first match or null.
             return session.DBData
                 .GetTable<StockItemOffice>()
-                .Where(a => (a.ItemNo.Equals(searchText) || a.Barcode.Equals(searchText)) && ((a.Type == 0) || (a.Type == StockItemEnums.ItemType.Sale)))
+                .Where(a => (a.ItemNo.Equals(searchText) || a.Barcode.Equals(searchText)) && ((a.Type == StockItemEnums.ItemType.Hire) || (a.Type == StockItemEnums.ItemType.Sale)))
                 .Select(a => new StockItemSearchResult()
                 {
                     RecId = a.RecId,
@@ -217,7 +217,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
             // is copied to SubGroup below.
             StockItemSearchResult results = session.DBData
                 .GetTable<StockItemCorporate>()
-                .Where(a => (a.ItemNo.Equals(searchText) || a.Barcode.Equals(searchText)) && ((a.Type == 0) || (a.Type == StockItemEnums.ItemType.Sale)))
+                .Where(a => (a.ItemNo.Equals(searchText) || a.Barcode.Equals(searchText)) && ((a.Type == StockItemEnums.ItemType.Hire) || (a.Type == StockItemEnums.ItemType.Sale)))
                 .Select(a => new StockItemSearchResult()
                 {
                     RecId = a.RecId,
