@@ -126,29 +126,20 @@ namespace elsaRa.Mobile.UI.Droid.Workshop.FitterBookings
                 // Stored on the retained task fragment so the else branch can recover the same
                 // controller.
                 taskFragment.Controller = controller;
-
-                controller.FormStateChanged +=
-                    Controller_FormStateChanged;
-
-                controller.ShowMessage +=
-                    Controller_ShowMessage;
-
-                controller.RequestOverride +=
-                    Controller_RequestOverride;
             }
             else
             {
                 controller = taskFragment.Controller;
-
-                controller.FormStateChanged +=
-                    Controller_FormStateChanged;
-
-                controller.ShowMessage +=
-                    Controller_ShowMessage;
-
-                controller.RequestOverride +=
-                    Controller_RequestOverride;
             }
+
+            controller.FormStateChanged +=
+                Controller_FormStateChanged;
+
+            controller.ShowMessage +=
+                Controller_ShowMessage;
+
+            controller.RequestOverride +=
+                Controller_RequestOverride;
 
             ActionBar.SetDisplayHomeAsUpEnabled(true);
 
