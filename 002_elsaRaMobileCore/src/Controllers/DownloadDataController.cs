@@ -460,7 +460,6 @@ namespace elsaRa.Mobile.Core.Controllers
                 item.Success = false;
                 DownloadLookUps(item);
                 var stepsSucceeded = item.Success;
-                item.Success = false;
                 DownloadTestCodes(item);
                 stepsSucceeded = stepsSucceeded && item.Success;
                 DownloadTest(item);
