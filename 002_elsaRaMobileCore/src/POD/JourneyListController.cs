@@ -118,9 +118,9 @@ namespace elsaRa.Mobile.Core.POD
 				{
 					case JourneyEnums.StepTypeEnum.Delivery:
 					case JourneyEnums.StepTypeEnum.Collection:
-						// Collection steps also pass the delivery type, so both kinds are fetched
-						// as deliveries.
-						DownloadDelivery(step.Reference, ProofOfDel.ProofOfDelType.Delivery);
+						// Each step is fetched as its own kind, so a collection step stores its
+						// collection record.
+						DownloadDelivery(step.Reference, step.OrdType == JourneyEnums.StepTypeEnum.Collection ? ProofOfDel.ProofOfDelType.Collection : ProofOfDel.ProofOfDelType.Delivery);
 						break;
 					case JourneyEnums.StepTypeEnum.OHR:
 						DownloadOHR(step);

@@ -1,7 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using elsaRa.Mobile.AppBusinessServices.Models;
+using elsaRa.Mobile.Core.Controllers;
+using elsaRa.Mobile.Core.POD;
 using elsaRa.Mobile.Tests.Droid.App;
+using elsaRa.Mobile.Tests.Server;
 using Xunit;
 
 namespace elsaRa.Mobile.Tests.Droid.POD
@@ -33,6 +37,38 @@ namespace elsaRa.Mobile.Tests.Droid.POD
             var log = File.ReadAllText(app.Server.LogPath);
             Assert.Contains("\"RecordId\":\"CI2\",\"Quantity\":\"2\"", log);
             Assert.Contains("\"RecordId\":\"S1\",\"SelectedCIRecid\":\"CI1\",\"StepTypecode\":\"65\"", log);
+        }
+
+        [Fact]
+        public void RefreshingTheListOnlineStoresACollectionStepsPodAsACollection()
+        {
+            // An office journey whose steps name no item order type: a plain delivery and collection.
+            using (var office = new ServerStandIn(text =>
+            {
+                var seed = Newtonsoft.Json.Linq.JObject.Parse(text);
+                seed["Server"]["ConnectedTo"] = "Office";
+                foreach (var step in seed["Tables"]["JourneySteps"])
+                    step["ItemOrdType"] = "";
+                return seed.ToString();
+            }))
+            {
+                var login = new LoginController("1.0.0.0");
+                var form = login.Initialize();
+                form.Server = office.Server;
+                form.Username = "SMITH";
+                form.Password = "test";
+                form.Depot = "D1";
+                form.DeviceId = "DEVICE-1";
+                form.ElsaRaVersionNumber = "1.0.0.0";
+                form.IPAddress = "127.0.0.1";
+                Assert.True(login.Login(form, _ => { }, _ => { }), form.Message);
+
+                var controller = new JourneyListController(form.Session);
+                controller.Initialize();
+                controller.SetDate(new DateTime(2026, 12, 14));
+
+                Assert.Contains(form.Session.DBData.GetTable<ProofOfDel>().ToList(), p => p.DocNo == 6002 && p.Type == ProofOfDel.ProofOfDelType.Collection);
+            }
         }
     }
 }
