@@ -39,7 +39,7 @@ namespace elsaRa.Mobile.Core.POD
 
 		public void SaveSignature()
 		{
-			// With no signature nothing is saved, but the form is still reset below.
+			// With no signature nothing is saved and the form keeps the request.
 			if(this.ValidateSave()) 
 			{
 				if (State.MessageType == PushMessage.MessageTypeEnum.ContractSignature
@@ -74,10 +74,10 @@ namespace elsaRa.Mobile.Core.POD
 							throw new ArgumentException("Invalid messageType");
 					}
 				}
-			}
 
-			// Runs whether or not the save went ahead, so the form always starts empty next time.
-			this.Reset ();
+				// Only a save that went ahead empties the form; without a signature the request is kept.
+				this.Reset ();
+			}
 		}
 
 		private bool ValidateSave()

@@ -4,6 +4,7 @@ using elsaRa.Mobile.AppBusinessServices.Models;
 using elsaRa.Mobile.CommonData.Enums;
 using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Core;
+using elsaRa.Mobile.Core.Models;
 using elsaRa.Mobile.Core.POD;
 using Xunit;
 
@@ -96,6 +97,23 @@ namespace elsaRa.Mobile.Tests.Droid.POD
 
             Assert.Equal(2, controller.GetAmountAlreadyOverDelivered("ITEM200"));
             Assert.Equal(0, controller.GetAmountAlreadyOverDelivered("ITEM100"));
+        }
+
+        [Fact]
+        public void OverTheCounter_SaveWithoutSignatureKeepsTheRequest()
+        {
+            var controller = new OverTheCounterController(session);
+            var messages = new List<ShowMessageEventArgs>();
+            controller.ShowMessage += (s, e) => messages.Add(e);
+            controller.Reset();
+            controller.State.MessageType = PushMessage.MessageTypeEnum.ContractSignature;
+            controller.State.MessageTarget = "C1001";
+
+            controller.SaveSignature();
+
+            Assert.Contains("Signature", messages[0].Message);
+            Assert.Equal("C1001", controller.State.MessageTarget);
+            Assert.Equal(PushMessage.MessageTypeEnum.ContractSignature, controller.State.MessageType);
         }
     }
 }
