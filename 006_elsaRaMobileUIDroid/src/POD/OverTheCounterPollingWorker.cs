@@ -23,11 +23,15 @@ namespace elsaRa.Mobile.UI.Droid.POD
         /// Only read at the top of each loop, so a stop takes up to one sleep interval to take
         /// effect.
         /// </summary>
-        private bool stopPolling;
+        private volatile bool stopPolling;
         /// <summary>
         /// Set while a request is being handled so the next poll does not raise it again.
         /// </summary>
-        private bool processingMessage;
+        private volatile bool processingMessage;
+        /// <summary>
+        /// The thread the last Start created; an earlier one ends at the top of its next loop.
+        /// </summary>
+        private volatile Thread pollingThread;
         private const int sleep = 5000;
 
         public event System.EventHandler<OverTheCounterEventArgs> SignatureRequestFound;
@@ -42,11 +46,12 @@ namespace elsaRa.Mobile.UI.Droid.POD
         public void Start()
         {
             stopPolling = false;
-            // Each Start creates a new polling thread.
-            new Thread(new ThreadStart(() =>
+            // Each Start creates a new polling thread, which takes over from any earlier one.
+            pollingThread = new Thread(new ThreadStart(() =>
             {
                 StartPolling();
-            })).Start();
+            }));
+            pollingThread.Start();
         }
 
         public void Stop()
@@ -68,8 +73,9 @@ namespace elsaRa.Mobile.UI.Droid.POD
         {
             try
             {
-                // Polling ends when the session is gone or offline as well as on Stop.
-                while (session != null && session.Online && !stopPolling)
+                // Polling ends when the session is gone or offline, on Stop, and once a later
+                // Start has made a new polling thread.
+                while (session != null && session.Online && !stopPolling && pollingThread == Thread.CurrentThread)
                 {
                     if (!processingMessage && session.CheckServiceAvailable(session.SessionId) == Core.MobileWorkingService.ElsaRaWebServiceAvailEnum.Available)
                     {
