@@ -87,8 +87,10 @@ namespace elsaRa.Mobile.UI.Droid.POD
             }
             catch (System.Exception ex)
             {
-                // Any failure ends the loop and is reported as a notification that opens the error
-                // screen.
+                // Any failure ends the loop. It is reported as a notification that opens the error
+                // screen only when a service was given to post it; the screen gives none.
+                if (service == null)
+                    return;
                 Intent exceptionIntent = new Intent(service, typeof(ShowError));
                 exceptionIntent.PutExtra("ExceptionTypeKey", ex.GetType().Name);
                 exceptionIntent.PutExtra("MessageKey", ex.Message);
