@@ -404,8 +404,9 @@ namespace elsaRa.Mobile.UI.Droid.POD
 
         protected void EnableControls()
         {
-            // As this page is showing and we're not viewing, the form must be in a new state
-            controller.State.State = PODFormState.StateEnum.PODLoaded;
+            // As this page is showing, the form must be in a new state unless a past record is viewed
+            if (controller.State.State != PODFormState.StateEnum.PODLoadedReadOnly)
+                controller.State.State = PODFormState.StateEnum.PODLoaded;
 
             bool enableControls = false;
             bool enableSubmit = false;

@@ -40,6 +40,25 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         }
 
         [Fact]
+        public void ASignedWorkshopStepOpensReadOnly()
+        {
+            using (var signed = new AppShell(text =>
+            {
+                var seed = Newtonsoft.Json.Linq.JObject.Parse(text.Replace("\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\""));
+                seed["Tables"]["JourneyRead"][0]["JourneySteps"][1]["OrderType"] = "ClipboardDeliveryToSiteIn";
+                seed["Tables"]["ProofOfDelivery"].First(p => (int) p["docno"] == 6002)["printedname"] = "Bob Plant";
+                return seed.ToString();
+            }))
+            {
+                var transcript = signed.Run(signed.Login("SMITH", "test")
+                    .Concat(new[] { "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/1/clv_cml_pod_detail_button", "wait 5" }).ToArray());
+
+                Assert.Contains("txtPrintedName EditText \"Bob Plant\" [disabled]", LoginTests.From(transcript, "wait 5"));
+                Assert.Contains("btnSave Button \"Save\" [disabled]", LoginTests.From(transcript, "wait 5"));
+            }
+        }
+
+        [Fact]
         public void RefreshingTheListOnlineStoresACollectionStepsPodAsACollection()
         {
             // An office journey whose steps name no item order type: a plain delivery and collection.
