@@ -78,5 +78,23 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
             controller.CountUncountedItems();
             Assert.True(controller.PrepareSave().AreAllItemsCounted);
         }
+
+        [Fact]
+        public void StockTakeItemsStayOnTheDeviceWhenTheServerCannotBeReached()
+        {
+            Open("elsaRa.Mobile.UI.Droid.Stock.StockTake.StockTakeActivity");
+            var controller = new StockTakeControllerCorporate(Session, new StockTakeHelper(Session), new StockTakeTextManager());
+            controller.Initialize();
+            controller.GetDepotList();
+            controller.SetDepot(controller.CurrentDepotId);
+            controller.LoadItems();
+            var count = controller.State.Items.Count;
+
+            Session.WebService.Url = "http://127.0.0.1:1/elsaRaWebService.asmx";
+            controller.LoadItems();
+
+            Assert.NotEqual(0, count);
+            Assert.Equal(count, controller.State.Items.Count);
+        }
     }
 }

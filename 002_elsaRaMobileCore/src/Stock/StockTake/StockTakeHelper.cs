@@ -29,12 +29,6 @@ namespace elsaRa.Mobile.Core.Stock.StockTake
         /// <param name="username">The username.</param>
         public void LoadItemsOnline(string depot, string username)
         {
-            // All local stock-take, barcode and count rows are deleted before the request is sent.
-            // If the request fails, the device is left with no stock-take data.
-            this.session.DBData.ExecuteNonQuery("Delete From StockTake");
-            this.session.DBData.ExecuteNonQuery("Delete From Barcode");
-            this.session.DBData.ExecuteNonQuery("Delete From StockTakeCount");
-
             var request = new Transaction(TransactionType.GetStockTakeItemsMultiple);
             request.Parameters.Add(ParameterType.Depot, depot);
             request.Parameters.Add(ParameterType.Username, this.session.Userlicence.Username);
@@ -42,6 +36,12 @@ namespace elsaRa.Mobile.Core.Stock.StockTake
 
             if (response.Success)
             {
+                // All local stock-take, barcode and count rows are replaced only once the request
+                // succeeds; a failed request leaves the stored data as it was.
+                this.session.DBData.ExecuteNonQuery("Delete From StockTake");
+                this.session.DBData.ExecuteNonQuery("Delete From Barcode");
+                this.session.DBData.ExecuteNonQuery("Delete From StockTakeCount");
+
                 foreach (DataRow row in response.Data.Tables[TableNames.StockTake].Rows)
                 {
                     var stockTakeItem = new StockTake
