@@ -1504,10 +1504,9 @@ namespace elsaRa.Mobile.Core
                                 options.SetWsjPartsAsRechargeable = bool.Parse(row["Value"].ToString());
                                 break;
                             case "DAMAGEADMIN":
-                                // The DAMAGEADMIN setting writes to SetWsjPartsAsRechargeable, so
-                                // when both names arrive, whichever row comes last decides that
-                                // option.
-                                options.SetWsjPartsAsRechargeable = bool.Parse(row["Value"].ToString());
+                                // DAMAGEADMIN sets OverrideDamageAdmin as OVERRIDEDAMAGEADMIN does, so
+                                // when both names arrive, whichever row comes last decides that option.
+                                options.OverrideDamageAdmin = bool.Parse(row["Value"].ToString());
                                 break;
                             case "SLIMMEDDOWNTIMESHEETS":
                                 options.SlimmedDownTimesheets = bool.Parse(row["Value"].ToString());

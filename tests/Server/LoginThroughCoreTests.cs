@@ -67,6 +67,20 @@ namespace elsaRa.Mobile.Tests.Server
         }
 
         [Fact]
+        public void DamageAdminSettingTurnsOnDamageAdminAndLeavesRechargeablePartsOff()
+        {
+            using (var edited = new ServerStandIn(seed => seed.Replace("\"MobileSystemOptions\": [",
+                "\"MobileSystemOptions\": [{ \"ConstName\": \"DAMAGEADMIN\", \"Value\": \"True\" },")))
+            {
+                var form = new LoginThroughCoreTests(edited).Login("SMITH", "test", "D1", out var success);
+
+                Assert.True(success, form.Message);
+                Assert.True(form.Session.MobileSystemOptions.OverrideDamageAdmin);
+                Assert.False(form.Session.MobileSystemOptions.SetWsjPartsAsRechargeable);
+            }
+        }
+
+        [Fact]
         public void ActiveDirectoryUserIsAskedForThePlainPasswordAndGetsTheGroupMenu()
         {
             // The server answers the hashed logon with "ADHashed"; the session logs on again with
