@@ -206,6 +206,23 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
         }
 
         [Fact]
+        public void AnItemCompleteOnTheBookingStaysCompleteSoTheLastItemTakesTheBookingOffSite()
+        {
+            using (var edited = new AppShell(seed => seed.Replace("\"ItemDesc\": \"Breaker 1\",\n        \"ItemMemo\": \"\",\n        \"Complete\": false",
+                "\"ItemDesc\": \"Breaker 1\",\n        \"ItemMemo\": \"\",\n        \"Complete\": true")))
+            {
+                var transcript = edited.Run(edited.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Fitter Bookings", "wait 2", "tap lblDate", "date 2026-12-13", "dialog OK", "wait 2",
+                    "select List 1", "tap btnOnSite", "wait", "select List 1", "wait",
+                    "tap Faults and photos", "select List 0", "dialog Complete", "tap btnCompleteItem", "wait",
+                }).ToArray());
+
+                Assert.Contains("tabs: Booking | Items | [Off site] | Signature", LoginTests.From(transcript, "tap btnCompleteItem"));
+            }
+        }
+
+        [Fact]
         public void MyJobsListsTheFittersJobsAndOpensTheWizardOnTheOneChosen()
         {
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[] { "tap My Jobs", "wait 2",

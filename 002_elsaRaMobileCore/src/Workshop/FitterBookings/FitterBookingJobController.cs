@@ -91,14 +91,16 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
 
         /// <summary>
         /// Completion of an item is read from queued transactions, so an item counts as complete
-        /// once its completion transaction exists, before the back office confirms it.
+        /// once its completion transaction exists, before the back office confirms it. An item
+        /// already complete stays complete.
         /// </summary>
         public void UpdateItemResults()
         {
             // Pull out local flag values from the table
             foreach (var item in State.Items)
             {
-                item.Complete = session.CheckTransactionExists(TransactionType.SetBookingItemComplete, ParameterType.Key, item.BookingItemRecId);
+                if (!item.Complete)
+                    item.Complete = session.CheckTransactionExists(TransactionType.SetBookingItemComplete, ParameterType.Key, item.BookingItemRecId);
             }
 
             // All() is true on an empty list, so a booking with no items moves straight to the

@@ -78,7 +78,8 @@ namespace elsaRa.Mobile.Core.Workshop.FitterBookings
 			// Pull out local flag values from the table
 			foreach(var item in State.Bookings)
 			{
-				item.Complete = session.CheckTransactionExists(TransactionType.FitterBookingComplete, ParameterType.BookingRecId, item.BookingRecId);
+				if(!item.Complete)
+					item.Complete = session.CheckTransactionExists(TransactionType.FitterBookingComplete, ParameterType.BookingRecId, item.BookingRecId);
 			}
 
 			SaveState();
