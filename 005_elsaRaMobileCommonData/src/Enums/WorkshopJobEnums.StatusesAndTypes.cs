@@ -8,8 +8,8 @@ namespace elsaRa.Mobile.CommonData.Enums
         public const int DocumentNumber = 9;
 
         /// <summary>
-        /// WOPOutstandingTestsCantComplete and UnknownError share 5, so a result of 5 cannot tell
-        /// them apart, and converting 5 to text gives a single name.
+        /// UnknownError is -1, apart from the numbered results, so a result of 5 always means
+        /// WOPOutstandingTestsCantComplete.
         /// </summary>
         public enum CompleteWopEnum
 {
@@ -19,7 +19,7 @@ namespace elsaRa.Mobile.CommonData.Enums
    WOPStatusIncorrect = 3,
    WOPCompleteTests = 4,        
    WOPOutstandingTestsCantComplete = 5, 
-   UnknownError = 5,
+   UnknownError = -1,
    WOPInvalidMeterReading = 6,
    WOPJobMustBeFullyAllocated = 7,
    WOPChargesOutstanding = 8,
