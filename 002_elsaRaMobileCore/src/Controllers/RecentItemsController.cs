@@ -62,8 +62,6 @@ namespace elsaRa.Mobile.Core.Controllers
                 case RecentItem.TypeEnum.Exchange:
                     result.Add(new ContextOption(ContextOption.TypeEnum.Exchange));
                     break;
-                // WorkshopWizard is offered as an option, but GetTitle has no case for it, so its
-                // title comes back empty.
                 case RecentItem.TypeEnum.WorkshopWizard:
                     result.Add(new ContextOption(ContextOption.TypeEnum.WorkshopWizard));
                     break;
@@ -113,8 +111,8 @@ namespace elsaRa.Mobile.Core.Controllers
             public TypeEnum Type { get; private set; }
 
             /// <summary>
-            /// Maps each option to its display string; any type without a case, currently
-            /// WorkshopWizard, returns an empty string.
+            /// Maps each option to its display string; any type without a case returns an empty
+            /// string.
             /// </summary>
             public string GetTitle()
             {
@@ -147,6 +145,9 @@ namespace elsaRa.Mobile.Core.Controllers
                         break;
                     case TypeEnum.StockEnquiry:
                         result = Strings.StockInfo;
+                        break;
+                    case TypeEnum.WorkshopWizard:
+                        result = Strings.WorkshopJob;
                         break;
                 }
 
