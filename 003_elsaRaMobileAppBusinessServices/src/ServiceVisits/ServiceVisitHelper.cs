@@ -125,13 +125,12 @@ namespace elsaRa.Mobile.AppBusinessServices.ServiceVisits
 		bool TransactionPending()
 		{
 			// Only completion and signature/photo uploads count as pending. Transactions that
-			// succeeded, are waiting for retry or were aborted do not block a download.
+			// succeeded or were aborted do not block a download; one waiting for retry does.
 			var pendingTransactionList = session.DBData.GetTable<Transaction>()
 				.Where(a => (
 					(a.Type == TransactionType.ManualCompleteEngTask) ||
 					(a.Type == TransactionType.UploadSignatureAndPhotos)) &&
 					(a.Status != TransactionStatus.Success) &&
-					(a.Status != TransactionStatus.WaitingForRetry) &&
 					(a.Status != TransactionStatus.Aborted)).ToList();
 
 			return pendingTransactionList.Any();

@@ -5,6 +5,7 @@ using Android.Content;
 using DeviceShell;
 using elsaRa.Mobile.AppBusinessServices.ServiceModule;
 using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.Models.RouteModels;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Core;
 using elsaRa.Mobile.Core.Controllers;
@@ -113,6 +114,24 @@ namespace elsaRa.Mobile.Tests.Droid.Service
 
             Run("type txtServiceVisitsDate notadate");
             Assert.Contains("toast: Enter a valid date.", Run("tap btnServiceVisitsRefresh"));
+        }
+
+        [Fact]
+        public void ARefreshKeepsTheLocalRouteWhileAnUploadWaitsToBeSentAgain()
+        {
+            Open("elsaRa.Mobile.UI.Droid.ServiceVisits.ServiceVisitsActivity");
+            Run("type txtServiceVisitsDate 2026-12-13");
+            Run("tap btnServiceVisitsRefresh");
+            var group = session.DBData.GetTable<SequenceGroupModel>().ToList().First(g => g.ContractNumber == "C1001");
+            group.Memo = "Gate code 1234";
+            session.DBData.Save(group);
+            var upload = new Transaction(TransactionType.UploadSignatureAndPhotos) { Status = Transaction.StatusEnum.Failed, Date = DateTime.Now };
+            session.DBData.Save(upload);
+
+            Run("tap btnServiceVisitsRefresh");
+            session.DBData.Delete(upload);
+
+            Assert.Equal("Gate code 1234", session.DBData.GetTable<SequenceGroupModel>().ToList().First(g => g.ContractNumber == "C1001").Memo);
         }
 
         [Fact]
