@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using elsaRa.Mobile.AppBusinessServices.OperatedPlant.MyCalendar;
 using elsaRa.Mobile.CommonData.Enums;
+using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.CommonData.TransactionClasses.LegacyTransactionClasses;
 using elsaRa.Mobile.Tests.Server;
 using Xunit;
@@ -78,6 +81,15 @@ namespace elsaRa.Mobile.Tests.Droid.Time
                 Assert.Contains("== BulkAgreementActivity", bulk);
                 Assert.Contains("List ListView (2 rows)", bulk);
             }
+        }
+
+        [Fact]
+        public void TheCalendarGridMarksTheMonthsDaysThatHaveABooking()
+        {
+            var job = new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = new DateTime(2026, 1, 5), EndDate = new DateTime(2026, 1, 6) };
+            var cells = new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), new List<OperatedPlantMyCalendarListItems> { job });
+
+            Assert.Equal(CalendarDayItem.CalendarDayItemType.Job, cells.Single(c => c.Date == new DateTime(2026, 1, 6)).Type);
         }
 
         [Fact]

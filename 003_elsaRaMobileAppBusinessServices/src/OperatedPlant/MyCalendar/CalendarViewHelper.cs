@@ -151,8 +151,8 @@ namespace elsaRa.Mobile.AppBusinessServices.OperatedPlant.MyCalendar
                     if (displayItemsList.Any(a => a.Date == dt.Date))
                     {
                         int index = displayItemsList.FindIndex(a => a.Date == dt.Date);
-                        // Cells typed EmptyDay or SelectedDay are left unchanged here.
-                        if (displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.EmptyDay && displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.SelectedDay)
+                        // Cells typed OtherMonthDay or SelectedDay are left unchanged here.
+                        if (displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.OtherMonthDay && displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.SelectedDay)
                         {
                             // The first entry found for a cell sets Absence or Job. Any later
                             // entry for a cell already marked Absence or Job sets AbsenceAndJob,
