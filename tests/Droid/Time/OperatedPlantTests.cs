@@ -93,6 +93,15 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         }
 
         [Fact]
+        public void TheCalendarGridMarksTheLastDayOfABookingThatEndsInTheMorning()
+        {
+            var job = new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = new DateTime(2026, 1, 5, 18, 0, 0), EndDate = new DateTime(2026, 1, 6, 8, 0, 0) };
+            var cells = new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), new List<OperatedPlantMyCalendarListItems> { job });
+
+            Assert.Equal(CalendarDayItem.CalendarDayItemType.Job, cells.Single(c => c.Date == new DateTime(2026, 1, 6)).Type);
+        }
+
+        [Fact]
         public void TheCalendarListsTheOperatorsBookingsOfTheDayAndOpensThePlantsJob()
         {
             Open("elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar.MyCalendarActivity");

@@ -141,9 +141,9 @@ namespace elsaRa.Mobile.AppBusinessServices.OperatedPlant.MyCalendar
             //These won't be Off-hires, On-hires, Cancelled bookings
             foreach (var evt in calendarItemsForMonth)
             {
-                // Cell dates carry no time, so dt.Date is compared below; dt itself keeps
-                // StartDate's time of day when it is checked against EndDate.
-                DateTime dt = evt.StartDate;
+                // Cell dates carry no time, so dt starts at midnight of StartDate's day and the
+                // day of EndDate is reached whatever the times of day are.
+                DateTime dt = evt.StartDate.Date;
 
                 while (dt <= evt.EndDate)
                 {
