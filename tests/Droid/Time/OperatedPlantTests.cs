@@ -102,6 +102,20 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         }
 
         [Fact]
+        public void TheCalendarGridKeepsADaysAbsenceWhenASecondJobFallsOnIt()
+        {
+            var day = new DateTime(2026, 1, 6);
+            var cells = new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), new List<OperatedPlantMyCalendarListItems>
+            {
+                new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.Absence, StartDate = day, EndDate = day },
+                new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = day, EndDate = day },
+                new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = day, EndDate = day }
+            });
+
+            Assert.Equal(CalendarDayItem.CalendarDayItemType.AbsenceAndJob, cells.Single(c => c.Date == day).Type);
+        }
+
+        [Fact]
         public void TheCalendarListsTheOperatorsBookingsOfTheDayAndOpensThePlantsJob()
         {
             Open("elsaRa.Mobile.UI.Droid.OperatedPlant.MyCalendar.MyCalendarActivity");

@@ -155,9 +155,9 @@ namespace elsaRa.Mobile.AppBusinessServices.OperatedPlant.MyCalendar
                         if (displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.OtherMonthDay && displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.SelectedDay)
                         {
                             // The first entry found for a cell sets Absence or Job. Any later
-                            // entry for a cell already marked Absence or Job sets AbsenceAndJob,
-                            // whatever type that later entry has.
-                            if (displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.Absence && displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.Job)
+                            // entry for a cell already marked Absence, Job or AbsenceAndJob sets
+                            // AbsenceAndJob, whatever type that later entry has.
+                            if (displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.Absence && displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.Job && displayItemsList[index].Type != CalendarDayItem.CalendarDayItemType.AbsenceAndJob)
                             {
                                 //Get the first type we find for a date
                                 var typeFound = evt.Type == MyCalendarEventType.Type.Absence
