@@ -27,7 +27,7 @@ namespace elsaRa.Mobile.UI.Droid.Search
 
         /// <summary>
         /// Runs on the background thread of SearchTask, so implementations must not touch views.
-        /// Its result is kept by the task but not shown on screen.
+        /// A false result shows NotFoundText once the search ends.
         /// </summary>
         internal abstract Boolean DoSearch(String searchText, Boolean overrideConfiguredSearch = false);
         #endregion

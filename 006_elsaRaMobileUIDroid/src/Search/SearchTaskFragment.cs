@@ -1,5 +1,6 @@
 using System;
 using Android.OS;
+using Android.Widget;
 using System.Threading.Tasks;
 using elsaRa.Mobile.UI.Droid.Support;
 
@@ -62,6 +63,12 @@ namespace elsaRa.Mobile.UI.Droid.Search
                 // The progress dialog is always dismissed, whether or not the search found
                 // anything.
                 taskFragment.DismissProgress();
+                // A search that found nothing shows the panel's not-found message, unless that
+                // message is empty.
+                if (!this.result && !String.IsNullOrEmpty(parent.NotFoundText))
+                {
+                    Toast.MakeText(parent.Context, parent.NotFoundText, ToastLength.Short).Show();
+                }
             }
         }
     }

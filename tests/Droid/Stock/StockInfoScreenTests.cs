@@ -70,6 +70,15 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
         }
 
         [Fact]
+        public void AnUnknownItemOnTheStockInfoScreenShowsItsNotFoundMessage()
+        {
+            shell.Start(app, launcher: app.GetType("elsaRa.Mobile.UI.Droid.Enquiry.StockInfoActivity"));
+            Run("type txtSearch NOSUCH9");
+
+            Assert.Contains("toast: No Item found.", Run("tap btnSearch"));
+        }
+
+        [Fact]
         public void ARecentItemReopensTheStockInfoScreenOnItsItem()
         {
             session.DBData.DeleteByFilter<RecentItem>(r => r.Target == "MTR1");
