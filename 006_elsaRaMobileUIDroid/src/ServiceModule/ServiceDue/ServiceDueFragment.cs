@@ -51,8 +51,8 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceDue
         }
 
         /// <summary>
-        /// May be raised off the UI thread; the refresh and save are marshalled onto it, while
-        /// NotifyDataSetChanged runs on the caller's thread.
+        /// May be raised off the UI thread; the refresh, save and NotifyDataSetChanged are
+        /// marshalled onto it.
         /// </summary>
         private void ShowService_StateChanged(object sender, System.EventArgs e)
         {
@@ -62,11 +62,11 @@ namespace elsaRa.Mobile.UI.Droid.ServiceModule.ServiceDue
                 {
                     RefreshState();
                     controller.SaveState();
+                    // Assumes SetAdapter has already run; an event before OnActivityCreated
+                    // finishes would find adapter null.
+                    adapter.NotifyDataSetChanged();
                 });
             }
-            // Assumes SetAdapter has already run; an event before OnActivityCreated finishes would
-            // find adapter null.
-            adapter.NotifyDataSetChanged();
         }
 
         protected virtual void RefreshState()
