@@ -311,9 +311,8 @@ namespace elsaRa.Mobile.UI.Droid.Timesheets
 			background = (this.controller.State.OperatorSignature != null) ? Resource.Drawable.button_background_pressed : Resource.Drawable.button_background;
 			this.btnOperatorSignature.SetBackgroundResource(background);
 
-			// Save needs both signatures, and this overrides the earlier enable above, even on a
-			// sheet not in TimesheetEntry.
-			bool saveEnabled = (this.controller.State.CustomerSignature != null && this.controller.State.OperatorSignature != null);
+			// Save needs an editable sheet and both signatures.
+			bool saveEnabled = enable && (this.controller.State.CustomerSignature != null && this.controller.State.OperatorSignature != null);
 			this.btnSave.Enabled = saveEnabled;
 		}
 

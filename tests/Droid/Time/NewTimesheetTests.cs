@@ -70,5 +70,22 @@ namespace elsaRa.Mobile.Tests.Droid.Time
                 Assert.Contains(sent, l => l.Contains("\"CIRecID\":\"CI6\",\"DateTime\":\"" + DateTime.Today.ToString("yyyy-MM-dd") + " 00:00:00Z\",\"Hours1\":\"8\""));
             }
         }
+
+        [Fact]
+        public void ASavedTimesheetCannotBeSavedAgain()
+        {
+            string[] sign = { "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave" };
+            using (var app = new AppShell())
+            {
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "wait 3", "tap New Timesheet", "type txtSearch CMP100", "tap btnSearch", "wait", "select List 1", "wait",
+                    "tap btnStart", "tap Checklist", "tap List/0/tick_cross_button", "tap btnDefectSignature",
+                }).Concat(sign).Concat(new[] { "wait 2", "menu Stop", "tap Timesheet", "type txtPrintedName Bob Brix", "tap btnOperatorSignature" })
+                    .Concat(sign).Concat(new[] { "tap btnCustomerSignature" }).Concat(sign).Concat(new[] { "tap btnSave", "wait 18" }).ToArray());
+
+                Assert.Contains("btnSave Button \"Save\" [disabled]", LoginTests.From(transcript, "wait 18"));
+            }
+        }
     }
 }
