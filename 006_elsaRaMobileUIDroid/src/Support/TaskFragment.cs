@@ -266,6 +266,8 @@ namespace elsaRa.Mobile.UI.Droid.Support
 
     class TaskFragmentWrapper<T> : TaskFragment
     {
+        public TaskFragmentWrapper() { }
+
         internal TaskFragmentWrapper(string tag)
         {
             this.Tag = tag;
