@@ -163,7 +163,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Allocations.Packages
             // New lines get a placeholder inspection record id for the product type, as
             // AddNewItems in the controller does too.
             string dummyString = Support.GetDummyRecId(session.AppSettings.ProductType) ;
-            AddedItem addedItem = new AddedItem { ItemNo = item.ItemNo, Quantity = item.Quantity, Description = stockItem.Depot, OverrideShortage = true, ItemDepot = stockItem.Depot, InspRecId = dummyString };
+            AddedItem addedItem = new AddedItem { ItemNo = item.ItemNo, Quantity = item.Quantity, Description = stockItem.Description, OverrideShortage = true, ItemDepot = stockItem.Depot, InspRecId = dummyString };
             contractHelper.CommitAddItem(controller.State.Contract, addedItem, string.Empty, "0");
         }
 
