@@ -42,7 +42,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Helpers
                     TextSearch = searchText,
                     CustomerEquipmentOnly = customerOnly
                 };
-                JSONResult transactionResult = this.session.ExecuteTransaction(TransactionType.WorksOrderSearch, parameters);
+                JSONResult transactionResult = this.session.ExecuteTransaction(TransactionType.GetSubGroups, parameters);
                 // On a failed transaction the empty list is returned, so callers cannot tell "no
                 // matches" from "request failed".
                 if (transactionResult.Success)

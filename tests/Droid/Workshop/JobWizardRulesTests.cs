@@ -135,6 +135,18 @@ namespace elsaRa.Mobile.Tests.Droid.Workshop
             Assert.Equal("Job WJ1001 for C100 Acme Builders", controller.GetSignatureText());
         }
 
+        [Fact]
+        public void SubGroupSearch_OnlineGivesTheServersSubGroups()
+        {
+            session.Online = true;
+            session.Answer(TransactionType.GetSubGroups, new[] { new SubGroupSearchResult { Code = "CMP", Name = "Compressors" } });
+            var search = new elsaRa.Mobile.AppBusinessServices.Search.SubGroupSearchController(session, false);
+
+            search.Search("CMP");
+
+            Assert.Equal("Compressors", Assert.Single(search.Results).Name);
+        }
+
         private class Jobs : IWorkshopHelper
         {
             private readonly Dictionary<string, WorksOrder> jobs;
