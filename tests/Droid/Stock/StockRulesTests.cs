@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Stock.StockTake.StockTakeControllers;
+using elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition;
+using elsaRa.Mobile.CommonData.Models;
 using elsaRa.Mobile.Core.Stock;
 using elsaRa.Mobile.Core.Stock.StockTake;
 using elsaRa.Mobile.Tests.Droid.Time;
@@ -51,6 +53,17 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
             controller.SaveNewGroup();
             Assert.Equal("Group already exists.", messages.Last());
             Assert.Equal(PackageGroupsFormState.StateEnum.NewGroup, controller.State.State);
+        }
+
+        [Fact]
+        public void FailedCompositionDownloadKeepsTheStoredCompositions()
+        {
+            Open("elsaRa.Mobile.UI.Droid.Stock.TemporaryComposition.SubGroupSearch.ComposedSubGroupSearchActivity");
+            Session.DBData.Flush(new[] { new StockComposition { ItemNo = "GEN1-001", UnderLyingItemNo = "ENG20", Qty = 1 } });
+
+            StockCompositionHelper.DownloadStockCompositions(Session);
+
+            Assert.True(StockCompositionHelper.IsItemAComponentInAComposedItem("ENG20", Session));
         }
 
         [Fact]

@@ -14,11 +14,12 @@ namespace elsaRa.Mobile.AppBusinessServices.Stock.TemporaryComposition
     {
         /// <summary>
         /// Flush replaces the stored StockComposition table with the downloaded list; a null or
-        /// failed response is not checked here.
+        /// failed response leaves the stored table as it is.
         /// </summary>
         public static void DownloadStockCompositions(IAppServices session)
         {
             var response = session.ExecuteTransaction<string>(TransactionType.GetCompositionItemsList, string.Empty);
+            if (response == null || response.DataString == null || response.Success != true) return;
             var stockCompositions = JsonConvert.DeserializeObject<List<StockComposition>>(response.DataString);
 
             session.DBData.Flush(stockCompositions);
