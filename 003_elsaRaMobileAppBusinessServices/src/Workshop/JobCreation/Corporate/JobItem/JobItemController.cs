@@ -544,8 +544,8 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobIt
                     if (Session.Online)
                     {
                         // This covers an exempt item held in another depot, which is treated as
-                        // overridden. The value is not used afterwards, because the helper call
-                        // below always passes depotOverride: false.
+                        // overridden. The helper call below passes the override on to the stock
+                        // check.
                         if ((!depotOverride) &&
                             (!string.IsNullOrWhiteSpace(jobItemViewModel.CurrDepot)) &&
                             (jobItemViewModel.CurrDepot != Session.Depot) &&
@@ -564,7 +564,7 @@ namespace elsaRa.Mobile.AppBusinessServices.Workshop.JobCreation.Corporate.JobIt
                             string.Empty,
                             itemIsHire: false,
                             itemIsAllocated: false,
-                            depotOverride: false,
+                            depotOverride: depotOverride,
                             fromServiceRepair: false,
                             loading: false,
                             fromWorkshopJob: true,
