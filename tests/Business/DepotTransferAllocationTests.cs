@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Allocations.Interfaces.HelperInterfaces;
 using elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation;
 using elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation.AllocateItemToGroup;
@@ -42,6 +43,20 @@ namespace elsaRa.Mobile.Tests.Business
             Assert.Equal("DT1", Assert.Single(found).TransNo);
             session.Answers.Clear();
             Assert.Empty(helper.SearchForDepotTransfers("DT", "D1"));
+        }
+
+        [Fact]
+        public void LiveRefresh_AFailedPollDoesNotEndTheRefresh()
+        {
+            var session = new FakeAppServices { Online = true };
+            session.MobileSystemOptions.LiveDepotTransferRefreshRate = 1;
+            var controller = new AllocationControllerLive(session, new NoServicesDue());
+            controller.State.DepotTransfer = Transfer(new DepotTransferItem { RecId = "G1", ItemNo = "GRP", Quantity = 1 });
+            var checks = 0;
+
+            controller.RefreshWorker(() => ++checks > 2);
+
+            Assert.Equal(2, session.Executed.Count(e => e.Type == TransactionType.DepotTransferGetHeader));
         }
 
         [Fact]

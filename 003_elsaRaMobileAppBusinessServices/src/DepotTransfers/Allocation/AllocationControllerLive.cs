@@ -143,15 +143,15 @@ namespace elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation
         }
 
         /// <summary>
-        /// Loops until a stop is requested, sleeping for refreshRate before each poll. Any
-        /// exception ends the worker without notice. A missing transfer, or a transfer with no
-        /// groups, also ends it for good through the early return.
+        /// Loops until a stop is requested, sleeping for refreshRate before each poll. A poll that
+        /// throws, or finds no transfer or a transfer with no groups, ends there, and the
+        /// next poll follows after the wait.
         /// </summary>
         public void RefreshWorker(Func<bool> stopRequested)
         {
-            try
+            while (!stopRequested())
             {
-                while (!stopRequested())
+                try
                 {
                     System.Threading.Thread.Sleep(refreshRate);
                     lock (refreshItemLock)
@@ -159,7 +159,7 @@ namespace elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation
                         if (session.Online)
                         {
                             DepotTransfer depotTransfer = searchHelper.SearchByTransNoForAllocation(State.TransNo);
-                            if (depotTransfer == null || depotTransfer.DepotTransferGroups == null) return;
+                            if (depotTransfer == null || depotTransfer.DepotTransferGroups == null) continue;
                             var liveGroups = depotTransfer.DepotTransferGroups;
 
                             // Mark-and-sweep: clear every local flag first, so that any group the
@@ -234,9 +234,9 @@ namespace elsaRa.Mobile.AppBusinessServices.DepotTransfers.Allocation
                         }
                     }
                 }
-            }
-            catch
-            {
+                catch
+                {
+                }
             }
         }
 
