@@ -163,9 +163,9 @@ namespace elsaRa.Mobile.AppBusinessServices.OffHire.ContractOffHire
                     if (Session.Online && State.State == ContractOffHireState.FormState.Offhire)
                     {
                         var liveOffHireRecords = RefreshSearch();
-                        // A null search result ends the worker thread for good, not just this
-                        // pass.
-                        if (liveOffHireRecords == null) return;
+                        // A null search result ends this pass only; the next pass follows after
+                        // the wait.
+                        if (liveOffHireRecords == null) continue;
                         // flag all items as nonexistent on server
                         for (int j = 0; j < State.GetItemsCount(refreshItemLock, true); j++)
                         {
