@@ -21,7 +21,7 @@ namespace elsaRa.Mobile.Tests.Server
         }
 
         /// <summary>The login screen's job: LoginController.Login with the form as the user fills it in.</summary>
-        private LoginFormState Login(string username, string password, string depot, out bool success)
+        internal LoginFormState Login(string username, string password, string depot, out bool success)
         {
             var controller = new LoginController("1.0.0.0");
             var form = controller.Initialize();

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using elsaRa.Mobile.AppBusinessServices.Models;
-using elsaRa.Mobile.Core.Controllers;
 using elsaRa.Mobile.Core.POD;
 using elsaRa.Mobile.Tests.Droid.App;
 using elsaRa.Mobile.Tests.Server;
@@ -71,16 +70,8 @@ namespace elsaRa.Mobile.Tests.Droid.POD
                 return seed.ToString();
             }))
             {
-                var login = new LoginController("1.0.0.0");
-                var form = login.Initialize();
-                form.Server = office.Server;
-                form.Username = "SMITH";
-                form.Password = "test";
-                form.Depot = "D1";
-                form.DeviceId = "DEVICE-1";
-                form.ElsaRaVersionNumber = "1.0.0.0";
-                form.IPAddress = "127.0.0.1";
-                Assert.True(login.Login(form, _ => { }, _ => { }), form.Message);
+                var form = new LoginThroughCoreTests(office).Login("SMITH", "test", "D1", out var success);
+                Assert.True(success, form.Message);
 
                 var controller = new JourneyListController(form.Session);
                 controller.Initialize();

@@ -69,12 +69,7 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
         [Fact]
         public void StockTakeFindsItemsByBarcodeOrNumberAndACancelledCountLeavesTheItemUncounted()
         {
-            Open("elsaRa.Mobile.UI.Droid.Stock.StockTake.StockTakeActivity");
-            var controller = new StockTakeControllerCorporate(Session, new StockTakeHelper(Session), new StockTakeTextManager());
-            controller.Initialize();
-            controller.GetDepotList();
-            controller.SetDepot(controller.CurrentDepotId);
-            controller.LoadItems();
+            var controller = OpenStockTakeWithItems();
 
             Assert.Null(controller.GetItemFromBarcodeOrNumber("XYZ"));
             var item = controller.GetItemFromBarcodeOrNumber("gen001");
@@ -95,12 +90,7 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
         [Fact]
         public void StockTakeItemsStayOnTheDeviceWhenTheServerCannotBeReached()
         {
-            Open("elsaRa.Mobile.UI.Droid.Stock.StockTake.StockTakeActivity");
-            var controller = new StockTakeControllerCorporate(Session, new StockTakeHelper(Session), new StockTakeTextManager());
-            controller.Initialize();
-            controller.GetDepotList();
-            controller.SetDepot(controller.CurrentDepotId);
-            controller.LoadItems();
+            var controller = OpenStockTakeWithItems();
             var count = controller.State.Items.Count;
 
             Session.WebService.Url = "http://127.0.0.1:1/elsaRaWebService.asmx";
@@ -108,6 +98,17 @@ namespace elsaRa.Mobile.Tests.Droid.Stock
 
             Assert.NotEqual(0, count);
             Assert.Equal(count, controller.State.Items.Count);
+        }
+
+        private StockTakeControllerCorporate OpenStockTakeWithItems()
+        {
+            Open("elsaRa.Mobile.UI.Droid.Stock.StockTake.StockTakeActivity");
+            var controller = new StockTakeControllerCorporate(Session, new StockTakeHelper(Session), new StockTakeTextManager());
+            controller.Initialize();
+            controller.GetDepotList();
+            controller.SetDepot(controller.CurrentDepotId);
+            controller.LoadItems();
+            return controller;
         }
     }
 }
