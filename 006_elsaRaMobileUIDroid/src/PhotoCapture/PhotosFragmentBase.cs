@@ -147,16 +147,20 @@ namespace elsaRa.Mobile.UI.Droid.PhotoCapture
                 try
                 {
                     var image = data.Data;
-                    // The picked image is resized in place at its gallery path, so compression
-                    // changes the user's original file.
                     this.controller.State.AddedImage = GetPathToImage(image);
 
                     if (session.MobileSystemOptions.AlternateImageCompression)
                     {
-                        // Need to load, resize, compress and then save back overwriting added image.
+                        // Load and resize the picked image, then save the compressed copy to a new
+                        // file of the app's own, so the user's original in the gallery is untouched.
 
-                        Bitmap captureBitmap = ImageHelper.LoadImage(this.controller.State.AddedImage, true);
+                        Bitmap captureBitmap = ImageHelper.LoadImage(this.controller.State.AddedImage, false);
                         Bitmap smallerBitmap = ImageHelper.ResizeBitmapPixels(this.Activity, captureBitmap, 800);
+
+                        Java.IO.File mediaStorageDir = new Java.IO.File(Environment.GetExternalStoragePublicDirectory(Environment.DirectoryPictures), "elsaRa");
+                        if (!mediaStorageDir.Exists())
+                            mediaStorageDir.Mkdirs();
+                        this.controller.State.AddedImage = new Java.IO.File(mediaStorageDir, string.Format(NewImageFileFormat, Guid.NewGuid())).Path;
 
                         using (FileStream fs = new FileStream(this.controller.State.AddedImage, FileMode.Create))
                         {

@@ -63,6 +63,25 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         }
 
         [Fact]
+        public void APhotoPickedFromTheGalleryWithCompressionOnLeavesTheOriginalAsItWas()
+        {
+            using (var app = new AppShell(seed => seed.Replace("\"ConstName\": \"IMAGECOMPRESSIONRATE\"", "\"ConstName\": \"ALTERNATEIMAGECOMPRESSION\", \"Value\": \"True\" }, { \"ConstName\": \"IMAGECOMPRESSIONRATE\"")))
+            {
+                var photo = Path.Combine(Directory.CreateDirectory(app.Storage).FullName, "photo.jpg");
+                using (var image = new System.Drawing.Bitmap(1600, 1200))
+                    image.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+                var original = File.ReadAllBytes(photo);
+                var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
+                {
+                    "tap Delivery", "type txtSearch 5001", "tap btnSearch", "wait 2", "tap Photos", "tap btnAddPhoto", "pick " + photo,
+                }).ToArray());
+
+                Assert.Contains("GridViewPhotos GridView (1 rows)", From(transcript, "pick "));
+                Assert.Equal(original, File.ReadAllBytes(photo));
+            }
+        }
+
+        [Fact]
         public void CollectionAndExchangeSendTheirPods()
         {
             var transcript = app.Run(app.Login("SMITH", "test")
