@@ -695,14 +695,14 @@ namespace elsaRa.Mobile.UI.Droid.POD
             return await Task.Run(() =>
             {
                 var orderItems = controller.State.Items;
-                var worksOrder = controller.ItemQuantityCheck(controller.State.WorksOrder.JobNo);
+                var worksOrder = controller.ItemQuantityCheck(controller.State.WorksOrder?.JobNo);
 
                 List<string> messages = new List<string>();
 
                 foreach (var stateItem in orderItems)
                 {
                     var worksOrderItem =
-                        worksOrder.Items.FirstOrDefault(i => i.ItemNo == stateItem.ItemNo);
+                        worksOrder?.Items.FirstOrDefault(i => i.ItemNo == stateItem.ItemNo);
 
                     if (worksOrderItem != null && worksOrderItem.Qty != stateItem.OriginalQuantity)
                     {

@@ -58,6 +58,23 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         }
 
         [Fact]
+        public void AWorkshopStepWhosePodHasNoWorksOrderSavesItsPod()
+        {
+            // POD 6002 belongs to contract C1002, so the workshop step loads no works order.
+            using (var workshop = new AppShell(seed => seed
+                .Replace("\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\"")
+                .Replace("\"OrderType\": \"CollectionToDepot\"", "\"OrderType\": \"ClipboardDeliveryToSiteIn\"")))
+            {
+                var transcript = workshop.Run(workshop.Login("SMITH", "test")
+                    .Concat(new[] { "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/1/clv_cml_pod_detail_button", "wait 5" })
+                    .Concat(PODScreenTests.SignAndSave("POD collection")).ToArray());
+
+                Assert.Contains("== WorkshopCollectionNoteEmailActivity", LoginTests.From(transcript, "tap btnSave"));
+                Assert.Contains("\"OrderNumber\":\"6002\"", File.ReadAllText(workshop.Server.LogPath));
+            }
+        }
+
+        [Fact]
         public void RefreshingTheListOnlineStoresACollectionStepsPodAsACollection()
         {
             // An office journey whose steps name no item order type: a plain delivery and collection.

@@ -196,11 +196,11 @@ namespace elsaRa.Mobile.UI.Droid.POD.Manual_Tile
                 var EmailAddress = controller.GetDelEmailAddress();
                 if (!String.IsNullOrEmpty(EmailAddress))
                 {
-                    emailIntent.PutExtra("Address1", AddressBuilder.BuildAddresses(controller.GetOrdByEmailAddress(), controller.State.WorksOrder.CollEmail, EmailAddress, ""));
+                    emailIntent.PutExtra("Address1", AddressBuilder.BuildAddresses(controller.GetOrdByEmailAddress(), controller.State.WorksOrder?.CollEmail, EmailAddress, ""));
                 }
                 else
                 {
-                    emailIntent.PutExtra("Address1", AddressBuilder.BuildAddresses(controller.GetOrdByEmailAddress(), controller.State.WorksOrder.CollEmail, controller.SearchForAddressLines(controller.Acct), ""));
+                    emailIntent.PutExtra("Address1", AddressBuilder.BuildAddresses(controller.GetOrdByEmailAddress(), controller.State.WorksOrder?.CollEmail, controller.SearchForAddressLines(controller.Acct), ""));
                 }
                 emailIntent.PutExtra("WOPJobNoKey", controller.State.ContNo);
                 emailIntent.PutExtra("journeyNumberKey", JourneyStep.JourneyNumber);
@@ -211,7 +211,7 @@ namespace elsaRa.Mobile.UI.Droid.POD.Manual_Tile
             else
             {
                 Intent emailIntent = new Intent(this, typeof(WorkshopDeliveryNoteEmailActivity));
-                emailIntent.PutExtra("Address1", AddressBuilder.BuildAddresses(controller.GetOrdByEmailAddress(), controller.State.WorksOrder.CRMDeliveryEmail, controller.GetDelEmailAddress(), ""));
+                emailIntent.PutExtra("Address1", AddressBuilder.BuildAddresses(controller.GetOrdByEmailAddress(), controller.State.WorksOrder?.CRMDeliveryEmail, controller.GetDelEmailAddress(), ""));
                 emailIntent.PutExtra("WOPJobNoKey", controller.State.ContNo);
                 emailIntent.PutExtra("journeyNumberKey", JourneyStep.JourneyNumber);
                 emailIntent.PutExtra("mobileActionRecIdKey", controller.State.MobileRecId);
