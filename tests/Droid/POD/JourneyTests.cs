@@ -15,8 +15,16 @@ namespace elsaRa.Mobile.Tests.Droid.POD
     /// </summary>
     public class JourneyTests : IDisposable
     {
-        private readonly AppShell app = new AppShell(seed => seed.Replace(
-            "\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\""));
+        private readonly AppShell app = new AppShell(Today);
+
+        private static string Today(string seed) => seed.Replace(
+            "\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\"");
+
+        /// <summary>The seed dated today, with its collection step S2 (POD 6002) a workshop step.</summary>
+        private static string WorkshopStep(string seed) =>
+            Today(seed).Replace("\"OrderType\": \"CollectionToDepot\"", "\"OrderType\": \"ClipboardDeliveryToSiteIn\"");
+
+        private static readonly string[] OpenWorkshopStep = { "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/1/clv_cml_pod_detail_button", "wait 5" };
 
         public void Dispose() => app.Dispose();
 
@@ -43,14 +51,12 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         {
             using (var signed = new AppShell(text =>
             {
-                var seed = Newtonsoft.Json.Linq.JObject.Parse(text.Replace("\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\""));
-                seed["Tables"]["JourneyRead"][0]["JourneySteps"][1]["OrderType"] = "ClipboardDeliveryToSiteIn";
+                var seed = Newtonsoft.Json.Linq.JObject.Parse(WorkshopStep(text));
                 seed["Tables"]["ProofOfDelivery"].First(p => (int) p["docno"] == 6002)["printedname"] = "Bob Plant";
                 return seed.ToString();
             }))
             {
-                var transcript = signed.Run(signed.Login("SMITH", "test")
-                    .Concat(new[] { "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/1/clv_cml_pod_detail_button", "wait 5" }).ToArray());
+                var transcript = signed.Run(signed.Login("SMITH", "test").Concat(OpenWorkshopStep).ToArray());
 
                 Assert.Contains("txtPrintedName EditText \"Bob Plant\" [disabled]", LoginTests.From(transcript, "wait 5"));
                 Assert.Contains("btnSave Button \"Save\" [disabled]", LoginTests.From(transcript, "wait 5"));
@@ -61,13 +67,10 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         public void AWorkshopStepWhosePodHasNoWorksOrderSavesItsPod()
         {
             // POD 6002 belongs to contract C1002, so the workshop step loads no works order.
-            using (var workshop = new AppShell(seed => seed
-                .Replace("\"JourneyDate\": \"2026-12-14T00:00:00\"", "\"JourneyDate\": \"" + DateTime.Today.ToString("s") + "\"")
-                .Replace("\"OrderType\": \"CollectionToDepot\"", "\"OrderType\": \"ClipboardDeliveryToSiteIn\"")))
+            using (var workshop = new AppShell(WorkshopStep))
             {
                 var transcript = workshop.Run(workshop.Login("SMITH", "test")
-                    .Concat(new[] { "tap Journeys", "wait 3", "tap Leeds run", "wait 2", "tap List/1/clv_cml_pod_detail_button", "wait 5" })
-                    .Concat(PODScreenTests.SignAndSave("POD collection")).ToArray());
+                    .Concat(OpenWorkshopStep).Concat(PODScreenTests.SignAndSave("POD collection")).ToArray());
 
                 Assert.Contains("== WorkshopCollectionNoteEmailActivity", LoginTests.From(transcript, "tap btnSave"));
                 Assert.Contains("\"OrderNumber\":\"6002\"", File.ReadAllText(workshop.Server.LogPath));

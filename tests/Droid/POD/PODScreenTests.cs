@@ -25,6 +25,15 @@ namespace elsaRa.Mobile.Tests.Droid.POD
             "draw signatureView 10,10 50,60 90,20", "tap btnSignatureSave", "tap btnSave", "wait 8",
         };
 
+        /// <summary>Writes a blank JPEG of the given size into the shell's device storage.</summary>
+        private static string NewPhoto(AppShell shell, int width, int height)
+        {
+            var photo = Path.Combine(Directory.CreateDirectory(shell.Storage).FullName, "photo.jpg");
+            using (var image = new System.Drawing.Bitmap(width, height))
+                image.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+            return photo;
+        }
+
         [Fact]
         public void DeliverySendsThePodWithAPartlyDeliveredItem()
         {
@@ -46,9 +55,7 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         [Fact]
         public void DeliverySendsTwoPhotosPickedFromTheCameraAndTheGalleryWithItsPod()
         {
-            var photo = Path.Combine(Directory.CreateDirectory(app.Storage).FullName, "photo.jpg");
-            using (var image = new System.Drawing.Bitmap(40, 30))
-                image.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+            var photo = NewPhoto(app, 40, 30);
             var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
             {
                 "tap Delivery", "type txtSearch 5001", "tap btnSearch", "wait 2",
@@ -67,9 +74,7 @@ namespace elsaRa.Mobile.Tests.Droid.POD
         {
             using (var app = new AppShell(seed => seed.Replace("\"ConstName\": \"IMAGECOMPRESSIONRATE\"", "\"ConstName\": \"ALTERNATEIMAGECOMPRESSION\", \"Value\": \"True\" }, { \"ConstName\": \"IMAGECOMPRESSIONRATE\"")))
             {
-                var photo = Path.Combine(Directory.CreateDirectory(app.Storage).FullName, "photo.jpg");
-                using (var image = new System.Drawing.Bitmap(1600, 1200))
-                    image.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+                var photo = NewPhoto(app, 1600, 1200);
                 var original = File.ReadAllBytes(photo);
                 var transcript = app.Run(app.Login("SMITH", "test").Concat(new[]
                 {

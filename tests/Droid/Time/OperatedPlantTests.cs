@@ -83,11 +83,15 @@ namespace elsaRa.Mobile.Tests.Droid.Time
             }
         }
 
+        /// <summary>The My Calendar grid of January 2026 with the given items.</summary>
+        private static List<CalendarDayItem> JanuaryGrid(params OperatedPlantMyCalendarListItems[] items) =>
+            new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), items.ToList());
+
         [Fact]
         public void TheCalendarGridMarksTheMonthsDaysThatHaveABooking()
         {
             var job = new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = new DateTime(2026, 1, 5), EndDate = new DateTime(2026, 1, 6) };
-            var cells = new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), new List<OperatedPlantMyCalendarListItems> { job });
+            var cells = JanuaryGrid(job);
 
             Assert.Equal(CalendarDayItem.CalendarDayItemType.Job, cells.Single(c => c.Date == new DateTime(2026, 1, 6)).Type);
         }
@@ -96,7 +100,7 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         public void TheCalendarGridMarksTheLastDayOfABookingThatEndsInTheMorning()
         {
             var job = new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = new DateTime(2026, 1, 5, 18, 0, 0), EndDate = new DateTime(2026, 1, 6, 8, 0, 0) };
-            var cells = new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), new List<OperatedPlantMyCalendarListItems> { job });
+            var cells = JanuaryGrid(job);
 
             Assert.Equal(CalendarDayItem.CalendarDayItemType.Job, cells.Single(c => c.Date == new DateTime(2026, 1, 6)).Type);
         }
@@ -105,12 +109,10 @@ namespace elsaRa.Mobile.Tests.Droid.Time
         public void TheCalendarGridKeepsADaysAbsenceWhenASecondJobFallsOnIt()
         {
             var day = new DateTime(2026, 1, 6);
-            var cells = new CalendarViewHelper().GetItemsForSelectedMonth(new DateTime(2026, 1, 17), new List<OperatedPlantMyCalendarListItems>
-            {
+            var cells = JanuaryGrid(
                 new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.Absence, StartDate = day, EndDate = day },
                 new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = day, EndDate = day },
-                new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = day, EndDate = day }
-            });
+                new OperatedPlantMyCalendarListItems { Type = MyCalendarEventType.Type.OperatedPlantJob, StartDate = day, EndDate = day });
 
             Assert.Equal(CalendarDayItem.CalendarDayItemType.AbsenceAndJob, cells.Single(c => c.Date == day).Type);
         }
